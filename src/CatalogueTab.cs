@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+
+public class CatalogueTab : StoreTab<CatalogueBadge>
+{
+	public override void Enable()
+	{
+		base.Enable();
+		Clear();
+	}
+
+	public override void UpdateSelectionWithFocus(CatalogueTabButton selectedButton, Item focusedItem)
+	{
+		Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.OpenCatalogueTab, selectedButton.Category.ID);
+		base.UpdateSelectionWithFocus(selectedButton, focusedItem);
+	}
+
+	public override void HandleCategory(CatalogueCategory selectedCategory, Item focusedItem = null)
+	{
+		// The previous selection is cleared before the base class switches categories.
+		UpdateSelectedItem(null, null);
+		base.HandleCategory(selectedCategory, focusedItem);
+		// Only plain categories list their items here; other content types are left to the base
+		// class.
+		switch (this.selectedCategory.Type)
+		{
+		case CatalogueContent.ContentTypes.Category:
+			HandleItems(this.selectedCategory.Items, focusedItem);
+			break;
+		}
+	}
+
+	public override void HandleItems(List<Item> items, Item focusedItem = null, bool isStoreFrontCollection = false)
+	{
+		if (!items.IsEmpty())
+		{
+			int num = 0;
+			bool flag = false;
+			// Lists only items that can still be bought and upgraded and whose current upgrade is
+			// not already owned.
+			foreach (Item item in items.FindAll((Item i) => i.Data.IsPurchasable(false, false, false, isStoreFrontCollection) && !i.CurrentStage.OwnsUpgrade && i.CurrentStage.CanUpgrade))
+			{
+				bool flag2 = false;
+				bool flag3 = focusedItem != null && focusedItem.ID == item.ID;
+				// An item priced in both gems and pearls gets two badges, gem first.
+				if (item.CurrentStage.StoreData.ProcessedCatalogueGemPrice > 0)
+				{
+					// The focused item's gem badge goes to the top of the list.
+					InsertPurchase((!flag3) ? num : 0, item, Currency.Types.Gems, item.CurrentStage.StoreData.ProcessedCatalogueGemPrice);
+					flag2 = true;
+					num++;
+					if (focusedItem == null || flag3)
+					{
+						// Only the first matching badge becomes the selection; with no focus that
+						// is the first listed item.
+						if (!flag)
+						{
+							UpdateSelectedItem(item, null);
+							item.SelectedCurrency = Currency.Types.Gems;
+							flag = true;
+							giftButton.UpdateButtonWithItem(item);
+						}
+					}
+				}
+				// The pearl badge is skipped when the item has no pearl price, or when it also has
+				// a gem badge but is not purchasable, below the required level or locked.
+				if (item.CurrentStage.StoreData.ProcessedCataloguePearlPrice <= 0 || (flag2 && (!item.CurrentStage.Purchasable || !item.CurrentStage.InformationData.IsRequiredLevel || !item.CurrentStage.InformationData.IsUnlocked)))
+				{
+					continue;
+				}
+				// The focused item's pearl badge goes right after its gem badge if one was
+				// selected, otherwise to the top.
+				InsertPurchase((!flag3) ? num : ((!flag) ? 0 : 1), item, Currency.Types.Pearls, item.CurrentStage.StoreData.ProcessedCataloguePearlPrice);
+				num++;
+				if (focusedItem != null && !flag3)
+				{
+					continue;
+				}
+				if (!flag)
+				{
+					UpdateSelectedItem(item, null);
+					item.SelectedCurrency = Currency.Types.Pearls;
+					flag = true;
+					giftButton.UpdateButtonWithItem(item);
+				}
+			}
+		}
+	}
+
+	private void InsertPurchase(int index, Item item, Currency.Types currencyType, int price)
+	{
+		item.InformationToggled = false;
+		scrollViewList.Insert(index, delegate(ScrollViewObject<CatalogueBadge> b)
+		{
+			b.Enable();
+		}, delegate(ScrollViewObject<CatalogueBadge> b)
+		{
+			b.UpdateBadge(item, currencyType, price);
+		});
+	}
+
+	protected override void InsertInAppPurchase(int index, InAppPurchase inAppPurchase, bool isVIP = false)
+	{
+		scrollViewList.Insert(index, delegate(ScrollViewObject<CatalogueBadge> b)
+		{
+			b.Enable();
+		}, delegate(ScrollViewObject<CatalogueBadge> b)
+		{
+			b.UpdateBadge(inAppPurchase, isVIP);
+		});
+	}
+
+	protected override void InsertConverter(int index, CurrencyConverter converter)
+	{
+		scrollViewList.Insert(index, delegate(ScrollViewObject<CatalogueBadge> b)
+		{
+			b.Enable();
+		}, delegate(ScrollViewObject<CatalogueBadge> b)
+		{
+			b.UpdateBadge(converter);
+		});
+	}
+
+	protected override void InsertStoreFront(CatalogueStoreFrontSet set)
+	{
+		scrollViewList.Insert(scrollViewList.Count, delegate(ScrollViewObject<CatalogueBadge> b)
+		{
+			b.Enable();
+		}, delegate(ScrollViewObject<CatalogueBadge> b)
+		{
+			b.UpdateBadge(set);
+		});
+	}
+
+	public override List<ScrollViewObject<CatalogueBadge>> GetBadges(string id)
+	{
+		return scrollViewList.ObjectPool.FindAll((ScrollViewObject<CatalogueBadge> o) => o.ItemBadge.Item != null && o.ItemBadge.Item.ID == id);
+	}
+
+	public override CatalogueBadge GetBadge(string id)
+	{
+		// Matches the badge whose currency equals the item's selected currency, since an item can
+		// have one badge per currency.
+		return scrollViewList.ObjectPool.Find((ScrollViewObject<CatalogueBadge> o) => o.ItemBadge.Item != null && o.ItemBadge.Item.ID == id && o.ItemBadge.Item.SelectedCurrency == o.ItemBadge.CurrencyType) as CatalogueBadge;
+	}
+
+	public bool IsEquipmentPurchasable(ItemEquipmentData.Actions action)
+	{
+		return categoryDictionary["Equipment"].Items.Find((Item i) => i.CurrentStage.EquipmentData.Action == action && i.Data.IsPurchasable(true, true, true, false)) != null;
+	}
+}

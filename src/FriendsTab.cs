@@ -1,0 +1,6 @@
+/// <summary>
+/// Tab with no behaviour of its own beyond the base Tab.
+/// </summary>
+public class FriendsTab : Tab
+{
+}

@@ -1,0 +1,74 @@
+using UnityEngine;
+
+#pragma warning disable 0649
+
+/// <summary>
+/// Menu specific ScrollView with minimal functionality
+/// </summary>
+public class ScrollViewMenu<T> : Menu where T : UIObject
+{
+	#region Variables
+
+	// Serialized Variables
+	[SerializeField] private ScrollViewSettings scrollViewSettings;
+	
+	//=============================
+	// PROTECTED
+	//=============================
+
+	protected ScrollViewList<T> scrollViewList;
+
+	//=============================
+	// PUBLIC
+	//=============================
+
+	// Cached variables
+	public ScrollViewList<T> ScrollViewList { get { return scrollViewList; } }
+	
+	#endregion
+
+	#region UIObject Methods
+
+	/// <summary>
+	/// Initializations all the lists
+	/// </summary>
+	public override void InitializeBase ()
+	{
+		// Only the list is built here; the settings are bound in Initialize, after base setup.
+		base.InitializeBase();
+
+		scrollViewList = new ScrollViewList<T>(scrollViewSettings);
+	}
+
+	/// <summary>
+	/// Initializes variables that need to be created/cashed
+	/// </summary>
+	protected override void Initialize ()
+	{
+		base.Initialize ();
+
+		scrollViewList.Initialize();
+	}
+
+	/// <summary>
+	/// Handles initialization of stuff when it gets activated
+	/// </summary>
+	public override void Enable ()
+	{
+		base.Enable();
+		// A reposition on every enable catches layout changes made while the menu was hidden.
+		scrollViewList.Reposition();
+	}
+
+	/// <summary>
+	/// Handle disabling of objects
+	/// </summary>
+	public override void Disable ()
+	{
+		// Reset before base.Disable, while the pooled rows are still present.
+		scrollViewList.Reset();
+		base.Disable();
+	}
+
+	#endregion
+}
