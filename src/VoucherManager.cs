@@ -495,3 +495,203 @@ public class VoucherCode
 
 	#endregion
 };
+
+/// <summary>
+/// Holds the game's vouchers, redeems codes the player types through the game's server, hands out
+/// vouchers refunded or gifted through Facebook, and saves the codes the player has redeemed so an
+/// endlessly redeemable code works once per player.
+/// </summary>
+public class VoucherManager : Manager<VoucherManager>
+{
+	#region Variables
+
+	[SerializeField] List<Voucher> vouchers = new List<Voucher>();
+	[SerializeField] int numberOfCodeCharacters = 8;
+
+	HashSet<string> currentVoucherCodes = new HashSet<string>();
+	Hashtable redeemedData = new Hashtable();
+
+	#endregion
+
+	#region Properties
+
+	public List<Voucher> Vouchers
+	{
+		get{ return vouchers; }
+	}
+
+	/// <summary>
+	/// The length of every voucher code.
+	/// </summary>
+	public int NumberOfCodeCharacters
+	{
+		get{ return numberOfCodeCharacters; }
+	}
+
+	/// <summary>
+	/// Every code known to the game, so a newly generated code never repeats one.
+	/// </summary>
+	public HashSet<string> CurrentVoucherCodes
+	{
+		get{ return currentVoucherCodes; }
+	}
+
+	#endregion
+
+	#region Class
+
+	public override void Initialize()
+	{
+		base.Initialize();
+
+		AddURL("RedeemVoucher", "redeem_voucher", ".php");
+
+		vouchers.HandleAction(v => v.VoucherCodes.HandleAction(c => currentVoucherCodes.Add(c.Code)));
+	}
+
+	#endregion
+
+	#region Redeem
+
+	/// <summary>
+	/// Redeems a code: a code this player already redeemed is refused at once; otherwise the
+	/// server answers with the code's voucher, dates and state, and VoucherCode.Handle grants the
+	/// voucher or shows why it can't.
+	/// </summary>
+	public IEnumerator RedeemVoucher(string code)
+	{
+		if (FindRedeemedCode(code) != null)
+		{
+			ShowFeedback(FeedbackMessage.MessageTypes.VoucherRedeemed);
+			yield break;
+		}
+
+		WWW www = CreateConnection("RedeemVoucher", new Dictionary<string, object>() {
+			{ "code", code },
+			{ "deviceid", SystemInfo.deviceUniqueIdentifier }
+		});
+
+		yield return www;
+
+		if (HasError(www, "[RedeemVoucher]"))
+		{
+			ShowFeedback(FeedbackMessage.MessageTypes.NoConnection);
+			yield break;
+		}
+
+		Hashtable data = string.IsNullOrEmpty(www.text) ? new Hashtable() : Prime31.Json.decode(www.text).ToHashtable();
+
+		// The server sends nothing usable for an unknown code.
+		if (data == null || string.IsNullOrEmpty(data.Get("voucher_id")))
+		{
+			ShowFeedback(FeedbackMessage.MessageTypes.VoucherNotFound);
+			yield break;
+		}
+
+		new VoucherCode(code, data).Handle();
+
+		HandleData.SaveGame();
+	}
+
+	private VoucherCode FindRedeemedCode(string code)
+	{
+		foreach (Voucher voucher in vouchers)
+		{
+			VoucherCode voucherCode = voucher.VoucherCodes.Find(c => c.IsRedeemed && string.Equals(c.Code, code, System.StringComparison.OrdinalIgnoreCase));
+			if (voucherCode != null)
+				return voucherCode;
+		}
+
+		return null;
+	}
+
+	private void ShowFeedback(FeedbackMessage.MessageTypes messageType)
+	{
+		((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage(messageType);
+		Manager<MenuManager>.Instance.Set<Message>("FeedbackMessage", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
+	}
+
+	#endregion
+
+	#region Refund
+
+	/// <summary>
+	/// Grants the vouchers with the given ids, as sent to the player through Facebook requests; the
+	/// last one that has a reward to show opens VoucherRedeemedPopup. Unknown ids are skipped.
+	/// </summary>
+	public void HandleRefund(List<string> voucherIds)
+	{
+		if (voucherIds == null || voucherIds.IsEmpty())
+			return;
+
+		Voucher shownVoucher = null;
+
+		foreach (string voucherId in voucherIds)
+		{
+			Voucher voucher = vouchers.Find(v => v.ID == voucherId);
+			if (voucher == null)
+			{
+				Debug.LogWarning(string.Format("[VoucherManager] Refund voucher with id={0} does not exist.", voucherId));
+				continue;
+			}
+
+			voucher.HandleReward();
+
+			if (voucher.VoucherType != Voucher.VoucherTypes.Subscription)
+				shownVoucher = voucher;
+		}
+
+		if (shownVoucher != null)
+		{
+			((VoucherRedeemedPopup)Manager<MenuManager>.Instance.Get<Popup>("VoucherRedeemedPopup")).Voucher = shownVoucher;
+			Manager<MenuManager>.Instance.Set<Popup>("VoucherRedeemedPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Hide, MenuManager.EnableTypes.Enable, false);
+		}
+
+		HandleData.SaveGame();
+	}
+
+	#endregion
+
+	#region Get/Set
+
+	/// <summary>
+	/// Restores the redeemed codes of each voucher, skipping codes the voucher already holds.
+	/// </summary>
+	protected override void SetData()
+	{
+		redeemedData = saveData.GetHashtable("Redeemed");
+
+		foreach (Voucher voucher in vouchers)
+		{
+			ArrayList newCodes = new ArrayList();
+
+			foreach (object code in redeemedData.GetArrayList(voucher.ID))
+			{
+				string codeText = code.ToString();
+				if (voucher.VoucherCodes.Find(c => c.Code == codeText) == null && !newCodes.Contains(codeText))
+					newCodes.Add(codeText);
+
+				currentVoucherCodes.Add(codeText);
+			}
+
+			voucher.SetRedeemed(newCodes);
+		}
+	}
+
+	public override void GetData(Hashtable data)
+	{
+		redeemedData = new Hashtable();
+
+		foreach (Voucher voucher in vouchers)
+		{
+			ArrayList redeemed = voucher.GetRedeemedList();
+			redeemedData.SetIf(voucher.ID, redeemed, redeemed.IsFilled());
+		}
+
+		saveData.SetIf("Redeemed", redeemedData, redeemedData.IsFilled());
+
+		base.GetData(data);
+	}
+
+	#endregion
+}

@@ -1,0 +1,94 @@
+// Stand-in for the Facebook SDK for Unity's FB class. Facebook is not reachable here: Init
+// completes, nobody is logged in, a login answers cancelled, and Graph API calls and app requests
+// answer with Facebook's error for a missing access token. Every request is recorded in Requests.
+using System.Collections.Generic;
+using Facebook;
+
+/// <summary>
+/// The Facebook SDK's entry point. Answers are given at once, to the callback passed in.
+/// </summary>
+public static class FB
+{
+	private const string NoSessionError = "400 Bad Request";
+	private const string NoSessionText = "{\"error\":{\"message\":\"An active access token must be used to query information about the current user.\",\"type\":\"OAuthException\",\"code\":2500}}";
+
+	private static bool isInitialized;
+	private static readonly List<string> requests = new List<string>();
+
+	/// <summary>
+	/// Whether Init has completed.
+	/// </summary>
+	public static bool IsInitialized
+	{
+		get { return isInitialized; }
+	}
+
+	/// <summary>
+	/// Whether a user is logged in; nobody ever is here.
+	/// </summary>
+	public static bool IsLoggedIn
+	{
+		get { return false; }
+	}
+
+	/// <summary>
+	/// Every request made, in order, one line each: "Init", "Login &lt;scope&gt;", "Logout",
+	/// "API &lt;method&gt; &lt;query&gt;", "AppRequest &lt;message&gt; to=&lt;ids&gt; data=&lt;data&gt; title=&lt;title&gt;".
+	/// </summary>
+	public static IList<string> Requests
+	{
+		get { return requests.AsReadOnly(); }
+	}
+
+	public static void Init(InitDelegate onInitComplete)
+	{
+		requests.Add("Init");
+		isInitialized = true;
+		if (onInitComplete != null)
+		{
+			onInitComplete();
+		}
+	}
+
+	/// <summary>
+	/// Asks the user to log in with the permissions in scope (comma separated); the login dialog
+	/// cannot be shown here, so the answer is a cancelled login.
+	/// </summary>
+	public static void Login(string scope, FacebookDelegate callback = null)
+	{
+		requests.Add("Login " + scope);
+		if (callback != null)
+		{
+			callback(new FBResult("{\"is_logged_in\":false,\"user_id\":\"\",\"access_token\":\"\",\"cancelled\":true}"));
+		}
+	}
+
+	public static void Logout()
+	{
+		requests.Add("Logout");
+	}
+
+	/// <summary>
+	/// Calls the Graph API; formData is a WWWForm or a Dictionary&lt;string, string&gt; of fields.
+	/// </summary>
+	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, object formData = null)
+	{
+		requests.Add("API " + method + " " + query);
+		if (callback != null)
+		{
+			callback(new FBResult(NoSessionText, NoSessionError));
+		}
+	}
+
+	/// <summary>
+	/// Opens the app request dialog to send message (and data) to the users in to.
+	/// </summary>
+	public static void AppRequest(string message, string[] to = null, List<object> filters = null, string[] excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate callback = null)
+	{
+		requests.Add("AppRequest " + message + " to=" + (to != null ? string.Join(",", to) : string.Empty) + " data=" + data + " title=" + title);
+		if (callback != null)
+		{
+			callback(new FBResult(NoSessionText, NoSessionError));
+		}
+	}
+}
