@@ -459,7 +459,7 @@ public class AchievementsManager : Manager<AchievementsManager>
     public void HandleOutfitPart(ItemOutfitData outfitData = null, bool fromData = false)
     {
         // Cross Dresser.
-        if (!fromData && !outfitData.Gender.Equals(ItemOutfitData.Genders.Neutral) && !outfitData.Gender.Equals(Manager<DataManager>.Instance.PlayerData.Gender))
+        if (!fromData && !outfitData.Gender.Equals(PlayerData.Genders.Neutral) && !outfitData.Gender.Equals(Manager<DataManager>.Instance.PlayerData.Gender))
             UnlockAchievement("CROSS_DRESSER");
 
         // Set.

@@ -87,7 +87,7 @@ public class ActionDigging : CharacterAction
 				}
 				// The resource item is given only for a ripe plant; it is created on the tile and
 				// then the item just created, the last one in the list, is stored.
-				if (resourceItem != null && objectTileData.EntityObject.Plant.CurrentStage.GrowthState == Plant.GrowthStates.Ripe)
+				if (resourceItem != null && objectTileData.EntityObject.Plant.CurrentStage.GrowthState == PlantStageData.GrowthStates.Mature)
 				{
 					Manager<GameManager>.Instance.ItemSystem.CreateItem(resourceItem.ID, Mathf.RoundToInt(this.targetPosition.x), Mathf.RoundToInt(this.targetPosition.z), 0, false, false);
 					Manager<GameManager>.Instance.ItemSystem.StoreItem(Manager<GameManager>.Instance.ItemSystem.Objects.Last<Item>(), true);

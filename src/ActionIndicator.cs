@@ -26,7 +26,7 @@ public class ActionIndicator : AreaIndicator {
         // Fishing is left to FishingIndicator, and tools other than the catching one only target
         // while the player stands still. When any check fails, _targetArea keeps the incoming
         // value, the previous target area, so the indicator stays where it was.
-        if (((Player)character).EquipedItem != null && ((Player)character).EquipedItem.CurrentStage.EquipmentData.Action != ItemEquipmentData.Actions.Fishing &&  Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.None && !character.IsInactive && Manager<TutorialManager>.Instance.IsEquipmentFloaterAllowed(((Player)character).EquipedItem.CurrentStage.EquipmentData.Action) && (!((Player)character).IsMoving || ((Player)character).EquipedItem.CurrentStage.EquipmentData.Action == ItemEquipmentData.Actions.Catching)) {
+        if (((Player)character).EquipedItem != null && ((Player)character).EquipedItem.CurrentStage.EquipmentData.Action != ItemEquipmentData.Actions.Fishing &&  Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.Default && !character.IsInactive && Manager<TutorialManager>.Instance.IsEquipmentFloaterAllowed(((Player)character).EquipedItem.CurrentStage.EquipmentData.Action) && (!((Player)character).IsMoving || ((Player)character).EquipedItem.CurrentStage.EquipmentData.Action == ItemEquipmentData.Actions.Catching)) {
 
             // When catching, use a StaticButtonFloater at the player's location.
             if (character.EquipedItem.CurrentStage.EquipmentData.Action == ItemEquipmentData.Actions.Catching) {

@@ -186,7 +186,7 @@ public class AnalyticsManager : Manager<AnalyticsManager>
 		SubmitDesignEvent("Facebook:Connect:Denied");
 	}
 
-	public void SeesSendGifts(string giftType, object analyticsId)
+	public void SeesSendGifts(string giftType, string analyticsId)
 	{
 		SubmitDesignEvent("Facebook:SendGifts:Seen:" + giftType + ":" + analyticsId);
 	}
@@ -194,12 +194,12 @@ public class AnalyticsManager : Manager<AnalyticsManager>
 	/// <summary>
 	/// Reports gifts sent, with the number of friends as the value.
 	/// </summary>
-	public void ShareSendGifts(string giftType, int numberOfUsers, object analyticsId)
+	public void ShareSendGifts(string giftType, int numberOfUsers, string analyticsId)
 	{
 		SubmitDesignEvent("Facebook:SendGifts:Shared:" + giftType + ":" + analyticsId, numberOfUsers);
 	}
 
-	public void SeesInviteFriends(string giftType, object analyticsId)
+	public void SeesInviteFriends(string giftType, string analyticsId)
 	{
 		SubmitDesignEvent("Facebook:InviteFriends:Seen:" + giftType + ":" + analyticsId);
 	}
@@ -207,7 +207,7 @@ public class AnalyticsManager : Manager<AnalyticsManager>
 	/// <summary>
 	/// Reports invites sent, with the number of friends as the value.
 	/// </summary>
-	public void ShareInviteFriends(string giftType, int numberOfUsers, object analyticsId)
+	public void ShareInviteFriends(string giftType, int numberOfUsers, string analyticsId)
 	{
 		SubmitDesignEvent("Facebook:InviteFriends:Shared:" + giftType + ":" + analyticsId, numberOfUsers);
 	}

@@ -28,7 +28,7 @@ public class AstarManager : Manager<AstarManager>
         obstaclePrefab = (GameObject)Resources.Load("Prefabs/AStar/Obstacle");
     }
 
-    public void AddGraph(World3D.Worlds world, bool scanAfter)
+    public void AddGraph(World3D.Worlds world, bool scanAfter = true)
     {
         if (Added(world))
             return;

@@ -125,7 +125,7 @@ public class BankPopup : Popup
 	
 	public void SetWithdrawalButtonEnabled(bool enabled)
 	{
-		withdrawalButton.UpdateState(enabled ? Button.States.Default : Button.States.Inactive);
+		withdrawalButton.UpdateState(enabled ? Button.States.Active : Button.States.Inactive);
 		
 		// Always puts back the Withdraw button and hides Continue, whatever state is passed in.
 		cachedTransforms["WithdrawButton"].gameObject.SetActive(true);

@@ -30,7 +30,8 @@ public class BuildProfile : ScriptableObject {
 	
 	public enum BuildType {
 		Development,
-		Production
+		Production,
+		None
 	}
 
 	private const int subversionStartRevision = 4200;

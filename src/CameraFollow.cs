@@ -165,7 +165,7 @@ public class CameraFollow : MonoBehaviour {
 		differentFocusDuration = duration;
 	}
 
-	public void UndoDifferentFocus(float duration){
+	public void UndoDifferentFocus(float duration = 1f){
 		differentFocus = 2;
 		differentFocusDuration = duration;
 	}
@@ -183,7 +183,7 @@ public class CameraFollow : MonoBehaviour {
 	/// Applies the current preset's inside or outside distance, angles, offset and field of view in
 	/// a single step.
 	/// </summary>
-	public void SetInside(bool inside) {
+	public void SetInside(bool inside = true) {
 		if(inside){
 			this.cameraDistance = this.CameraDistanceInside;
 			myTransform.eulerAngles = CameraEulerAnglesInside;

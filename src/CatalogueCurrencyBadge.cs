@@ -74,7 +74,7 @@ public class CatalogueCurrencyBadge : CatalogueObjectBadge {
 		// here.
 		StartCoroutine("UpdateTimer");
 
-        buyButton.UpdateState(inAppPurchase.IsPurchasable ? Button.States.Active : Button.States.Disabled);
+        buyButton.UpdateState(inAppPurchase.IsPurchasable ? Button.States.Active : Button.States.Inactive);
         SetActive(cachedTransforms["VIP"].gameObject, subscriptionPurchase);
         // The mesh is indexed by ProductId, so the product must be registered in CurrencyPurchases
         // or this throws.

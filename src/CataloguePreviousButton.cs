@@ -142,7 +142,7 @@ public class CataloguePreviousButton : UIObject
 
 			if(focusedSetPrevious != null)
 			{
-				StoreTab<CatalogueBadge> selectedTab = Manager<MenuManager>.Instance.Get<InventoryPopup>("InventoryPopup").SelectedTab;
+				StoreTab<CatalogueBadge> selectedTab = Manager<MenuManager>.Instance.Get<InventoryPopup>("InventoryPopup").SelectedTab as StoreTab<CatalogueBadge>;
 
 				// Category, tab, set and items are applied in this order before refreshing, so the
 				// refresh sees the remembered set's items.

@@ -95,7 +95,7 @@ public class CatalogueTab : StoreTab<CatalogueBadge>
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b)
 		{
-			b.UpdateBadge(item, currencyType, price);
+			((CatalogueBadge)b).UpdateBadge(item, currencyType, price);
 		});
 	}
 
@@ -106,7 +106,7 @@ public class CatalogueTab : StoreTab<CatalogueBadge>
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b)
 		{
-			b.UpdateBadge(inAppPurchase, isVIP);
+			((CatalogueBadge)b).UpdateBadge(inAppPurchase, isVIP);
 		});
 	}
 
@@ -117,7 +117,7 @@ public class CatalogueTab : StoreTab<CatalogueBadge>
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b)
 		{
-			b.UpdateBadge(converter);
+			((CatalogueBadge)b).UpdateBadge(converter);
 		});
 	}
 
@@ -128,20 +128,20 @@ public class CatalogueTab : StoreTab<CatalogueBadge>
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b)
 		{
-			b.UpdateBadge(set);
+			((CatalogueBadge)b).UpdateBadge(set);
 		});
 	}
 
 	public override List<ScrollViewObject<CatalogueBadge>> GetBadges(string id)
 	{
-		return scrollViewList.ObjectPool.FindAll((ScrollViewObject<CatalogueBadge> o) => o.ItemBadge.Item != null && o.ItemBadge.Item.ID == id);
+		return scrollViewList.ObjectPool.FindAll((ScrollViewObject<CatalogueBadge> o) => ((CatalogueBadge)o).ItemBadge.Item != null && ((CatalogueBadge)o).ItemBadge.Item.ID == id);
 	}
 
 	public override CatalogueBadge GetBadge(string id)
 	{
 		// Matches the badge whose currency equals the item's selected currency, since an item can
 		// have one badge per currency.
-		return scrollViewList.ObjectPool.Find((ScrollViewObject<CatalogueBadge> o) => o.ItemBadge.Item != null && o.ItemBadge.Item.ID == id && o.ItemBadge.Item.SelectedCurrency == o.ItemBadge.CurrencyType) as CatalogueBadge;
+		return scrollViewList.ObjectPool.Find((ScrollViewObject<CatalogueBadge> o) => ((CatalogueBadge)o).ItemBadge.Item != null && ((CatalogueBadge)o).ItemBadge.Item.ID == id && ((CatalogueBadge)o).ItemBadge.Item.SelectedCurrency == ((CatalogueBadge)o).ItemBadge.CurrencyType) as CatalogueBadge;
 	}
 
 	public bool IsEquipmentPurchasable(ItemEquipmentData.Actions action)

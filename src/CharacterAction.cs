@@ -103,7 +103,7 @@ public class CharacterAction
 		if (character.Mode == Character.Modes.UsingEquipment)
 		{
 			((Player)character).EquipedItem.CurrentStage.EquipmentData.HandleSound(ItemEquipmentData.PlaySoundAt.Handle);
-			((Player)character).AreaIndicators.SuggestionIndicator.UpdateSuggestions();
+			((SuggestionIndicator)((Player)character).AreaIndicators.SuggestionIndicator).UpdateSuggestions();
 			((Player)character).ExtraUpdateQuickInventory();
 		}
 	}

@@ -51,10 +51,10 @@ public class CircleTransition : Transition
         Manager<MenuManager>.Instance.QuickEquipment.ToggleQuickMenu();
       if (Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.ToolMode)
         Manager<MenuManager>.Instance.InGameMenu.MenuMode = InGameMenu.MenuModes.Default;
-      // Comparing with Alpine depends on the order of the Worlds enum; only worlds ordered up to
-      // Alpine get the equipment button.
-      Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.gameObject.SetActive(targetWorld <= World3D.Worlds.Alpine);
-      Manager<MenuManager>.Instance.QuickInventory.gameObject.SetActive(targetWorld <= World3D.Worlds.Alpine || targetWorld == World3D.Worlds.Tent);
+      // Comparing with World depends on the order of the Worlds enum; only worlds ordered up to
+      // World get the equipment button.
+      Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.gameObject.SetActive(targetWorld <= World3D.Worlds.World);
+      Manager<MenuManager>.Instance.QuickInventory.gameObject.SetActive(targetWorld <= World3D.Worlds.World || targetWorld == World3D.Worlds.Tent);
       Manager<WorldManager>.Instance.BuildWorld(targetWorld, true, true);
       Manager<StoreManager>.Instance.FillStores(targetWorld);
       Manager<GameManager>.Instance.FishSystem.Init();

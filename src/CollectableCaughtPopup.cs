@@ -297,7 +297,7 @@ public class CollectableCaughtPopup : Popup
         // as close. Types other than those listed do nothing.
         if (this.isCaught && Manager<DataManager>.Instance.Options.ShareMessages)
         {
-            if (this.collectableType == ItemCollectableData.CollectableTypes.Bug || this.collectableType == ItemCollectableData.CollectableTypes.Other)
+            if (this.collectableType == ItemCollectableData.CollectableTypes.Bug || this.collectableType == ItemCollectableData.CollectableTypes.Fish)
             {
                 Manager<FacebookManager>.Instance.StartCoroutine(Manager<FacebookManager>.Instance.ShowSharePopup(OpenGraph.GraphAction.Catch, this.item.ID, FacebookManager.ScreenshotType.TakeScreenshot, this, null));
             }

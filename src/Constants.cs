@@ -99,6 +99,11 @@ public class Constants {
 	
 	public static bool SANDBOX_MODE = false;
 
+	/// <summary>
+	/// The build version in which the mailbox's Facebook button logs out: none, so it never does.
+	/// </summary>
+	public const BuildProfile.BuildType BUILD_VERSION_NON = BuildProfile.BuildType.None;
+
 	// APPLE
 	public const string SHARE_URL       = "http://game-website.example/"; 
 	
@@ -130,6 +135,11 @@ public class Constants {
 	// Fish
 	public const int MAX_FISH_ACTIVE = 8;
 	public const int MAX_FISH_ATTEMPTS_PER_DAY = 99;
+	/// <summary>
+	/// Height of the resting bobber above the fishing spot, and how deep a bite pulls it under.
+	/// </summary>
+	public const float BOBBER_START_Y = 0.02f;
+	public const float BOBBER_DIP_HIT = 0.1f;
 	
 	// Items
 	public const int MAX_ITEMS = 15;

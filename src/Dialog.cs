@@ -751,7 +751,7 @@ public class Dialog : SavableHashtable
 		case DialogTypes.Donate:
 			// While a donation is in progress, the game is saved and the donate popup opens, and
 			// the interaction does not end yet.
-			if (CanDonate && Manager<MenuManager>.Instance.Get<DonatePopup>("DonatePopup").DonateState != DonatePopup.DonateStates.None)
+			if (CanDonate && Manager<MenuManager>.Instance.Get<DonatePopup>("DonatePopup").DonateState != DonatePopup.DonateStates.Cancelled)
 			{
 				HandleData.SaveGame();
 				Manager<MenuManager>.Instance.Set<Popup>("DonatePopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);

@@ -83,7 +83,7 @@ public class DropFloater : StaticButtonFloater
     {
         base.Interact();
 
-        Manager<GameManager>.Instance.Player.AreaIndicators.SuggestionIndicator.UpdateSuggestions();
+        ((SuggestionIndicator)Manager<GameManager>.Instance.Player.AreaIndicators.SuggestionIndicator).UpdateSuggestions();
         Manager<GameManager>.Instance.Player.ExtraUpdateQuickInventory();
     }
 

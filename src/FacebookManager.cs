@@ -5,6 +5,7 @@ using System;
 using System.Reflection;
 using Prime31;
 using UnityEngine;
+using Facebook;
 using Facebook.MiniJSON;
 
 public class FacebookManager : Manager<FacebookManager>
@@ -884,7 +885,7 @@ public class FacebookManager : Manager<FacebookManager>
 		FB.API("/v2.4/me/invitable_friends",Facebook.HttpMethod.GET,callback,null);
 	}
 
-    public void GetRequests(bool continuesly, bool checkLoggedIn = false)
+    public void GetRequests(bool continuesly = true, bool checkLoggedIn = false)
     {
         // A continuous request starts the loop only if none is running. If the loop is already
         // running, the call falls through to a one-off fetch.
@@ -1177,13 +1178,13 @@ public class FacebookManager : Manager<FacebookManager>
 		// they keep their defaults, which resets them each day.
 		if(TimeData.IsToday(HandleData.LastLoadDate))
 		{
-			askedSpeedUpsToday = HandleData.StringToInt(value : saveData.Get("AskedSpeedUpsToday"));
+			askedSpeedUpsToday = HandleData.StringToInt(0, saveData.Get("AskedSpeedUpsToday"));
 
 			// GetData writes StartOfGameGift only while the gift is unsent, so this key marks
 			// pending gift state.
 			if(saveData.ContainsKey("StartOfGameGift"))
 			{
-				sendGifts.IsSent = HandleData.StringToBool(value : saveData.Get("StartOfGameGiftSent"));
+				sendGifts.IsSent = HandleData.StringToBool(false, saveData.Get("StartOfGameGiftSent"));
 				if(!sendGifts.IsSent)
 				{
 					sendGifts.Initialize(saveData.GetHashtable("StartOfGameGift"));
@@ -1196,7 +1197,7 @@ public class FacebookManager : Manager<FacebookManager>
 			}
 		}
 
-		rewardReceived = HandleData.StringToBool(value : saveData.Get("RewardReceived"));
+		rewardReceived = HandleData.StringToBool(false, saveData.Get("RewardReceived"));
 		// RewardReceived and the invites are restored whatever the date.
 		SetList(saveData.GetArrayList("InvitesSent"));
 	}

@@ -73,7 +73,7 @@ public class FacebookToggleUserField : ScrollViewObject<FacebookToggleUserField>
 
     public void UpdatePicture()
     {
-        Manager<FacebookManager>.Instance.StartCoroutine(fbUser.SetProfilePicture(profilePicture, (updateType == UpdateTypes.Invite) ? FBUser.PictureTypes.InviteField : FBUser.PictureTypes.UserField));
+        Manager<FacebookManager>.Instance.StartCoroutine(fbUser.SetProfilePicture(profilePicture, (updateType == UpdateTypes.Invite) ? FBUser.PictureTypes.Invite : FBUser.PictureTypes.UserField));
     }
 
     /// <summary>

@@ -51,8 +51,8 @@ public class FacebookToggleUserPopup : FacebookListPopup<FacebookToggleUserField
 		cachedTransforms["ToggleBox"].gameObject.SetActive(!handleLogin);
 		cachedTransforms["InactiveToggleBox"].gameObject.SetActive(handleLogin);
 
-		askButton.UpdateState(handleLogin? Button.States.Disabled : Button.States.Enabled);
-		toggleLabel.UpdateState(handleLogin? Label.States.Disabled : Label.States.Enabled);
+		askButton.UpdateState(handleLogin? Button.States.Inactive : Button.States.Active);
+		toggleLabel.UpdateState(handleLogin? Label.States.Inactive : Label.States.Active);
 	}
 
 	public void ToggleAll(bool toggleState, bool installedOnly = false)

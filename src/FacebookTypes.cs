@@ -57,7 +57,8 @@ public class FBRequest
 	public enum RequestTypes {
 		Ask,
 		Send,
-		Invite
+		Invite,
+		Ignore
 	};
 
 	/// <summary>

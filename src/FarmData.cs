@@ -111,7 +111,7 @@ public class FarmData : SavableHashtable
     public void Check()
     {
         // special type which gets evolved instantly when watered
-        if(crop.CurrentStage.GrowthState == PlantData.GrowthTypes.Stage0 && crop.CurrentStage.InstantEvolveSapling)
+        if(crop.CurrentStage.GrowthState == PlantStageData.GrowthStates.Sapling && crop.CurrentStage.InstantEvolveSapling)
         {
             GameResources.InitAnimation(new string[]{ "crop_stageend", "crop_nextstage" }, AnimateObject.AnimationMode.EvolvePlant, crop.gameObject, Vector3.zero, 0, null);
         }

@@ -160,7 +160,7 @@ public class FishSystem : SavableHashtableSystem {
     Fish fish = (Instantiate(fishPrefabs["FISH"]) as GameObject).GetComponent<Fish>();
     fish.CachedTransform.position = GetSpawnPosition();
     fish.Init(this, fishPrefabs["SILHOUETTE"]);
-    fish.CachedTransform.parent = Manager<GameManager>.Instance.WorldSystem.GetWorld3DFromLayer(Constants.TILE_LAYER_DEFAULT).ObjectHolder.transform;
+    fish.CachedTransform.parent = Manager<GameManager>.Instance.WorldSystem.GetWorld3DFromLayer((int)World3D.Worlds.World).ObjectHolder.transform;
     activeFish.Add(fish);
   }
   
@@ -173,11 +173,11 @@ public class FishSystem : SavableHashtableSystem {
     Vector2 pos = spawnTiles.RandomEntry();
     
     // The small lift above the water level matches the height used for the returned position.
-    while(!OutOfScreen(new Vector3(pos.x, Constants.WATER_LEVEL + 0.025f, pos.y))) {
+    while(!OutOfScreen(new Vector3(pos.x, Constants.WORLD_SEA_LEVEL + 0.025f, pos.y))) {
         pos = spawnTiles.RandomEntry();
     }
     
-    return new Vector3(pos.x, Constants.WATER_LEVEL + 0.025f, pos.y);
+    return new Vector3(pos.x, Constants.WORLD_SEA_LEVEL + 0.025f, pos.y);
   }
   
   /**
@@ -253,7 +253,7 @@ public class FishSystem : SavableHashtableSystem {
       catchFishBarFloater = Manager<GameManager>.Instance.Player.EquipedItem.FloaterData.Add(FloaterObjects.FloaterTypes.CatchFishBarFloater, "CATCHFISHBARFLOATER", ButtonFloater.ButtonFloaterTypes.Action) as CatchFishBarFloater;
       catchFishBarFloater.UpdateFloater(Manager<GameManager>.Instance.Player.EquipedItem, bobber.position);
       catchSplash.SetActive(true);
-      catchSplash.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WATER_LEVEL + 0.01f);
+      catchSplash.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WORLD_SEA_LEVEL + 0.01f);
       catchSplash.GetComponent<ParticleEmitter>().emit = true;
       catchSplash.transform.GetChild(0).gameObject.SetActive(true);
       catchSplash.transform.GetChild(0).GetComponent<Animation>().Play();
@@ -270,11 +270,11 @@ public class FishSystem : SavableHashtableSystem {
     fishingSpot = _fishingSpot;
     bobber.position = fishingSpot;
     bobber.gameObject.SetActive(true);
-    ripples.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WATER_LEVEL + 0.01f);
+    ripples.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WORLD_SEA_LEVEL + 0.01f);
     ripples.GetComponent<ParticleEmitter>().emit = true;
     
     // Fishing effect
-    smallSplash.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WATER_LEVEL + 0.01f);
+    smallSplash.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WORLD_SEA_LEVEL + 0.01f);
     // Rewinding before activating makes each cast replay the splash from its start.
     smallSplash.transform.GetChild(0).GetComponent<Animation>().Rewind();
     smallSplash.SetActive(true);
@@ -393,7 +393,7 @@ public class FishSystem : SavableHashtableSystem {
       UpdateBobberDrifting();
       
       // Move the water ring with the fish
-      ripples.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WATER_LEVEL + 0.01f);
+      ripples.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WORLD_SEA_LEVEL + 0.01f);
       
       // Move the fishing bar with the fish
       if(fishBiting != null) {
@@ -401,7 +401,7 @@ public class FishSystem : SavableHashtableSystem {
 
         // Animate the splash with the bobber
         if(catchSplash.activeInHierarchy) {
-          catchSplash.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WATER_LEVEL + 0.01f);
+          catchSplash.transform.position = MathUtility.MapVec3Y(bobber.position, Constants.WORLD_SEA_LEVEL + 0.01f);
         }
       }
     }
@@ -566,7 +566,7 @@ public class FishSystem : SavableHashtableSystem {
     if(x < 0 || x > Constants.WORLD_SIZE_WIDTH - 1 || 
        y < 0 || y > Constants.WORLD_SIZE_HEIGHT - 1 ||
        !Manager<GameManager>.Instance.ExteriorWorldData.IsWaterAt(x, y) ||
-       Manager<GameManager>.Instance.ExteriorWorldData.GetEdgeType(x, y) != Constants.EDGE_TYPE_NONE) return true;
+       Manager<GameManager>.Instance.ExteriorWorldData.GetEdgeType(x, y) != WorldData.EdgeType.NONE) return true;
     
     return false;
   }   

@@ -28,7 +28,7 @@ public class FishingIndicator : AreaIndicator {
         // Place the target on a near water tile if it's there
         Vector3 newTargetArea = new Vector3(character.CenterPosition.x, -0.005f, character.CenterPosition.z);
 
-        if (character.EquipedItem.CurrentStage.EquipmentData.Action == ItemEquipmentData.Actions.Fishing && Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.None && !character.IsInactive && !character.IsMoving) {
+        if (character.EquipedItem.CurrentStage.EquipmentData.Action == ItemEquipmentData.Actions.Fishing && Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.Default && !character.IsInactive && !character.IsMoving) {
 
             // Check if a water tile is within the radius.
             if (Manager<GameManager>.Instance.ExteriorWorldData.getNearWaterTile(Mathf.RoundToInt(character.CenterPosition.x), Mathf.RoundToInt(character.CenterPosition.z), 2) == Vector3.zero) {

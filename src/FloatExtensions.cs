@@ -12,10 +12,11 @@ public static class FloatExtensions
 	}
 
 	/// <summary>
-	/// Gets the value lowered to the maximum when it is above it, as IntExtensions.Max does.
+	/// Gets the value raised to the bound when it is below it, so that Mathf.Min(value, upper).Max(lower)
+	/// keeps a value between two bounds.
 	/// </summary>
-	public static float Max(this float value, float maximum)
+	public static float Max(this float value, float minimum)
 	{
-		return value > maximum ? maximum : value;
+		return value < minimum ? minimum : value;
 	}
 }

@@ -85,7 +85,7 @@ public class FloaterData
     /// When destroy is false, the floater is only dropped from this entity and stays with
     /// FloaterObjects.
     /// </summary>
-    public void Remove(string id, bool destroy)
+    public void Remove(string id, bool destroy = false)
     {
         if (floaters.ContainsKey(id))
         {

@@ -269,7 +269,7 @@ public class FloaterObject : UIObject
         return temp;
     }
 
-    public void UpdateFloater(Entity _entity, Vector3 _worldPosition)
+    public void UpdateFloater(Entity _entity = null, Vector3 _worldPosition = default(Vector3))
     {
         // Leaving a previous entity unregisters this id there, so the old entity no longer lists
         // it.

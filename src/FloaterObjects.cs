@@ -401,8 +401,8 @@ public class FloaterObjects : UIObject
 
 	private void UpdateAffectedObject (FloaterObject affectedObject)
 	{
-		// Steps through the directions in enum order and wraps from DownRight back to Down.
-		UpdateAffectedObject (affectedObject, affectedObject.PositionsChecked + 1, affectedObject.TargetDirection < FloaterObject.TargetDirections.DownRight ? affectedObject.TargetDirection + 1 : FloaterObject.TargetDirections.Down);
+		// Steps through the directions in enum order and wraps from Right back to Down.
+		UpdateAffectedObject (affectedObject, affectedObject.PositionsChecked + 1, affectedObject.TargetDirection < FloaterObject.TargetDirections.Right ? affectedObject.TargetDirection + 1 : FloaterObject.TargetDirections.Down);
 	}
 
 	private void UpdateAffectedObject (FloaterObject affectedObject, int positionsChecked, FloaterObject.TargetDirections targetDirection)
@@ -452,6 +452,7 @@ public class FloaterObjects : UIObject
 		FishingButtonFloater,
 		MovableButtonFloater,
 		DropFloater,
-		EquipmentButtonFloater
+		EquipmentButtonFloater,
+		StaticWorker
 	}
 }

@@ -440,7 +440,7 @@ public class FullTouchControls : Controls
 
     void UpdateMovingItem(Item itemToMove)
     {
-            if(Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.Off)
+            if(Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.Default)
             {
                 Manager<MenuManager>.Instance.InGameMenu.MenuMode = InGameMenu.MenuModes.ToolMode;
                 Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.OpenToolMode);

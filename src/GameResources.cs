@@ -374,7 +374,7 @@ public class GameResources
         animationObject.Init(animation, mode, animationChild, position, enableAfter, item);
         return animationObject;
     }
-    public static AnimateObject InitAnimation(string[] animations, AnimateObject.AnimationMode mode, GameObject animationChild, Vector3 position, float enableAfter = 0, Item item = null)
+    public static AnimateObject InitAnimation(string[] animations, AnimateObject.AnimationMode mode, GameObject animationChild, Vector3 position = default(Vector3), float enableAfter = 0, Item item = null)
     {
         AnimateObject animationObject = GetAnimationObject();
         animationObject.Init(animations, mode, animationChild, position, enableAfter, item);

@@ -75,7 +75,7 @@ public class GiftButton : Button {
 		// current stage is not yet owned.
 		bool active = item != null && item.CurrentStage.InformationData.Category != ItemInformationData.Categories.Equipment && item.Data.IsPurchasable(false, !item.CurrentStage.IsOwned, false, false);
 
-		UpdateState(active ? Button.States.Default : Button.States.Locked);
+		UpdateState(active ? Button.States.Active : Button.States.Inactive);
 
 		// At most one price tag shows, the one matching the badge currency; both stay hidden when
 		// the button is locked.
@@ -100,7 +100,7 @@ public class GiftButton : Button {
 		bool active = item != null && item.CurrentStage.InformationData.Category != ItemInformationData.Categories.Equipment && (!handlePurchasable || item.Data.IsPurchasable(false, !item.CurrentStage.IsOwned, false, false));
 		this.item = item;
 		
-		UpdateState(active ? Button.States.Default : Button.States.Locked);
+		UpdateState(active ? Button.States.Active : Button.States.Inactive);
 		
 		// Without updateCurrency the price tags keep whatever state they had before this call.
 		if(updateCurrency) {

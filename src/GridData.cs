@@ -65,7 +65,7 @@ public class GridData
     /// With sanitizeForData the result is a data index and y holds the layer. Without it, x and z
     /// stay as rounded world coordinates and y is the ground height read at the sanitized tile.
     /// </summary>
-    public static Vector3 GetGridPosition(int layer, Vector3 position, bool sanitizeForData)
+    public static Vector3 GetGridPosition(int layer, Vector3 position, bool sanitizeForData = false)
     {
         return sanitizeForData ? new Vector3(SanitizeX(position.x, layer), layer, SanitizeZ(position.z, layer)) : new Vector3(Mathf.RoundToInt(position.x), GetHeight(SanitizeX(position.x, layer), SanitizeZ(position.z, layer), layer), Mathf.RoundToInt(position.z));
     }
@@ -129,12 +129,12 @@ public class GridData
         return result;
     }
 
-    public static Vector3 GetGridLocation(int layer, Transform transform, string action, bool sanitizeForData, bool checkSuggested = false) { return GetGridLocation(layer, transform.position, transform.forward, action, sanitizeForData, checkSuggested); }
+    public static Vector3 GetGridLocation(int layer, Transform transform, string action, bool sanitizeForData = false, bool checkSuggested = false) { return GetGridLocation(layer, transform.position, transform.forward, action, sanitizeForData, checkSuggested); }
     /// <summary>
     /// Search order: the last clicked tile, then the tile ahead (or the player's own tile for Free,
     /// Teleport and Move), then the player's tile, then the eight neighbours.
     /// </summary>
-    public static Vector3 GetGridLocation(int layer, Vector3 position, Vector3 forwardPosition, string action, bool sanitizeForData, bool checkSuggested = false)
+    public static Vector3 GetGridLocation(int layer, Vector3 position, Vector3 forwardPosition, string action, bool sanitizeForData = false, bool checkSuggested = false)
     {
         Vector3 result = Vector3.zero;
         priorityIndex = -1;
@@ -240,7 +240,7 @@ public class GridData
     /// <summary>
     /// Layers above 0 always use a fixed height of 0.5.
     /// </summary>
-    public static float GetHeight(int x, int y, int layer) { return layer > 0 ? 0.5f : Manager<GameManager>.Instance.WorldSystem.GetWorldDataFromLayer(layer).GetHeight(x, y); }
+    public static float GetHeight(int x, int y, int layer = 0) { return layer > 0 ? 0.5f : Manager<GameManager>.Instance.WorldSystem.GetWorldDataFromLayer(layer).GetHeight(x, y); }
 
     /// <summary>
     /// Coordinates are data indices unless sanitizeForData is set. A tile outside the grid, or a

@@ -190,7 +190,7 @@ public class InAppPurchaseManager : Manager<InAppPurchaseManager>
 
 		inAppPurchaseCount = PlayerPrefs.GetInt("InAppPurchase_Count", 0);
 
-		if(BuildProfile.Instance.BuildVersion == BuildVersions.Dev)
+		if(BuildProfile.Instance.BuildVersion == BuildProfile.BuildType.Development)
 			debugMode = true;
 
 		AddPurchases();
@@ -216,8 +216,8 @@ public class InAppPurchaseManager : Manager<InAppPurchaseManager>
 
 	private void AddPurchases()
 	{
-		((CatalogueTab)((InventoryPopup)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.CatalogueTab])).InitializeCategories(Manager<StoreManager>.Instance.Catalogue);
-		((OutfitTab)((InventoryPopup)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.OutfitTab])).InitializeCategories(Manager<StoreManager>.Instance.Outfits);
+		((CatalogueTab)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.CatalogueTab]).InitializeCategories(Manager<StoreManager>.Instance.Catalogue);
+		((OutfitTab)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.OutfitTab]).InitializeCategories(Manager<StoreManager>.Instance.Outfits);
 
 		int count = gemPurchases.Purchases.Count > pearlPurchases.Purchases.Count ? gemPurchases.Purchases.Count : pearlPurchases.Purchases.Count;
 		for(int i = 0; i < count; i++)
@@ -274,8 +274,8 @@ public class InAppPurchaseManager : Manager<InAppPurchaseManager>
 		if(currencyConverter != null && currencyConverter.Enabled)
 		{
 			currencyConverters.Add(currencyConverter.Id, currencyConverter);
-			((CatalogueTab)((InventoryPopup)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.CatalogueTab])).AddCurrencyConverter(currencyConverter);
-			((OutfitTab)((InventoryPopup)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.OutfitTab])).AddCurrencyConverter(currencyConverter);
+			((CatalogueTab)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.CatalogueTab]).AddCurrencyConverter(currencyConverter);
+			((OutfitTab)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.OutfitTab]).AddCurrencyConverter(currencyConverter);
 		}
 	}
 
@@ -297,8 +297,8 @@ public class InAppPurchaseManager : Manager<InAppPurchaseManager>
 			debugPrice, rewardAmount, rewardId, consumable, requiresSubscription, subscribedRewardAmount,
 			duration, platforms));
 		purchases.Add(inAppPurchases[productId]);
-		((CatalogueTab)((InventoryPopup)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.CatalogueTab])).AddInAppPurchases(inAppPurchases[productId]);
-		((OutfitTab)((InventoryPopup)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.OutfitTab])).AddInAppPurchases(inAppPurchases[productId]);
+		((CatalogueTab)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.CatalogueTab]).AddInAppPurchases(inAppPurchases[productId]);
+		((OutfitTab)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.OutfitTab]).AddInAppPurchases(inAppPurchases[productId]);
 	}
 
 	#endregion

@@ -56,7 +56,7 @@ public class InputSystem : MonoBehaviour
 	/// the cached point from the last updating call is returned. A zero alternatePosition counts as
 	/// none, so screen point (0,0,0) itself can never be passed in.
 	/// </summary>
-	public Vector3 CameraPlaneIntersection(bool update, bool forceUpdate = false, bool isWaterPlane = false, Vector3 alternatePosition = new Vector3())
+	public Vector3 CameraPlaneIntersection(bool update = true, bool forceUpdate = false, bool isWaterPlane = false, Vector3 alternatePosition = new Vector3())
 	{
 		if (update)
 		{

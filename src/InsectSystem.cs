@@ -264,7 +264,7 @@ public class InsectSystem : SavableHashtableSystem
 		}
 		else
 		{
-			List<Plant> plants = Manager<GameManager>.Instance.PlantSystem.Objects.FindAll(p => p.Data.Category == Plant.Categories.STANDARD && p.CurrentStage.FlowerData.AttractedInsects.IsFilled() && p.CurrentStage.FlowerData.CanAttractInsects);
+			List<Plant> plants = Manager<GameManager>.Instance.PlantSystem.Objects.FindAll(p => p.Data.Category == PlantData.Categories.Flower && p.CurrentStage.FlowerData.AttractedInsects.IsFilled() && p.CurrentStage.FlowerData.CanAttractInsects);
 			
 			// None available
 			if (plants.Count == 0)

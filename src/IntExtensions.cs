@@ -106,6 +106,20 @@ public static class IntExtensions
 	}
 
 	/// <summary>
+	/// English words for the amounts up to twenty.
+	/// </summary>
+	private static readonly string[] numberWords = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine", "ten", "eleven", "twelve", "thirteen", "fourteen", "fifteen", "sixteen", "seventeen", "eighteen", "nineteen", "twenty" };
+
+	/// <summary>
+	/// Writes the amount as a word, for example "three" for 3; amounts above twenty or below zero
+	/// keep their digits.
+	/// </summary>
+	public static string ToWord(this int value)
+	{
+		return value >= 0 && value < numberWords.Length ? numberWords[value] : value.ToString();
+	}
+
+	/// <summary>
 	/// Formats the value as a two-digit ID prefix, the form UIObject.InitializeObjects gives the
 	/// objects it names, so that names sort in index order.
 	/// </summary>

@@ -27,6 +27,6 @@ public class InteractionIndicator : AreaIndicator {
         }
 
         // Outside the normal mode, only the door, destroy and talk keys may show floaters.
-        base.UpdateTargets(clear, Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.None ? null : allowedMoveToolFloaterKeys);
+        base.UpdateTargets(clear, Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.Default ? null : allowedMoveToolFloaterKeys);
     }
 }

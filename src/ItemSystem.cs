@@ -34,6 +34,11 @@ public class ItemSystem : ObjectSystem<Item> {
 
     public UnityEngine.Vector3 TargetPosition { get { return targetPosition; } }
 
+    /// <summary>
+    /// The resources as the ItemResources that GameManager initializes this system with.
+    /// </summary>
+    public new ItemResources Resources { get { return resources as ItemResources; } }
+
     public override void Initialize(ObjectResources<Item> _resources) {
         // The collections must exist before base.Initialize runs, because anything created during
         // base setup can reach them through these accessors. Inventory is created with 15 and Silo
@@ -361,11 +366,11 @@ public class ItemSystem : ObjectSystem<Item> {
         if (collection == null) return false;
         // Refused when the owned limit is hit, when the equipment upgrade is already owned, or
         // when the outfit is already in its collection. Any refusal that is not about an outfit
-        // shows the UpgradeOwned message.
+        // shows the AlreadyBoughtEquipment message.
         if (Manager<GameManager>.Instance.ItemSystem.ReachedMaximumObjects(item.ID) || (item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Equipment && item.CurrentStage.OwnsUpgrade || item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Outfit && (UnityEngine.Object)collection.Objects.Find(new System.Predicate<Item>((Item o) => {
                             return o.ID == item.ID;
                         })) != (UnityEngine.Object)null)) {
-            ((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage(item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Outfit ? FeedbackMessage.MessageTypes.OutfitOwned : FeedbackMessage.MessageTypes.UpgradeOwned, new object[0]);
+            ((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage(item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Outfit ? FeedbackMessage.MessageTypes.AlreadyBoughtClothing : FeedbackMessage.MessageTypes.AlreadyBoughtEquipment, new object[0]);
             Manager<MenuManager>.Instance.Set<Message>("FeedbackMessage", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
             return false;
         }
@@ -442,7 +447,7 @@ public class ItemSystem : ObjectSystem<Item> {
             Manager<GameManager>.Instance.CameraSystem.GameCameraHider.RemoveObject(item.CachedTransform);
             // If the collection kept this same object it is only disabled. If the item merged into
             // an existing stack, the world copy is destroyed after the animation.
-            item.UpdateAnimation("pickup_scale", (UnityEngine.Object)newItem == (UnityEngine.Object)item ? AnimateObject.AnimationMode.DisableAnimation : AnimateObject.AnimationMode.DestroyAnimation, item.gameObject, default(UnityEngine.Vector3));
+            item.UpdateAnimation("pickup_scale", (UnityEngine.Object)newItem == (UnityEngine.Object)item ? AnimateObject.AnimationMode.DisableItem : AnimateObject.AnimationMode.DestroyAnimation, item.gameObject, default(UnityEngine.Vector3));
         }
         else item.Disable();
         if ((UnityEngine.Object)newItem != (UnityEngine.Object)null) item = newItem;
@@ -561,13 +566,13 @@ public class ItemSystem : ObjectSystem<Item> {
     }
 
     /// <summary>
-    /// Places the item and, unless a tutorial step disables tool mode, switches from quick mode to
+    /// Places the item and, unless a tutorial step disables tool mode, switches from default mode to
     /// tool mode so the placed item can be moved at once.
     /// </summary>
     public Item DropItem(Item item, bool overrideQuickPurchasable = false) {
         item = Drop(item, overrideQuickPurchasable, Character.Actions.Dropping);
         if (Manager<TutorialManager>.Instance.ActiveTutorialQuest() == null || Manager<TutorialManager>.Instance.ActiveTutorialQuest().ToolModeEnabled) {
-            if (Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.QuickMode) {
+            if (Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.Default) {
                 Manager<MenuManager>.Instance.InGameMenu.MenuMode = InGameMenu.MenuModes.ToolMode;
                 Manager<TutorialManager>.Instance.CheckConditions(new object[] { TutorialStep.Condition.OpenToolMode });
             }

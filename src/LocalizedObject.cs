@@ -25,7 +25,7 @@ public class LocalizedObject : MonoBehaviour
 	private string[] localizedStringNames = null;
 	private object[] currentObjects = null;
 	private Dictionary<string, LocalizedString> localizedIDs = null;
-	private LocalizationManager.Languages currentLocalization = LocalizationManager.Languages.English;
+	private LocalizationManager.Languages currentLocalization = LocalizationManager.Languages.English_US;
 	private LocalizationFile localizationFile = null;
 
 	public string FolderPath

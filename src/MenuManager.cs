@@ -14,7 +14,8 @@ public class MenuManager : Manager<MenuManager>
     {
         Disable,
         Hide,
-        Lock
+        Lock,
+        None
     }
 
     public enum EnableTypes
@@ -240,7 +241,7 @@ public class MenuManager : Manager<MenuManager>
 
     public void Set<T>(string id, TransitionTypes transitionType = TransitionTypes.None, DisableTypes disableType = DisableTypes.Disable, EnableTypes enableType = EnableTypes.Enable, bool updateScreenshot = false) where T : UIObject
     {
-        SetUI<T>(uiCollections[typeof(T).ToString()] as UIObjects<T>, string.IsNullOrEmpty(id) == true ? null : Get<T>(id), transitionType, disableType, enableType, updateScreenshot);
+        SetUI((dynamic)GetCollection(typeof(T)), string.IsNullOrEmpty(id) == true ? null : Get<T>(id), transitionType, disableType, enableType, updateScreenshot);
     }
 
     private void SetUI<T>(UIObjects<T> collection, T target, TransitionTypes transitionType, DisableTypes disableType, EnableTypes enableType, bool updateScreenshot) where T : UIObject
@@ -310,8 +311,23 @@ public class MenuManager : Manager<MenuManager>
 
     public T Get<T>(string id) where T : UIObject
     {
-        UIObjects<T> collection = uiCollections[typeof(T).ToString()] as UIObjects<T>;
-        return collection.Get(id) as T;
+        return ((dynamic)GetCollection(typeof(T))).Get(id) as T;
+    }
+
+    /// <summary>
+    /// The collection registered under the type's name or, for a subclass such as InventoryPopup,
+    /// under the nearest base type's name (Popup).
+    /// </summary>
+    private object GetCollection(System.Type type)
+    {
+        object collection;
+
+        while (uiCollections.TryGetValue(type.ToString(), out collection) == false && type.BaseType != null)
+        {
+            type = type.BaseType;
+        }
+
+        return collection;
     }
 
     public UIObject Get(UIObject.ObjectTypes objectType, string id)

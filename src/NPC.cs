@@ -217,7 +217,7 @@ public class NPC : Character {
 		ActivateNPC(true);
 	}
 
-	public void ActivateNPC( bool isActive) {
+	public void ActivateNPC( bool isActive = true) {
 		gameObject.SetActive(isActive);
 
 		if ( isActive ) StartCoroutine( CheckIfOutOfScreen() );

@@ -72,7 +72,7 @@ public class ObjectCollection<T> where T : Entity
         return objects.Find(delegate (T o) { return o.ID == objectID && (hasStacks ? HasStacks(o) : IsStackable(o)); });
     }
 
-    public List<T> StackObjects(string objectID, bool hasStacks)
+    public List<T> StackObjects(string objectID, bool hasStacks = false)
     {
         return objects.FindAll(delegate (T o) { return o.ID == objectID && (hasStacks ? HasStacks(o) : IsStackable(o)); });
     }

@@ -90,7 +90,7 @@ public class ObjectMap
 
         newTransform.GetComponent<NPC>().World3D = Manager<GameManager>.Instance.WorldSystem.GetWorld3DFromLayer(Layer);
 
-        if (world == World3D.Worlds.OUTSIDE)
+        if (world == World3D.Worlds.World)
             Manager<GameManager>.Instance.OutsideNPCs.Add(npcComponent);
     }
 

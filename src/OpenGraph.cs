@@ -523,5 +523,6 @@ public class OpenGraph
         Level,
         Shell,
         Screenshot,
+        Dressup
     }
 }

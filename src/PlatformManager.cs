@@ -14,7 +14,7 @@ public class PlatformManager : SA_Singleton<PlatformManager>
 	{
 		// The two checks are independent, so both branches can run. The Android setup always runs
 		// before the Steam setup.
-		if(BuildProfile.Instance.Platform == ApplicationPlatform.Android) {
+		if(BuildProfile.Instance.Platform == BuildProfile.BuildPlatform.Android) {
 			InititializeAndroidComponents();
 		}
 

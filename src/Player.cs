@@ -316,7 +316,7 @@ public class Player : Character
     /// <summary>
     /// Changes character speed.
     /// </summary>
-    public void UpdateSpeed(float _speed)
+    public void UpdateSpeed(float _speed = 0f)
     {
         Accelerate(_speed);
         this.speed = this.UpdateMovementState(_speed);
@@ -545,7 +545,7 @@ public class Player : Character
             if (!this.IsInactive || this.IsFishing)
             {
                 // Throw animation if watering can is out of stamina.
-                if (this.mode == Modes.None && this.equipedItem.CurrentStage.EquipmentData.HasStamina && this.equipedItem.CurrentStage.StaminaData.Stamina == 0)
+                if (this.mode == Modes.Idle && this.equipedItem.CurrentStage.EquipmentData.HasStamina && this.equipedItem.CurrentStage.StaminaData.Stamina == 0)
                 {
                     if (!this.equipedItem.CurrentStage.StaminaData.HasBeenEmpty)
                     {

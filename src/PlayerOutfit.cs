@@ -120,7 +120,7 @@ public class PlayerOutfit
     public void UpdateGender(int index, ItemOutfitData outfitPart)
     {
         // Gender-neutral parts (None) and a null part fall back to the player's current gender.
-        PlayerData.Genders gender = (outfitPart == null || outfitPart.Gender == PlayerData.Genders.None) ? Manager<DataManager>.Instance.PlayerData.Gender : outfitPart.Gender;
+        PlayerData.Genders gender = (outfitPart == null || outfitPart.Gender == PlayerData.Genders.Neutral) ? Manager<DataManager>.Instance.PlayerData.Gender : outfitPart.Gender;
         // Anything other than Male, including None, maps its opposite to Male.
         PlayerData.Genders genderOpposite = (gender == PlayerData.Genders.Male) ? PlayerData.Genders.Female : PlayerData.Genders.Male;
 
@@ -179,7 +179,7 @@ public class PlayerOutfit
             case ItemOutfitData.OutfitTypes.Clothing:
             {
                 // Get the gender
-                PlayerData.Genders gender = (item.CurrentStage.OutfitData.Gender == PlayerData.Genders.None) ? Manager<DataManager>.Instance.PlayerData.Gender : item.CurrentStage.OutfitData.Gender;
+                PlayerData.Genders gender = (item.CurrentStage.OutfitData.Gender == PlayerData.Genders.Neutral) ? Manager<DataManager>.Instance.PlayerData.Gender : item.CurrentStage.OutfitData.Gender;
 
                 // Clothing changes a texture on the gendered body material instead of swapping a
                 // mesh.
@@ -262,7 +262,7 @@ public class PlayerOutfit
 
         // Slot 3 is clothing; a gendered item that no longer matches the player's gender is
         // swapped for base clothing.
-        if (outfitData[3] == null || (outfitData[3].CurrentStage.OutfitData.Gender != PlayerData.Genders.None && outfitData[3].CurrentStage.OutfitData.Gender != Manager<DataManager>.Instance.PlayerData.Gender))
+        if (outfitData[3] == null || (outfitData[3].CurrentStage.OutfitData.Gender != PlayerData.Genders.Neutral && outfitData[3].CurrentStage.OutfitData.Gender != Manager<DataManager>.Instance.PlayerData.Gender))
         {
             this.WearOutfitPart(this.BaseClothing);
         }

@@ -469,7 +469,7 @@ public class QuestManager : Manager<QuestManager>
 				// Failed takes priority over complete; either QuestComplete or ObjectiveComplete
 				// counts as complete.
 				lastRequestedQuest.DialogState = lastRequestedQuest.Failed ? DialogData.DialogDataTypes.Failed :
-					lastRequestedQuest.QuestComplete || lastRequestedQuest.ObjectiveComplete ? DialogData.DialogDataTypes.Complete : DialogData.DialogDataTypes.InProgress;
+					lastRequestedQuest.QuestComplete || lastRequestedQuest.ObjectiveComplete ? DialogData.DialogDataTypes.Complete : DialogData.DialogDataTypes.Incomplete;
 
 				return true;
 			}
@@ -681,7 +681,7 @@ public class QuestManager : Manager<QuestManager>
 
 	public void SpawnInsectsNearPlayer(GameObject insectObject)
 	{
-		Point spawnPoint = GridData.GetGridLocation(0, Manager<GameManager>.Instance.Player.CachedTransform, "Spawn");
+		Vector3 spawnPoint = GridData.GetGridLocation(0, Manager<GameManager>.Instance.Player.CachedTransform, "Spawn");
 
 		Manager<GameManager>.Instance.InsectSystem.SpawnInsectByObject(insectObject, spawnPoint);
 	}

@@ -247,7 +247,7 @@ public class QuestTree : SavableHashtable
 		{
 			NPC npc = Manager<GameManager>.Instance.GetNPC(questGiver);
 
-			return npc != null && npc.Role == NPC.RoleType.QuestGiver &&
+			return npc != null && npc.Role == NPC.NPCRole.Main &&
 				npc.Dialog.HasIntroduced && Manager<QuestManager>.Instance.ActiveQuestTrees.Find(q => q.QuestGiver == questGiver) == null &&
 				npc.Dialog.HasQuest && npc.gameObject.activeSelf;
 		}

@@ -35,9 +35,9 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 		// from the catalogue.
 		autoFillCategories = new Dictionary<FilterTypes, List<string>>
 		{
-			{ FilterTypes.Burying, new List<string> { Catalogues.Seedbox } },
-			{ FilterTypes.Fishing, new List<string> { Catalogues.FishFood } },
-			{ FilterTypes.Farming, new List<string> { Catalogues.Fruit, Catalogues.FlowerBulb } }
+			{ FilterTypes.Burying, new List<string> { ItemFloraData.FloraTypes.Seedbox.ToString() } },
+			{ FilterTypes.Fishing, new List<string> { ItemConsumptionData.ConsumptionTypes.FishFood.ToString() } },
+			{ FilterTypes.Farming, new List<string> { ItemConsumptionData.ConsumptionTypes.Fruit.ToString(), ItemFloraData.FloraTypes.FlowerBulb.ToString() } }
 		};
 	}
 	
@@ -165,9 +165,9 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 	{
 		get
 		{
-			// Relies on enum order: every world at or before Outside allows dropping, plus the
+			// Relies on enum order: every world at or before World allows dropping, plus the
 			// Tent.
-			return Manager<GameManager>.Instance.Player.World3D.World <= World3D.Worlds.Outside || Manager<GameManager>.Instance.Player.World3D.World == World3D.Worlds.Tent;
+			return Manager<GameManager>.Instance.Player.World3D.World <= World3D.Worlds.World || Manager<GameManager>.Instance.Player.World3D.World == World3D.Worlds.Tent;
 		}
 	}
 	
@@ -370,11 +370,11 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 			
 			foreach (var category in autoFillCategories[filterType])
 			{
-				var info = ((CatalogueTab)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>(Popups.Inventory)).Tabs[InventoryPopup.TabPaths.CatalogueTab]).GetCategory(category);
-				// Candidates are allowed by the tutorial, not already purchased if purchasable,
-				// not already in the bar, and not hidden from the catalogue unless they are the
+				var info = ((CatalogueTab)((InventoryPopup)Manager<MenuManager>.Instance.Get<Popup>("InventoryPopup")).Tabs[InventoryPopup.TabPaths.CatalogueTab]).GetCategory(category);
+				// Candidates are allowed by the tutorial, not owned up to their maximum, not
+				// already in the bar, and listed by the catalogue (purchasable) unless they are the
 				// tutorial's highlighted item.
-				var possibleItems = info.Items.FindAll(i => Manager<TutorialManager>.Instance.IsItemAllowed(i) && (!IDs.CachedDictionaries[IDs.DictionaryAccesses.PurchasableIDs].ContainsKey(i.Data.ID) || !Manager<GameManager>.Instance.ItemSystem.PurchasedIDs.Contains(i.Data.ID)) && items.Find(i2 => i2.ID == i.ID) == null && (i.HideInCatalogue == null || Manager<TutorialManager>.Instance.TutorialInfo.ShowItems && !Manager<TutorialManager>.Instance.TutorialInfo.HideQuickInventoryObjectIDs.IsEmpty() && i.ID == Manager<TutorialManager>.Instance.TutorialInfo.HideQuickInventoryObjectIDs[0]));
+				var possibleItems = info.Items.FindAll(i => Manager<TutorialManager>.Instance.IsItemAllowed(i) && !Manager<GameManager>.Instance.ItemSystem.ReachedMaximumObjects(i.Data.ID) && items.Find(i2 => i2.ID == i.ID) == null && (i.Data.IsPurchasable(false, false, false, false) || Manager<TutorialManager>.Instance.TutorialInfo.ShowItems && !Manager<TutorialManager>.Instance.TutorialInfo.HideQuickInventoryObjectIDs.IsEmpty() && i.ID == Manager<TutorialManager>.Instance.TutorialInfo.HideQuickInventoryObjectIDs[0]));
 				var index = 0;
 
 				// Each category adds up to its share, and the last category fills any remainder.

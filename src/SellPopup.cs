@@ -75,7 +75,7 @@ public class SellPopup : CollectionPopup
 			while (selectedBadge.Stacks > 0) {
 			    // The quest objective is updated once per stack, so selling 3 stacks counts 3
 			    // sales.
-			    Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Sell, Objective.UpdateTypes.Add, new Item[] { selectedBadge.Item });
+			    Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Sell, Objective.UpdateTypes.Add, selectedBadge.Item);
 
 				selectedBadge.Item.RemoveObject(true, true);
 				--selectedBadge.Stacks;

@@ -219,7 +219,7 @@ public class SettingsContent : UIObject {
 	/// both are upper-cased.
 	/// </summary>
 	private void UpdateToggle(string id, bool isActive) {
-		buttons[id].UpdateState(isActive ? Button.States.Pressed : Button.States.Normal);
+		buttons[id].UpdateState(isActive ? Button.States.Pressed : Button.States.Active);
 		// The empty key makes UpdateLabel keep its current text key and change only the argument.
 		localizedObjects[id].UpdateLabel(string.Empty, new object[] { isActive ? localizedObjects[id].GetString("OFF").ToUpper() : localizedObjects[id].GetString("ON").ToUpper() });
 	}
@@ -228,7 +228,7 @@ public class SettingsContent : UIObject {
 		// The row is shown only in Facebook-enabled builds. Its state and label still follow the
 		// login status either way.
 		cachedTransforms["FacebookConnect"].gameObject.SetActive(BuildProfile.Instance.FacebookActive);
-		buttons["FacebookConnect"].UpdateState(Manager<FacebookManager>.Instance.IsLoggedIn ? Button.States.Pressed : Button.States.Normal);
+		buttons["FacebookConnect"].UpdateState(Manager<FacebookManager>.Instance.IsLoggedIn ? Button.States.Pressed : Button.States.Active);
 		localizedObjects["FacebookConnect"].UpdateLabel(Manager<FacebookManager>.Instance.IsLoggedIn ? "CONNECTED_BUTTON" : "CONNECT_BUTTON", new object[0]);
 	}
 

@@ -196,7 +196,7 @@ public class StartOfGameMessagePopup : RewardPopup
 			
 		// A message with a button is removed alone; a message without one clears all active
 		// messages.
-		if (startOfGameMessage.ButtonType != StartOfGameMessage.ButtonTypes.None) {
+		if (startOfGameMessage.ButtonType != StartOfGameMessage.ButtonTypes.Continue) {
 			Manager<StartOfGameMessageManager>.Instance.ActiveStartOfGameMessages.RemoveAt(this.currentPage);
 		} else {
 			Manager<StartOfGameMessageManager>.Instance.ActiveStartOfGameMessages.Clear();

@@ -388,7 +388,7 @@ public class OriginalTransform
     private Vector3 eulerAngles = Vector3.zero;
     private Vector3 scale = Vector3.one;
 
-    public OriginalTransform(Transform transform, bool local)
+    public OriginalTransform(Transform transform, bool local = true)
     {
         this.position = ((local) ? transform.localPosition : transform.position);
         this.eulerAngles = (local) ? transform.localEulerAngles : transform.eulerAngles;

@@ -144,7 +144,7 @@ public class SubscriptionManager : Manager<SubscriptionManager>
 		
 		// Monthly time stacks on top of any remaining end date. The start date is set only on the
 		// first subscription.
-		if ( subscription.SubscriptionType == Subscription.SubscriptionTypes.Monthly ) {
+		if ( subscription.SubscriptionType == Subscription.SubscriptionTypes.PerMonth ) {
 
 			//Setup subscription start.
 			if ( string.IsNullOrEmpty( subscriptionStartedDate ) ) subscriptionStartedDate = TimeData.DateAndTime;

@@ -39,7 +39,7 @@ public class SubscriptionOption : UIObject {
 	/// Updates the information.
 	/// </summary>
 	private void UpdateInformation() {
-		if(subscription.SubscriptionType == Subscription.SubscriptionTypes.MonthSubscription) {
+		if(subscription.SubscriptionType == Subscription.SubscriptionTypes.PerMonth) {
 			CachedTransform.FindChild("Duration").GetComponent<LocalizedObject>().UpdateLabel(subscription.Length.LocalizationObjectID("SUBSCRIPTION_DURATION", "SINGULAR", "PLURAL"), subscription.Length);
 			CachedTransform.FindChild("Price/PreviousPrice/Price").GetComponent<UILabel>().text = subscription.PreviousPricePerMonthFormatted;
 			CachedTransform.FindChild("Price/CurrentPrice/Price").GetComponent<UILabel>().text = subscription.CurrentPriceFormatted;

@@ -497,8 +497,8 @@ public class SubscriptionWeeklyRewardBadgeHighlight
     {
         // The head objects show only for head outfits; any gender other than Female gets the male
         // head.
-        cachedTransforms["HeadMale"].gameObject.SetActive(item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Outfit && item.CurrentStage.OutfitData.OutfitType == OutfitData.OutfitTypes.Head && item.CurrentStage.OutfitData.Gender != PlayerData.Genders.Female);
-        cachedTransforms["HeadFemale"].gameObject.SetActive(item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Outfit && item.CurrentStage.OutfitData.OutfitType == OutfitData.OutfitTypes.Head && item.CurrentStage.OutfitData.Gender == PlayerData.Genders.Female);
+        cachedTransforms["HeadMale"].gameObject.SetActive(item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Outfit && item.CurrentStage.OutfitData.OutfitType == ItemOutfitData.OutfitTypes.Headgear && item.CurrentStage.OutfitData.Gender != PlayerData.Genders.Female);
+        cachedTransforms["HeadFemale"].gameObject.SetActive(item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Outfit && item.CurrentStage.OutfitData.OutfitType == ItemOutfitData.OutfitTypes.Headgear && item.CurrentStage.OutfitData.Gender == PlayerData.Genders.Female);
     }
 }
 

@@ -73,7 +73,9 @@ public class TutorialStepExecutePart : ScriptableObject
         StartQuest, // Start an HQ Quest (actually adds a quest as expired).
         ExecuteStep, // Executes a different step immediately before the current step, even if it doesn't need to be completed before the next step on the list.
         Enhance,    // Enhances an enhanceable plant
-        AlwaysShowFloater
+        AlwaysShowFloater,
+        EquipEquipment,
+        UnEquipItems
     }
     
     /// <summary>

@@ -287,7 +287,7 @@ public class WorldSystem : MonoBehaviour
     {
         // Only the exterior loads terrain and a collision mesh. Interiors get just a plane, made
         // with the flag set to false.
-        if (world3D.World == World3D.Worlds.Exterior)
+        if (world3D.World == World3D.Worlds.World)
         {
             world3D.LoadTerrain();
             world3D.MakePlane(true);
@@ -307,7 +307,7 @@ public class WorldSystem : MonoBehaviour
     /// </summary>
     public World3D FindWorld3D(World3D.Worlds world)
     {
-        if (world == World3D.Worlds.Exterior)
+        if (world == World3D.Worlds.World)
         {
             return this.exteriorWorld3D;
         }

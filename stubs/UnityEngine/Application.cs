@@ -55,6 +55,11 @@ namespace UnityEngine
 		public static readonly List<string> Screenshots = new List<string>();
 
 		/// <summary>
+		/// Every call the game made to the web page's script, in order: the function's name and its arguments.
+		/// </summary>
+		public static readonly List<KeyValuePair<string, object[]>> ExternalCalls = new List<KeyValuePair<string, object[]>>();
+
+		/// <summary>
 		/// The folder for saved data: $GAME_DATA_PATH if set, else a "Game" folder in the user's local data.
 		/// </summary>
 		public static string persistentDataPath
@@ -94,11 +99,19 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Records the screenshot's file name; nothing is rendered here.
+		/// Records the screenshot's file name; nothing is rendered here, so the size factor has no effect.
 		/// </summary>
-		public static void CaptureScreenshot(string filename)
+		public static void CaptureScreenshot(string filename, int superSize = 0)
 		{
 			Screenshots.Add(filename);
+		}
+
+		/// <summary>
+		/// Records a call to a function of the page around a web player; there is no page here.
+		/// </summary>
+		public static void ExternalCall(string functionName, params object[] args)
+		{
+			ExternalCalls.Add(new KeyValuePair<string, object[]>(functionName, args));
 		}
 
 		internal static void Reset()
@@ -106,6 +119,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			OpenedUrls.Clear();
 			Screenshots.Clear();
+			ExternalCalls.Clear();
 			persistentPath = null;
 			targetFrameRate = -1;
 			runInBackground = false;

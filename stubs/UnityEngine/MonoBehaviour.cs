@@ -3,6 +3,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -109,7 +111,7 @@ namespace UnityEngine
 	{
 		public static ScriptableObject CreateInstance(Type type)
 		{
-			ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
+			ScriptableObject instance = Allocate(type);
 			Host.Call(instance, "Awake");
 			Host.Call(instance, "OnEnable");
 			return instance;
@@ -119,6 +121,22 @@ namespace UnityEngine
 		{
 			Type type = Host.FindType(className);
 			return type == null ? null : CreateInstance(type);
+		}
+
+		/// <summary>
+		/// Runs the parameterless constructor where the class has one; otherwise, as Unity does, makes
+		/// the object without running a constructor.
+		/// </summary>
+		internal static ScriptableObject Allocate(Type type)
+		{
+			if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			{
+				return (ScriptableObject)Activator.CreateInstance(type, true);
+			}
+			ScriptableObject instance = (ScriptableObject)RuntimeHelpers.GetUninitializedObject(type);
+			instance.NewIdentity();
+			instance.name = string.Empty;
+			return instance;
 		}
 
 		public static T CreateInstance<T>() where T : ScriptableObject

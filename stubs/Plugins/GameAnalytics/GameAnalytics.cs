@@ -19,9 +19,7 @@ namespace GameAnalyticsSDK
 	/// </summary>
 	public enum GAProgressionStatus
 	{
-		Start = 1,
-		Complete = 2,
-		Fail = 3
+		Complete = 2
 	}
 
 	/// <summary>
@@ -29,10 +27,6 @@ namespace GameAnalyticsSDK
 	/// </summary>
 	public enum GAErrorSeverity
 	{
-		Debug = 1,
-		Info = 2,
-		Warning = 3,
-		Error = 4,
 		Critical = 5
 	}
 
