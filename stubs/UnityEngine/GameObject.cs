@@ -113,6 +113,7 @@ namespace UnityEngine
 			}
 			Component component = (Component)Activator.CreateInstance(componentType, true);
 			component.gameObjectValue = this;
+			Serialization.FillDefaults(component);
 			this.components.Add(component);
 			if (this.activeInHierarchy)
 			{

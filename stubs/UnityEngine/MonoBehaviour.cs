@@ -112,6 +112,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject instance = Allocate(type);
+			Serialization.FillDefaults(instance);
 			Host.Call(instance, "Awake");
 			Host.Call(instance, "OnEnable");
 			return instance;

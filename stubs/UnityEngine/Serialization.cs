@@ -209,6 +209,47 @@ namespace UnityEngine
 				&& !type.FullName.StartsWith("System.");
 		}
 
+		/// <summary>
+		/// As Unity's serializer leaves them: a serialized string, list or array is never null, and a
+		/// serialized field of a [Serializable] class holds an instance (to a depth of 7).
+		/// </summary>
+		internal static void FillDefaults(object target, int depth = 0)
+		{
+			if (target == null || depth > 7)
+			{
+				return;
+			}
+			for (Type type = target.GetType(); type != null && type != typeof(object) && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!IsSerialized(field) || field.GetValue(target) != null || typeof(Object).IsAssignableFrom(field.FieldType))
+					{
+						continue;
+					}
+					Type fieldType = field.FieldType;
+					if (fieldType == typeof(string))
+					{
+						field.SetValue(target, string.Empty);
+					}
+					else if (fieldType.IsArray)
+					{
+						field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
+					}
+					else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						field.SetValue(target, Activator.CreateInstance(fieldType));
+					}
+					else if (IsSerializableClass(fieldType))
+					{
+						object value = CreateInstance(fieldType);
+						field.SetValue(target, value);
+						FillDefaults(value, depth + 1);
+					}
+				}
+			}
+		}
+
 		internal static object CreateInstance(Type type)
 		{
 			try
