@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -25,32 +26,337 @@ public static class StartScene
 	};
 
 	/// <summary>
+	/// The prefabs the scene's components refer to, kept under an inactive object so that only
+	/// their copies run.
+	/// </summary>
+	private static GameObject prefabs;
+
+	/// <summary>
 	/// Builds the scene; the game starts on the next frame, when GameManager.Start runs.
 	/// </summary>
 	public static void Build()
 	{
+		prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+
 		GameObject managerRoot = new GameObject("Managers");
 		foreach (Type manager in managers)
 		{
 			Child(managerRoot, manager.Name).AddComponent(manager);
 		}
-		Child(managerRoot, "SteamManager").AddComponent<SteamManager>();
+		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
+		managerRoot.GetComponentInChildren<MenuManager>().ButtonColors.Add(new ButtonColor { Type = global::Button.Types.LightBlueButton, Color = new Color(0.2f, 0.7f, 0.95f), PressedColor = new Color(0.15f, 0.55f, 0.8f), TextColor = Color.white });
+		new GameObject("SteamManager").AddComponent<SteamManager>();
 
 		GameObject ui = new GameObject("UI");
 		ui.AddComponent<UIRoot>();
-		Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
-		Child(ui, "Popups/Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
+		Add<UITexture>(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image");
+		InGameMenu(Add<InGameMenu>(ui, "Menus/InGameMenu"));
+		Add<WorldMapButton>(ui, "Menus/WorldMapMenu/Anchor_BottomLeft/WorldMapButton");
+		Add<WorldMapMenu>(ui, "Menus/WorldMapMenu");
+		Add<Camera>(ui, "Popups/Camera").gameObject.AddComponent<UICamera>();
+		InventoryPopup(Add<InventoryPopup>(ui, "Popups/InventoryPopup"));
+		SaveGamePopup(Add<SaveGamePopup>(ui, "Popups/SaveGamePopup"));
 		Child(ui, "Messages");
+		Child(ui, "DebugPopups");
+		Child(ui, "DebugMessages");
 
-		GameObject transition = Child(ui, "Transitions/StartGameTransition");
-		StartGameTransition startGameTransition = transition.AddComponent<StartGameTransition>();
-		Child(transition, "Anchor_Center/Logo/Panel/Background").AddComponent<UITexture>();
-		Child(transition, "Anchor_Center/Splash/Background").AddComponent<UITexture>();
-		Child(transition, "Anchor_Center/Splash/ConnectButton");
-		Set(startGameTransition, "loadingBarButtonPrefab", LoadingBarButton());
+		StartGameTransition transition = Add<StartGameTransition>(ui, "Transitions/StartGameTransition");
+		Add<UITexture>(transition.gameObject, "Anchor_Center/Logo/Panel/Background");
+		Add<UITexture>(transition.gameObject, "Anchor_Center/Splash/Background").mainTexture = new Texture2D(1, 1) { name = "Splash" };
+		Child(transition.gameObject, "Anchor_Center/Splash/ConnectButton");
+		Set(transition, "loadingBarButtonPrefab", LoadingBarButton());
 
-		GameObject gameCamera = new GameObject("GameCamera");
-		gameCamera.AddComponent<Camera>();
+		new GameObject("GameCamera").AddComponent<Camera>();
+	}
+
+	/// <summary>
+	/// The localization files the start shows, and the one language this build offers.
+	/// </summary>
+	private static void Localization(LocalizationManager localization)
+	{
+		localization.LocalizationLanguages.Add(new LocalizationLanguage(LocalizationManager.Languages.English_US));
+		localization.AddLocalizationFile(new List<string> { "Menus" }, "StartGameTransition");
+	}
+
+	/// <summary>
+	/// The in-game menu: the start sets up its buttons and bars, and the tutorial keeps its text bar.
+	/// </summary>
+	private static void InGameMenu(InGameMenu menu)
+	{
+		GameObject root = menu.gameObject;
+		EquipmentButton(Add<EquipmentButton>(root, "Anchor_BottomRight/EquipmentButton").gameObject);
+		Add<MeshFilter>(root, "Anchor_TopLeft/InventoryButton/Inventory/Icon");
+		QuickMenu<QuickInventory, QuickInventoryButton>(Add<QuickInventory>(root, "Anchor_TopLeft/InventoryButton/QuickInventory"), "QuickInventoryPanel", "Stacks");
+		Add<InventoryButton>(root, "Anchor_TopLeft/InventoryButton");
+		Add<LocalizedObject>(root, "Anchor_Top/XPBarPanel/XPBar/Bar/Level");
+		Add<UISlider>(root, "Anchor_Top/XPBarPanel/XPBar/Bar/Fill/Foreground");
+		Add<UISlider>(root, "Anchor_Top/XPBarPanel/XPBar/Bar/Fill/Forecast");
+		Add<XPBar>(root, "Anchor_Top/XPBarPanel/XPBar");
+		Add<UILabel>(root, "Anchor_Top/TextBarPanel/TextBar/Text");
+		Add<TextBar>(root, "Anchor_Top/TextBarPanel/TextBar");
+		ToolBarPurchaseButton(Add<ToolBarPurchaseButton>(root, "Anchor_BottomRight/ToolBar/Panel/Bar/Buttons/PurchaseButton").gameObject);
+		Add<ToolBarPickUpButton>(root, "Anchor_BottomRight/ToolBar/Panel/Bar/Buttons/PickUpButton");
+		Add<ToolBarRotateButton>(root, "Anchor_BottomRight/ToolBar/Panel/Bar/Buttons/RotateButton");
+		Add<ToolBar>(root, "Anchor_BottomRight/ToolBar");
+		Child(root, "Anchor_BottomLeft/ChatButton");
+		Add<UIGrid>(root, "Anchor_Left/QuestButtonGrid");
+		Add<UIGrid>(root, "Anchor_Right/FacebookButtonGrid");
+
+		Set(menu, "questButtonPrefab", Prefab("QuestButton").AddComponent<QuestButton>().gameObject);
+		GameObject starterPackButton = Prefab("StarterPackButton");
+		Add<LocalizedObject>(starterPackButton, "LimitedOffer/Bar/Text");
+		Set(menu, "starterPackButtonPrefab", starterPackButton.AddComponent<StarterPackButton>().gameObject);
+		Set(menu, "facebookSendObjectButtonPrefab", FacebookButton<FacebookSendObjectButton>());
+		Set(menu, "facebookReceivedObjectButtonPrefab", FacebookButton<FacebookReceivedObjectButton>());
+		Set(menu, "facebookInviteFriendsObjectButtonPrefab", FacebookButton<FacebookInviteFriendsObjectButton>());
+	}
+
+	/// <summary>
+	/// The equipment button: the tool shown, its stamina, the refill price and the quick
+	/// equipment bar.
+	/// </summary>
+	private static void EquipmentButton(GameObject button)
+	{
+		Add<MeshRenderer>(button, "Equipment/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(button, "Equipment/Stamina");
+		Add<UILabel>(button, "RefillButton/Pearls/Amount");
+		Add<UILabel>(button, "RefillButton/Gems/Amount");
+		QuickMenu<QuickEquipment, QuickEquipmentButton>(Add<QuickEquipment>(button, "QuickEquipment"), "QuickEquipmentPanel", "Stamina");
+	}
+
+	/// <summary>
+	/// A quick bar of the in-game menu: an expandable bar with a scrolling grid of item buttons.
+	/// </summary>
+	private static void QuickMenu<TMenu, TButton>(TMenu menu, string panel, string amountLabel) where TMenu : UIObject where TButton : QuickButton
+	{
+		string bar = panel + "/BarOffset/Bar/";
+		Child(menu.gameObject, bar + "ExpandButton");
+		Add<Camera>(menu.gameObject, bar + "Items/DragCamera");
+		Add<UIPanel>(menu.gameObject, bar + "Items/ItemsPanel");
+		Add<UIGrid>(menu.gameObject, bar + "Items/ItemsPanel/Grid");
+
+		GameObject button = Prefab(typeof(TButton).Name);
+		button.AddComponent<BoxCollider>();
+		Add<UISprite>(button, "Collision");
+		Add<MeshRenderer>(button, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(button, amountLabel);
+		Set(menu, "quickButtonPrefab", button.AddComponent<TButton>().gameObject);
+	}
+
+	/// <summary>
+	/// The tool bar's purchase button: the item shown, its stack count and its price tags.
+	/// </summary>
+	private static void ToolBarPurchaseButton(GameObject button)
+	{
+		Add<MeshRenderer>(button, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(button, "Stacks");
+		Add<CurrencyObject>(button, "PurchasePrice/GemPrice");
+		Add<CurrencyObject>(button, "PurchasePrice/PearlPrice");
+	}
+
+	/// <summary>
+	/// A Facebook button of the in-game menu: a bar with a localized text and a profile picture.
+	/// </summary>
+	private static GameObject FacebookButton<T>() where T : FacebookObjectButton
+	{
+		GameObject button = Prefab(typeof(T).Name);
+		Add<LocalizedObject>(button, "Bar/Text");
+		Add<UITexture>(button, "ProfilePicture");
+		return button.AddComponent<T>().gameObject;
+	}
+
+	/// <summary>
+	/// The inventory popup: a title, a grid of tab buttons and the panel of tabs. The start
+	/// fills the catalogue and outfit tabs with the store's categories.
+	/// </summary>
+	private static void InventoryPopup(InventoryPopup popup)
+	{
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		Add<LocalizedObject>(panel, "TitleBar/Title/Title");
+		Add<UIGrid>(panel, "Content/TabButtonGrid");
+		GameObject tabButton = Prefab("TabButton");
+		Add<UILabel>(tabButton, "Default/Title/Title").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(tabButton, "Selected/Title/Title").gameObject.AddComponent<LocalizedObject>();
+		Set(popup, "tabButtonPrefab", tabButton.AddComponent<TabButton>().gameObject);
+
+		GameObject tabs = Child(panel, "Content/TabPanel");
+		InventoryTab(Add<InventoryTab>(tabs, "InventoryTab"));
+		StoreTab(Add<OutfitTab>(tabs, "OutfitTab"));
+		Child(tabs, "OutfitTab/Content/Preview");
+		StoreTab(Add<CatalogueTab>(tabs, "CatalogueTab"));
+		SubscriptionTab(Add<SubscriptionTab>(tabs, "SubscriptionTab"));
+		Add<SettingsContent>(tabs, "SettingsTab/Content/Settings");
+		Add<LanguageSelectContent>(tabs, "SettingsTab/Content/LanguageSelect");
+		Add<SettingsTab>(tabs, "SettingsTab");
+		Add<UIInput>(tabs, "VouchersTab/CodeInput");
+		Add<VouchersTab>(tabs, "VouchersTab");
+	}
+
+	/// <summary>
+	/// The inventory tab: a grid of item badges and the selected item's information panel.
+	/// </summary>
+	private static void InventoryTab(InventoryTab tab)
+	{
+		GameObject information = Child(tab.gameObject, "Content/InformationPanel");
+		Child(information, "Badge");
+		Add<UILabel>(information, "Title");
+		Add<UILabel>(information, "Category");
+		Add<UILabel>(information, "Theme").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(information, "Description");
+		Button(information, "Anchor_TopRight/CatalogueButton");
+		Button(information, "Anchor_TopRight/DropButton");
+		Add<GiftButton>(information, "Anchor_TopRight/GiftButton");
+		Add<UIGrid>(tab.gameObject, "Content/Anchor_Center/Grid");
+
+		GameObject badge = Prefab("ItemBadge");
+		Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(badge, "Stacks");
+		Child(badge, "Selected");
+		Set(tab, "itemBadgePrefab", badge.AddComponent<ItemBadge>().gameObject);
+	}
+
+	/// <summary>
+	/// A store tab (catalogue or outfits): category tabs, a back button, a gift button and a
+	/// scrolling list of badges.
+	/// </summary>
+	private static void StoreTab<T>(StoreTab<T> tab) where T : UIObject
+	{
+		GameObject content = Child(tab.gameObject, "Content");
+		Add<UIGrid>(content, "TabPanel/Grid");
+		Add<MeshRenderer>(content, "Previous/PreviousButton/Active/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<CataloguePreviousButton>(content, "Previous/PreviousButton");
+		Add<GiftButton>(content, "Anchor_TopRight/GiftButton");
+		Set(tab, "dragCamera", Add<Camera>(tab.gameObject, "DragCamera").gameObject.AddComponent<UICamera>());
+
+		ScrollViewSettings settings = new ScrollViewSettings();
+		Set(settings, "scrollView", Add<UIScrollView>(content, "ScrollView"));
+		Set(settings, "parent", Add<UIGrid>(content, "ScrollView/Grid").transform);
+		Set(settings, "objectPrefab", CatalogueBadge());
+		Set(settings, "uiObject", tab);
+		Set(tab, "scrollViewSettings", settings);
+	}
+
+	/// <summary>
+	/// A badge of the store's list, with one layout per content type: currency, item and store
+	/// front.
+	/// </summary>
+	private static GameObject CatalogueBadge()
+	{
+		GameObject badge = Prefab("CatalogueBadge");
+		GameObject currency = Child(badge, "Content/Currency");
+		Add<UILabel>(currency, "Price");
+		Add<CurrencyCatalogueObject>(currency, "Gems");
+		Add<MeshFilter>(currency, "Gems/Icon");
+		Add<CurrencyCatalogueObject>(currency, "Pearls");
+		Add<MeshFilter>(currency, "Pearls/Icon");
+		Button(currency, "BuyButton");
+		Add<LocalizedObject>(currency, "BuyButton/Title");
+		currency.AddComponent<CatalogueCurrencyBadge>();
+
+		GameObject item = Child(badge, "Content/Item");
+		Add<UILabel>(item, "Title");
+		Child(item, "Back");
+		Child(item, "Preview/Background");
+		Add<MeshRenderer>(item, "Front/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(item, "Front/Active/Clock/Time");
+		Add<CurrencyCatalogueObject>(item, "Front/Active/Gems");
+		Add<CurrencyCatalogueObject>(item, "Front/Active/Pearls");
+		Child(item, "Front/Active/BuyButton");
+		Add<LocalizedObject>(item, "Front/Active/UseButton/Title");
+		Add<LocalizedObject>(item, "Front/Inactive/RequiredLevel");
+		item.AddComponent<CatalogueItemBadge>();
+
+		GameObject storeFront = Child(badge, "Content/StoreFront");
+		foreach (string slot in new[] { "CenterObject", "LeftObject", "RightObject" })
+		{
+			Add<MeshRenderer>(storeFront, slot + "/Object").gameObject.AddComponent<MeshFilter>();
+			Add<MeshRenderer>(storeFront, slot + "/Object/HeadMale");
+			Add<MeshRenderer>(storeFront, slot + "/Object/HeadFemale");
+		}
+		Add<UILabel>(storeFront, "Title");
+		Add<UILabel>(storeFront, "TextBannerPanel/Title");
+		Add<UILabel>(storeFront, "CategoryTitleBanner/Title");
+		Add<MeshFilter>(storeFront, "CategoryTitleBanner/Object");
+		Add<UISprite>(storeFront, "InnerBackground/Background");
+		storeFront.AddComponent<CatalogueStoreFrontBadge>();
+
+		return badge.AddComponent<CatalogueBadge>().gameObject;
+	}
+
+	/// <summary>
+	/// The subscription tab: the offer to subscribe and, for subscribers, their weekly rewards,
+	/// each with its reward grid.
+	/// </summary>
+	private static void SubscriptionTab(SubscriptionTab tab)
+	{
+		GameObject panel = Child(tab.gameObject, "SubscriptionPanel");
+		panel.AddComponent<UIScrollView>();
+		Add<UIPanel>(panel, "SubscribePremium/03_InstantReward/RewardPanel");
+		Add<UIGrid>(panel, "SubscribePremium/03_InstantReward/RewardPanel/RewardGrid");
+		Child(panel, "SubscribePremium/03_InstantReward/Title");
+		Child(panel, "SubscribePremium/07_Footer");
+		Add<LocalizedObject>(panel, "SubscribePremium/01_Header/Text/Reasons");
+		Add<UIPanel>(panel, "Subscribed/04_InstantReward/RewardPanel");
+		Add<UIGrid>(panel, "Subscribed/04_InstantReward/RewardPanel/RewardGrid");
+		Child(panel, "Subscribed/04_InstantReward/Title");
+		Add<UIGrid>(panel, "Subscribed/02_WeeklyReward/RewardPanel/RewardTable");
+		Add<LocalizedObject>(panel, "Subscribed/01_Header/Duration/EndDate");
+		Child(panel, "Subscribed/01_Header/WeeklyRewardIconHolder");
+		Child(panel, "Subscribed/05_Footer");
+		Add<Camera>(tab.gameObject, "SubscriptionCamera").gameObject.AddComponent<UICamera>();
+		Set(tab, "dragCamera", Add<Camera>(tab.gameObject, "DragCamera").gameObject.AddComponent<UICamera>());
+
+		GameObject icon = Prefab("SubscriptionWeeklyRewardIcon");
+		WeeklyRewardHighlights(Child(icon, "Content"));
+		Set(tab, "weeklyRewardIconPrefab", icon.AddComponent<SubscriptionWeeklyRewardIcon>().gameObject);
+		GameObject badge = Prefab("SubscriptionWeeklyRewardBadge");
+		WeeklyRewardHighlights(Child(badge, "Content"));
+		Set(tab, "weeklyRewardBadgePrefab", badge.AddComponent<SubscriptionWeeklyRewardBadge>().gameObject);
+	}
+
+	/// <summary>
+	/// The single and double reward highlights of a weekly reward: currency, XP or an item.
+	/// </summary>
+	private static void WeeklyRewardHighlights(GameObject content)
+	{
+		foreach (string highlight in new[] { "Single", "Double/Left", "Double/Right" })
+		{
+			Child(content, highlight + "/Currency/Gems");
+			Child(content, highlight + "/Currency/Pearls");
+			Child(content, highlight + "/Currency/SpeedUps");
+			Child(content, highlight + "/XP");
+			Add<MeshRenderer>(content, highlight + "/Item/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		}
+	}
+
+	/// <summary>
+	/// A button with its background, shadow and label, coloured by MenuManager's button colours.
+	/// </summary>
+	private static Button Button(GameObject parent, string path)
+	{
+		GameObject button = Child(parent, path);
+		button.SetActive(false);
+		Button component = button.AddComponent<Button>();
+		Set(component, "background", Add<UISprite>(button, "Background"));
+		Set(component, "backgroundShadow", Add<UISprite>(button, "Shadow"));
+		Set(component, "label", Add<UILabel>(button, "Title"));
+		button.SetActive(true);
+		return component;
+	}
+
+	/// <summary>
+	/// The choice of save game, offered at the start when a save exists: three slots in a table.
+	/// </summary>
+	private static void SaveGamePopup(SaveGamePopup popup)
+	{
+		Add<LocalizedObject>(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		Add<UITable>(popup.gameObject, "Anchor_Top/PopupPanel/Content/Table");
+		GameObject field = Prefab("SaveFileField");
+		Add<UILabel>(field, "Date");
+		Child(field, "New");
+		Child(field, "DeleteButton");
+		Set(popup, "saveFileField", field.AddComponent<SaveFileField>().gameObject);
 	}
 
 	/// <summary>
@@ -59,17 +365,31 @@ public static class StartScene
 	/// </summary>
 	private static GameObject LoadingBarButton()
 	{
-		GameObject button = new GameObject("LoadingBarButton");
+		GameObject button = Prefab("LoadingBarButton");
 		button.AddComponent<LoadingBarButton>();
-		Child(button, "Bar").AddComponent<UISlider>();
-		Child(button, "Bar/Foreground").AddComponent<UISprite>();
-		GameObject play = Child(button, "Bar/Play");
-		play.AddComponent<UILabel>();
-		LocalizedObject label = play.AddComponent<LocalizedObject>();
+		Add<UISlider>(button, "Bar");
+		Add<UISprite>(button, "Bar/Foreground");
+		Add<UILabel>(button, "Bar/Play");
+		LocalizedObject label = Add<LocalizedObject>(button, "Bar/Play");
 		label.FolderPath = "Menus";
 		label.FileName = "StartGameTransition";
-		button.SetActive(false);
 		return button;
+	}
+
+	/// <summary>
+	/// A new prefab, outside the running scene.
+	/// </summary>
+	private static GameObject Prefab(string name)
+	{
+		return Child(prefabs, name);
+	}
+
+	/// <summary>
+	/// Adds the component to the object at the path below the parent.
+	/// </summary>
+	private static T Add<T>(GameObject parent, string path) where T : Component
+	{
+		return Child(parent, path).AddComponent<T>();
 	}
 
 	/// <summary>

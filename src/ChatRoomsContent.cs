@@ -37,7 +37,10 @@ public class ChatRoomsContent : ScrollViewUIObject<ChatRoomField>
             while(!Manager<ChatManager>.Instance.IsConnected)
             {
                 if(Manager<ChatManager>.Instance.HasConnectionError)
+                {
                     Manager<ChatManager>.Instance.HandleError(FeedbackMessage.MessageTypes.IrcConnectionError);
+                    yield break;
+                }
 
                 else if(Manager<ChatManager>.Instance.HasNicknameError)
                     Manager<ChatManager>.Instance.HandleNicknameError(FeedbackMessage.MessageTypes.IrcNicknameError);

@@ -331,7 +331,7 @@ public class ConnectionManager : Manager<ConnectionManager>
 		{
 			if (PersistantConnection && onPauseCoroutine == null)
 			{
-				onPauseCoroutine = StartCoroutine(GetServerTime());
+				onPauseCoroutine = StartCoroutine(GetServerTime(true));
 			}
 
 			// Music2 restarts on resume if no audio object still holds it.

@@ -280,7 +280,7 @@ public class LeaderboardManager : Manager<LeaderboardManager>
 				UpdateLeaderboard("Shells", System.Convert.ToInt64(shellScore * 100), type);
 			break;
 			default:
-				UpdateLeaderboard(id, System.Convert.ToInt64(value * 100), type);
+				UpdateLeaderboard(id, System.Convert.ToInt64(localRecords[id] * 100), type);
 			break;
 		}
 

@@ -102,10 +102,13 @@ public static class ListExtensions
 
 	/// <summary>
 	/// Performs the action on every entry, such as clearing or removing it elsewhere, and then
-	/// empties the list.
+	/// empties the list. A null list (never filled) is left alone.
 	/// </summary>
 	public static void Clear<T>(this List<T> list, Action<T> action)
 	{
+		if (list == null)
+			return;
+
 		foreach (T entry in list.ToArray())
 			action(entry);
 

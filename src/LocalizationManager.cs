@@ -138,7 +138,8 @@ public class LocalizationManager : Manager<LocalizationManager>
     public LocalizationFile FindLocalizationFile(string folderPath, string fileName)
     {
         List<string> folders = new List<string>(folderPath.Split('/'));
-        return localizationFolder.FindLocalizationFile(folders, fileName);
+        // The path starts below the root folder, so the root keeps its first entry.
+        return localizationFolder.FindLocalizationFile(folders, fileName, false);
     }
     public string FindLocalizedObject(string folderPath, string fileName, string objectName, string defaultText = null)
     {
