@@ -45,7 +45,10 @@ public static class StartScene
 			Child(managerRoot, manager.Name).AddComponent(manager);
 		}
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
-		managerRoot.GetComponentInChildren<MenuManager>().ButtonColors.Add(new ButtonColor { Type = global::Button.Types.LightBlueButton, Color = new Color(0.2f, 0.7f, 0.95f), PressedColor = new Color(0.15f, 0.55f, 0.8f), TextColor = Color.white });
+		managerRoot.GetComponentInChildren<MenuManager>().ButtonColors.Add(new ButtonColor
+		{
+			Type = global::Button.Types.LightBlueButton, Color = new Color(0.2f, 0.7f, 0.95f), PressedColor = new Color(0.15f, 0.55f, 0.8f), TextColor = Color.white
+		});
 		new GameObject("SteamManager").AddComponent<SteamManager>();
 
 		GameObject ui = new GameObject("UI");
@@ -58,6 +61,9 @@ public static class StartScene
 		InventoryPopup(Add<InventoryPopup>(ui, "Popups/InventoryPopup"));
 		SaveGamePopup(Add<SaveGamePopup>(ui, "Popups/SaveGamePopup"));
 		Child(ui, "Messages");
+		Add<Camera>(ui, "Floaters/FloaterObjects/Camera");
+		Child(ui, "Floaters/FloaterObjects/Anchor_Center");
+		Add<FloaterObjects>(ui, "Floaters/FloaterObjects");
 		Child(ui, "DebugPopups");
 		Child(ui, "DebugMessages");
 
@@ -121,7 +127,7 @@ public static class StartScene
 		Add<MeshRenderer>(button, "Equipment/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
 		Add<UILabel>(button, "Equipment/Stamina");
 		Add<UILabel>(button, "RefillButton/Pearls/Amount");
-		Add<UILabel>(button, "RefillButton/Gems/Amount");
+		Child(button, "RefillButton/Gems");
 		QuickMenu<QuickEquipment, QuickEquipmentButton>(Add<QuickEquipment>(button, "QuickEquipment"), "QuickEquipmentPanel", "Stamina");
 	}
 
@@ -131,7 +137,6 @@ public static class StartScene
 	private static void QuickMenu<TMenu, TButton>(TMenu menu, string panel, string amountLabel) where TMenu : UIObject where TButton : QuickButton
 	{
 		string bar = panel + "/BarOffset/Bar/";
-		Child(menu.gameObject, bar + "ExpandButton");
 		Add<Camera>(menu.gameObject, bar + "Items/DragCamera");
 		Add<UIPanel>(menu.gameObject, bar + "Items/ItemsPanel");
 		Add<UIGrid>(menu.gameObject, bar + "Items/ItemsPanel/Grid");
@@ -204,15 +209,13 @@ public static class StartScene
 		Add<UILabel>(information, "Category");
 		Add<UILabel>(information, "Theme").gameObject.AddComponent<LocalizedObject>();
 		Add<UILabel>(information, "Description");
-		Button(information, "Anchor_TopRight/CatalogueButton");
-		Button(information, "Anchor_TopRight/DropButton");
-		Add<GiftButton>(information, "Anchor_TopRight/GiftButton");
+		Button<Button>(information, "Anchor_TopRight/CatalogueButton");
+		Button<Button>(information, "Anchor_TopRight/DropButton");
+		Button<GiftButton>(information, "Anchor_TopRight/GiftButton");
 		Add<UIGrid>(tab.gameObject, "Content/Anchor_Center/Grid");
 
 		GameObject badge = Prefab("ItemBadge");
 		Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
-		Add<UILabel>(badge, "Stacks");
-		Child(badge, "Selected");
 		Set(tab, "itemBadgePrefab", badge.AddComponent<ItemBadge>().gameObject);
 	}
 
@@ -226,7 +229,7 @@ public static class StartScene
 		Add<UIGrid>(content, "TabPanel/Grid");
 		Add<MeshRenderer>(content, "Previous/PreviousButton/Active/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
 		Add<CataloguePreviousButton>(content, "Previous/PreviousButton");
-		Add<GiftButton>(content, "Anchor_TopRight/GiftButton");
+		Button<GiftButton>(content, "Anchor_TopRight/GiftButton");
 		Set(tab, "dragCamera", Add<Camera>(tab.gameObject, "DragCamera").gameObject.AddComponent<UICamera>());
 
 		ScrollViewSettings settings = new ScrollViewSettings();
@@ -250,19 +253,16 @@ public static class StartScene
 		Add<MeshFilter>(currency, "Gems/Icon");
 		Add<CurrencyCatalogueObject>(currency, "Pearls");
 		Add<MeshFilter>(currency, "Pearls/Icon");
-		Button(currency, "BuyButton");
+		Button<Button>(currency, "BuyButton");
 		Add<LocalizedObject>(currency, "BuyButton/Title");
 		currency.AddComponent<CatalogueCurrencyBadge>();
 
 		GameObject item = Child(badge, "Content/Item");
 		Add<UILabel>(item, "Title");
-		Child(item, "Back");
-		Child(item, "Preview/Background");
 		Add<MeshRenderer>(item, "Front/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
 		Add<UILabel>(item, "Front/Active/Clock/Time");
 		Add<CurrencyCatalogueObject>(item, "Front/Active/Gems");
 		Add<CurrencyCatalogueObject>(item, "Front/Active/Pearls");
-		Child(item, "Front/Active/BuyButton");
 		Add<LocalizedObject>(item, "Front/Active/UseButton/Title");
 		Add<LocalizedObject>(item, "Front/Inactive/RequiredLevel");
 		item.AddComponent<CatalogueItemBadge>();
@@ -294,12 +294,10 @@ public static class StartScene
 		panel.AddComponent<UIScrollView>();
 		Add<UIPanel>(panel, "SubscribePremium/03_InstantReward/RewardPanel");
 		Add<UIGrid>(panel, "SubscribePremium/03_InstantReward/RewardPanel/RewardGrid");
-		Child(panel, "SubscribePremium/03_InstantReward/Title");
 		Child(panel, "SubscribePremium/07_Footer");
 		Add<LocalizedObject>(panel, "SubscribePremium/01_Header/Text/Reasons");
 		Add<UIPanel>(panel, "Subscribed/04_InstantReward/RewardPanel");
 		Add<UIGrid>(panel, "Subscribed/04_InstantReward/RewardPanel/RewardGrid");
-		Child(panel, "Subscribed/04_InstantReward/Title");
 		Add<UIGrid>(panel, "Subscribed/02_WeeklyReward/RewardPanel/RewardTable");
 		Add<LocalizedObject>(panel, "Subscribed/01_Header/Duration/EndDate");
 		Child(panel, "Subscribed/01_Header/WeeklyRewardIconHolder");
@@ -316,16 +314,14 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The single and double reward highlights of a weekly reward: currency, XP or an item.
+	/// The single and double reward highlights of a weekly reward, each showing a currency or an
+	/// item.
 	/// </summary>
 	private static void WeeklyRewardHighlights(GameObject content)
 	{
 		foreach (string highlight in new[] { "Single", "Double/Left", "Double/Right" })
 		{
-			Child(content, highlight + "/Currency/Gems");
-			Child(content, highlight + "/Currency/Pearls");
-			Child(content, highlight + "/Currency/SpeedUps");
-			Child(content, highlight + "/XP");
+			Child(content, highlight + "/Currency");
 			Add<MeshRenderer>(content, highlight + "/Item/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
 		}
 	}
@@ -333,11 +329,11 @@ public static class StartScene
 	/// <summary>
 	/// A button with its background, shadow and label, coloured by MenuManager's button colours.
 	/// </summary>
-	private static Button Button(GameObject parent, string path)
+	private static T Button<T>(GameObject parent, string path) where T : Button
 	{
 		GameObject button = Child(parent, path);
 		button.SetActive(false);
-		Button component = button.AddComponent<Button>();
+		T component = button.AddComponent<T>();
 		Set(component, "background", Add<UISprite>(button, "Background"));
 		Set(component, "backgroundShadow", Add<UISprite>(button, "Shadow"));
 		Set(component, "label", Add<UILabel>(button, "Title"));
@@ -350,12 +346,9 @@ public static class StartScene
 	/// </summary>
 	private static void SaveGamePopup(SaveGamePopup popup)
 	{
-		Add<LocalizedObject>(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
 		Add<UITable>(popup.gameObject, "Anchor_Top/PopupPanel/Content/Table");
 		GameObject field = Prefab("SaveFileField");
 		Add<UILabel>(field, "Date");
-		Child(field, "New");
-		Child(field, "DeleteButton");
 		Set(popup, "saveFileField", field.AddComponent<SaveFileField>().gameObject);
 	}
 

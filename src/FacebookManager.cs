@@ -893,7 +893,10 @@ public class FacebookManager : Manager<FacebookManager>
         {
             if (!checkLoggedIn || IsLoggedIn)
             {
-                handleAppRequests = StartCoroutine("HandleAppRequests");
+                // The loop's first pass runs inside StartCoroutine; when nobody is logged in it
+                // has already ended the loop, and the field must stay null for the next login.
+                Coroutine loop = StartCoroutine("HandleAppRequests");
+                if (IsLoggedIn) { handleAppRequests = loop; }
             }
         }
         else if (!checkLoggedIn || IsLoggedIn)
@@ -1180,9 +1183,9 @@ public class FacebookManager : Manager<FacebookManager>
 		{
 			askedSpeedUpsToday = HandleData.StringToInt(0, saveData.Get("AskedSpeedUpsToday"));
 
-			// GetData writes StartOfGameGift only while the gift is unsent, so this key marks
-			// pending gift state.
-			if(saveData.ContainsKey("StartOfGameGift"))
+			// GetData writes StartOfGameGift only while the gift is unsent and StartOfGameGiftSent
+			// only once it is sent, so either key marks today's gift state.
+			if(saveData.ContainsKey("StartOfGameGift") || saveData.ContainsKey("StartOfGameGiftSent"))
 			{
 				sendGifts.IsSent = HandleData.StringToBool(false, saveData.Get("StartOfGameGiftSent"));
 				if(!sendGifts.IsSent)

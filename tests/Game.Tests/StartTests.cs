@@ -54,7 +54,9 @@ public class StartTests : GameTest
 		StartScene.Build();
 
 		RunUntil(() => Manager<MenuManager>.Instance.Initialized && Manager<MenuManager>.Instance.Popups.Current is SaveGamePopup, 3000);
+		Host.Run(30);
 
+		Assert.IsType<SaveGamePopup>(Manager<MenuManager>.Instance.Popups.Current);
 		Assert.NotEqual(GameManager.GameState.LOADING, Manager<GameManager>.Instance.CurrentGameState);
 		Assert.Equal("2016-05-01", Manager<MenuManager>.Instance.Popups.Current.GetComponentInChildren<SaveFileField>(true).GetComponentInChildren<UILabel>(true).text);
 	}
