@@ -380,7 +380,7 @@ public static class StartScene
 	/// <summary>
 	/// Adds the component to the object at the path below the parent.
 	/// </summary>
-	private static T Add<T>(GameObject parent, string path) where T : Component
+	public static T Add<T>(GameObject parent, string path) where T : Component
 	{
 		return Child(parent, path).AddComponent<T>();
 	}
@@ -388,7 +388,7 @@ public static class StartScene
 	/// <summary>
 	/// Gets the object at the path below the parent, creating each missing part.
 	/// </summary>
-	private static GameObject Child(GameObject parent, string path)
+	public static GameObject Child(GameObject parent, string path)
 	{
 		Transform current = parent.transform;
 		foreach (string name in path.Split('/'))
@@ -407,7 +407,7 @@ public static class StartScene
 	/// <summary>
 	/// Sets a serialized field, as the scene file would.
 	/// </summary>
-	private static void Set(object target, string field, object value)
+	public static void Set(object target, string field, object value)
 	{
 		for (Type type = target.GetType(); type != null; type = type.BaseType)
 		{

@@ -4,32 +4,6 @@ using UnityEngine;
 /// Collect objective: counts items stored in the player's collections, and takes one off for each one removed.
 /// </summary>
 [System.Serializable]
-public class ObjectiveCollect : Objective
+public class ObjectiveCollect : ObjectiveItemCategory
 {
-	[SerializeField]
-	private ItemCategoryData category = new ItemCategoryData();
-
-	/// <summary>
-	/// Gets or sets the item category counted by a category objective.
-	/// </summary>
-	public ItemCategoryData Category
-	{
-		get { return category; }
-		set { category = value; }
-	}
-
-	protected override bool IsCategoryMatch(Entity entity)
-	{
-		return entity.Item != null && category != null && category.IsMatch(entity.Item);
-	}
-
-	protected override string CategoryID()
-	{
-		return category != null ? category.GetCategories().Last() : string.Empty;
-	}
-
-	protected override string CategoryPath()
-	{
-		return category != null ? category.Path : string.Empty;
-	}
 }

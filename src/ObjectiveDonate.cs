@@ -4,32 +4,6 @@ using UnityEngine;
 /// Donate objective: counts collectables donated to the museum, of one ID or of one collectable type.
 /// </summary>
 [System.Serializable]
-public class ObjectiveDonate : Objective
+public class ObjectiveDonate : ObjectiveCollectable
 {
-	[SerializeField]
-	private ItemCollectableData.CollectableTypes collectableType;
-
-	/// <summary>
-	/// Gets or sets the collectable type counted by a category objective.
-	/// </summary>
-	public ItemCollectableData.CollectableTypes CollectableType
-	{
-		get { return collectableType; }
-		set { collectableType = value; }
-	}
-
-	protected override bool IsCategoryMatch(Entity entity)
-	{
-		return entity.Item != null && new ItemCategoryData(CategoryPath()).IsMatch(entity.Item);
-	}
-
-	protected override string CategoryID()
-	{
-		return collectableType.ToString();
-	}
-
-	protected override string CategoryPath()
-	{
-		return ItemInformationData.Categories.Collectable + "," + collectableType;
-	}
 }

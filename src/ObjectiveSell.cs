@@ -4,32 +4,6 @@ using UnityEngine;
 /// Sell objective: counts items sold, one per stack, of one ID or of one item category.
 /// </summary>
 [System.Serializable]
-public class ObjectiveSell : Objective
+public class ObjectiveSell : ObjectiveItemCategory
 {
-	[SerializeField]
-	private ItemCategoryData category = new ItemCategoryData();
-
-	/// <summary>
-	/// Gets or sets the item category counted by a category objective.
-	/// </summary>
-	public ItemCategoryData Category
-	{
-		get { return category; }
-		set { category = value; }
-	}
-
-	protected override bool IsCategoryMatch(Entity entity)
-	{
-		return entity.Item != null && category != null && category.IsMatch(entity.Item);
-	}
-
-	protected override string CategoryID()
-	{
-		return category != null ? category.GetCategories().Last() : string.Empty;
-	}
-
-	protected override string CategoryPath()
-	{
-		return category != null ? category.Path : string.Empty;
-	}
 }
