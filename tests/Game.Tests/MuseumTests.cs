@@ -15,8 +15,10 @@ public class MuseumTests : GameTest
 		fishObject.SetActive(false);
 		Item fish = fishObject.AddComponent<Item>();
 		fish.Data.ID = id;
+		fish.Data.Type = ItemData.Types.Inventory;
 		fish.Data.Initialize();
 		fish.CurrentStage.InformationData.Category = ItemInformationData.Categories.Collectable;
+		QuestScene.Set(fish.CurrentStage.InformationData, "collectableData", new ItemCollectableData());
 		fish.CurrentStage.CollectableData.CollectableType = ItemCollectableData.CollectableTypes.Fish;
 		return fish;
 	}
@@ -25,21 +27,24 @@ public class MuseumTests : GameTest
 	public void DonateMarksCollectableDonatedRemovesItemAndSaves()
 	{
 		QuestScene.Build();
+		// As GameManager.InitializeGame sets up the item system (no item prefabs are in the source).
+		Manager<GameManager>.Instance.ItemSystem.Initialize(new ItemResources("Items", false, true, false));
+		ItemCollection inventory = Manager<GameManager>.Instance.ItemSystem.Inventory;
 		MuseumSystem museum = Manager<GameManager>.Instance.MuseumSystem;
 		Item fish = NewFish("Trout");
+		inventory.Add(fish);
 		museum.Add(fish);
 
 		Assert.True(museum.Donate(fish));
 
 		Assert.True(museum.IsItemDonated(fish));
 		Assert.Equal(1, museum.Collectables[ItemCollectableData.CollectableTypes.Fish].AmountDonated);
-		Host.Step();
-		Assert.True(fish == null);
+		Assert.DoesNotContain(fish, inventory.Objects);
 		Assert.Contains("Trout", PlayerPrefs.GetString(HandleData.ActiveSaveId));
 
 		Item secondFish = NewFish("Trout");
+		inventory.Add(secondFish);
 		Assert.False(museum.Donate(secondFish));
-		Host.Step();
-		Assert.False(secondFish == null);
+		Assert.Contains(secondFish, inventory.Objects);
 	}
 }

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// A small scene for the quest, tutorial and dialog tests: the managers the save and the quest
+/// A small scene for the quest, tutorial, dialog and museum tests: the managers the save and the quest
 /// flow reach, the UI root with the in-game menu laid out as its prefab is (quest buttons and the
 /// bars it looks up), and quest givers registered as the scene's NPCs would be.
 /// </summary>
@@ -19,7 +19,8 @@ public static class QuestScene
 		typeof(DataManager), typeof(LevelManager), typeof(StoreManager), typeof(LeaderboardManager), typeof(StockManager),
 		typeof(StarterPackManager), typeof(ThemeEventManager), typeof(StartOfGameMessageManager), typeof(SubscriptionManager),
 		typeof(FacebookManager), typeof(InAppPurchaseManager), typeof(ChatManager), typeof(ParseManager), typeof(VoucherManager),
-		typeof(EventManager), typeof(DailyRewardManager), typeof(LocalizationManager), typeof(ConnectionManager)
+		typeof(EventManager), typeof(DailyRewardManager), typeof(LocalizationManager), typeof(ConnectionManager),
+		typeof(ResourceManager)
 	};
 
 	/// <summary>
