@@ -111,6 +111,10 @@ namespace UnityEngine
 	{
 		public static ScriptableObject CreateInstance(Type type)
 		{
+			if (type == null)
+			{
+				return null;
+			}
 			ScriptableObject instance = Allocate(type);
 			Serialization.FillDefaults(instance);
 			Host.Call(instance, "Awake");

@@ -108,18 +108,18 @@ public class ChatTests : GameTest
 		ServiceScene.AddManager<TutorialManager>().IntroTutorial = true;
 
 		IrcConnection irc = new IrcConnection();
-		ServiceScene.Set(irc, "server", "127.0.0.1");
-		ServiceScene.Set(irc, "port", this.server.Port);
-		ServiceScene.Set(irc, "baseChannel", "#island");
+		StartScene.Set(irc, "server", "127.0.0.1");
+		StartScene.Set(irc, "port", this.server.Port);
+		StartScene.Set(irc, "baseChannel", "#island");
 		ChatRoom room = new ChatRoom();
-		ServiceScene.Set(room, "id", "_en");
-		ServiceScene.Set(room, "displayName", "English");
+		StartScene.Set(room, "id", "_en");
+		StartScene.Set(room, "displayName", "English");
 		ChatRoomList rooms = new ChatRoomList();
 		rooms.List.Add(room);
 
 		ChatManager chat = ServiceScene.AddManager<ChatManager>();
-		ServiceScene.Set(chat, "irc", irc);
-		ServiceScene.Set(chat, "chatRooms", rooms);
+		StartScene.Set(chat, "irc", irc);
+		StartScene.Set(chat, "chatRooms", rooms);
 		chat.Initialize();
 		return chat;
 	}

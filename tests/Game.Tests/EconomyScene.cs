@@ -32,7 +32,7 @@ internal static class EconomyScene
 		root.SetActive(false);
 		foreach (Type manager in managers)
 		{
-			Child(root, manager.Name).AddComponent(manager);
+			StartScene.Child(root, manager.Name).AddComponent(manager);
 		}
 		// GameManager.Start would run the whole boot; its Initialize (the game systems) is called below.
 		root.transform.Find("GameManager").GetComponent<GameManager>().enabled = false;
@@ -43,17 +43,17 @@ internal static class EconomyScene
 
 		GameObject ui = new GameObject("UI");
 		ui.AddComponent<UIRoot>();
-		Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
-		Child(ui, "Popups/Camera").AddComponent<Camera>();
-		Message(Child(ui, "Messages/FeedbackMessage"), true).AddComponent<FeedbackMessage>();
-		Message(Child(ui, "Messages/ProgressMessage"), false).AddComponent<ProgressMessage>();
-		Child(ui, "BaseObjects/BaseObjects").AddComponent<BaseObjects>();
-		Child(ui, "Transitions");
-		Child(ui, "DebugPopups");
-		Child(ui, "DebugMessages");
+		StartScene.Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
+		StartScene.Child(ui, "Popups/Camera").AddComponent<Camera>();
+		Message(StartScene.Child(ui, "Messages/FeedbackMessage"), true).AddComponent<FeedbackMessage>();
+		Message(StartScene.Child(ui, "Messages/ProgressMessage"), false).AddComponent<ProgressMessage>();
+		StartScene.Child(ui, "BaseObjects/BaseObjects").AddComponent<BaseObjects>();
+		StartScene.Child(ui, "Transitions");
+		StartScene.Child(ui, "DebugPopups");
+		StartScene.Child(ui, "DebugMessages");
 
 		// The player's house, without rooms: the house data is built from its rooms.
-		Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
+		StartScene.Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
 
 		root.SetActive(true);
 		Manager<GameManager>.Instance.Initialize();
@@ -85,7 +85,7 @@ internal static class EconomyScene
 	{
 		foreach (string path in button ? new[] { "TitleBar/Title/Title", "Content/MessageArea/Message", "Content/ContinueButton/Title" } : new[] { "TitleBar/Title/Title", "Content/MessageArea/Message" })
 		{
-			GameObject label = Child(message, "Anchor_Top/PopupPanel/" + path);
+			GameObject label = StartScene.Child(message, "Anchor_Top/PopupPanel/" + path);
 			label.AddComponent<UILabel>();
 			label.AddComponent<LocalizedObject>();
 		}
@@ -119,41 +119,5 @@ internal static class EconomyScene
 		{
 			Host.FrameTime = previous;
 		}
-	}
-
-	/// <summary>
-	/// Gets the object at the path below the parent, creating each missing part.
-	/// </summary>
-	public static GameObject Child(GameObject parent, string path)
-	{
-		Transform current = parent.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform next = current.Find(name);
-			if (next == null)
-			{
-				next = new GameObject(name).transform;
-				next.SetParent(current, false);
-			}
-			current = next;
-		}
-		return current.gameObject;
-	}
-
-	/// <summary>
-	/// Sets a serialized field, as the scene file would.
-	/// </summary>
-	public static void Set(object target, string field, object value)
-	{
-		for (Type type = target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (info != null)
-			{
-				info.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
 	}
 }

@@ -27,13 +27,13 @@ public class BankTests : GameTest
 		GameObject row = new GameObject("BankOption1");
 		foreach (string path in new[] { "ProfitInfo/ProfitContent/ProfitLabel", "DealInfo/TimeInfo/Label", "DealInfo/PercentageLabel", "DealInfo/DepositButton/Price" })
 		{
-			EconomyScene.Child(row, path).AddComponent<UILabel>();
+			StartScene.Child(row, path).AddComponent<UILabel>();
 		}
 		foreach (string path in new[] { "ProfitInfo/ProfitContent", "DealInfo/TimeInfo" })
 		{
-			CenterContent center = EconomyScene.Child(row, path).AddComponent<CenterContent>();
-			EconomyScene.Set(center, "icon", center.transform);
-			EconomyScene.Set(center, "label", center.GetComponentInChildren<UILabel>());
+			CenterContent center = StartScene.Child(row, path).AddComponent<CenterContent>();
+			StartScene.Set(center, "icon", center.transform);
+			StartScene.Set(center, "label", center.GetComponentInChildren<UILabel>());
 		}
 		BankOption option = row.AddComponent<BankOption>();
 		option.Initialize(offer);
@@ -131,17 +131,17 @@ public class StockMarketTests : GameTest
 		EconomyScene.Build(root =>
 		{
 			StockMarket market = new StockMarket();
-			EconomyScene.Set(market, "id", MarketId);
-			EconomyScene.Set(market, "name", "Fish");
-			EconomyScene.Set(market, "minValue", 10);
-			EconomyScene.Set(market, "maxValue", 40);
-			EconomyScene.Set(market, "updateInterval", 1f);
-			EconomyScene.Set(market, "minGoalTime", 1);
-			EconomyScene.Set(market, "maxGoalTime", 2);
-			EconomyScene.Set(market, "historyLength", 6);
+			StartScene.Set(market, "id", MarketId);
+			StartScene.Set(market, "name", "Fish");
+			StartScene.Set(market, "minValue", 10);
+			StartScene.Set(market, "maxValue", 40);
+			StartScene.Set(market, "updateInterval", 1f);
+			StartScene.Set(market, "minGoalTime", 1);
+			StartScene.Set(market, "maxGoalTime", 2);
+			StartScene.Set(market, "historyLength", 6);
 			Stock stock = new Stock();
-			EconomyScene.Set(stock, "maxOwnedStocks", 10);
-			EconomyScene.Set(market, "stockInfo", stock);
+			StartScene.Set(stock, "maxOwnedStocks", 10);
+			StartScene.Set(market, "stockInfo", stock);
 			root.transform.Find("StockManager").GetComponent<StockManager>().stockMarkets.Add(market);
 		});
 	}
@@ -211,10 +211,10 @@ public class DailyRewardTests : GameTest
 		EconomyScene.Build(root =>
 		{
 			Reward gems = new Reward();
-			EconomyScene.Set(gems, "gemReward", 7);
+			StartScene.Set(gems, "gemReward", 7);
 			DailyRewardData data = new DailyRewardData();
-			EconomyScene.Set(data, "id", "GEMS7");
-			EconomyScene.Set(data, "reward", gems);
+			StartScene.Set(data, "id", "GEMS7");
+			StartScene.Set(data, "reward", gems);
 			DailyReward day = new DailyReward();
 			day.ID = "DAY";
 			day.Rewards.Add(data);
@@ -255,10 +255,10 @@ public class VoucherTests : GameTest
 		EconomyScene.Build(root =>
 		{
 			Reward gems = new Reward();
-			EconomyScene.Set(gems, "gemReward", 50);
+			StartScene.Set(gems, "gemReward", 50);
 			Voucher voucher = new Voucher("GEMS50", Voucher.VoucherTypes.Reward);
-			EconomyScene.Set(voucher, "reward", gems);
-			EconomyScene.Set(root.transform.Find("VoucherManager").GetComponent<VoucherManager>(), "vouchers", new List<Voucher> { voucher });
+			StartScene.Set(voucher, "reward", gems);
+			StartScene.Set(root.transform.Find("VoucherManager").GetComponent<VoucherManager>(), "vouchers", new List<Voucher> { voucher });
 		});
 	}
 
@@ -268,8 +268,8 @@ public class VoucherTests : GameTest
 	private static VouchersTab Tab(string code)
 	{
 		GameObject tab = new GameObject("VouchersTab");
-		UIInput input = EconomyScene.Child(tab, "CodeInput").AddComponent<UIInput>();
-		input.label = EconomyScene.Child(tab, "CodeInput/Label").AddComponent<UILabel>();
+		UIInput input = StartScene.Child(tab, "CodeInput").AddComponent<UIInput>();
+		input.label = StartScene.Child(tab, "CodeInput/Label").AddComponent<UILabel>();
 		input.label.text = code;
 		VouchersTab vouchersTab = tab.AddComponent<VouchersTab>();
 		vouchersTab.InitializeBase();

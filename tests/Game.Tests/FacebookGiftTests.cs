@@ -30,10 +30,10 @@ public class FacebookGiftTests : GameTest
 		{
 			FacebookManager facebook = root.transform.Find("FacebookManager").GetComponent<FacebookManager>();
 			FBGift gift = new FBGift();
-			EconomyScene.Set(gift, "types", giftTypes);
-			EconomyScene.Set(gift, "amounts", new[] { 5, 6, 7, 8 });
-			EconomyScene.Set(gift, "itemIds", new List<string>(itemIds));
-			EconomyScene.Set(facebook, "sendGifts", gift);
+			StartScene.Set(gift, "types", giftTypes);
+			StartScene.Set(gift, "amounts", new[] { 5, 6, 7, 8 });
+			StartScene.Set(gift, "itemIds", new List<string>(itemIds));
+			StartScene.Set(facebook, "sendGifts", gift);
 		});
 		Facebook.Initialize();
 		// The save is loaded today.
@@ -55,8 +55,8 @@ public class FacebookGiftTests : GameTest
 		Assert.Equal(FBRequest.ObjectTypes.SpeedUp, Facebook.SendGifts.TargetObjectType);
 		Assert.False(Facebook.SendGifts.IsSent);
 
-		EconomyScene.Set(Facebook.SendGifts, "types", new List<FBGift.Types> { FBGift.Types.Item });
-		EconomyScene.Set(Facebook.SendGifts, "itemIds", new List<string> { "Shell" });
+		StartScene.Set(Facebook.SendGifts, "types", new List<FBGift.Types> { FBGift.Types.Item });
+		StartScene.Set(Facebook.SendGifts, "itemIds", new List<string> { "Shell" });
 		Facebook.SendGifts.Initialize();
 
 		Assert.Equal(FBRequest.ObjectTypes.Item, Facebook.SendGifts.TargetObjectType);
@@ -74,7 +74,7 @@ public class FacebookGiftTests : GameTest
 		string json = Prime31.Json.jsonEncode(data);
 
 		Facebook.Invites.Clear();
-		EconomyScene.Set(Facebook.SendGifts, "types", new List<FBGift.Types> { FBGift.Types.Gems });
+		StartScene.Set(Facebook.SendGifts, "types", new List<FBGift.Types> { FBGift.Types.Gems });
 		Facebook.SendGifts.Initialize();
 		Facebook.SetData(Prime31.Json.decode(json).ToHashtable().GetHashtable("FacebookManager"));
 

@@ -15,9 +15,9 @@ public class FacebookServicesTests : GameTest
 	private static FacebookManager Facebook()
 	{
 		FacebookManager facebook = ServiceScene.AddManager<FacebookManager>();
-		ServiceScene.Set(facebook, "facebookReadPermission", "public_profile,user_friends");
-		ServiceScene.Set(facebook, "facebookPostPermission", "publish_actions");
-		ServiceScene.Set(facebook, "registerRewardVoucherId", "FACEBOOK_LOGIN");
+		StartScene.Set(facebook, "facebookReadPermission", "public_profile,user_friends");
+		StartScene.Set(facebook, "facebookPostPermission", "publish_actions");
+		StartScene.Set(facebook, "registerRewardVoucherId", "FACEBOOK_LOGIN");
 		return facebook;
 	}
 
@@ -50,16 +50,16 @@ public class FacebookServicesTests : GameTest
 	/// </summary>
 	private static ShareMessagePopup SharePopup()
 	{
-		GameObject popup = ServiceScene.Child(GameObject.Find("UI"), "Popups/ShareMessagePopup");
-		GameObject panel = ServiceScene.Child(popup, "Anchor_Top/PopupPanel");
-		ServiceScene.Child(panel, "TitleBar/Title/Title").AddComponent<UILabel>();
-		GameObject content = ServiceScene.Child(panel, "Content/InformationPanel/MessageContent");
-		ServiceScene.Child(content, "Title").AddComponent<UILabel>();
-		ServiceScene.Child(content, "Message").AddComponent<UILabel>();
-		ServiceScene.Child(content, "Texture").AddComponent<UITexture>();
-		ServiceScene.Set(content.AddComponent<CenterContent>(), "icon", ServiceScene.Child(content, "Icon").transform);
-		UIInput input = ServiceScene.Child(panel, "Content/UserMessage").AddComponent<UIInput>();
-		input.label = ServiceScene.Child(input.gameObject, "Label").AddComponent<UILabel>();
+		GameObject popup = StartScene.Child(GameObject.Find("UI"), "Popups/ShareMessagePopup");
+		GameObject panel = StartScene.Child(popup, "Anchor_Top/PopupPanel");
+		StartScene.Child(panel, "TitleBar/Title/Title").AddComponent<UILabel>();
+		GameObject content = StartScene.Child(panel, "Content/InformationPanel/MessageContent");
+		StartScene.Child(content, "Title").AddComponent<UILabel>();
+		StartScene.Child(content, "Message").AddComponent<UILabel>();
+		StartScene.Child(content, "Texture").AddComponent<UITexture>();
+		StartScene.Set(content.AddComponent<CenterContent>(), "icon", StartScene.Child(content, "Icon").transform);
+		UIInput input = StartScene.Child(panel, "Content/UserMessage").AddComponent<UIInput>();
+		input.label = StartScene.Child(input.gameObject, "Label").AddComponent<UILabel>();
 		return popup.AddComponent<ShareMessagePopup>();
 	}
 
@@ -71,23 +71,23 @@ public class FacebookServicesTests : GameTest
 	{
 		GameObject hud = new GameObject("InGameMenu");
 		InGameMenu inGameMenu = hud.AddComponent<InGameMenu>();
-		InventoryButton inventory = ServiceScene.Child(hud, "InventoryButton").AddComponent<InventoryButton>();
-		ServiceScene.Set(inventory, "quickInventory", ServiceScene.Child(inventory.gameObject, "QuickInventory").AddComponent<QuickInventory>());
-		EquipmentButton equipment = ServiceScene.Child(hud, "EquipmentButton").AddComponent<EquipmentButton>();
-		ServiceScene.Set(equipment, "quickEquipment", ServiceScene.Child(equipment.gameObject, "QuickEquipment").AddComponent<QuickEquipment>());
-		ServiceScene.Set(inGameMenu, "inventoryButton", inventory);
-		ServiceScene.Set(inGameMenu, "equipmentButton", equipment);
-		ServiceScene.Set(inGameMenu, "xpBar", ServiceScene.Child(hud, "XPBar").AddComponent<XPBar>());
-		ServiceScene.Set(menus, "inGameMenu", inGameMenu);
+		InventoryButton inventory = StartScene.Child(hud, "InventoryButton").AddComponent<InventoryButton>();
+		StartScene.Set(inventory, "quickInventory", StartScene.Child(inventory.gameObject, "QuickInventory").AddComponent<QuickInventory>());
+		EquipmentButton equipment = StartScene.Child(hud, "EquipmentButton").AddComponent<EquipmentButton>();
+		StartScene.Set(equipment, "quickEquipment", StartScene.Child(equipment.gameObject, "QuickEquipment").AddComponent<QuickEquipment>());
+		StartScene.Set(inGameMenu, "inventoryButton", inventory);
+		StartScene.Set(inGameMenu, "equipmentButton", equipment);
+		StartScene.Set(inGameMenu, "xpBar", StartScene.Child(hud, "XPBar").AddComponent<XPBar>());
+		StartScene.Set(menus, "inGameMenu", inGameMenu);
 
 		GameObject map = new GameObject("WorldMapMenu");
-		ServiceScene.Set(menus, "worldMapMenu", map.AddComponent<WorldMapMenu>());
+		StartScene.Set(menus, "worldMapMenu", map.AddComponent<WorldMapMenu>());
 		map.SetActive(false);
 
 		// GameManager is only the holder of the camera system here; its start-up is not run.
 		GameManager game = ServiceScene.AddManager<GameManager>();
 		game.enabled = false;
-		ServiceScene.Set(game, "cameraSystem", game.gameObject.AddComponent<CameraSystem>());
+		StartScene.Set(game, "cameraSystem", game.gameObject.AddComponent<CameraSystem>());
 	}
 
 	[Fact]

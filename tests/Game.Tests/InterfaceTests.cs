@@ -13,18 +13,18 @@ public class SettingsTests : GameTest
 		Manager<LocalizationManager>.Instance.LocalizationLanguages.Add(new LocalizationLanguage(LocalizationManager.Languages.English_US));
 		Manager<LocalizationManager>.Instance.Initialize();
 		GameObject ui = UiTestScene.UI();
-		GameObject content = UiTestScene.Child(ui, "Popups/InventoryPopup/SettingsContent");
-		UiTestScene.Child(content, "SettingsPanel/Table").AddComponent<UITable>();
+		GameObject content = StartScene.Child(ui, "Popups/InventoryPopup/SettingsContent");
+		StartScene.Child(content, "SettingsPanel/Table").AddComponent<UITable>();
 		foreach (string row in new[] { "06_LanguageSettings", "07_UsernameSettings", "08_GameCircleSettings", "09_RetrievePurchases", "02_NotificationSettings", "03_TimerSettings", "05_FacebookSettings", "12_DeleteSaveGame", "13_PremiumSettings", "14_Controls", "15_Achievements" })
 		{
-			UiTestScene.Child(content, "SettingsPanel/Table/" + row);
+			StartScene.Child(content, "SettingsPanel/Table/" + row);
 		}
 		foreach (string button in new[] { "01_SoundSettings/Music/MusicButton", "01_SoundSettings/Sound/SoundButton", "02_NotificationSettings/GameNotifications/GameNotificationsButton", "02_NotificationSettings/FeatureNotifications/FeatureNotificationsButton", "05_FacebookSettings/FacebookConnect/FacebookConnectButton", "05_FacebookSettings/Share/ShareButton", "03_TimerSettings/AdTimers/AdTimersButton", "08_GameCircleSettings/GameCircle/GameCircleButton", "14_Controls/Movement/MovementButton", "14_Controls/Timers/TimerButton" })
 		{
 			UiTestScene.Button(content, "SettingsPanel/Table/" + button);
 		}
-		UiTestScene.Child(content, "SettingsPanel/Table/06_LanguageSettings/Language/LanguageButton/Title").AddComponent<UILabel>();
-		GameObject googleTitle = UiTestScene.Child(content, "SettingsPanel/Table/08_GameCircleSettings/GameCircle/Title");
+		StartScene.Child(content, "SettingsPanel/Table/06_LanguageSettings/Language/LanguageButton/Title").AddComponent<UILabel>();
+		GameObject googleTitle = StartScene.Child(content, "SettingsPanel/Table/08_GameCircleSettings/GameCircle/Title");
 		googleTitle.AddComponent<UILabel>();
 		googleTitle.AddComponent<LocalizedObject>();
 		SettingsContent settings = content.AddComponent<SettingsContent>();

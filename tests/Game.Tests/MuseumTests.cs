@@ -18,7 +18,7 @@ public class MuseumTests : GameTest
 		fish.Data.Type = ItemData.Types.Inventory;
 		fish.Data.Initialize();
 		fish.CurrentStage.InformationData.Category = ItemInformationData.Categories.Collectable;
-		QuestScene.Set(fish.CurrentStage.InformationData, "collectableData", new ItemCollectableData());
+		StartScene.Set(fish.CurrentStage.InformationData, "collectableData", new ItemCollectableData());
 		fish.CurrentStage.CollectableData.CollectableType = ItemCollectableData.CollectableTypes.Fish;
 		return fish;
 	}

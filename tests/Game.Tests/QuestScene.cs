@@ -31,19 +31,19 @@ public static class QuestScene
 		GameObject managerRoot = new GameObject("Managers");
 		foreach (Type manager in managers)
 		{
-			Child(managerRoot, manager.Name).AddComponent(manager);
+			StartScene.Child(managerRoot, manager.Name).AddComponent(manager);
 		}
 
 		GameObject ui = new GameObject("UI");
 		ui.AddComponent<UIRoot>();
-		Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
-		InGameMenu(Child(ui, "Menus/InGameMenu"));
-		DialogMenu(Child(ui, "Menus/DialogMenu"));
-		Child(ui, "Popups");
-		Child(ui, "Messages");
-		Child(ui, "Transitions");
-		Child(ui, "DebugPopups");
-		Child(ui, "DebugMessages");
+		StartScene.Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
+		InGameMenu(StartScene.Child(ui, "Menus/InGameMenu"));
+		DialogMenu(StartScene.Child(ui, "Menus/DialogMenu"));
+		StartScene.Child(ui, "Popups");
+		StartScene.Child(ui, "Messages");
+		StartScene.Child(ui, "Transitions");
+		StartScene.Child(ui, "DebugPopups");
+		StartScene.Child(ui, "DebugMessages");
 
 		Manager<GameManager>.Instance.enabled = false;
 		Manager<GameManager>.Instance.Initialize();
@@ -52,10 +52,10 @@ public static class QuestScene
 
 		// What PlayerData.Initialize and WorldSystem.Generate build from the player and map art,
 		// which are not in the source; every save writes them.
-		Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
-		Set(Manager<DataManager>.Instance.PlayerData, "currency", new PlayerCurrency());
-		Set(Manager<DataManager>.Instance.PlayerData, "house", new PlayerHouse());
-		Set(Manager<GameManager>.Instance.WorldSystem, "exteriorWorldData", new WorldData());
+		StartScene.Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
+		StartScene.Set(Manager<DataManager>.Instance.PlayerData, "currency", new PlayerCurrency());
+		StartScene.Set(Manager<DataManager>.Instance.PlayerData, "house", new PlayerHouse());
+		StartScene.Set(Manager<GameManager>.Instance.WorldSystem, "exteriorWorldData", new WorldData());
 	}
 
 	/// <summary>
@@ -68,7 +68,7 @@ public static class QuestScene
 		npcObject.SetActive(false);
 		NPC npc = npcObject.AddComponent<NPC>();
 		npc.npcType = npcType;
-		Set(npc, "questHeadPrefab", Prefab(npcType + "Head"));
+		StartScene.Set(npc, "questHeadPrefab", Prefab(npcType + "Head"));
 		// The part of NPC.Awake the quests reach; the rest needs the character rig and world.
 		npc.InitializeDialog();
 		Manager<GameManager>.Instance.NPCs[npcType] = npc;
@@ -81,92 +81,92 @@ public static class QuestScene
 	private static void InGameMenu(GameObject menu)
 	{
 		InGameMenu inGameMenu = menu.AddComponent<InGameMenu>();
-		Child(menu, "Anchor_TopRight/SpeedUpsButton");
-		Child(menu, "Anchor_BottomLeft/WorldMapButton");
-		Child(menu, "Anchor_BottomLeft/ChatButton");
-		Child(menu, "Anchor_Left/QuestButtonGrid").AddComponent<UIGrid>();
-		Child(menu, "Anchor_Right/FacebookButtonGrid").AddComponent<UIGrid>();
+		StartScene.Child(menu, "Anchor_TopRight/SpeedUpsButton");
+		StartScene.Child(menu, "Anchor_BottomLeft/WorldMapButton");
+		StartScene.Child(menu, "Anchor_BottomLeft/ChatButton");
+		StartScene.Child(menu, "Anchor_Left/QuestButtonGrid").AddComponent<UIGrid>();
+		StartScene.Child(menu, "Anchor_Right/FacebookButtonGrid").AddComponent<UIGrid>();
 
-		GameObject equipment = Child(menu, "Anchor_BottomRight/EquipmentButton");
+		GameObject equipment = StartScene.Child(menu, "Anchor_BottomRight/EquipmentButton");
 		equipment.AddComponent<EquipmentButton>();
-		Child(equipment, "Equipment/ObjectHolder/Object");
-		Child(equipment, "Equipment/Stamina").AddComponent<UILabel>();
-		Child(equipment, "RefillButton/Pearls/Amount").AddComponent<UILabel>();
-		Child(equipment, "RefillButton/Gems/Amount").AddComponent<UILabel>();
-		GameObject quickEquipment = Child(equipment, "QuickEquipment");
+		StartScene.Child(equipment, "Equipment/ObjectHolder/Object");
+		StartScene.Child(equipment, "Equipment/Stamina").AddComponent<UILabel>();
+		StartScene.Child(equipment, "RefillButton/Pearls/Amount").AddComponent<UILabel>();
+		StartScene.Child(equipment, "RefillButton/Gems/Amount").AddComponent<UILabel>();
+		GameObject quickEquipment = StartScene.Child(equipment, "QuickEquipment");
 		QuickEquipment quick = quickEquipment.AddComponent<QuickEquipment>();
-		Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/ExpandButton/Expand");
-		Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/ExpandButton/Close");
-		Child(quickEquipment, "QuickEquipmentPanel/ArrowHolder");
-		Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/Items/DragCamera").AddComponent<Camera>();
-		Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/Items/ItemsPanel").AddComponent<UIPanel>();
-		Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/Items/ItemsPanel/Grid").AddComponent<UIGrid>();
+		StartScene.Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/ExpandButton/Expand");
+		StartScene.Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/ExpandButton/Close");
+		StartScene.Child(quickEquipment, "QuickEquipmentPanel/ArrowHolder");
+		StartScene.Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/Items/DragCamera").AddComponent<Camera>();
+		StartScene.Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/Items/ItemsPanel").AddComponent<UIPanel>();
+		StartScene.Child(quickEquipment, "QuickEquipmentPanel/BarOffset/Bar/Items/ItemsPanel/Grid").AddComponent<UIGrid>();
 		GameObject quickButton = Prefab("QuickEquipmentButton");
 		quickButton.AddComponent<QuickEquipmentButton>();
 		quickButton.AddComponent<BoxCollider>();
-		Child(quickButton, "ObjectHolder/Object");
-		Child(quickButton, "Highlight/Unequip");
-		Child(quickButton, "Highlight/Suggested");
-		Child(quickButton, "Stamina").AddComponent<UILabel>();
-		Child(quickButton, "Collision").AddComponent<UISprite>();
-		Set(quick, "quickButtonPrefab", quickButton);
+		StartScene.Child(quickButton, "ObjectHolder/Object");
+		StartScene.Child(quickButton, "Highlight/Unequip");
+		StartScene.Child(quickButton, "Highlight/Suggested");
+		StartScene.Child(quickButton, "Stamina").AddComponent<UILabel>();
+		StartScene.Child(quickButton, "Collision").AddComponent<UISprite>();
+		StartScene.Set(quick, "quickButtonPrefab", quickButton);
 
-		GameObject toolBar = Child(menu, "Anchor_BottomRight/ToolBar");
+		GameObject toolBar = StartScene.Child(menu, "Anchor_BottomRight/ToolBar");
 		toolBar.AddComponent<ToolBar>();
-		Child(toolBar, "CloseButton");
-		GameObject purchase = Child(toolBar, "Panel/Bar/Buttons/PurchaseButton");
+		StartScene.Child(toolBar, "CloseButton");
+		GameObject purchase = StartScene.Child(toolBar, "Panel/Bar/Buttons/PurchaseButton");
 		purchase.AddComponent<ToolBarPurchaseButton>();
-		Child(purchase, "ObjectHolder/Object");
-		Child(purchase, "PurchasePrice/GemPrice").AddComponent<CurrencyObject>();
-		Child(purchase, "PurchasePrice/PearlPrice").AddComponent<CurrencyObject>();
-		Child(purchase, "Stacks").AddComponent<UILabel>();
-		Child(purchase, "Background/BackgroundInactive");
-		GameObject pickUp = Child(toolBar, "Panel/Bar/Buttons/PickUpButton");
+		StartScene.Child(purchase, "ObjectHolder/Object");
+		StartScene.Child(purchase, "PurchasePrice/GemPrice").AddComponent<CurrencyObject>();
+		StartScene.Child(purchase, "PurchasePrice/PearlPrice").AddComponent<CurrencyObject>();
+		StartScene.Child(purchase, "Stacks").AddComponent<UILabel>();
+		StartScene.Child(purchase, "Background/BackgroundInactive");
+		GameObject pickUp = StartScene.Child(toolBar, "Panel/Bar/Buttons/PickUpButton");
 		pickUp.AddComponent<ToolBarPickUpButton>();
-		Child(pickUp, "Background/BackgroundInactive");
-		Child(pickUp, "Icon");
-		Child(pickUp, "IconInactive");
-		GameObject rotate = Child(toolBar, "Panel/Bar/Buttons/RotateButton");
+		StartScene.Child(pickUp, "Background/BackgroundInactive");
+		StartScene.Child(pickUp, "Icon");
+		StartScene.Child(pickUp, "IconInactive");
+		GameObject rotate = StartScene.Child(toolBar, "Panel/Bar/Buttons/RotateButton");
 		rotate.AddComponent<ToolBarRotateButton>();
-		Child(rotate, "Background/BackgroundInactive");
+		StartScene.Child(rotate, "Background/BackgroundInactive");
 
-		GameObject inventory = Child(menu, "Anchor_TopLeft/InventoryButton");
+		GameObject inventory = StartScene.Child(menu, "Anchor_TopLeft/InventoryButton");
 		inventory.AddComponent<InventoryButton>();
-		Child(inventory, "Inventory/Icon");
-		Child(inventory, "Inventory/Pouch");
+		StartScene.Child(inventory, "Inventory/Icon");
+		StartScene.Child(inventory, "Inventory/Pouch");
 
-		GameObject xpBar = Child(menu, "Anchor_Top/XPBarPanel/XPBar");
+		GameObject xpBar = StartScene.Child(menu, "Anchor_Top/XPBarPanel/XPBar");
 		xpBar.AddComponent<XPBar>();
-		Child(xpBar, "Bar/Level").AddComponent<LocalizedObject>();
-		Child(xpBar, "Bar/Fill/Foreground").AddComponent<UISlider>();
-		Child(xpBar, "Bar/Fill/Forecast").AddComponent<UISlider>();
+		StartScene.Child(xpBar, "Bar/Level").AddComponent<LocalizedObject>();
+		StartScene.Child(xpBar, "Bar/Fill/Foreground").AddComponent<UISlider>();
+		StartScene.Child(xpBar, "Bar/Fill/Forecast").AddComponent<UISlider>();
 
-		GameObject textBar = Child(menu, "Anchor_Top/TextBarPanel/TextBar");
+		GameObject textBar = StartScene.Child(menu, "Anchor_Top/TextBarPanel/TextBar");
 		textBar.AddComponent<TextBar>();
-		Child(textBar, "Text").AddComponent<UILabel>();
+		StartScene.Child(textBar, "Text").AddComponent<UILabel>();
 
 		GameObject questButton = Prefab("QuestButton");
 		questButton.AddComponent<QuestButton>();
-		Child(questButton, "New");
-		Child(questButton, "Updated");
-		Child(questButton, "Complete");
-		Set(inGameMenu, "questButtonPrefab", questButton);
+		StartScene.Child(questButton, "New");
+		StartScene.Child(questButton, "Updated");
+		StartScene.Child(questButton, "Complete");
+		StartScene.Set(inGameMenu, "questButtonPrefab", questButton);
 
 		GameObject starterPackButton = Prefab("StarterPackButton");
 		starterPackButton.AddComponent<StarterPackButton>();
-		Child(starterPackButton, "LimitedOffer/Bar/Text").AddComponent<LocalizedObject>();
-		Set(inGameMenu, "starterPackButtonPrefab", starterPackButton);
+		StartScene.Child(starterPackButton, "LimitedOffer/Bar/Text").AddComponent<LocalizedObject>();
+		StartScene.Set(inGameMenu, "starterPackButtonPrefab", starterPackButton);
 
-		Set(inGameMenu, "facebookSendObjectButtonPrefab", FacebookButton("FacebookSendObjectButton", typeof(FacebookSendObjectButton)));
-		Set(inGameMenu, "facebookReceivedObjectButtonPrefab", FacebookButton("FacebookReceivedObjectButton", typeof(FacebookReceivedObjectButton)));
-		Set(inGameMenu, "facebookInviteFriendsObjectButtonPrefab", FacebookButton("FacebookInviteFriendsObjectButton", typeof(FacebookInviteFriendsObjectButton)));
+		StartScene.Set(inGameMenu, "facebookSendObjectButtonPrefab", FacebookButton("FacebookSendObjectButton", typeof(FacebookSendObjectButton)));
+		StartScene.Set(inGameMenu, "facebookReceivedObjectButtonPrefab", FacebookButton("FacebookReceivedObjectButton", typeof(FacebookReceivedObjectButton)));
+		StartScene.Set(inGameMenu, "facebookInviteFriendsObjectButtonPrefab", FacebookButton("FacebookInviteFriendsObjectButton", typeof(FacebookInviteFriendsObjectButton)));
 	}
 
 	private static GameObject FacebookButton(string name, Type component)
 	{
 		GameObject button = Prefab(name, component);
-		Child(button, "Bar/Text").AddComponent<LocalizedObject>();
-		Child(button, "ProfilePicture").AddComponent<UITexture>();
+		StartScene.Child(button, "Bar/Text").AddComponent<LocalizedObject>();
+		StartScene.Child(button, "ProfilePicture").AddComponent<UITexture>();
 		return button;
 	}
 
@@ -176,17 +176,17 @@ public static class QuestScene
 	private static void DialogMenu(GameObject menu)
 	{
 		menu.AddComponent<DialogMenu>();
-		Child(menu, "Anchor_Bottom/NextButton");
+		StartScene.Child(menu, "Anchor_Bottom/NextButton");
 		foreach (string answer in new[] { "AnswerBottomLeftButton", "AnswerBottomRightButton", "AnswerTopLeftButton", "AnswerTopRightButton" })
 		{
-			GameObject button = Child(menu, "Anchor_Bottom/" + answer);
+			GameObject button = StartScene.Child(menu, "Anchor_Bottom/" + answer);
 			button.AddComponent<AnswerButton>();
-			GameObject text = Child(button, "AnswerText");
+			GameObject text = StartScene.Child(button, "AnswerText");
 			text.AddComponent<UILabel>();
 			text.AddComponent<LocalizedObject>();
 		}
-		Child(menu, "Anchor_Bottom/DialogPanel/TitleBar/Title/Title").AddComponent<UILabel>();
-		GameObject dialogText = Child(menu, "Anchor_Bottom/DialogPanel/Dialog");
+		StartScene.Child(menu, "Anchor_Bottom/DialogPanel/TitleBar/Title/Title").AddComponent<UILabel>();
+		GameObject dialogText = StartScene.Child(menu, "Anchor_Bottom/DialogPanel/Dialog");
 		dialogText.AddComponent<UILabel>();
 		dialogText.AddComponent<LocalizedObject>();
 		menu.SetActive(false);
@@ -204,41 +204,5 @@ public static class QuestScene
 			prefab.AddComponent(component);
 		}
 		return prefab;
-	}
-
-	/// <summary>
-	/// Gets the object at the path below the parent, creating each missing part.
-	/// </summary>
-	public static GameObject Child(GameObject parent, string path)
-	{
-		Transform current = parent.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform next = current.Find(name);
-			if (next == null)
-			{
-				next = new GameObject(name).transform;
-				next.SetParent(current, false);
-			}
-			current = next;
-		}
-		return current.gameObject;
-	}
-
-	/// <summary>
-	/// Sets a serialized field, as the scene or asset file would.
-	/// </summary>
-	public static void Set(object target, string field, object value)
-	{
-		for (Type type = target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (info != null)
-			{
-				info.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
 	}
 }

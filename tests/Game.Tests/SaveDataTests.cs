@@ -39,25 +39,25 @@ public abstract class SaveDataTest : GameTest
 		GameObject root = new GameObject("Managers");
 		foreach (Type manager in managers)
 		{
-			Child(root, manager.Name).AddComponent(manager);
+			StartScene.Child(root, manager.Name).AddComponent(manager);
 		}
 		Manager<GameManager>.Instance.enabled = false;
 		Manager<GameManager>.Instance.Initialize();
 
 		// What PlayerData.Initialize and WorldSystem.Generate build from the player and map art.
-		Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
-		Set(Manager<DataManager>.Instance.PlayerData, "currency", new PlayerCurrency());
-		Set(Manager<DataManager>.Instance.PlayerData, "house", new PlayerHouse());
-		Set(Manager<GameManager>.Instance.WorldSystem, "exteriorWorldData", new WorldData());
+		StartScene.Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
+		StartScene.Set(Manager<DataManager>.Instance.PlayerData, "currency", new PlayerCurrency());
+		StartScene.Set(Manager<DataManager>.Instance.PlayerData, "house", new PlayerHouse());
+		StartScene.Set(Manager<GameManager>.Instance.WorldSystem, "exteriorWorldData", new WorldData());
 
 		ui = new GameObject("UI");
 		ui.AddComponent<UIRoot>();
-		Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
-		Child(ui, "Popups");
-		Child(ui, "Messages");
-		Child(ui, "Transitions");
-		Child(ui, "DebugPopups");
-		Child(ui, "DebugMessages");
+		StartScene.Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
+		StartScene.Child(ui, "Popups");
+		StartScene.Child(ui, "Messages");
+		StartScene.Child(ui, "Transitions");
+		StartScene.Child(ui, "DebugPopups");
+		StartScene.Child(ui, "DebugMessages");
 		ServiceScene.Message<ProgressMessage>();
 		if (addPopups != null)
 		{
@@ -79,7 +79,7 @@ public abstract class SaveDataTest : GameTest
 	/// </summary>
 	protected static void EnterGame()
 	{
-		Set(Manager<GameManager>.Instance, "currentGameState", GameManager.GameState.INGAME);
+		StartScene.Set(Manager<GameManager>.Instance, "currentGameState", GameManager.GameState.INGAME);
 	}
 
 	/// <summary>
@@ -88,39 +88,6 @@ public abstract class SaveDataTest : GameTest
 	protected static Hashtable Slot(string saveId)
 	{
 		return Prime31.Json.decode(PlayerPrefs.GetString(saveId)).ToHashtable();
-	}
-
-	protected static GameObject Child(GameObject parent, string path)
-	{
-		Transform current = parent.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform next = current.Find(name);
-			if (next == null)
-			{
-				next = new GameObject(name).transform;
-				next.SetParent(current, false);
-			}
-			current = next;
-		}
-		return current.gameObject;
-	}
-
-	/// <summary>
-	/// Sets a field the scene or the loading path would have set.
-	/// </summary>
-	protected static void Set(object target, string field, object value)
-	{
-		for (Type type = target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (info != null)
-			{
-				info.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
 	}
 }
 
@@ -146,18 +113,18 @@ public class SaveDataTests : SaveDataTest
 	{
 		GameObject row = new GameObject("SaveFileField");
 		row.AddComponent<SaveFileField>();
-		Child(row, "New");
-		Child(row, "DeleteButton");
-		Child(row, "Date").AddComponent<UILabel>();
+		StartScene.Child(row, "New");
+		StartScene.Child(row, "DeleteButton");
+		StartScene.Child(row, "Date").AddComponent<UILabel>();
 
-		GameObject popup = Child(ui, "Popups/SaveGamePopup");
+		GameObject popup = StartScene.Child(ui, "Popups/SaveGamePopup");
 		popup.AddComponent<SaveGamePopup>();
-		Child(popup, "Anchor_Top/PopupPanel/Content/Table").AddComponent<UITable>();
-		Set(popup.GetComponent<SaveGamePopup>(), "saveFileField", row);
+		StartScene.Child(popup, "Anchor_Top/PopupPanel/Content/Table").AddComponent<UITable>();
+		StartScene.Set(popup.GetComponent<SaveGamePopup>(), "saveFileField", row);
 
-		GameObject delete = Child(ui, "Popups/DeleteSaveGamePopup");
+		GameObject delete = StartScene.Child(ui, "Popups/DeleteSaveGamePopup");
 		delete.AddComponent<DeleteSaveGamePopup>();
-		Child(delete, "Anchor_Top/PopupPanel");
+		StartScene.Child(delete, "Anchor_Top/PopupPanel");
 	}
 
 	private SaveFileField Row(int index)

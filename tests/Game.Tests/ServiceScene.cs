@@ -15,7 +15,7 @@ internal static class ServiceScene
 	public static T AddManager<T>() where T : Component
 	{
 		GameObject root = GameObject.Find("Managers") ?? new GameObject("Managers");
-		return Child(root, typeof(T).Name).AddComponent<T>();
+		return StartScene.Child(root, typeof(T).Name).AddComponent<T>();
 	}
 
 	/// <summary>
@@ -26,10 +26,10 @@ internal static class ServiceScene
 	{
 		GameObject ui = new GameObject("UI");
 		ui.AddComponent<UIRoot>();
-		Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
+		StartScene.Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
 		foreach (string folder in new[] { "Popups", "Messages", "Transitions", "DebugPopups", "DebugMessages" })
 		{
-			Child(ui, folder);
+			StartScene.Child(ui, folder);
 		}
 		return AddManager<MenuManager>();
 	}
@@ -39,37 +39,10 @@ internal static class ServiceScene
 	/// </summary>
 	public static T Message<T>() where T : Message
 	{
-		GameObject message = Child(GameObject.Find("UI"), "Messages/" + typeof(T).Name);
-		Child(message, "Anchor_Top/PopupPanel/TitleBar/Title/Title").AddComponent<UILabel>();
-		Child(message, "Anchor_Top/PopupPanel/Content/MessageArea/Message").AddComponent<UILabel>();
+		GameObject message = StartScene.Child(GameObject.Find("UI"), "Messages/" + typeof(T).Name);
+		StartScene.Child(message, "Anchor_Top/PopupPanel/TitleBar/Title/Title").AddComponent<UILabel>();
+		StartScene.Child(message, "Anchor_Top/PopupPanel/Content/MessageArea/Message").AddComponent<UILabel>();
 		return message.AddComponent<T>();
-	}
-
-	/// <summary>
-	/// Gets the object at the path below the parent, creating each missing part.
-	/// </summary>
-	public static GameObject Child(GameObject parent, string path)
-	{
-		Transform current = parent.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform next = current.Find(name);
-			if (next == null)
-			{
-				next = new GameObject(name).transform;
-				next.SetParent(current, false);
-			}
-			current = next;
-		}
-		return current.gameObject;
-	}
-
-	/// <summary>
-	/// Sets a serialized (or otherwise private) field.
-	/// </summary>
-	public static void Set(object target, string field, object value)
-	{
-		Field(target, field).SetValue(target, value);
 	}
 
 	/// <summary>

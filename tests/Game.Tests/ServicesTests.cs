@@ -57,8 +57,8 @@ public class ServicesTests : GameTest
 		AdvertisementManager advertisements = ServiceScene.AddManager<AdvertisementManager>();
 		foreach (string name in providers)
 		{
-			HeyzapProvider provider = ServiceScene.Child(advertisements.gameObject, name).AddComponent<HeyzapProvider>();
-			ServiceScene.Set(provider, "providerName", name);
+			HeyzapProvider provider = StartScene.Child(advertisements.gameObject, name).AddComponent<HeyzapProvider>();
+			StartScene.Set(provider, "providerName", name);
 		}
 		advertisements.Initialize();
 		Host.Step();

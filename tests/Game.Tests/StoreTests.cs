@@ -121,9 +121,9 @@ public class StartPopupTests : GameTest
 		EconomyScene.Build(root =>
 		{
 			Reward gems = new Reward();
-			EconomyScene.Set(gems, "gemReward", 7);
+			StartScene.Set(gems, "gemReward", 7);
 			DailyRewardData data = new DailyRewardData();
-			EconomyScene.Set(data, "reward", gems);
+			StartScene.Set(data, "reward", gems);
 			DailyReward day = new DailyReward();
 			day.Rewards.Add(data);
 			root.transform.Find("DailyRewardManager").GetComponent<DailyRewardManager>().DailyRewards.Add(day);
@@ -131,8 +131,8 @@ public class StartPopupTests : GameTest
 		GameObject popups = GameObject.Find("UI/Popups");
 		foreach (string name in new[] { "StartOfGameMessagePopup", "DailyRewardPopup" })
 		{
-			GameObject popup = EconomyScene.Child(popups, name);
-			EconomyScene.Child(popup, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+			GameObject popup = StartScene.Child(popups, name);
+			StartScene.Child(popup, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
 			popup.AddComponent<ScenePopup>();
 		}
 		Manager<MenuManager>.Instance.Popups.Add("UI/Popups", UIObject.ObjectTypes.Popup);

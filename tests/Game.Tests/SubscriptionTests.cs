@@ -27,7 +27,7 @@ public class SubscriptionTests : GameTest
 		typeof(InAppPurchaseManager).GetField("isReadyForPurchase", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Manager<InAppPurchaseManager>.Instance, true);
 		GameObject optionObject = new GameObject("SubscriptionOption");
 		SubscriptionOption option = optionObject.AddComponent<SubscriptionOption>();
-		EconomyScene.Set(option, "subscription", subscription);
+		StartScene.Set(option, "subscription", subscription);
 
 		option.Subscribe();
 		Host.Run(10);
@@ -47,12 +47,12 @@ public class SubscriptionTests : GameTest
 			SubscriptionWeeklyRewards weekly = root.transform.Find("SubscriptionManager").GetComponent<SubscriptionManager>().WeeklyRewards;
 			weekly.InitialDate.SetDate(TimeData.Month(), TimeData.Day(), TimeData.LocalTime.Year);
 			weekly.AddWeeklyReward(0);
-			EconomyScene.Set(weekly.WeeklyRewards[0].Reward, "gemReward", 9);
+			StartScene.Set(weekly.WeeklyRewards[0].Reward, "gemReward", 9);
 		});
-		GameObject popup = EconomyScene.Child(GameObject.Find("UI/Popups"), "SubscriptionWeeklyRewardPopup");
-		EconomyScene.Child(popup, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
-		EconomyScene.Child(popup, "Anchor_Top/PopupPanel/Content/InformationPanel/RewardPanel").AddComponent<UIPanel>();
-		EconomyScene.Child(popup, "Anchor_Top/PopupPanel/Content/InformationPanel/RewardPanel/RewardGrid").AddComponent<UIGrid>();
+		GameObject popup = StartScene.Child(GameObject.Find("UI/Popups"), "SubscriptionWeeklyRewardPopup");
+		StartScene.Child(popup, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		StartScene.Child(popup, "Anchor_Top/PopupPanel/Content/InformationPanel/RewardPanel").AddComponent<UIPanel>();
+		StartScene.Child(popup, "Anchor_Top/PopupPanel/Content/InformationPanel/RewardPanel/RewardGrid").AddComponent<UIGrid>();
 		popup.AddComponent<SubscriptionWeeklyRewardPopup>();
 		Manager<MenuManager>.Instance.Popups.Add("UI/Popups", UIObject.ObjectTypes.Popup);
 		Hashtable save = new Hashtable();

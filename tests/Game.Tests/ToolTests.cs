@@ -49,7 +49,7 @@ public class ToolTests : GameTest
 		Manager<GameManager>.Instance.Initialize();
 		PlayerCurrency currency = new PlayerCurrency();
 		currency.NewGame();
-		UiTestScene.Set(Manager<DataManager>.Instance.PlayerData, "currency", currency);
+		StartScene.Set(Manager<DataManager>.Instance.PlayerData, "currency", currency);
 		TimeEvent banking = Manager<EventManager>.Instance.AddEvent(TimeData.DateAndTime, 3600, TimeEvent.TimeEventTypes.Banking);
 
 		Manager<DebugManager>.Instance.AddCurrency(Currency.Types.Gems, 25);

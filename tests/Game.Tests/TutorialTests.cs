@@ -27,7 +27,7 @@ public class TutorialTests : GameTest
 		GameObject playerObject = new GameObject("Player");
 		playerObject.SetActive(false);
 		// The player GameManager instantiates from the PlayerUnibody prefab, which is not in the source.
-		QuestScene.Set(Manager<GameManager>.Instance, "player", playerObject.AddComponent<Player>());
+		StartScene.Set(Manager<GameManager>.Instance, "player", playerObject.AddComponent<Player>());
 		Manager<TutorialManager>.Instance.Initialize();
 
 		tree = new QuestTree(NPC.NPCType.Goat);

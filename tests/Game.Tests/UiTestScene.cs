@@ -34,7 +34,7 @@ public static class UiTestScene
 		GameObject root = GameObject.Find("Managers") ?? new GameObject("Managers");
 		foreach (Type manager in managers)
 		{
-			GameObject child = Child(root, manager.Name);
+			GameObject child = StartScene.Child(root, manager.Name);
 			if (child.GetComponent(manager) == null)
 			{
 				child.AddComponent(manager);
@@ -65,12 +65,12 @@ public static class UiTestScene
 		{
 			ui.AddComponent<UIRoot>();
 		}
-		Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
+		StartScene.Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
 		foreach (string folder in new[] { "Popups", "Messages", "Transitions", "DebugPopups", "DebugMessages" })
 		{
-			Child(ui, folder);
+			StartScene.Child(ui, folder);
 		}
-		Child(ui, "BaseObjects/BaseObjects").AddComponent<BaseObjects>();
+		StartScene.Child(ui, "BaseObjects/BaseObjects").AddComponent<BaseObjects>();
 		if (fill != null)
 		{
 			fill(ui);
@@ -93,53 +93,17 @@ public static class UiTestScene
 	/// </summary>
 	public static Button Button(GameObject parent, string path)
 	{
-		GameObject go = Child(parent, path);
+		GameObject go = StartScene.Child(parent, path);
 		bool active = go.activeSelf;
 		go.SetActive(false);
 		Button button = go.AddComponent<Button>();
-		Set(button, "background", Child(go, "Background").AddComponent<UISprite>());
-		Set(button, "backgroundShadow", Child(go, "Shadow").AddComponent<UISprite>());
-		GameObject title = Child(go, "Title");
-		Set(button, "label", title.AddComponent<UILabel>());
+		StartScene.Set(button, "background", StartScene.Child(go, "Background").AddComponent<UISprite>());
+		StartScene.Set(button, "backgroundShadow", StartScene.Child(go, "Shadow").AddComponent<UISprite>());
+		GameObject title = StartScene.Child(go, "Title");
+		StartScene.Set(button, "label", title.AddComponent<UILabel>());
 		title.AddComponent<LocalizedObject>();
 		go.SetActive(active);
 		return button;
-	}
-
-	/// <summary>
-	/// Gets the object at the path below the parent, creating each missing part.
-	/// </summary>
-	public static GameObject Child(GameObject parent, string path)
-	{
-		Transform current = parent.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform next = current.Find(name);
-			if (next == null)
-			{
-				next = new GameObject(name).transform;
-				next.SetParent(current, false);
-			}
-			current = next;
-		}
-		return current.gameObject;
-	}
-
-	/// <summary>
-	/// Sets a serialized (or private) field, as the scene file would.
-	/// </summary>
-	public static void Set(object target, string field, object value)
-	{
-		for (Type type = target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (info != null)
-			{
-				info.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
 	}
 
 	/// <summary>

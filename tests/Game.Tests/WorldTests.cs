@@ -39,10 +39,10 @@ internal sealed class TestWorld
 		ui.AddComponent<UIRoot>();
 		foreach (string path in new[] { "Menus", "Popups", "Messages", "Transitions", "DebugPopups", "DebugMessages" })
 		{
-			Child(ui, path);
+			StartScene.Child(ui, path);
 		}
-		Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
-		Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
+		StartScene.Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
+		StartScene.Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
 
 		GameObject game = new GameObject("GameManager");
 		game.transform.parent = managers.transform;
@@ -141,22 +141,6 @@ internal sealed class TestWorld
 		this.Items.Objects.Add(id, new TemplateItem(prefab));
 		item.IsResourceComponent = true;
 		return item;
-	}
-
-	private static GameObject Child(GameObject parent, string path)
-	{
-		Transform current = parent.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform next = current.Find(name);
-			if (next == null)
-			{
-				next = new GameObject(name).transform;
-				next.parent = current;
-			}
-			current = next;
-		}
-		return current.gameObject;
 	}
 
 	public static void Set(object target, string field, object value)
