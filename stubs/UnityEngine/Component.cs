@@ -40,6 +40,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return this.gameObjectValue.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return this.gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { this.gameObjectValue.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { this.gameObjectValue.SendMessage(methodName, value); }
 	}
 
 	/// <summary>

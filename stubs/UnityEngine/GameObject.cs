@@ -209,10 +209,23 @@ namespace UnityEngine
 		/// </summary>
 		public void SendMessage(string methodName)
 		{
+			this.SendMessage(methodName, null, false);
+		}
+
+		/// <summary>
+		/// Calls the method named methodName with the value on every MonoBehaviour of this object.
+		/// </summary>
+		public void SendMessage(string methodName, object value)
+		{
+			this.SendMessage(methodName, value, true);
+		}
+
+		private void SendMessage(string methodName, object value, bool hasValue)
+		{
 			bool received = false;
 			foreach (Component component in this.components.ToArray())
 			{
-				received |= component is MonoBehaviour && Host.Call(component, methodName);
+				received |= component is MonoBehaviour && Host.Call(component, methodName, value, hasValue);
 			}
 			if (!received)
 			{

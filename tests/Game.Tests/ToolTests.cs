@@ -85,21 +85,28 @@ public class ToolTests : GameTest
 	}
 
 	[Fact]
-	public void DialogEditor_SavedFileOpensAgainWithItsLines()
+	public void DialogEditor_SaveAndLoadButtonsGoThroughTheFileBrowser()
 	{
 		folder = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
 		UiTestScene.UI(null, false);
 		UiTestScene.Managers(typeof(DialogEditorManager));
-		DialogEditor dialogEditor = new GameObject("Main Camera").AddComponent<DialogEditor>();
+		GameObject mainCamera = new GameObject("Main Camera");
+		mainCamera.AddComponent<DialogEditor>();
+		mainCamera.AddComponent<FileBrowser>();
 		Host.Step();
 		DialogEditorFile file = Manager<DialogEditorManager>.Instance.SelectedDialogFile;
 		file.Id = "PigFemale_Hello";
 		file.BaseDialog.InsertLine(0, DialogEditorLine.Types.Line);
 		file.BaseDialog.Lines[0].Line = "Hello there!";
 
-		dialogEditor.SaveFile(Path.Combine(folder, "hello"));
-		dialogEditor.OpenFile(Path.Combine(folder, "hello.txt"));
+		FileBrowser.ChosenPath = Path.Combine(folder, "hello");
+		GUI.SetClick("Save");
+		Host.Step();
+		FileBrowser.ChosenPath = Path.Combine(folder, "hello.txt");
+		GUI.SetClick("Load");
+		Host.Step();
+		FileBrowser.ChosenPath = null;
 
 		DialogEditorFile opened = Manager<DialogEditorManager>.Instance.SelectedDialogFile;
 		Assert.NotSame(file, opened);
