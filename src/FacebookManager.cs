@@ -1060,6 +1060,7 @@ public class FacebookManager : Manager<FacebookManager>
         // The player is registered with the backend only after the user data loads successfully.
         // On error both steps are skipped silently.
         StartCoroutine(Manager<ConnectionManager>.Instance.RegisterFBUser()); //We register your player to parse with facebook id etc
+        StartCoroutine(Manager<ParseManager>.Instance.RegisterUser(loggedInUser));
     }
 
     private void UpdateFriends()

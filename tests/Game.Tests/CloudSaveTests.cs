@@ -14,17 +14,16 @@ public class CloudSaveTests : SaveDataTest
 	public CloudSaveTests()
 	{
 		Prime31.Json.useSimpleJson = true;
-		Manager<FacebookManager>.Instance.UpdateLoggedInUserCallBack(new FBResult("{\"id\":\"" + profileId + "\",\"name\":\"Ann Example\",\"email\":\"ann@example.com\"}"));
 	}
 
 	/// <summary>
-	/// RegisterUser as the Facebook login would start it; runs frames until the cloud save was
-	/// looked up and the answer handled.
+	/// Facebook answers the login's user request, which registers the player on Parse; runs frames
+	/// until the cloud save was looked up and the answer handled.
 	/// </summary>
-	private void RegisterUser()
+	private void LogIn()
 	{
 		ParseManager parse = Manager<ParseManager>.Instance;
-		parse.StartCoroutine(parse.RegisterUser(Manager<FacebookManager>.Instance.LoggedInUser));
+		Manager<FacebookManager>.Instance.UpdateLoggedInUserCallBack(new FBResult("{\"id\":\"" + profileId + "\",\"name\":\"Ann Example\",\"email\":\"ann@example.com\"}"));
 		RunUntil(() => parse.IsCloudDataDownloaded);
 		for (int i = 0; i < 20; i++)
 		{
@@ -66,7 +65,7 @@ public class CloudSaveTests : SaveDataTest
 		HandleData.SaveGame();
 		EnterGame();
 
-		RegisterUser();
+		LogIn();
 
 		Assert.Equal("Ann Example", Find("Player")["name"]);
 		Assert.Null(Find(HandleData.SAVE_ID));
@@ -85,7 +84,7 @@ public class CloudSaveTests : SaveDataTest
 		HandleData.SetInt(HandleData.SYNCED_ONCE_ID, 1);
 		Manager<FacebookManager>.Instance.loginCalledFromInit = true;
 
-		RegisterUser();
+		LogIn();
 
 		Assert.Equal(newerCloud, PlayerPrefs.GetString(HandleData.SAVE_ID));
 		string newerLocal = WithDate(local, 2);
@@ -103,7 +102,7 @@ public class CloudSaveTests : SaveDataTest
 		SaveCloud(newerCloud);
 		Manager<FacebookManager>.Instance.loginCalledFromInit = true;
 
-		RegisterUser();
+		LogIn();
 
 		Assert.True(Manager<ParseManager>.Instance.NeedsManualSync());
 		Assert.Equal(local, PlayerPrefs.GetString(HandleData.SAVE_ID));
