@@ -88,8 +88,19 @@ public class StarterPackManager : Manager<StarterPackManager>
 	#endregion
 
 	#region Managing
+	/// <summary>
+	/// Shows the first store pack that was scheduled but never opened; opening its popup starts the
+	/// offer's clock and puts it on the HUD.
+	/// </summary>
 	public void OpenNewStarterPack()
 	{
+		StarterPack starterPack = activeStarterPacks.Find(s => s.IsNewStarterPack && s.PackType == StarterPack.PackTypes.Store);
+
+		if (starterPack != null)
+		{
+			(Manager<MenuManager>.Instance.Get<Popup>("StarterPackPopup") as StarterPackPopup).StarterPack = starterPack;
+			Manager<MenuManager>.Instance.Set<Popup>("StarterPackPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
+		}
 	}
 
 	public int AdTimeLimit
