@@ -3,9 +3,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A small exterior world for the gameplay tests: the managers the actions call, the systems
-/// GameManager.Initialize adds, a 20 by 20 grass grid and a player standing on it. The game's
-/// prefabs are not in the source, so each test adds the plainest templates it needs.
+/// A small exterior world for the gameplay tests: the start scene (managers, HUD, popups) with its
+/// managers set up as GameManager.InitializeData does, the systems GameManager.Initialize adds, a
+/// 20 by 20 grass grid and a player standing on it. The game's prefabs are not in the source, so
+/// each test adds the plainest templates it needs.
 /// </summary>
 internal sealed class TestWorld
 {
@@ -14,6 +15,14 @@ internal sealed class TestWorld
 	public World3D World;
 	public Player Player;
 	public ItemResources Items;
+	public ObjectResources<Plant> Plants = new ObjectResources<Plant>();
+	public ObjectResources<Entity> Entities = new ObjectResources<Entity>();
+	public ObjectResources<Structure> Structures = new ObjectResources<Structure>();
+
+	/// <summary>
+	/// The ids a test put among GameResources' objects, taken out again by Clear.
+	/// </summary>
+	private static readonly System.Collections.Generic.List<string> addedObjects = new System.Collections.Generic.List<string>();
 
 	/// <summary>
 	/// The objects GameResources loaded from the game's prefabs, by id.
@@ -26,38 +35,88 @@ internal sealed class TestWorld
 	public static TestWorld Build()
 	{
 		TestWorld world = new TestWorld();
-		GameObject managers = new GameObject("Managers");
-		foreach (System.Type type in new[] { typeof(ResourceManager), typeof(ThemeEventManager), typeof(AstarManager), typeof(TutorialManager), typeof(AudioManager), typeof(DataManager), typeof(LevelManager), typeof(QuestManager), typeof(AchievementsManager), typeof(EventManager), typeof(LeaderboardManager), typeof(AnalyticsManager), typeof(MenuManager), typeof(NotificationManager),
-			typeof(StoreManager), typeof(StockManager), typeof(StarterPackManager), typeof(StartOfGameMessageManager), typeof(SubscriptionManager), typeof(FacebookManager),
-			typeof(InAppPurchaseManager), typeof(ChatManager), typeof(ParseManager), typeof(VoucherManager), typeof(DailyRewardManager) })
-		{
-			GameObject child = new GameObject(type.Name);
-			child.transform.parent = managers.transform;
-			child.AddComponent(type);
-		}
-		GameObject ui = new GameObject("UI");
-		ui.AddComponent<UIRoot>();
-		foreach (string path in new[] { "Menus", "Popups", "Messages", "Transitions", "DebugPopups", "DebugMessages" })
-		{
-			StartScene.Child(ui, path);
-		}
-		StartScene.Child(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image").AddComponent<UITexture>();
+		StartScene.Build();
+		GameObject managers = GameObject.Find("Managers");
+		world.Game = managers.GetComponentInChildren<GameManager>();
+		// GameManager.Start would boot the game (server, Steam check, loading); its Initialize adds
+		// the game systems and the other managers are set up as InitializeData does.
+		world.Game.enabled = false;
+		GameObject ui = GameObject.Find("UI");
+		FeedbackMessage(StartScene.Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
 		StartScene.Child(new GameObject("AllInteriors"), "Playerhouse_Terrain/offset/rooms");
-
-		GameObject game = new GameObject("GameManager");
-		game.transform.parent = managers.transform;
-		world.Game = game.AddComponent<GameManager>();
-		world.Game.Initialize();
-		Manager<MenuManager>.Instance.Initialize();
-		Manager<QuestManager>.Instance.Initialize();
-		Set(Manager<DataManager>.Instance.PlayerData, "currency", new PlayerCurrency());
-		Set(Manager<DataManager>.Instance.PlayerData, "house", new PlayerHouse());
-
-		GameObject camera = new GameObject("GameCamera");
-		camera.AddComponent<Camera>();
+		// The tool bar's buttons show an inactive background (and the pick-up button an inactive
+		// icon), which the start scene leaves out.
+		// The HUD's world map button hides while fishing; the start scene has it only on the world map menu.
+		StartScene.Child(ui, "Menus/InGameMenu/Anchor_BottomLeft/WorldMapButton");
+		GameObject buttons = StartScene.Child(ui, "Menus/InGameMenu/Anchor_BottomRight/ToolBar/Panel/Bar/Buttons");
+		foreach (string part in new[] { "PurchaseButton/Background/BackgroundInactive", "PickUpButton/Background/BackgroundInactive", "PickUpButton/Icon", "PickUpButton/IconInactive", "RotateButton/Background/BackgroundInactive" })
+		{
+			StartScene.Child(buttons, part);
+		}
+		// The HUD's base objects (the screenshot button the quick inventory makes room for).
+		StartScene.Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
+		StartScene.Add<BaseObjects>(ui, "BaseObjects/BaseObjects");
+		// The flights of items to the HUD: a camera and the pool of animated meshes.
+		GameObject animations = StartScene.Child(ui, "Animations/AnimationObjects");
+		StartScene.Add<Camera>(animations, "Camera");
+		StartScene.Add<AnimatedObjects>(animations, "Anchor_Center/AnimatedObjects");
+		animations.AddComponent<AnimationObjects>();
+		GameObject camera = GameObject.Find("GameCamera");
 		camera.AddComponent<CameraFollow>();
 		camera.AddComponent<CameraHider>();
+
+		// The scene's button colours, one per button type (the start scene sets only light blue).
+		foreach (global::Button.Types type in System.Enum.GetValues(typeof(global::Button.Types)))
+		{
+			if (!Manager<MenuManager>.Instance.ButtonColors.Exists(c => c.Type == type))
+			{
+				Manager<MenuManager>.Instance.ButtonColors.Add(new ButtonColor { Type = type, Color = new Color(0.5f, 0.5f, 0.5f), PressedColor = Color.black, TextColor = Color.white });
+			}
+		}
+		world.Game.Initialize();
+		foreach (string name in new[] { "LocalizationManager", "MenuManager", "ConnectionManager", "ParseManager" })
+		{
+			managers.transform.Find(name).SendMessage("Initialize");
+		}
+		foreach (Transform manager in managers.transform)
+		{
+			if (manager.name != "GameManager" && manager.name != "LocalizationManager" && manager.name != "MenuManager" && manager.name != "ConnectionManager" && manager.name != "ParseManager")
+			{
+				manager.SendMessage("Initialize");
+			}
+		}
+		Set(Manager<DataManager>.Instance.PlayerData, "currency", new PlayerCurrency());
+		Set(Manager<DataManager>.Instance.PlayerData, "house", new PlayerHouse());
 		world.Game.CameraSystem.Init();
+		// The game camera looks down on the player's corner of the world, as the follow camera would.
+		world.Game.CameraSystem.GameCamera.transform.position = new Vector3(6, 8, -1);
+		world.Game.CameraSystem.GameCamera.transform.LookAt(new Vector3(6, 0, 5));
+		// The plain icon floater (the water drop, a clock) has no prefab among the floaters in
+		// src/Resources.
+		GameObject basicFloater = new GameObject("BasicFloater");
+		basicFloater.SetActive(false);
+		StartScene.Add<MeshFilter>(basicFloater, "Object");
+		basicFloater.AddComponent<BasicFloater>();
+		System.Collections.Generic.Dictionary<FloaterObjects.FloaterTypes, GameObject> floaters = Get<System.Collections.Generic.Dictionary<FloaterObjects.FloaterTypes, GameObject>>(Manager<MenuManager>.Instance.FloaterObjects, "prefabs");
+		floaters[FloaterObjects.FloaterTypes.BasicFloater] = basicFloater;
+		// Nor has the time event's progress bar with its speed-up and payment buttons.
+		GameObject enhancers = new GameObject("EnhancersProgressBarFloater");
+		enhancers.SetActive(false);
+		foreach (string bar in new[] { "Active/Bar", "ActivePremium/Bar" })
+		{
+			StartScene.Add<UISlider>(enhancers, bar);
+			StartScene.Add<UILabel>(enhancers, bar + "/Time");
+		}
+		foreach (string part in new[] { "CompleteButton", "Active/Payment/SpeedUpsButton/FastForwardIcon", "Active/Payment/SpeedUpsButton/AdvertisementIcon", "Active/Payment/SpeedUpsButton/Ad", "Active/Payment/PearlsButton/IconPearl", "Active/Payment/PearlsButton/IconGem" })
+		{
+			StartScene.Child(enhancers, part);
+		}
+		StartScene.Add<UILabel>(enhancers, "BannerHolder/Title");
+		StartScene.Add<UILabel>(enhancers, "Active/Payment/SpeedUpsButton/Count");
+		StartScene.Add<UILabel>(enhancers, "Active/Payment/PearlsButton/Count").gameObject.AddComponent<Label>();
+		enhancers.AddComponent<EnhancersProgressBarFloater>();
+		floaters[FloaterObjects.FloaterTypes.EnhancersProgressBarFloater] = enhancers;
+		AnimationPrefabs(world);
 
 		world.Data = new WorldData();
 		for (int x = 0; x < 20; x++)
@@ -84,9 +143,14 @@ internal sealed class TestWorld
 		// gets indicators without art and the parts Awake sets after them.
 		AreaIndicators indicators = (AreaIndicators)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(AreaIndicators));
 		Set(indicators, "character", world.Player);
-		Set(indicators, "indicators", new System.Collections.Generic.Dictionary<string, AreaIndicator>());
+		System.Collections.Generic.Dictionary<string, AreaIndicator> indicatorList = new System.Collections.Generic.Dictionary<string, AreaIndicator>();
+		indicatorList["SuggestionIndicator"] = new SuggestionIndicator(null, world.Player, false);
+		indicatorList["DropIndicator"] = new AreaIndicator(null, world.Player, false);
+		Set(indicators, "indicators", indicatorList);
 		Set(world.Player, "areaIndicators", indicators);
 		Set(world.Player, "characterActions", new CharacterActions(world.Player));
+		world.Player.Controls = new FullTouchControls(world.Player);
+		Manager<TutorialManager>.Instance.FullTouchControls = (FullTouchControls)world.Player.Controls;
 		world.Player.World3D = world.World;
 		world.Player.CachedTransform.position = new Vector3(5, 0, 5);
 		Set(world.Game, "player", world.Player);
@@ -96,7 +160,158 @@ internal sealed class TestWorld
 
 		world.Items = new ItemResources("Items", false, true, false);
 		world.Game.ItemSystem.Initialize(world.Items);
+		world.Game.PlantSystem.Initialize(world.Plants);
+		world.Game.EntitySystem.Initialize(world.Entities);
+		world.Game.StructureSystem.Initialize(world.Structures);
+
+		GameObject animateObject = new GameObject("AnimateObject");
+		Animation clips = animateObject.AddComponent<Animation>();
+		foreach (string clip in new[] { "crop_stageend", "crop_nextstage", "gui_scalewobble", "pickup_scale" })
+		{
+			clips.AddClip(new AnimationClip { length = 0.5f }, clip);
+		}
+		animateObject.AddComponent<AnimateObject>();
+		AddObject("ANIMATE_OBJECT", animateObject);
+		GameObject rakeGround = new GameObject("RakeGround");
+		rakeGround.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+		AddObject("RAKEGROUND", rakeGround);
 		return world;
+	}
+
+	/// <summary>
+	/// The animation prefabs (Prefabs/UI/Objects/AnimationObjects and AnimatedObjects) are not in
+	/// src/Resources: the item's flight into the inventory button, the mesh that flies and the
+	/// particles it shows.
+	/// </summary>
+	private static void AnimationPrefabs(TestWorld world)
+	{
+		GameObject inventoryAnimation = new GameObject("InventoryAnimation");
+		inventoryAnimation.SetActive(false);
+		ItemAnimation flight = inventoryAnimation.AddComponent<ItemAnimation>();
+		Set(flight, "targetObjectType", UIObject.ObjectTypes.Menu);
+		Set(flight, "targetObject", "InGameMenu");
+		Set(flight, "targetPath", "Anchor_TopLeft/InventoryButton");
+		Set(flight, "targetPositionPath", "Anchor_TopLeft/InventoryButton");
+		Get<System.Collections.Generic.Dictionary<AnimationObjects.AnimationTypes, GameObject>>(Manager<MenuManager>.Instance.AnimationObjects, "prefabs")[AnimationObjects.AnimationTypes.InventoryAnimation] = inventoryAnimation;
+
+		GameObject mesh = new GameObject("AnimatedMesh");
+		mesh.SetActive(false);
+		GameObject meshObject = StartScene.Child(mesh, "ObjectHolder/Object");
+		meshObject.AddComponent<MeshFilter>();
+		meshObject.AddComponent<MeshRenderer>();
+		StartScene.Add<MeshRenderer>(meshObject, "HeadMale");
+		StartScene.Add<MeshRenderer>(meshObject, "HeadFemale");
+		StartScene.Add<UILabel>(mesh, "Amount");
+		mesh.AddComponent<AnimatedMesh>();
+		Get<System.Collections.Generic.Dictionary<AnimatedObjects.AnimationTypes, GameObject>>(Manager<MenuManager>.Instance.AnimationObjects.AnimatedObjects, "prefabs")[AnimatedObjects.AnimationTypes.AnimatedMesh] = mesh;
+		AddObject("UI_BURST", new GameObject("UiBurst"));
+		AddObject("UI_SPARKLE", new GameObject("UiSparkle"));
+	}
+
+	/// <summary>
+	/// Puts a prefab among GameResources' objects (particles, the animation object), as
+	/// GameResources.LoadObjects would.
+	/// </summary>
+	public static void AddObject(string id, GameObject prefab)
+	{
+		GameObjects[id] = prefab;
+		addedObjects.Add(id);
+	}
+
+	/// <summary>
+	/// Takes out what the tests put in GameResources' static lists.
+	/// </summary>
+	public static void Clear()
+	{
+		GameResources.Materials.Remove("OPEN_HOLE");
+		GameResources.Materials.Remove("CLOSED_HOLE");
+		addedObjects.ForEach(id => GameObjects.Remove(id));
+		addedObjects.Clear();
+		// Animation objects that finished went back to the static pool; the scene that held them
+		// is gone.
+		GameResources.AnimationPool.Clear();
+	}
+
+	/// <summary>
+	/// A plant template with the given stages, registered with the plant resources.
+	/// </summary>
+	public Plant AddPlant(string id, PlantData.Categories category, params PlantStageData[] stages)
+	{
+		Plant plant = new GameObject(id).AddComponent<Plant>();
+		Set(plant.Data, "id", id);
+		Set(plant.Data, "category", category);
+		plant.Data.Stages.Clear();
+		plant.Data.Stages.AddRange(stages);
+		this.Plants.AddObject(plant.gameObject);
+		return plant;
+	}
+
+	/// <summary>
+	/// An entity template (a rock, a cobweb) taking the given hits.
+	/// </summary>
+	public Entity AddEntity(string id, int hitPoints)
+	{
+		Entity entity = new GameObject(id).AddComponent<Entity>();
+		Set(entity, "id", id);
+		Set(entity, "hitPoints", hitPoints);
+		this.Entities.AddObject(entity.gameObject);
+		return entity;
+	}
+
+	/// <summary>
+	/// A structure template with the given number of stages, each taking the given minutes to
+	/// reach. It wakes only as a copy, once its stages are set.
+	/// </summary>
+	public Structure AddStructure(string id, StructureData.Types type, StructureData.States state, int stages, int minutesToUpgrade)
+	{
+		GameObject holder = new GameObject("Templates");
+		holder.SetActive(false);
+		Structure structure = StartScene.Add<Structure>(holder, id);
+		Set(structure.Data, "id", id);
+		Set(structure.Data, "type", type);
+		Set(structure.Data, "state", state);
+		for (int i = 0; i < stages; i++)
+		{
+			StructureStageData stage = new StructureStageData();
+			Set(stage, "minutesToUpgrade", minutesToUpgrade);
+			structure.Data.Stages.Add(stage);
+		}
+		this.Structures.AddObject(structure.gameObject);
+		return structure;
+	}
+
+	/// <summary>
+	/// A plant stage needing the given water, growing for the given minutes.
+	/// </summary>
+	public static PlantStageData Stage(int waterRequired, int minutesToEvolve, Entity.Properties property = Entity.Properties.None)
+	{
+		PlantStageData stage = new PlantStageData();
+		stage.WaterRequired = waterRequired;
+		stage.MinutesToEvolve = minutesToEvolve;
+		Set(stage, "entityProperty", property);
+		return stage;
+	}
+
+	/// <summary>
+	/// A tool of the given action, owned and in the player's hand.
+	/// </summary>
+	public Item Equip(string id, ItemEquipmentData.Actions action, int damagePerHit = 1, int stamina = 0)
+	{
+		Item template = AddItem(id, ItemData.Types.Equipment, ItemInformationData.Categories.Equipment, false, 1);
+		ItemEquipmentData equipment = new ItemEquipmentData();
+		Set(equipment, "action", action);
+		Set(equipment, "damagePerHit", damagePerHit);
+		Set(equipment, "actionXP", 2);
+		Set(equipment, "stamina", stamina > 0);
+		Set(equipment.StaminaData, "count", stamina);
+		Set(equipment.StaminaData, "costPerUse", 5);
+		Set(template.CurrentStage.InformationData, "equipmentData", equipment);
+		Item tool = this.Game.ItemSystem.CreateStoredItem(id, 1, false, false);
+		tool.CurrentStage.StaminaData.Stamina = stamina;
+		// In the hand the tool is shown, as the player's equip animation leaves it.
+		tool.gameObject.SetActive(true);
+		this.Player.EquipedItem = tool;
+		return tool;
 	}
 
 	/// <summary>
@@ -134,6 +349,10 @@ internal sealed class TestWorld
 		item.Data.ID = id;
 		item.Data.Type = type;
 		Set(item.CurrentStage.InformationData, "category", category);
+		if (category == ItemInformationData.Categories.Decoration)
+		{
+			Set(item.CurrentStage.InformationData, "decorationData", new ItemDecorationData());
+		}
 		Set(item.CurrentStage.InformationData, "theme", Manager<ThemeEventManager>.Instance.Events[0].Theme);
 		item.CurrentStage.InventoryData.Stackable = stackable;
 		Set(item.CurrentStage.InventoryData, "stackLimit", true);
@@ -141,6 +360,33 @@ internal sealed class TestWorld
 		this.Items.Objects.Add(id, new TemplateItem(prefab));
 		item.IsResourceComponent = true;
 		return item;
+	}
+
+	/// <summary>
+	/// The feedback message's panel: its title, text and continue button.
+	/// </summary>
+	private static GameObject FeedbackMessage(GameObject message)
+	{
+		foreach (string path in new[] { "TitleBar/Title/Title", "Content/MessageArea/Message", "Content/ContinueButton/Title" })
+		{
+			GameObject label = StartScene.Child(message, "Anchor_Top/PopupPanel/" + path);
+			label.AddComponent<UILabel>();
+			label.AddComponent<LocalizedObject>();
+		}
+		return message;
+	}
+
+	public static T Get<T>(object target, string field)
+	{
+		for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+		{
+			FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (info != null)
+			{
+				return (T)info.GetValue(target);
+			}
+		}
+		return default(T);
 	}
 
 	public static void Set(object target, string field, object value)
@@ -160,16 +406,20 @@ internal sealed class TestWorld
 	/// </summary>
 	private sealed class TemplateItem : ObjectResourceData<Item>
 	{
+		private readonly GameObject appearance;
+
 		public TemplateItem(GameObject template) : base(template)
 		{
+			// The item's appearance art is not in the source: a blank mesh and material.
+			this.appearance = new GameObject(template.name + "Appearance");
+			this.appearance.SetActive(false);
+			this.appearance.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+			this.appearance.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load("Materials/Items/" + template.name) as Material;
 		}
 
-		/// <summary>
-		/// The item's appearance art is not in the source.
-		/// </summary>
 		protected override GameObject GetResource()
 		{
-			return null;
+			return this.appearance;
 		}
 
 		protected override GameObject GetComponentResource()
@@ -191,9 +441,7 @@ public class WorldTests : GameTest
 	/// </summary>
 	public override void Dispose()
 	{
-		GameResources.Materials.Remove("OPEN_HOLE");
-		GameResources.Materials.Remove("CLOSED_HOLE");
-		TestWorld.GameObjects.Remove("RAKEGROUND");
+		TestWorld.Clear();
 		base.Dispose();
 	}
 
@@ -238,9 +486,6 @@ public class WorldTests : GameTest
 	public void PloughingMarksTheFarmTilePloughed()
 	{
 		TestWorld world = TestWorld.Build();
-		GameObject rakeGround = new GameObject("RakeGround");
-		rakeGround.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-		TestWorld.GameObjects["RAKEGROUND"] = rakeGround;
 		world.Data.FarmDataLayer[7, 5] = new FarmData(7, 5);
 		ActionPloughing ploughing = new ActionPloughing();
 		ploughing.Initialize(world.Player, new Vector3(7, 0, 5), false);
