@@ -255,6 +255,7 @@ public class HandlePath : MonoBehaviour
 			// Throttles requests to one per repathRate seconds, e.g. with 0.2 a click 0.15s after
 			// the last path is ignored.
 			if (Time.time - lastPathTime > repathRate) {
+				lastPathTime = Time.time;
 				seeker.StartPath(start, end, OnPathComplete);
 			}
 		}

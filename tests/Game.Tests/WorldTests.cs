@@ -25,6 +25,11 @@ internal sealed class TestWorld
 	private static readonly System.Collections.Generic.List<string> addedObjects = new System.Collections.Generic.List<string>();
 
 	/// <summary>
+	/// The data files a test wrote below the Resources folder, deleted again by Clear.
+	/// </summary>
+	private static readonly System.Collections.Generic.List<string> writtenFiles = new System.Collections.Generic.List<string>();
+
+	/// <summary>
 	/// The objects GameResources loaded from the game's prefabs, by id.
 	/// </summary>
 	public static System.Collections.Generic.Dictionary<string, Object> GameObjects
@@ -35,6 +40,15 @@ internal sealed class TestWorld
 	public static TestWorld Build()
 	{
 		TestWorld world = new TestWorld();
+		// The player's area indicators load their prefabs by name, and only the action indicator's
+		// is in src/Resources: plain objects stand for the others (written before the first load
+		// reads the folder).
+		foreach (string indicator in new[] { "InteractionIndicator", "DropIndicator", "LocationIndicator", "SuggestionIndicator", "MoveIndicator", "FishingIndicator" })
+		{
+			WriteResource("Prefabs/UI/Objects/Indicators/" + indicator + ".prefab.json", "{\"name\": \"" + indicator + "\"}");
+		}
+		// The tool mode floater's move rig: the floater's spot and the holder of the moved object.
+		WriteResource("Prefabs/Animation/MoveObject.prefab.json", "{\"name\": \"MoveObject\", \"children\": [{\"name\": \"FloaterPosition\"}, {\"name\": \"ChildObject\"}]}");
 		StartScene.Build();
 		GameObject managers = GameObject.Find("Managers");
 		world.Game = managers.GetComponentInChildren<GameManager>();
@@ -52,6 +66,12 @@ internal sealed class TestWorld
 		foreach (string part in new[] { "PurchaseButton/Background/BackgroundInactive", "PickUpButton/Background/BackgroundInactive", "PickUpButton/Icon", "PickUpButton/IconInactive", "RotateButton/Background/BackgroundInactive" })
 		{
 			StartScene.Child(buttons, part);
+		}
+		// The inventory button shows a pouch or an item's icon, and its quick inventory an expand or
+		// a close icon.
+		foreach (string icon in new[] { "Inventory/Pouch", "QuickInventory/QuickInventoryPanel/BarOffset/Bar/ExpandButton/Expand", "QuickInventory/QuickInventoryPanel/BarOffset/Bar/ExpandButton/Close" })
+		{
+			StartScene.Child(ui, "Menus/InGameMenu/Anchor_TopLeft/InventoryButton/" + icon);
 		}
 		// The HUD's base objects (the screenshot button the quick inventory makes room for).
 		StartScene.Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
@@ -138,19 +158,9 @@ internal sealed class TestWorld
 		{
 			animation.AddClip(new AnimationClip { length = 1f }, clip);
 		}
+		// The player prefab moves with a character controller.
+		playerObject.AddComponent<CharacterController>();
 		world.Player = playerObject.AddComponent<Player>();
-		// The player's indicator prefabs are not in the source, so Awake stops at them; the player
-		// gets indicators without art and the parts Awake sets after them.
-		AreaIndicators indicators = (AreaIndicators)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(AreaIndicators));
-		Set(indicators, "character", world.Player);
-		System.Collections.Generic.Dictionary<string, AreaIndicator> indicatorList = new System.Collections.Generic.Dictionary<string, AreaIndicator>();
-		indicatorList["SuggestionIndicator"] = new SuggestionIndicator(null, world.Player, false);
-		indicatorList["DropIndicator"] = new AreaIndicator(null, world.Player, false);
-		Set(indicators, "indicators", indicatorList);
-		Set(world.Player, "areaIndicators", indicators);
-		Set(world.Player, "characterActions", new CharacterActions(world.Player));
-		world.Player.Controls = new FullTouchControls(world.Player);
-		Manager<TutorialManager>.Instance.FullTouchControls = (FullTouchControls)world.Player.Controls;
 		world.Player.World3D = world.World;
 		world.Player.CachedTransform.position = new Vector3(5, 0, 5);
 		Set(world.Game, "player", world.Player);
@@ -219,10 +229,27 @@ internal sealed class TestWorld
 	}
 
 	/// <summary>
-	/// Takes out what the tests put in GameResources' static lists.
+	/// Writes a data file below the Resources folder unless the game's data has it; Clear deletes it
+	/// again.
+	/// </summary>
+	private static void WriteResource(string relativePath, string content)
+	{
+		string file = System.IO.Path.Combine(Resources.RootPath, relativePath);
+		if (!System.IO.File.Exists(file))
+		{
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+			System.IO.File.WriteAllText(file, content);
+			writtenFiles.Add(file);
+		}
+	}
+
+	/// <summary>
+	/// Takes out what the tests put in GameResources' static lists and the Resources folder.
 	/// </summary>
 	public static void Clear()
 	{
+		writtenFiles.ForEach(System.IO.File.Delete);
+		writtenFiles.Clear();
 		GameResources.Materials.Remove("OPEN_HOLE");
 		GameResources.Materials.Remove("CLOSED_HOLE");
 		addedObjects.ForEach(id => GameObjects.Remove(id));
@@ -430,8 +457,8 @@ internal sealed class TestWorld
 }
 
 /// <summary>
-/// The world jobs that run without the in-game UI: digging and its daily event cap, ploughing,
-/// the silo limits and starting an action by interacting with an entity.
+/// The world jobs: digging and its daily event cap, ploughing, the silo limits, starting an action
+/// by interacting with an entity, and walking (a tap along the A* path, the keyboard, the zoom).
 /// </summary>
 public class WorldTests : GameTest
 {
@@ -524,5 +551,183 @@ public class WorldTests : GameTest
 		Assert.Equal(Character.Actions.PickingUp, world.Player.Action);
 		Assert.Equal(Character.Modes.HandlingAction, world.Player.Mode);
 		Assert.Equal(Character.CharacterStates.Inactive, world.Player.CharacterState);
+	}
+
+	[Fact]
+	public void TapWalksAlongTheAstarPathAroundAnObstacle()
+	{
+		Bounds wall = new Bounds(new Vector3(9f, 0.5f, 6f), new Vector3(6f, 1f, 1f));
+		TestWorld world = WalkableWorld(new Vector3(10f, 0f, 4f), wall);
+		Vector3 target = new Vector3(7f, 0f, 8f);
+		Tap(world, target);
+		RunUntil(() => world.Player.Mode == Character.Modes.Navigating, 5);
+		System.Collections.Generic.List<Vector3> path = world.Player.HandlePath.PathNodes;
+		Assert.DoesNotContain(path, p => Inside(wall, p));
+		Assert.Contains(path, p => p.x < wall.min.x || p.x > wall.max.x);
+
+		System.Collections.Generic.List<Vector3> track = new System.Collections.Generic.List<Vector3>();
+		RunUntil(() =>
+		{
+			track.Add(world.Player.CachedTransform.position);
+			return world.Player.HandlePath.ReachedTarget;
+		}, 300);
+		Assert.DoesNotContain(track, p => Inside(wall, p));
+		Assert.True(Flat(world.Player.CachedTransform.position - target).magnitude < 1f);
+		Assert.Equal(Character.Modes.Idle, world.Player.Mode);
+	}
+
+	[Fact]
+	public void NavigatingIntoAnEnclosureEndsAtTheClosestReachableNode()
+	{
+		TestWorld world = WalkableWorld(new Vector3(10f, 0f, 4f));
+		// A pen put up after the scan, each wall updating the graph as the game does for objects
+		// placed later (on the next frame).
+		Bounds[] pen =
+		{
+			new Bounds(new Vector3(6f, 0.5f, 7.8f), new Vector3(3f, 1f, 0.4f)),
+			new Bounds(new Vector3(6f, 0.5f, 10.2f), new Vector3(3f, 1f, 0.4f)),
+			new Bounds(new Vector3(4.8f, 0.5f, 9f), new Vector3(0.4f, 1f, 3f)),
+			new Bounds(new Vector3(7.2f, 0.5f, 9f), new Vector3(0.4f, 1f, 3f))
+		};
+		foreach (Bounds wall in pen)
+		{
+			AddObstacle(wall);
+			Manager<AstarManager>.Instance.UpdateGraph(World3D.Worlds.World, wall.center, wall.size);
+		}
+		Host.Step();
+
+		Vector3 target = new Vector3(6f, 0f, 9f);
+		world.Player.SetNavigating(target);
+		RunUntil(() => world.Player.HandlePath.ReachedTarget, 300);
+		Vector3 end = world.Player.HandlePath.PathNodes[world.Player.HandlePath.PathNodes.Count - 1];
+		Assert.False(end.x > 4.6f && end.x < 7.4f && end.z > 7.6f && end.z < 10.4f);
+		// The nodes just outside the walls are 1.5 from the target.
+		Assert.True(Flat(end - target).magnitude < 1.6f);
+		Assert.True(Flat(world.Player.CachedTransform.position - end).magnitude < 0.6f);
+	}
+
+	[Fact]
+	public void KeyboardWalksAndShiftRuns()
+	{
+		TestWorld world = WalkableWorld(new Vector3(10f, 0f, 4f));
+		Vector3 start = world.Player.CachedTransform.position;
+		Input.SetKey(KeyCode.W, true);
+		Host.Run(30);
+		Vector3 walked = world.Player.CachedTransform.position - start;
+		Assert.Equal(Character.CharacterStates.Walking, world.Player.CharacterState);
+
+		Input.SetKey(KeyCode.LeftShift, true);
+		start = world.Player.CachedTransform.position;
+		Host.Run(30);
+		Vector3 ran = world.Player.CachedTransform.position - start;
+		Assert.Equal(Character.CharacterStates.Running, world.Player.CharacterState);
+
+		Input.SetKey(KeyCode.W, false);
+		Input.SetKey(KeyCode.LeftShift, false);
+		Host.Run(30);
+		Assert.Equal(Character.CharacterStates.Idle, world.Player.CharacterState);
+		// W is up on the screen: the world diagonal away from the camera.
+		Assert.True(walked.x < 0f && walked.z > 0f);
+		Assert.True(ran.magnitude > walked.magnitude * 1.5f);
+	}
+
+	[Fact]
+	public void MouseWheelZoomStaysWithinTheProfileBounds()
+	{
+		TestWorld world = WalkableWorld(new Vector3(10f, 0f, 4f));
+		BuildProfile profile = BuildProfile.Instance;
+		// The profile is loaded once per run: start from its default zoom.
+		profile.TargetZooming = profile.Zooming.z;
+		profile.CurrentZooming = profile.Zooming.z;
+		Host.Step();
+		float distance = CameraDistance(world);
+
+		Input.SetAxis("Mouse ScrollWheel", -5f);
+		Host.Step();
+		Assert.Equal(profile.Zooming.x, profile.TargetZooming);
+		Host.Run(30);
+		Assert.True(profile.CurrentZooming > profile.Zooming.z);
+		Assert.True(CameraDistance(world) > distance);
+
+		Input.SetAxis("Mouse ScrollWheel", 5f);
+		Host.Step();
+		Assert.Equal(profile.Zooming.y, profile.TargetZooming);
+		Host.Run(60);
+		Assert.True(CameraDistance(world) < distance);
+		profile.TargetZooming = profile.Zooming.z;
+		profile.CurrentZooming = profile.Zooming.z;
+	}
+
+	/// <summary>
+	/// The exterior world as InitializeGame leaves it for walking: the terrain's collision ground
+	/// (layer 9, which the A* height test reads) under the grid, the given obstacles, the A* graph
+	/// of the world, the camera following the player and the in-game menu shown.
+	/// </summary>
+	private static TestWorld WalkableWorld(Vector3 playerPosition, params Bounds[] obstacles)
+	{
+		TestWorld world = TestWorld.Build();
+		GameObject ground = new GameObject("_collisionGround");
+		ground.layer = 9;
+		Mesh mesh = new Mesh();
+		mesh.bounds = new Bounds(new Vector3(9.5f, 0f, 9.5f), new Vector3(20f, 0f, 20f));
+		ground.AddComponent<MeshCollider>().sharedMesh = mesh;
+		foreach (Bounds obstacle in obstacles)
+		{
+			AddObstacle(obstacle);
+		}
+		world.Player.CachedTransform.position = playerPosition;
+		Manager<AstarManager>.Instance.AddGraph(World3D.Worlds.World);
+		if (CameraSettings.CameraOptions.Count == 0)
+		{
+			CameraSettings.Initialize();
+		}
+		world.Game.CameraSystem.GameCameraFollow.FollowTarget = world.Player.gameObject;
+		world.Game.CameraSystem.GameCameraFollow.SetInside(false);
+		Manager<MenuManager>.Instance.Set<Menu>("InGameMenu", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable);
+		// The controls take taps 0.2 s after the player wakes. Standing on a new spot with nothing in
+		// the inventory, the quick inventory's drop filter finds nothing and the player shrugs first.
+		Host.RunSeconds(0.5f);
+		RunUntil(() => !world.Player.IsInactive, 60);
+		return world;
+	}
+
+	/// <summary>
+	/// A collider on the obstacle layer that the A* graph keeps the player off.
+	/// </summary>
+	private static void AddObstacle(Bounds bounds)
+	{
+		GameObject obstacle = new GameObject("Obstacle");
+		obstacle.layer = 12;
+		obstacle.transform.position = bounds.center;
+		obstacle.AddComponent<BoxCollider>().size = bounds.size;
+	}
+
+	/// <summary>
+	/// A short click on the screen point showing the world point.
+	/// </summary>
+	private static void Tap(TestWorld world, Vector3 point)
+	{
+		Camera camera = world.Game.CameraSystem.GameCamera;
+		Input.SetMousePosition(camera.WorldToScreenPoint(point));
+		Input.SetMouseButton(0, true);
+		Host.Step();
+		Input.SetMousePosition(camera.WorldToScreenPoint(point));
+		Input.SetMouseButton(0, false);
+		Host.Step();
+	}
+
+	private static bool Inside(Bounds bounds, Vector3 point)
+	{
+		return point.x > bounds.min.x && point.x < bounds.max.x && point.z > bounds.min.z && point.z < bounds.max.z;
+	}
+
+	private static Vector3 Flat(Vector3 vector)
+	{
+		return new Vector3(vector.x, 0f, vector.z);
+	}
+
+	private static float CameraDistance(TestWorld world)
+	{
+		return Vector3.Distance(world.Game.CameraSystem.GameCameraTransform.position, world.Player.CachedTransform.position);
 	}
 }
