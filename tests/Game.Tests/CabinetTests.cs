@@ -15,19 +15,6 @@ public class CabinetTests : GameTest
 	}
 
 	/// <summary>
-	/// An item badge as the collection popups' prefabs lay it out.
-	/// </summary>
-	private static GameObject ItemBadge(string name)
-	{
-		GameObject badge = HudScene.Prefab(name);
-		StartScene.Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
-		StartScene.Add<UILabel>(badge, "Stacks");
-		StartScene.Child(badge, "Inactive");
-		StartScene.Child(badge, "Selected");
-		return badge.AddComponent<ItemBadge>().gameObject;
-	}
-
-	/// <summary>
 	/// The cabinet popup (not in the start scene): the inventory and selection grids, the mode
 	/// labels, the switch and transfer buttons and the page buttons.
 	/// </summary>
@@ -46,8 +33,8 @@ public class CabinetTests : GameTest
 		StartScene.Add<UIGrid>(panel, "Content/ItemGrid");
 		StartScene.Add<UIGrid>(panel, "Content/InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
 		CabinetPopup cabinet = popup.AddComponent<CabinetPopup>();
-		TestWorld.Set(cabinet, "itemBadgePrefab", ItemBadge("ItemBadge"));
-		TestWorld.Set(cabinet, "itemSelectionBadgePrefab", ItemBadge("ItemSelectionBadge"));
+		TestWorld.Set(cabinet, "itemBadgePrefab", HudScene.ItemBadge("ItemBadge"));
+		TestWorld.Set(cabinet, "itemSelectionBadgePrefab", HudScene.ItemBadge("ItemSelectionBadge"));
 		Manager<MenuManager>.Instance.Popups.Add("UI/Popups", UIObject.ObjectTypes.Popup);
 		return cabinet;
 	}

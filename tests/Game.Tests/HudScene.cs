@@ -170,4 +170,17 @@ internal static class HudScene
 	{
 		get { return (InventoryPopup)Menus.Get<Popup>("InventoryPopup"); }
 	}
+
+	/// <summary>
+	/// An item badge as the collection popups' prefabs lay it out.
+	/// </summary>
+	public static GameObject ItemBadge(string name)
+	{
+		GameObject badge = Prefab(name);
+		StartScene.Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		StartScene.Add<UILabel>(badge, "Stacks");
+		StartScene.Child(badge, "Inactive");
+		StartScene.Child(badge, "Selected");
+		return badge.AddComponent<ItemBadge>().gameObject;
+	}
 }

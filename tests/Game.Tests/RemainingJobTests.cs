@@ -409,19 +409,6 @@ public class RemainingJobTests : GameTest
 	}
 
 	/// <summary>
-	/// An item badge as the collection popups' prefabs lay it out.
-	/// </summary>
-	private static GameObject ItemBadge(string name)
-	{
-		GameObject badge = HudScene.Prefab(name);
-		StartScene.Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
-		StartScene.Add<UILabel>(badge, "Stacks");
-		StartScene.Child(badge, "Inactive");
-		StartScene.Child(badge, "Selected");
-		return badge.AddComponent<ItemBadge>().gameObject;
-	}
-
-	/// <summary>
 	/// The NPC's sell popup (not in the start scene): the inventory grid, the selection grid, the
 	/// gem total and the NPC's place.
 	/// </summary>
@@ -433,8 +420,8 @@ public class RemainingJobTests : GameTest
 		StartScene.Child(panel, "Content/NPC");
 		StartScene.Add<UIGrid>(panel, "Content/ItemGrid");
 		StartScene.Add<UIGrid>(panel, "Content/InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
-		TestWorld.Set(popup, "itemBadgePrefab", ItemBadge("ItemBadge"));
-		TestWorld.Set(popup, "itemSelectionBadgePrefab", ItemBadge("ItemSelectionBadge"));
+		TestWorld.Set(popup, "itemBadgePrefab", HudScene.ItemBadge("ItemBadge"));
+		TestWorld.Set(popup, "itemSelectionBadgePrefab", HudScene.ItemBadge("ItemSelectionBadge"));
 		Menus.Popups.Add("UI/Popups", UIObject.ObjectTypes.Popup);
 		return popup;
 	}
