@@ -133,7 +133,7 @@ public class EventManager : Manager<EventManager>
 
     public string GetRandomID()
     {
-        return "EVENT_ID";
+        return System.Guid.NewGuid().ToString("N");
     }
 
     private TimeEvent HandleStructure(Hashtable data)

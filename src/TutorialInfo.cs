@@ -268,13 +268,12 @@ public class TutorialInfo : ScriptableObject
 	}
 
 	/// <summary>
-	/// Stops the steps of a completed objective.
+	/// Stops the steps of a completed objective; the priority stays for the caller to read.
 	/// </summary>
 	public void ObjectiveCompleted()
 	{
 		CleanupStep();
 		started = false;
-		priority = false;
 	}
 
 	public void CleanupStep()

@@ -77,6 +77,19 @@ public class BankTests : GameTest
 	}
 
 	[Fact]
+	public void EveryNewTimeEventHasItsOwnId()
+	{
+		EconomyScene.Build();
+		EventManager events = Manager<EventManager>.Instance;
+
+		TimeEvent first = events.AddEvent(TimeData.DateAndTime, 60, TimeEvent.TimeEventTypes.Banking);
+		TimeEvent second = events.AddEvent(TimeData.DateAndTime, 60, TimeEvent.TimeEventTypes.Banking);
+
+		// A saved event finds its plants and structures again by this id.
+		Assert.NotEqual(first.ID, second.ID);
+	}
+
+	[Fact]
 	public void StoreGemsWithoutEnoughGemsDepositsNothing()
 	{
 		EconomyScene.Build();
