@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A gem or pearl pack as set up on the InAppPurchaseManager; it becomes an InAppPurchase with the
-/// product id "com.gartevia.castawayparadise." plus its lower-cased id.
+/// A gem or pearl pack as set up on the InAppPurchaseManager; it becomes an InAppPurchase whose
+/// product id is the store's prefix plus its lower-cased id.
 /// </summary>
 [Serializable]
 public class CurrencyPurchase

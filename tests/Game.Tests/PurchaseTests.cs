@@ -9,7 +9,13 @@ using Xunit;
 /// </summary>
 public class PurchaseTests : GameTest
 {
-	private const string Product = "com.gartevia.castawayparadise.";
+	/// <summary>
+	/// The store product id the game registered for the purchase with this id.
+	/// </summary>
+	private static string Product(string id)
+	{
+		return System.Linq.Enumerable.Single(Manager<InAppPurchaseManager>.Instance.InAppPurchases.Keys, k => k.EndsWith("." + id));
+	}
 
 	private static MenuManager Menus
 	{
@@ -50,7 +56,7 @@ public class PurchaseTests : GameTest
 		InAppPurchaseManager purchases = Manager<InAppPurchaseManager>.Instance;
 		Assert.NotEqual(ConnectionManager.ConnectionTypes.Error, Manager<ConnectionManager>.Instance.ConnectionType);
 
-		purchases.HandlePurchase(Product + "gems_small");
+		purchases.HandlePurchase(Product("gems_small"));
 
 		Assert.Same(Menus.Get<Message>("ProgressMessage"), Menus.Messages.Current);
 		RunUntil(() => Manager<ConnectionManager>.Instance.ConnectionType == ConnectionManager.ConnectionTypes.Error);
@@ -93,7 +99,7 @@ public class PurchaseTests : GameTest
 		packs.StartStarterPack("STARTER");
 
 		StarterPack pack = Assert.Single(packs.ActiveStarterPacks);
-		Assert.Same(Manager<InAppPurchaseManager>.Instance.InAppPurchases[Product + "starter_pack_tier2"], pack.CurrentPurchase);
+		Assert.Same(Manager<InAppPurchaseManager>.Instance.InAppPurchases[Product("starter_pack_tier2")], pack.CurrentPurchase);
 		Assert.True(pack.IsNewStarterPack);
 		Assert.False(button.Enabled);
 

@@ -22,8 +22,10 @@ public class SubscriptionTests : GameTest
 		subscription.PearlReward = 50;
 		Subscriptions.Subscriptions.Add(subscription);
 		// The store product InAppPurchaseManager.Initialize registers for the subscription.
-		string productId = "com.gartevia.castawayparadise.vip_month";
-		Manager<InAppPurchaseManager>.Instance.InAppPurchases.Add(productId, new InAppPurchase(InAppPurchase.ProductTypes.Subscription, InAppPurchase.PurchaseTypes.Store, productId, subscription.CurrentTierPrice));
+		string productId = "vip_month";
+		InAppPurchase product = new InAppPurchase(InAppPurchase.ProductTypes.Subscription, InAppPurchase.PurchaseTypes.Store, productId, subscription.CurrentTierPrice);
+		Manager<InAppPurchaseManager>.Instance.InAppPurchases.Add(productId, product);
+		StartScene.Set(subscription, "currentPurchase", product);
 		typeof(InAppPurchaseManager).GetField("isReadyForPurchase", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Manager<InAppPurchaseManager>.Instance, true);
 		GameObject optionObject = new GameObject("SubscriptionOption");
 		SubscriptionOption option = optionObject.AddComponent<SubscriptionOption>();
