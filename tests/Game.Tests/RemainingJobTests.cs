@@ -213,7 +213,7 @@ public class RemainingJobTests : GameTest
 	/// The caught-bug popup (not in the start scene): header, the bug's information and ruler, and
 	/// the friends' rankings with their score rows.
 	/// </summary>
-	private static BugCaughtPopup BugCaughtPopup()
+	internal static BugCaughtPopup BugCaughtPopup()
 	{
 		const string information = "Content/InformationPanel/Information/";
 		BugCaughtPopup popup = AddPopup<BugCaughtPopup>("BugCaughtPopup", "Content/Header/Record", information + "Species/Label", information + "Record/Label", information + "Length/Label", information + "Description/Label", information + "CollectablePanel/Ruler/Length_0", information + "CollectablePanel/Ruler/Length_1", information + "CollectablePanel/Ruler/Length_2", information + "CollectablePanel/Ruler/Length_3");
