@@ -251,6 +251,18 @@ public class TimeEvent : GameEvent
 		return 0;
 	}
 
+	/// <summary>
+	/// The stage's full cost, or when processed the share of it for the time still left.
+	/// </summary>
+	protected int ProcessCost(int cost, bool processed)
+	{
+		if (!processed)
+		{
+			return cost;
+		}
+		return duration > 0 ? Mathf.CeilToInt(cost * Mathf.Max(0, TimeLeft) / (float)duration) : 0;
+	}
+
 	public override void Clear()
 	{
 		if (enhancersProgressBarFloater != null)

@@ -111,13 +111,4 @@ public class TimeEventEvolve : TimeEvent
 			plant.EventCreator = false;
 		}
 	}
-
-	private int ProcessCost(int cost, bool processed)
-	{
-		if (!processed)
-		{
-			return cost;
-		}
-		return duration > 0 ? Mathf.CeilToInt(cost * Mathf.Max(0, TimeLeft) / (float)duration) : 0;
-	}
 }

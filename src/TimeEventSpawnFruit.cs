@@ -86,13 +86,4 @@ public class TimeEventSpawnFruit : TimeEvent
 			plant.EventCreator = false;
 		}
 	}
-
-	private int ProcessCost(int cost, bool processed)
-	{
-		if (!processed)
-		{
-			return cost;
-		}
-		return duration > 0 ? Mathf.CeilToInt(cost * Mathf.Max(0, TimeLeft) / (float)duration) : 0;
-	}
 }

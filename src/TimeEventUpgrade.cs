@@ -88,13 +88,4 @@ public class TimeEventUpgrade : TimeEvent
 			structure.EventCreator = false;
 		}
 	}
-
-	private int ProcessCost(int cost, bool processed)
-	{
-		if (!processed)
-		{
-			return cost;
-		}
-		return duration > 0 ? Mathf.CeilToInt(cost * Mathf.Max(0, TimeLeft) / (float)duration) : 0;
-	}
 }
