@@ -12,7 +12,7 @@ public static class StartScene
 	/// <summary>
 	/// The managers under "Managers", each on a child named after its class.
 	/// </summary>
-	private static readonly Type[] managers =
+	public static readonly Type[] Managers =
 	{
 		typeof(GameManager), typeof(LocalizationManager), typeof(MenuManager), typeof(ConnectionManager),
 		typeof(ParseManager), typeof(AchievementsManager), typeof(AdvertisementManager), typeof(AnalyticsManager),
@@ -40,7 +40,7 @@ public static class StartScene
 		prefabs.SetActive(false);
 
 		GameObject managerRoot = new GameObject("Managers");
-		foreach (Type manager in managers)
+		foreach (Type manager in Managers)
 		{
 			Child(managerRoot, manager.Name).AddComponent(manager);
 		}

@@ -9,19 +9,6 @@ using UnityEngine;
 /// </summary>
 internal static class EconomyScene
 {
-	private static readonly Type[] managers =
-	{
-		typeof(GameManager), typeof(LocalizationManager), typeof(MenuManager), typeof(ConnectionManager),
-		typeof(ParseManager), typeof(AchievementsManager), typeof(AdvertisementManager), typeof(AnalyticsManager),
-		typeof(AstarManager), typeof(AudioManager), typeof(ChatManager), typeof(DailyRewardManager),
-		typeof(DataManager), typeof(DebugManager), typeof(EventManager), typeof(FacebookManager),
-		typeof(InAppPurchaseManager), typeof(LeaderboardManager), typeof(LevelManager),
-		typeof(NativeSocialManager), typeof(NotificationManager), typeof(QuestManager), typeof(ResourceManager),
-		typeof(StartOfGameMessageManager), typeof(StarterPackManager), typeof(StockManager), typeof(StoreManager),
-		typeof(SubscriptionManager), typeof(ThemeEventManager), typeof(TutorialArrowManager),
-		typeof(TutorialManager), typeof(VoucherManager), typeof(WebManager), typeof(WorldManager)
-	};
-
 	/// <summary>
 	/// Builds the scene. configure sets the managers' serialized fields before they wake, as the
 	/// scene file would.
@@ -30,7 +17,7 @@ internal static class EconomyScene
 	{
 		GameObject root = new GameObject("Managers");
 		root.SetActive(false);
-		foreach (Type manager in managers)
+		foreach (Type manager in StartScene.Managers)
 		{
 			StartScene.Child(root, manager.Name).AddComponent(manager);
 		}
