@@ -63,9 +63,7 @@ public class ToolTests : GameTest
 	[Fact]
 	public void DialogEditor_StartsWithAFileAndEditsItThroughItsButtons()
 	{
-		UiTestScene.UI(null, false);
-		UiTestScene.Managers(typeof(DialogEditorManager), typeof(LocalizationManager));
-		new GameObject("Main Camera").AddComponent<DialogEditor>();
+		DialogEditorScene.Build();
 
 		Host.Step();
 		DialogEditorManager editor = Manager<DialogEditorManager>.Instance;
@@ -89,11 +87,7 @@ public class ToolTests : GameTest
 	{
 		folder = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
-		UiTestScene.UI(null, false);
-		UiTestScene.Managers(typeof(DialogEditorManager));
-		GameObject mainCamera = new GameObject("Main Camera");
-		mainCamera.AddComponent<DialogEditor>();
-		mainCamera.AddComponent<FileBrowser>();
+		DialogEditorScene.Build();
 		Host.Step();
 		DialogEditorFile file = Manager<DialogEditorManager>.Instance.SelectedDialogFile;
 		file.Id = "PigFemale_Hello";
