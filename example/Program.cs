@@ -17,6 +17,7 @@ public static class Program
 
 	public static void Main()
 	{
+		using GameServer server = GameServer.Start(Console.Out);
 		StartScene.Build();
 
 		Stopwatch clock = Stopwatch.StartNew();

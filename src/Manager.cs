@@ -67,7 +67,7 @@ public class Manager<T> : MonoBehaviour where T : Manager<T>
 
 	protected void AddURL(string id, string fileName, string extension = ".php")
 	{
-		urls.Add(id, "http://server.example/CP/PHP/" + fileName + extension);
+		urls.Add(id, (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://server.example") + "/CP/PHP/" + fileName + extension);
 	}
 	
 	protected WWW CreateConnection(string id, Dictionary<string, object> formParameters = null)

@@ -292,6 +292,7 @@ public class VoucherTests : GameTest
 	[Fact]
 	public void RedeemRefusesACodeThePlayerAlreadyRedeemed()
 	{
+		using GameServer server = GameServer.Start();
 		Build();
 		Hashtable save = new Hashtable();
 		save["Redeemed"] = new Hashtable { { "GEMS50", new ArrayList { "ABCD1234" } } };
@@ -305,6 +306,12 @@ public class VoucherTests : GameTest
 		Hashtable saved = new Hashtable();
 		Manager<VoucherManager>.Instance.GetData(saved);
 		Assert.Equal(new ArrayList { "ABCD1234" }, saved.GetHashtable("VoucherManager").GetHashtable("Redeemed").GetArrayList("GEMS50"));
+
+		// Any other code is the server's to answer, and it knows none.
+		Tab("wxyz9876").Redeem();
+		RunUntil(() => EconomyScene.ShownMessage != "RedeemingVoucher");
+		Assert.Equal("VoucherNotFound", EconomyScene.ShownMessage);
+		Assert.Equal(new[] { "redeem_voucher" }, server.Requests);
 	}
 
 	[Fact]

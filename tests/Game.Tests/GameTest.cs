@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -7,11 +8,16 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of the tests: each test starts on an empty scene, a fresh data folder, Steam not running and
-/// nothing owned.
+/// Base of the tests: each test starts on an empty scene, a fresh data folder, the game's clock not
+/// synced with the server, Steam not running and nothing owned.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+	/// <summary>
+	/// The server time the game's clock was synced to (TimeData keeps it without a getter).
+	/// </summary>
+	protected static readonly FieldInfo serverTime = typeof(TimeData).GetField("serverTime", BindingFlags.NonPublic | BindingFlags.Static);
+
 	protected GameTest()
 	{
 		string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -20,6 +26,7 @@ public abstract class GameTest : IDisposable
 		Host.Reset();
 		SteamTestHooks.Reset();
 		PlayerPrefs.DeleteAll();
+		serverTime.SetValue(null, DateTime.MinValue);
 	}
 
 	public virtual void Dispose()

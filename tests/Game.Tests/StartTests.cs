@@ -3,11 +3,19 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The start: the example's scene runs up to the game's Steam ownership check, and past it only when
-/// a test makes Steam report the game as owned.
+/// The start: the example's scene and the game's server stand-in run up to the game's Steam ownership
+/// check, and past it only when a test makes Steam report the game as owned.
 /// </summary>
 public class StartTests : GameTest
 {
+	private readonly GameServer server = GameServer.Start();
+
+	public override void Dispose()
+	{
+		this.server.Dispose();
+		base.Dispose();
+	}
+
 	private static StartGameTransition Transition
 	{
 		get { return Manager<MenuManager>.Instance.Get<Transition>("StartGameTransition") as StartGameTransition; }
@@ -29,6 +37,7 @@ public class StartTests : GameTest
 		RunUntil(() => label.GetComponent<UILabel>().text == error);
 
 		Assert.Equal("Connection error", error);
+		Assert.Equal(TimeData.UnixTimeStampToDateTime(this.server.UnixTime), serverTime.GetValue(null));
 		Assert.NotEqual(GameManager.GameState.LOADING, Manager<GameManager>.Instance.CurrentGameState);
 	}
 
