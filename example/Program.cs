@@ -24,6 +24,7 @@ public static class Program
 			RunDialogEditor();
 			return;
 		}
+		using GameServer server = GameServer.Start(Console.Out);
 		StartScene.Build();
 
 		Stopwatch clock = Stopwatch.StartNew();
