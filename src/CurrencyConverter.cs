@@ -18,7 +18,6 @@ public class CurrencyConverter
 
 	public string Id { get { return id; } }
 	public bool Enabled { get { return enabled; } }
-	public Currency.Types FromType { get { return fromType; } }
 	public int FromAmount { get { return fromAmount; } }
 	public Currency.Types ToType { get { return toType; } }
 	public int ToAmount { get { return toAmount; } }

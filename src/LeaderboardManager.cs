@@ -256,8 +256,7 @@ public class LeaderboardManager : Manager<LeaderboardManager>
 	}
 
 	/// <summary>
-	/// The stored record only goes up, but the upload below runs on every call, even when value did
-	/// not beat the record.
+	/// The stored record only goes up, and the upload below sends the best record.
 	/// </summary>
 	public bool SetLocalRecord(string id, float value, ItemCollectableData.CollectableTypes type)
 	{

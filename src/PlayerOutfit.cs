@@ -119,9 +119,9 @@ public class PlayerOutfit
 
     public void UpdateGender(int index, ItemOutfitData outfitPart)
     {
-        // Gender-neutral parts (None) and a null part fall back to the player's current gender.
+        // Gender-neutral parts (Neutral) and a null part fall back to the player's current gender.
         PlayerData.Genders gender = (outfitPart == null || outfitPart.Gender == PlayerData.Genders.Neutral) ? Manager<DataManager>.Instance.PlayerData.Gender : outfitPart.Gender;
-        // Anything other than Male, including None, maps its opposite to Male.
+        // Anything other than Male, including Neutral, maps its opposite to Male.
         PlayerData.Genders genderOpposite = (gender == PlayerData.Genders.Male) ? PlayerData.Genders.Female : PlayerData.Genders.Male;
 
         // Only Headgear and Clothing swap gendered meshes; other slot indexes leave both genders

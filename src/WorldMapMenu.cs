@@ -123,7 +123,7 @@ public class WorldMapMenu : Menu {
 	}
 
 	private void UpdateNPCs() {
-        // The NPC list is copied before filtering; only shopkeepers and givers of an active quest
+        // The NPC list is copied before filtering; only main NPCs and givers of an active quest
         // tree get markers.
         foreach (NPC npc in new List<NPC>(Manager<GameManager>.Instance.NPCs.Values).FindAll((NPC n) => n.Role == NPC.NPCRole.Main || Manager<QuestManager>.Instance.ActiveQuestTrees.Find((t) => t.QuestGiver == n.npcType) != null)) {
 			if (!npc.gameObject.activeSelf) {
