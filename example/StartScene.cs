@@ -45,22 +45,44 @@ public static class StartScene
 			Child(managerRoot, manager.Name).AddComponent(manager);
 		}
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
-		managerRoot.GetComponentInChildren<MenuManager>().ButtonColors.Add(new ButtonColor
+		foreach (string path in new[] { "Items", "Plants", "Structures", "Entities", "Holes" })
 		{
-			Type = global::Button.Types.LightBlueButton, Color = new Color(0.2f, 0.7f, 0.95f), PressedColor = new Color(0.15f, 0.55f, 0.8f), TextColor = Color.white
-		});
+			managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Add(new ResourcePathEntry { Path = path, ResourcesPaths = new string[0] });
+		}
+		managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Characters/NPCs", ResourcesPaths = new[] { "Prefabs/Characters/NPCs/PigFemale" } });
+		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
+		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
+		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
+		for (int level = 0; level < 5; level++)
+		{
+			managerRoot.GetComponentInChildren<LevelManager>().data.Add(new LevelData());
+		}
+		foreach (global::Button.Types type in Enum.GetValues(typeof(global::Button.Types)))
+		{
+			managerRoot.GetComponentInChildren<MenuManager>().ButtonColors.Add(new ButtonColor
+			{
+				Type = type, Color = new Color(0.2f, 0.7f, 0.95f), PressedColor = new Color(0.15f, 0.55f, 0.8f), TextColor = Color.white
+			});
+		}
 		new GameObject("SteamManager").AddComponent<SteamManager>();
 
 		GameObject ui = new GameObject("UI");
 		ui.AddComponent<UIRoot>();
 		Add<UITexture>(ui, "Menus/PopupBackgroundImage/Anchor_Center/Image");
 		InGameMenu(Add<InGameMenu>(ui, "Menus/InGameMenu"));
+		DialogMenu(Child(ui, "Menus/DialogMenu"));
 		Add<WorldMapButton>(ui, "Menus/WorldMapMenu/Anchor_BottomLeft/WorldMapButton");
 		Add<WorldMapMenu>(ui, "Menus/WorldMapMenu");
 		Add<Camera>(ui, "Popups/Camera").gameObject.AddComponent<UICamera>();
 		InventoryPopup(Add<InventoryPopup>(ui, "Popups/InventoryPopup"));
 		SaveGamePopup(Add<SaveGamePopup>(ui, "Popups/SaveGamePopup"));
-		Child(ui, "Messages");
+		FeedbackMessage(Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
+		Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
+		Add<BaseObjects>(ui, "BaseObjects/BaseObjects");
+		GameObject animations = Child(ui, "Animations/AnimationObjects");
+		Add<Camera>(animations, "Camera");
+		Add<AnimatedObjects>(animations, "Anchor_Center/AnimatedObjects");
+		animations.AddComponent<AnimationObjects>();
 		Add<Camera>(ui, "Floaters/FloaterObjects/Camera");
 		Child(ui, "Floaters/FloaterObjects/Anchor_Center");
 		Add<FloaterObjects>(ui, "Floaters/FloaterObjects");
@@ -73,7 +95,58 @@ public static class StartScene
 		Child(transition.gameObject, "Anchor_Center/Splash/ConnectButton");
 		Set(transition, "loadingBarButtonPrefab", LoadingBarButton());
 
-		new GameObject("GameCamera").AddComponent<Camera>();
+		GameObject camera = new GameObject("GameCamera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<CameraFollow>();
+		camera.AddComponent<CameraHider>();
+		GameObject interiors = new GameObject("AllInteriors");
+		Child(interiors, "Playerhouse_Terrain/offset/rooms");
+		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/_collisionGround");
+		playerhouseGround.gameObject.layer = 9;
+		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
+	}
+
+	/// <summary>
+	/// The guide's quest tree: the intro, met when she has introduced herself, with its tutorial
+	/// steps under Data/TutorialManagerData.
+	/// </summary>
+	private static void GuideQuests(QuestManager questManager)
+	{
+		QuestTree guide = new QuestTree(NPC.NPCType.PigFemale);
+		guide.DynamicQuestsEnabled = false;
+		Quest intro = guide.AddQuest(0);
+		intro.Title = "Intro";
+		intro.DialogID = "Intro";
+		intro.Tutorial = true;
+		intro.ExecuteTutorialSteps = true;
+		intro.AddDynamicReward = false;
+		ObjectiveConversate meet = (ObjectiveConversate)intro.AddObjective(0, "Conversate");
+		meet.Target = NPC.NPCType.PigFemale;
+		meet.ConversationType = ObjectiveConversate.ConversationTypes.Introduction;
+		questManager.QuestTrees.Add(guide);
+	}
+
+	/// <summary>
+	/// The object map of the main world: where the guide stands.
+	/// </summary>
+	private static void WorldMap(WorldManager worldManager)
+	{
+		ObjectMapNPCData guide = new ObjectMapNPCData { Type = NPC.NPCType.PigFemale, Rotation = 270 };
+		guide.Coordinates[0] = 72;
+		guide.Coordinates[1] = 36;
+		worldManager.GetObjectMap(World3D.Worlds.World).NPCs.Add(guide);
+	}
+
+	/// <summary>
+	/// The feedback message's panel: its title, text and continue button.
+	/// </summary>
+	private static GameObject FeedbackMessage(GameObject message)
+	{
+		foreach (string path in new[] { "TitleBar/Title/Title", "Content/MessageArea/Message", "Content/ContinueButton/Title" })
+		{
+			Add<UILabel>(message, "Anchor_Top/PopupPanel/" + path).gameObject.AddComponent<LocalizedObject>();
+		}
+		return message;
 	}
 
 	/// <summary>
@@ -93,6 +166,14 @@ public static class StartScene
 		GameObject root = menu.gameObject;
 		EquipmentButton(Add<EquipmentButton>(root, "Anchor_BottomRight/EquipmentButton").gameObject);
 		Add<MeshFilter>(root, "Anchor_TopLeft/InventoryButton/Inventory/Icon");
+		foreach (string part in new[] { "Anchor_BottomLeft/WorldMapButton", "Anchor_TopLeft/InventoryButton/Inventory/Pouch", "Anchor_TopLeft/InventoryButton/QuickInventory/QuickInventoryPanel/BarOffset/Bar/ExpandButton/Expand", "Anchor_TopLeft/InventoryButton/QuickInventory/QuickInventoryPanel/BarOffset/Bar/ExpandButton/Close" })
+		{
+			Child(root, part);
+		}
+		foreach (string part in new[] { "PurchaseButton/Background/BackgroundInactive", "PickUpButton/Background/BackgroundInactive", "PickUpButton/Icon", "PickUpButton/IconInactive", "RotateButton/Background/BackgroundInactive" })
+		{
+			Child(root, "Anchor_BottomRight/ToolBar/Panel/Bar/Buttons/" + part);
+		}
 		QuickMenu<QuickInventory, QuickInventoryButton>(Add<QuickInventory>(root, "Anchor_TopLeft/InventoryButton/QuickInventory"), "QuickInventoryPanel", "Stacks");
 		Add<InventoryButton>(root, "Anchor_TopLeft/InventoryButton");
 		Add<LocalizedObject>(root, "Anchor_Top/XPBarPanel/XPBar/Bar/Level");
@@ -109,13 +190,34 @@ public static class StartScene
 		Add<UIGrid>(root, "Anchor_Left/QuestButtonGrid");
 		Add<UIGrid>(root, "Anchor_Right/FacebookButtonGrid");
 
-		Set(menu, "questButtonPrefab", Prefab("QuestButton").AddComponent<QuestButton>().gameObject);
+		GameObject questButton = Prefab("QuestButton");
+		foreach (string badge in new[] { "New", "Updated", "Complete" })
+		{
+			Child(questButton, badge);
+		}
+		Set(menu, "questButtonPrefab", questButton.AddComponent<QuestButton>().gameObject);
 		GameObject starterPackButton = Prefab("StarterPackButton");
 		Add<LocalizedObject>(starterPackButton, "LimitedOffer/Bar/Text");
 		Set(menu, "starterPackButtonPrefab", starterPackButton.AddComponent<StarterPackButton>().gameObject);
 		Set(menu, "facebookSendObjectButtonPrefab", FacebookButton<FacebookSendObjectButton>());
 		Set(menu, "facebookReceivedObjectButtonPrefab", FacebookButton<FacebookReceivedObjectButton>());
 		Set(menu, "facebookInviteFriendsObjectButtonPrefab", FacebookButton<FacebookInviteFriendsObjectButton>());
+	}
+
+	/// <summary>
+	/// The NPC dialog menu: its title and text labels, the next button and four answer buttons.
+	/// </summary>
+	private static void DialogMenu(GameObject menu)
+	{
+		menu.SetActive(false);
+		Child(menu, "Anchor_Bottom/NextButton");
+		foreach (string answer in new[] { "AnswerBottomLeftButton", "AnswerBottomRightButton", "AnswerTopLeftButton", "AnswerTopRightButton" })
+		{
+			Add<UILabel>(Add<AnswerButton>(menu, "Anchor_Bottom/" + answer).gameObject, "AnswerText").gameObject.AddComponent<LocalizedObject>();
+		}
+		Add<UILabel>(menu, "Anchor_Bottom/DialogPanel/TitleBar/Title/Title");
+		Add<UILabel>(menu, "Anchor_Bottom/DialogPanel/Dialog").gameObject.AddComponent<LocalizedObject>();
+		menu.AddComponent<DialogMenu>();
 	}
 
 	/// <summary>

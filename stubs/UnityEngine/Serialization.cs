@@ -211,7 +211,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// As Unity's serializer leaves them: a serialized string, list or array is never null, and a
-		/// serialized field of a [Serializable] class holds an instance (to a depth of 7).
+		/// serialized field of a [Serializable] class holds an instance (to a depth of 7), also inside
+		/// the instances and list elements already there.
 		/// </summary>
 		internal static void FillDefaults(object target, int depth = 0)
 		{
@@ -223,11 +224,30 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!IsSerialized(field) || field.GetValue(target) != null || typeof(Object).IsAssignableFrom(field.FieldType))
+					if (!IsSerialized(field) || typeof(Object).IsAssignableFrom(field.FieldType))
 					{
 						continue;
 					}
 					Type fieldType = field.FieldType;
+					object current = field.GetValue(target);
+					if (current != null)
+					{
+						if (current is System.Collections.IList)
+						{
+							foreach (object element in (System.Collections.IList)current)
+							{
+								if (element != null && IsSerializableClass(element.GetType()))
+								{
+									FillDefaults(element, depth + 1);
+								}
+							}
+						}
+						else if (IsSerializableClass(fieldType))
+						{
+							FillDefaults(current, depth + 1);
+						}
+						continue;
+					}
 					if (fieldType == typeof(string))
 					{
 						field.SetValue(target, string.Empty);
