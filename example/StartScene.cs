@@ -45,11 +45,7 @@ public static class StartScene
 			Child(managerRoot, manager.Name).AddComponent(manager);
 		}
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
-		foreach (string path in new[] { "Items", "Plants", "Structures", "Entities", "Holes" })
-		{
-			managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Add(new ResourcePathEntry { Path = path, ResourcesPaths = new string[0] });
-		}
-		managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Characters/NPCs", ResourcesPaths = new[] { "Prefabs/Characters/NPCs/PigFemale" } });
+		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
@@ -78,6 +74,13 @@ public static class StartScene
 		SaveGamePopup(Add<SaveGamePopup>(ui, "Popups/SaveGamePopup"));
 		FeedbackMessage(Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
 		Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
+		GameObject credits = Child(ui, "BaseObjects/BaseObjects/CreditsButton");
+		Add<UILabel>(credits, "Content/Gems/Count");
+		Add<UILabel>(credits, "Content/Pearls/Count");
+		Child(credits, "Content/Plus");
+		Child(credits, "Background");
+		credits.AddComponent<CreditsButton>();
+		Add<UILabel>(Add<SpeedUpsButton>(ui, "BaseObjects/BaseObjects/SpeedUpsButton").gameObject, "Content/Count");
 		Add<BaseObjects>(ui, "BaseObjects/BaseObjects");
 		GameObject animations = Child(ui, "Animations/AnimationObjects");
 		Add<Camera>(animations, "Camera");
@@ -107,8 +110,22 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The guide's quest tree: the intro, met when she has introduced herself, with its tutorial
-	/// steps under Data/TutorialManagerData.
+	/// The prefabs each object system loads, by the system's path ("Items" loads all of
+	/// Prefabs/ItemData).
+	/// </summary>
+	private static void ResourcePaths(ResourceManager resources)
+	{
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Items", ResourcesPaths = new string[0] });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Plants", ResourcesPaths = new[] { "Prefabs/Objects/Plants/Weed" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Structures", ResourcesPaths = new[] { "Prefabs/Objects/Buildings/Playerhouse" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new string[0] });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Holes", ResourcesPaths = new string[0] });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Characters/NPCs", ResourcesPaths = new[] { "Prefabs/Characters/NPCs/PigFemale" } });
+	}
+
+	/// <summary>
+	/// The quest trees: the guide's intro, met when she has introduced herself, with its tutorial
+	/// steps under Data/TutorialManagerData; the moose's farming quest.
 	/// </summary>
 	private static void GuideQuests(QuestManager questManager)
 	{
@@ -124,10 +141,19 @@ public static class StartScene
 		meet.Target = NPC.NPCType.PigFemale;
 		meet.ConversationType = ObjectiveConversate.ConversationTypes.Introduction;
 		questManager.QuestTrees.Add(guide);
+
+		QuestTree moose = new QuestTree(NPC.NPCType.Moose);
+		moose.DynamicQuestsEnabled = false;
+		Quest farming = moose.AddQuest(0);
+		farming.Title = "Farming";
+		farming.DialogID = "Farming";
+		farming.AddDynamicReward = false;
+		farming.AddObjective(0, "Farm");
+		questManager.QuestTrees.Add(moose);
 	}
 
 	/// <summary>
-	/// The object map of the main world: where the guide stands.
+	/// The object map of the main world: where the guide stands and the player's house.
 	/// </summary>
 	private static void WorldMap(WorldManager worldManager)
 	{
@@ -135,6 +161,10 @@ public static class StartScene
 		guide.Coordinates[0] = 72;
 		guide.Coordinates[1] = 36;
 		worldManager.GetObjectMap(World3D.Worlds.World).NPCs.Add(guide);
+		ObjectMapDataObject playerHouse = new ObjectMapDataObject { ID = "PLAYERHOUSE" };
+		playerHouse.Objects[0].Coordinates[0] = 30;
+		playerHouse.Objects[0].Coordinates[1] = 40;
+		worldManager.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Structure].Objects.Add(playerHouse);
 	}
 
 	/// <summary>

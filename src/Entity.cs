@@ -218,7 +218,10 @@ public class Entity : MonoBehaviour
 		}
 	}
 
-	public CollisionData CollisionData { get { return collisionData; } }
+	/// <summary>
+	/// Characters set themselves up without Entity.Awake, so theirs is made on first use.
+	/// </summary>
+	public CollisionData CollisionData { get { return collisionData ?? (collisionData = new CollisionData(this)); } }
 
 	public GameEvent GameEvent { get { return gameEvent; } set { gameEvent = value; } }
 	public string GameEventID { get { return gameEventID; } set { gameEventID = value; } }

@@ -42,31 +42,57 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void OwnedWithoutSaveTheStartGoesIntoLoading()
+	public void NewGameLoadsIntoTheIntroWithThePlayerOnTheSearamp()
 	{
-		SteamTestHooks.SetRunning(true);
-		SteamTestHooks.SetOwned(true);
-		StartScene.Build();
+		StartOwned();
+		Assert.Equal("Start", LoadingBar.text);
 
-		RunUntil(() => Manager<GameManager>.Instance.CurrentGameState == GameManager.GameState.LOADING, 3000);
+		Play();
 
-		Assert.Equal(ConnectionManager.ConnectionTypes.Connected, ConnectionType);
-		Assert.Null(Manager<MenuManager>.Instance.Popups.Current);
+		GameManager game = Manager<GameManager>.Instance;
+		Assert.Same(Manager<MenuManager>.Instance.InGameMenu, Manager<MenuManager>.Instance.Menus.Current);
+		Assert.Same(game.WorldSystem.FindWorld3D(World3D.Worlds.World), game.Player.World3D);
+		Assert.Equal(new Vector3(77f, -0.3f, 36f), game.Player.CachedTransform.position);
+		Assert.True(Manager<TutorialManager>.Instance.IntroTutorial);
+		Assert.Equal(NPC.NPCType.PigFemale, Manager<QuestManager>.Instance.ActiveQuestTrees[0].QuestGiver);
+		Assert.False(HandleData.HasKey(HandleData.ActiveSaveId));
 	}
 
 	[Fact]
-	public void OwnedWithASaveTheStartOffersTheSaveGames()
+	public void IntroEndsOnceTheGuideHasIntroducedHerselfAndTheGameIsSaved()
 	{
-		SteamTestHooks.SetRunning(true);
-		SteamTestHooks.SetOwned(true);
-		HandleData.SetString(HandleData.ActiveSaveId, "{\"Date\":\"2016-05-01\"}");
-		StartScene.Build();
+		StartOwned();
+		Play();
+
+		PlayIntro(1);
+
+		Assert.False(Manager<TutorialManager>.Instance.IntroTutorial);
+		Assert.Empty(Manager<QuestManager>.Instance.ActiveQuestTrees);
+		Assert.Equal(PlayerData.Genders.Female, Manager<DataManager>.Instance.PlayerData.Gender);
+		Assert.True(HandleData.HasKey(HandleData.ActiveSaveId));
+	}
+
+	[Fact]
+	public void ASecondStartContinuesTheSaveThroughThePostLoadPopups()
+	{
+		StartOwned();
+		Play();
+		PlayIntro(1);
+		int xp = Manager<LevelManager>.Instance.XP;
+		Host.Reset();
+		BuildScene();
 
 		RunUntil(() => Manager<MenuManager>.Instance.Initialized && Manager<MenuManager>.Instance.Popups.Current is SaveGamePopup, 3000);
-		Host.Run(30);
+		Manager<MenuManager>.Instance.Popups.Current.GetComponentInChildren<SaveFileField>().Select();
+		RunUntil(() => Manager<GameManager>.Instance.CurrentGameState == GameManager.GameState.INGAME && LoadingBar.text != "Loading", 3000);
+		Assert.Equal("Continue", LoadingBar.text);
+		Manager<MenuManager>.Instance.Get<Transition>("StartGameTransition").GetComponentInChildren<LoadingBarButton>(true).StartGame();
+		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
 
-		Assert.IsType<SaveGamePopup>(Manager<MenuManager>.Instance.Popups.Current);
-		Assert.NotEqual(GameManager.GameState.LOADING, Manager<GameManager>.Instance.CurrentGameState);
-		Assert.Equal("2016-05-01", Manager<MenuManager>.Instance.Popups.Current.GetComponentInChildren<SaveFileField>(true).GetComponentInChildren<UILabel>(true).text);
+		Assert.Same(Manager<MenuManager>.Instance.InGameMenu, Manager<MenuManager>.Instance.Menus.Current);
+		Assert.False(Manager<TutorialManager>.Instance.IntroTutorial);
+		Assert.Equal(PlayerData.Genders.Female, Manager<DataManager>.Instance.PlayerData.Gender);
+		Assert.Equal(xp, Manager<LevelManager>.Instance.XP);
+		Assert.True(Manager<QuestManager>.Instance.QuestTrees[0].Quests[0].Complete);
 	}
 }
