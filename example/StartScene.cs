@@ -7,7 +7,7 @@ using UnityEngine;
 /// Does Unity's part of loading the game's scene: creates the objects that the start-up path looks
 /// up by name and gives them the game's own components, with the values the scene would set.
 /// </summary>
-public static class StartScene
+public static partial class StartScene
 {
 	/// <summary>
 	/// The managers under "Managers", each on a child named after its class.
@@ -76,6 +76,7 @@ public static class StartScene
 		Add<Camera>(ui, "Popups/Camera").gameObject.AddComponent<UICamera>();
 		InventoryPopup(Add<InventoryPopup>(ui, "Popups/InventoryPopup"));
 		SaveGamePopup(Add<SaveGamePopup>(ui, "Popups/SaveGamePopup"));
+		Popups(ui);
 		FeedbackMessage(Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
 		Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
 		Add<BaseObjects>(ui, "BaseObjects/BaseObjects");
