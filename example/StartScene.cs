@@ -7,7 +7,7 @@ using UnityEngine;
 /// Does Unity's part of loading the game's scene: creates the objects that the start-up path looks
 /// up by name and gives them the game's own components, with the values the scene would set.
 /// </summary>
-public static partial class StartScene
+public static class StartScene
 {
 	/// <summary>
 	/// The managers under "Managers", each on a child named after its class.
@@ -49,10 +49,12 @@ public static partial class StartScene
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
-		for (int level = 0; level < 5; level++)
-		{
-			managerRoot.GetComponentInChildren<LevelManager>().data.Add(new LevelData());
-		}
+		Levels(managerRoot.GetComponentInChildren<LevelManager>());
+		DailyRewardData gems = new DailyRewardData { ID = "GEMS" };
+		gems.Reward.GemReward = 7;
+		DailyReward day = new DailyReward { ID = "DAY" };
+		day.Rewards.Add(gems);
+		managerRoot.GetComponentInChildren<DailyRewardManager>().DailyRewards.Add(day);
 		foreach (global::Button.Types type in Enum.GetValues(typeof(global::Button.Types)))
 		{
 			managerRoot.GetComponentInChildren<MenuManager>().ButtonColors.Add(new ButtonColor
@@ -108,6 +110,21 @@ public static partial class StartScene
 		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/_collisionGround");
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
+	}
+
+	/// <summary>
+	/// The level list: level 1 from the start, level 2 after the intro's 20 XP (paying 5 gems), then
+	/// 100 XP a level.
+	/// </summary>
+	private static void Levels(LevelManager levels)
+	{
+		for (int level = 0; level < 5; level++)
+		{
+			levels.data.Add(new LevelData());
+		}
+		Set(levels.data[0], "requiredXP", 0);
+		Set(levels.data[1], "requiredXP", 20);
+		levels.data[1].Reward.GemReward = 5;
 	}
 
 	/// <summary>
@@ -552,5 +569,189 @@ public static partial class StartScene
 			}
 		}
 		throw new MissingFieldException(target.GetType().Name, field);
+	}
+
+	/// <summary>
+	/// The popups the game opens after loading and at the end of the intro: the level-up, daily
+	/// reward, Facebook gift and invite, start-of-game message, weekly reward and voucher popups,
+	/// with the text colours and currency names their labels read.
+	/// </summary>
+	private static void Popups(GameObject ui)
+	{
+		TextColors(Manager<MenuManager>.Instance);
+		Manager<LocalizationManager>.Instance.AddLocalizationFile(new List<string> { "UI", "Elements" }, "CurrencyElements");
+
+		GameObject rewardBadge = Prefab("RewardBadge");
+		RewardBadge(rewardBadge);
+		rewardBadge.AddComponent<RewardBadge>();
+
+		GameObject levelUp = RewardPopup<LevelUpPopup>(ui, rewardBadge, "Content/InformationPanel/RewardPanel");
+		Child(levelUp, "Content/Preview");
+		Add<UILabel>(levelUp, "Content/XPBar/FillBar/LevelText").gameObject.AddComponent<LocalizedObject>();
+		DailyRewardPopup(Add<DailyRewardPopup>(ui, "Popups/DailyRewardPopup"));
+		FacebookGiftPopup(Add<FacebookSendGiftsPopup>(ui, "Popups/FacebookSendGiftsPopup"));
+		FacebookGiftPopup(Add<FacebookInviteFriendsPopup>(ui, "Popups/FacebookInviteFriendsPopup"));
+		StartOfGameMessagePopup(RewardPopup<StartOfGameMessagePopup>(ui, rewardBadge, "Content/Objects/RewardPanel"));
+		RewardPopup<SubscriptionWeeklyRewardPopup>(ui, rewardBadge, "Content/InformationPanel/RewardPanel");
+		RewardPopup<VoucherRedeemedPopup>(ui, rewardBadge, "Content/InformationPanel/RewardPanel");
+	}
+
+	/// <summary>
+	/// The colour of each type of text, read by the labels that change type or state.
+	/// </summary>
+	private static void TextColors(MenuManager menus)
+	{
+		foreach (Label.Types type in Enum.GetValues(typeof(Label.Types)))
+		{
+			menus.TextColors.Add(new TextColor { Type = type, Color = type == Label.Types.InactiveText ? new Color(0.5f, 0.5f, 0.5f) : Color.white });
+		}
+	}
+
+	/// <summary>
+	/// A popup that lists rewards: its panel with the title and a reward grid in a clipped panel,
+	/// filled with copies of the reward badge. Returns the popup's panel.
+	/// </summary>
+	private static GameObject RewardPopup<T>(GameObject ui, GameObject rewardBadge, string rewardPanel) where T : RewardPopup
+	{
+		T popup = Add<T>(ui, "Popups/" + typeof(T).Name);
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		Add<UIPanel>(panel, rewardPanel);
+		Add<UIGrid>(panel, rewardPanel + "/RewardGrid");
+		Set(popup, "rewardBadgePrefab", rewardBadge);
+		return panel;
+	}
+
+	/// <summary>
+	/// A reward badge's content: the surprise, an item card with its front and back, an XP amount
+	/// and the single and double currency amounts.
+	/// </summary>
+	private static GameObject RewardBadge(GameObject badge)
+	{
+		GameObject content = Child(badge, "Content");
+		Child(content, "Surprise");
+		foreach (string label in new[] { "Item/Title", "Item/Back/Description", "Item/Front/Amount", "XP/Amount" })
+		{
+			Add<UILabel>(content, label);
+		}
+		Add<UILabel>(content, "Item/Subtitle").gameObject.AddComponent<LocalizedObject>();
+		Add<MeshRenderer>(content, "Item/Front/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Child(content, "Item/Front/ViewButton");
+		foreach (string currency in new[] { "Currency/", "DoubleCurrency/" })
+		{
+			foreach (string type in new[] { "Gems", "Pearls", "SpeedUps" })
+			{
+				Add<UILabel>(content, currency + type + "/Amount");
+			}
+		}
+		Child(content, "DoubleCurrency/DoubleButton");
+		Child(content, "DoubleCurrency/RedeemedButton");
+		return content;
+	}
+
+	/// <summary>
+	/// The daily reward popup: a grid of one badge per visible day, and the icon of today's
+	/// reward.
+	/// </summary>
+	private static void DailyRewardPopup(DailyRewardPopup popup)
+	{
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		Child(panel, "Content/InformationPanel/RewardPanel/RewardGrid");
+		Child(panel, "Content/DailyRewardIconHolder");
+
+		GameObject badge = Prefab("DailyRewardBadge");
+		GameObject content = RewardBadge(badge);
+		foreach (string part in new[] { "Today", "Selected", "SurpriseIcon", "BigReward", "Themepack" })
+		{
+			Child(content, part);
+		}
+		foreach (string label in new[] { "History/Day", "DayBanner/Day", "Theme" })
+		{
+			Add<UILabel>(content, label).gameObject.AddComponent<LocalizedObject>();
+		}
+		Set(popup, "dailyRewardBadgePrefab", badge.AddComponent<DailyRewardBadge>().gameObject);
+
+		GameObject icon = Prefab("DailyRewardIcon");
+		foreach (string part in new[] { "Content/Currency/Gems", "Content/Currency/Pearls", "Content/Currency/SpeedUps", "Content/XP", "Content/Themepack" })
+		{
+			Child(icon, part);
+		}
+		Add<MeshRenderer>(icon, "Content/Item/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(icon, "BannerPanel/Today/Reward").gameObject.AddComponent<LocalizedObject>();
+		Set(popup, "dailyRewardIconPrefab", icon.AddComponent<DailyRewardIcon>().gameObject);
+	}
+
+	/// <summary>
+	/// A Facebook gift popup (send gifts or invite friends): the gift shown, one content per gift
+	/// type, the login prompt, the toggle-all box, the send button and the scrolling list of
+	/// friends.
+	/// </summary>
+	private static void FacebookGiftPopup(FacebookToggleUserPopup popup)
+	{
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		Add<UILabel>(panel, "TitleBar/Title/Title").gameObject.AddComponent<LocalizedObject>();
+		GameObject content = Child(panel, "Content");
+		foreach (string type in Enum.GetNames(typeof(FBGift.Types)))
+		{
+			Child(content, type);
+		}
+		Add<MeshRenderer>(content, "Item/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(content, "Message").gameObject.AddComponent<LocalizedObject>();
+		TextLabel(content, "Amount");
+		Add<UILabel>(content, "ConnectWithFacebook/Reward/Reward").gameObject.AddComponent<LocalizedObject>();
+		Child(content, "UserFields/ScrollCollider");
+		Add<UIToggle>(content, "ToggleField/ToggleBox");
+		Child(content, "ToggleField/ToggleBox/Check");
+		Child(content, "ToggleField/InactiveToggleBox");
+		TextLabel(content, "ToggleField/Title");
+		Button<Button>(content, "SendButton");
+
+		GameObject field = Prefab("FacebookToggleUserField");
+		Add<UILabel>(field, "DisplayName");
+		Add<UITexture>(field, "ProfilePicture");
+		Add<UIToggle>(field, "ToggleBox");
+		foreach (string part in new[] { "ToggleBox/Check", "GiftActive", "GiftInactive", "Installed" })
+		{
+			Child(field, part);
+		}
+		Set(field.AddComponent<FacebookToggleUserField>(), "widgetToCheck", Add<UISprite>(field, "Background"));
+
+		ScrollViewSettings settings = new ScrollViewSettings();
+		Set(settings, "scrollView", Add<UIScrollView>(content, "UserFields/ScrollView"));
+		Set(settings, "parent", Add<UIGrid>(content, "UserFields/ScrollView/Grid").transform);
+		Set(settings, "objectPrefab", field);
+		Set(settings, "uiObject", popup);
+		Set(popup, "scrollViewSettings", settings);
+	}
+
+	/// <summary>
+	/// A label whose colour follows its type and state, kept after its first colouring.
+	/// </summary>
+	private static void TextLabel(GameObject parent, string path)
+	{
+		GameObject label = Child(parent, path);
+		label.SetActive(false);
+		label.AddComponent<UILabel>();
+		Set(label.AddComponent<Label>(), "isStatic", false);
+		label.SetActive(true);
+	}
+
+	/// <summary>
+	/// The start-of-game message popup: one page layout per message type with its title and
+	/// description, the holder of a message's prefab, the page buttons and the continue button.
+	/// </summary>
+	private static void StartOfGameMessagePopup(GameObject panel)
+	{
+		GameObject content = Child(panel, "Content");
+		foreach (string type in Enum.GetNames(typeof(StartOfGameMessage.MessageTypes)))
+		{
+			Add<UILabel>(content, type + "/Title");
+			Add<UILabel>(content, type + "/Description");
+		}
+		Child(content, "Prefab/Object");
+		Child(content, "Next/Disabled");
+		Child(content, "Previous/Disabled");
+		Add<UILabel>(content, "ContinueButton/Title");
 	}
 }

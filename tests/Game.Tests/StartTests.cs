@@ -79,6 +79,7 @@ public class StartTests : GameTest
 		Play();
 		PlayIntro(1);
 		int xp = Manager<LevelManager>.Instance.XP;
+		int gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount;
 		Host.Reset();
 		BuildScene();
 
@@ -87,12 +88,15 @@ public class StartTests : GameTest
 		RunUntil(() => Manager<GameManager>.Instance.CurrentGameState == GameManager.GameState.INGAME && LoadingBar.text != "Loading", 3000);
 		Assert.Equal("Continue", LoadingBar.text);
 		Manager<MenuManager>.Instance.Get<Transition>("StartGameTransition").GetComponentInChildren<LoadingBarButton>(true).StartGame();
+		RunUntil(() => Manager<MenuManager>.Instance.Popups.Current is FacebookSendGiftsPopup);
 		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
 
 		Assert.Same(Manager<MenuManager>.Instance.InGameMenu, Manager<MenuManager>.Instance.Menus.Current);
 		Assert.False(Manager<TutorialManager>.Instance.IntroTutorial);
 		Assert.Equal(PlayerData.Genders.Female, Manager<DataManager>.Instance.PlayerData.Gender);
 		Assert.Equal(xp, Manager<LevelManager>.Instance.XP);
+		Assert.Equal(2, Manager<LevelManager>.Instance.Level);
+		Assert.Equal(gems, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
 		Assert.True(Manager<QuestManager>.Instance.QuestTrees[0].Quests[0].Complete);
 	}
 }
