@@ -47,6 +47,8 @@ public static class StartScene
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
 		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
+		FieldTools(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
+		NorthFarmObjects(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
 		Levels(managerRoot.GetComponentInChildren<LevelManager>());
@@ -107,9 +109,52 @@ public static class StartScene
 		camera.AddComponent<CameraHider>();
 		GameObject interiors = new GameObject("AllInteriors");
 		Child(interiors, "Playerhouse_Terrain/offset/rooms");
-		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/_collisionGround");
+		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/collisionGround");
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
+		FieldScene(ui);
+	}
+
+	/// <summary>
+	/// The scene's part of the field work: the popup of a shell found while digging and the message
+	/// a sign shows.
+	/// </summary>
+	private static void FieldScene(GameObject ui)
+	{
+		CollectablePopup(Add<ShellFoundPopup>(ui, "Popups/ShellFoundPopup"));
+		FeedbackMessage(Child(ui, "Messages/TutorialMessage")).AddComponent<TutorialMessage>();
+	}
+
+	/// <summary>
+	/// A popup showing a caught or found collectable: its header, its picture, length and ruler,
+	/// and the rankings, a list of score rows.
+	/// </summary>
+	private static void CollectablePopup(CollectableCaughtPopup popup)
+	{
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		foreach (string part in new[] { "Header/Record", "ContinueButton", "ShareButton", "FriendRankings/RetrievingScores", "FriendRankings/RankPanel/RankGrid/ShowLeaderboardButton", "InformationPanel/Information/CollectablePanel/Ruler/Pointer" })
+		{
+			Child(content, part);
+		}
+		foreach (string label in new[] { "Header/Title", "FriendRankings/Background/Title/Title" })
+		{
+			Add<UILabel>(content, label).gameObject.AddComponent<LocalizedObject>();
+		}
+		foreach (string label in new[] { "Species/Label", "Record/Label", "Length/Label", "Description/Label", "CollectablePanel/Ruler/Length_0", "CollectablePanel/Ruler/Length_1", "CollectablePanel/Ruler/Length_2", "CollectablePanel/Ruler/Length_3" })
+		{
+			Add<UILabel>(content, "InformationPanel/Information/" + label);
+		}
+		Add<MeshRenderer>(content, "InformationPanel/Information/CollectablePanel/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UIPanel>(content, "FriendRankings/RankPanel").gameObject.AddComponent<UIScrollView>();
+		Add<UIGrid>(content, "FriendRankings/RankPanel/RankGrid");
+
+		GameObject score = Prefab("LeaderboardScoreField");
+		Child(score, "PlayerHighlight");
+		foreach (string label in new[] { "Rank", "Name", "Score" })
+		{
+			Add<UILabel>(score, label);
+		}
+		Set(popup, "collectableScorePrefab", score.AddComponent<LeaderboardScoreField>().gameObject);
 	}
 
 	/// <summary>
@@ -183,6 +228,45 @@ public static class StartScene
 		playerHouse.Objects[0].Coordinates[0] = 30;
 		playerHouse.Objects[0].Coordinates[1] = 40;
 		worldManager.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Structure].Objects.Add(playerHouse);
+	}
+
+	/// <summary>
+	/// The shovel and the rake, which a new game puts in the player's equipment, the hole the shovel
+	/// digs, and the quick equipment button's highlight, which marks the equipped or suggested tool.
+	/// </summary>
+	private static void FieldTools(ResourceManager resources, WorldManager worldManager)
+	{
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Holes", ResourcesPaths = new[] { "Prefabs/Objects/Holes/BASIC_HOLE" } });
+		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
+		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
+		foreach (string tool in new[] { "SHOVEL", "RAKE" })
+		{
+			MapObject(worldManager.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Item, tool, 63, 27);
+		}
+	}
+
+	/// <summary>
+	/// The north farm corner of the main world (x 62..69, y 26..34, around the farm plots): a shell
+	/// lying on the ground and the museum's note sign, with the prefab it loads.
+	/// </summary>
+	private static void NorthFarmObjects(ResourceManager resources, WorldManager worldManager)
+	{
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Entities/NOTE_SIGN_RED" } });
+		ObjectMap map = worldManager.GetObjectMap(World3D.Worlds.World);
+		MapObject(map, ObjectMapData.Types.Item, "SHELL", 67, 32);
+		MapObject(map, ObjectMapData.Types.Entity, "NOTE_SIGN_RED", 66, 34);
+	}
+
+	/// <summary>
+	/// Places one object of the given type and id on the object map.
+	/// </summary>
+	private static ObjectMapDataObjectData MapObject(ObjectMap map, ObjectMapData.Types type, string id, int x, int y)
+	{
+		ObjectMapDataObject mapObject = new ObjectMapDataObject { ID = id };
+		mapObject.Objects[0].Coordinates[0] = x;
+		mapObject.Objects[0].Coordinates[1] = y;
+		map.ObjectMapData[(int)type].Objects.Add(mapObject);
+		return mapObject.Objects[0];
 	}
 
 	/// <summary>

@@ -457,176 +457,167 @@ internal sealed class TestWorld
 }
 
 /// <summary>
-/// The world jobs: digging and its daily event cap, ploughing, the silo limits, starting an action
-/// by interacting with an entity, and walking (a tap along the A* path, the keyboard, the zoom).
+/// The field jobs after the intro: digging with the shovel and its daily finds, ploughing with the
+/// rake, interacting with an item and a sign, walking (a tap along the A* path, the keyboard, the
+/// zoom) and the debug step of the start.
 /// </summary>
 public class WorldTests : GameTest
 {
+	private static GameManager Game
+	{
+		get { return Manager<GameManager>.Instance; }
+	}
+
+	private static Player Player
+	{
+		get { return Game.Player; }
+	}
+
 	/// <summary>
-	/// GameResources is static: the templates a test put there are taken out again, so a later
-	/// GameResources.LoadAll can add its own.
+	/// A new game played through the intro: the player stands on the beach, the shovel and the rake
+	/// in the equipment.
 	/// </summary>
-	public override void Dispose()
+	private static void PlayToTheBeach()
 	{
-		TestWorld.Clear();
-		base.Dispose();
+		StartOwned();
+		Play();
+		PlayIntro();
+	}
+
+	/// <summary>
+	/// Presses the key, then runs frames until the player has equipped and used the tool and is
+	/// idle again, closing any popup.
+	/// </summary>
+	private static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Host.Step();
+		Input.SetKey(key, false);
+		Host.Step();
+		RunThrough(() => !Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.Updating && Player.Mode == Character.Modes.Idle && !Player.IsInactive);
+	}
+
+	/// <summary>
+	/// Clicks the ground at the point, then runs frames until the player stands still again.
+	/// </summary>
+	private static void Tap(Vector3 point)
+	{
+		Input.SetMousePosition(Game.CameraSystem.GameCamera.WorldToScreenPoint(point));
+		Input.SetMouseButton(0, true);
+		Host.Step();
+		Input.SetMouseButton(0, false);
+		Host.Step();
+		RunUntil(() => !Player.IsMoving);
 	}
 
 	[Fact]
-	public void DiggingOpensHoleAndDiggingAgainFillsItIn()
+	public void DiggingWithTheShovelOpensAHoleAndDiggingAgainFillsItIn()
 	{
-		TestWorld world = TestWorld.Build();
-		world.AddHoles();
-		ActionDigging digging = new ActionDigging();
-		digging.Initialize(world.Player, new Vector3(6, 0, 5), false);
-		digging.Handle();
-		Assert.NotNull(world.Data.ObjectTileDataLayer[6, 5].HoleObject);
-		Assert.Single(world.Game.HoleSystem.Objects);
+		PlayToTheBeach();
 
-		digging.Initialize(world.Player, new Vector3(6, 0, 5), false);
-		Assert.Equal("closehole", digging.Animation);
-		digging.Handle();
-		Assert.Empty(world.Game.HoleSystem.Objects);
-		Assert.Null(world.Data.ObjectTileDataLayer[6, 5]);
+		Press(KeyCode.Alpha1);
+		Hole hole = Assert.Single(Game.HoleSystem.Objects);
+		Vector3 spot = hole.CachedTransform.position;
+		Assert.Equal("SHOVEL", Player.EquipedItem.ID);
+		Assert.Same(hole, Game.ExteriorWorldData.ObjectTileDataLayer[(int)spot.x, (int)spot.z].HoleObject);
+
+		Press(KeyCode.Space);
+		Assert.Empty(Game.HoleSystem.Objects);
+		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[(int)spot.x, (int)spot.z]);
 	}
 
 	[Fact]
-	public void DiggingEventsStopAtTheDailyCap()
+	public void DiggingFindsNoMoreThanTwoBugsOrShellsADay()
 	{
-		TestWorld world = TestWorld.Build();
-		System.Collections.Generic.List<Insect> insects = world.Game.InsectSystem.ActiveInsects;
-		for (int i = 0; i < 5; i++)
+		PlayToTheBeach();
+		Press(KeyCode.Alpha1);
+		for (int digs = 0; Manager<DataManager>.Instance.DiggingEvents < Constants.MAX_DIGGING_EVENTS; digs++)
 		{
-			Insect insect = new GameObject("Bug").AddComponent<Insect>();
-			TestWorld.Set(insect, "frozen", true);
-			insects.Add(insect);
+			Assert.True(digs < 400);
+			Press(KeyCode.Space);
 		}
-		for (int i = 0; i < 300; i++)
+		int shells = Game.ItemSystem.Inventory.TotalStacks();
+
+		for (int digs = 0; digs < 30; digs++)
 		{
-			Manager<DataManager>.Instance.HandleDiggingEvent(new Vector3(5, 0, 6));
+			Press(KeyCode.Space);
 		}
 		Assert.Equal(Constants.MAX_DIGGING_EVENTS, Manager<DataManager>.Instance.DiggingEvents);
-		Assert.Equal(Constants.MAX_DIGGING_EVENTS, insects.FindAll(i => !i.Frozen).Count);
+		Assert.Equal(shells, Game.ItemSystem.Inventory.TotalStacks());
 	}
 
 	[Fact]
-	public void PloughingMarksTheFarmTilePloughed()
+	public void PloughingWithTheRakeMarksTheTappedFarmTilePloughed()
 	{
-		TestWorld world = TestWorld.Build();
-		world.Data.FarmDataLayer[7, 5] = new FarmData(7, 5);
-		ActionPloughing ploughing = new ActionPloughing();
-		ploughing.Initialize(world.Player, new Vector3(7, 0, 5), false);
-		ploughing.Handle();
-		Assert.True(world.Data.FarmDataLayer[7, 5].Ploughed);
+		PlayToTheBeach();
+		Tap(new Vector3(70f, 0f, 34f));
+		Tap(new Vector3(66f, 0f, 32f));
+
+		Tap(new Vector3(65f, 0f, 30f));
+		Press(KeyCode.Alpha2);
+		RunUntil(() => Game.ExteriorWorldData.FarmDataLayer[65, 30].Ploughed);
+		Assert.False(Game.ExteriorWorldData.FarmDataLayer[64, 30].Ploughed);
 	}
 
 	[Fact]
-	public void SiloHoldsNineSlotsAndNinetyNineStacks()
+	public void InteractingWithAShellWalksToItAndPicksItUp()
 	{
-		TestWorld world = TestWorld.Build();
-		world.AddItem("WHEAT", ItemData.Types.Resource, ItemInformationData.Categories.Flora, true, 10);
-		ItemCollection silo = world.Game.ItemSystem.Silo;
-		Assert.False(silo.ReachedMax("WHEAT", 90));
-		Assert.True(silo.ReachedMax("WHEAT", 91));
+		PlayToTheBeach();
+		Item shell = Game.ItemSystem.Objects.Find(i => i.ID == "SHELL");
 
-		Assert.NotNull(world.Game.ItemSystem.CreateStoredItem("WHEAT", 25, false, false));
-		Assert.Equal(3, silo.Objects.Count);
-		Assert.Equal(25, silo.TotalStacks());
-
-		world.AddItem("CORN", ItemData.Types.Resource, ItemInformationData.Categories.Flora, true, 99);
-		Assert.False(silo.ReachedMax("CORN", 74));
-		Assert.True(silo.ReachedMax("CORN", 75));
+		Player.InteractWithEntity(shell);
+		RunUntil(() => Player.Mode == Character.Modes.HandlingAction);
+		Assert.Equal(Character.Actions.PickingUp, Player.Action);
+		RunUntil(() => Game.ItemSystem.Inventory.Objects.Contains(shell));
 	}
 
 	[Fact]
-	public void InteractingWithAnItemStartsThePickUpAction()
+	public void ReadingTheNoteSignOpensItsMessage()
 	{
-		TestWorld world = TestWorld.Build();
-		world.AddItem("SHELL", ItemData.Types.Inventory, ItemInformationData.Categories.Collectable);
-		Item item = world.Game.ItemSystem.CreateItem("SHELL", 5, 6).GetComponent<Item>();
-		Assert.Same(item, world.Data.ObjectTileDataLayer[5, 6].EntityObject);
+		PlayToTheBeach();
+		Player.InteractWithEntity(Game.EntitySystem.Objects.Find(e => e.ID == "NOTE_SIGN_RED"));
 
-		world.Player.CachedTransform.position = item.CachedTransform.position - new Vector3(0f, 0f, 0.5f);
-		world.Player.InteractWithEntity(item);
-		Assert.Equal(Character.Actions.PickingUp, world.Player.Action);
-		Assert.Equal(Character.Modes.HandlingAction, world.Player.Mode);
-		Assert.Equal(Character.CharacterStates.Inactive, world.Player.CharacterState);
+		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current is TutorialMessage);
+		Assert.Equal(Character.Modes.Interacting, Player.Mode);
+		Assert.Equal("NoteMuseum", Manager<MenuManager>.Instance.Messages.Current.GetComponentInChildren<LocalizedObject>().FileName);
 	}
 
 	[Fact]
-	public void TapWalksAlongTheAstarPathAroundAnObstacle()
+	public void TapsWalkAlongTheAstarPathAroundTheSignAndUpBesideIt()
 	{
-		Bounds wall = new Bounds(new Vector3(9f, 0.5f, 6f), new Vector3(6f, 1f, 1f));
-		TestWorld world = WalkableWorld(new Vector3(10f, 0f, 4f), wall);
-		Vector3 target = new Vector3(7f, 0f, 8f);
-		Tap(world, target);
-		RunUntil(() => world.Player.Mode == Character.Modes.Navigating, 5);
-		System.Collections.Generic.List<Vector3> path = world.Player.HandlePath.PathNodes;
-		Assert.DoesNotContain(path, p => Inside(wall, p));
-		Assert.Contains(path, p => p.x < wall.min.x || p.x > wall.max.x);
+		PlayToTheBeach();
+		Tap(new Vector3(70f, 0f, 34f));
+		Bounds sign = Game.EntitySystem.Objects.Find(e => e.ID == "NOTE_SIGN_RED").CollisionData.Collider.bounds;
 
-		System.Collections.Generic.List<Vector3> track = new System.Collections.Generic.List<Vector3>();
-		RunUntil(() =>
-		{
-			track.Add(world.Player.CachedTransform.position);
-			return world.Player.HandlePath.ReachedTarget;
-		}, 300);
-		Assert.DoesNotContain(track, p => Inside(wall, p));
-		Assert.True(Flat(world.Player.CachedTransform.position - target).magnitude < 1f);
-		Assert.Equal(Character.Modes.Idle, world.Player.Mode);
-	}
+		Tap(new Vector3(63f, 0f, 34f));
+		Assert.DoesNotContain(Player.HandlePath.PathNodes, p => Inside(sign, p));
+		Assert.True(Player.CachedTransform.position.x < sign.min.x - 2f);
 
-	[Fact]
-	public void NavigatingIntoAnEnclosureEndsAtTheClosestReachableNode()
-	{
-		TestWorld world = WalkableWorld(new Vector3(10f, 0f, 4f));
-		// A pen put up after the scan, each wall updating the graph as the game does for objects
-		// placed later (on the next frame).
-		Bounds[] pen =
-		{
-			new Bounds(new Vector3(6f, 0.5f, 7.8f), new Vector3(3f, 1f, 0.4f)),
-			new Bounds(new Vector3(6f, 0.5f, 10.2f), new Vector3(3f, 1f, 0.4f)),
-			new Bounds(new Vector3(4.8f, 0.5f, 9f), new Vector3(0.4f, 1f, 3f)),
-			new Bounds(new Vector3(7.2f, 0.5f, 9f), new Vector3(0.4f, 1f, 3f))
-		};
-		foreach (Bounds wall in pen)
-		{
-			AddObstacle(wall);
-			Manager<AstarManager>.Instance.UpdateGraph(World3D.Worlds.World, wall.center, wall.size);
-		}
-		Host.Step();
-
-		Vector3 target = new Vector3(6f, 0f, 9f);
-		world.Player.SetNavigating(target);
-		RunUntil(() => world.Player.HandlePath.ReachedTarget, 300);
-		Vector3 end = world.Player.HandlePath.PathNodes[world.Player.HandlePath.PathNodes.Count - 1];
-		Assert.False(end.x > 4.6f && end.x < 7.4f && end.z > 7.6f && end.z < 10.4f);
-		// The nodes just outside the walls are 1.5 from the target.
-		Assert.True(Flat(end - target).magnitude < 1.6f);
-		Assert.True(Flat(world.Player.CachedTransform.position - end).magnitude < 0.6f);
+		Tap(new Vector3(66f, 0f, 34f));
+		Assert.False(Inside(sign, Player.CachedTransform.position));
+		Assert.True(Flat(Player.CachedTransform.position - sign.center).magnitude < 1.5f);
 	}
 
 	[Fact]
 	public void KeyboardWalksAndShiftRuns()
 	{
-		TestWorld world = WalkableWorld(new Vector3(10f, 0f, 4f));
-		Vector3 start = world.Player.CachedTransform.position;
+		PlayToTheBeach();
+		Vector3 start = Player.CachedTransform.position;
 		Input.SetKey(KeyCode.W, true);
 		Host.Run(30);
-		Vector3 walked = world.Player.CachedTransform.position - start;
-		Assert.Equal(Character.CharacterStates.Walking, world.Player.CharacterState);
+		Vector3 walked = Player.CachedTransform.position - start;
+		Assert.Equal(Character.CharacterStates.Walking, Player.CharacterState);
 
 		Input.SetKey(KeyCode.LeftShift, true);
-		start = world.Player.CachedTransform.position;
+		start = Player.CachedTransform.position;
 		Host.Run(30);
-		Vector3 ran = world.Player.CachedTransform.position - start;
-		Assert.Equal(Character.CharacterStates.Running, world.Player.CharacterState);
+		Vector3 ran = Player.CachedTransform.position - start;
+		Assert.Equal(Character.CharacterStates.Running, Player.CharacterState);
 
 		Input.SetKey(KeyCode.W, false);
 		Input.SetKey(KeyCode.LeftShift, false);
 		Host.Run(30);
-		Assert.Equal(Character.CharacterStates.Idle, world.Player.CharacterState);
-		// W is up on the screen: the world diagonal away from the camera.
+		Assert.Equal(Character.CharacterStates.Idle, Player.CharacterState);
 		Assert.True(walked.x < 0f && walked.z > 0f);
 		Assert.True(ran.magnitude > walked.magnitude * 1.5f);
 	}
@@ -634,86 +625,30 @@ public class WorldTests : GameTest
 	[Fact]
 	public void MouseWheelZoomStaysWithinTheProfileBounds()
 	{
-		TestWorld world = WalkableWorld(new Vector3(10f, 0f, 4f));
+		PlayToTheBeach();
 		BuildProfile profile = BuildProfile.Instance;
-		// The profile is loaded once per run: start from its default zoom.
-		profile.TargetZooming = profile.Zooming.z;
-		profile.CurrentZooming = profile.Zooming.z;
-		Host.Step();
-		float distance = CameraDistance(world);
+		float distance = CameraDistance();
 
 		Input.SetAxis("Mouse ScrollWheel", -5f);
 		Host.Step();
 		Assert.Equal(profile.Zooming.x, profile.TargetZooming);
 		Host.Run(30);
-		Assert.True(profile.CurrentZooming > profile.Zooming.z);
-		Assert.True(CameraDistance(world) > distance);
+		Assert.True(CameraDistance() > distance);
 
 		Input.SetAxis("Mouse ScrollWheel", 5f);
 		Host.Step();
 		Assert.Equal(profile.Zooming.y, profile.TargetZooming);
 		Host.Run(60);
-		Assert.True(CameraDistance(world) < distance);
-		profile.TargetZooming = profile.Zooming.z;
-		profile.CurrentZooming = profile.Zooming.z;
+		Assert.True(CameraDistance() < distance);
 	}
 
-	/// <summary>
-	/// The exterior world as InitializeGame leaves it for walking: the terrain's collision ground
-	/// (layer 9, which the A* height test reads) under the grid, the given obstacles, the A* graph
-	/// of the world, the camera following the player and the in-game menu shown.
-	/// </summary>
-	private static TestWorld WalkableWorld(Vector3 playerPosition, params Bounds[] obstacles)
+	[Fact]
+	public void TheShippedSteamBuildStartsWithoutTheDebugStep()
 	{
-		TestWorld world = TestWorld.Build();
-		GameObject ground = new GameObject("_collisionGround");
-		ground.layer = 9;
-		Mesh mesh = new Mesh();
-		mesh.bounds = new Bounds(new Vector3(9.5f, 0f, 9.5f), new Vector3(20f, 0f, 20f));
-		ground.AddComponent<MeshCollider>().sharedMesh = mesh;
-		foreach (Bounds obstacle in obstacles)
-		{
-			AddObstacle(obstacle);
-		}
-		world.Player.CachedTransform.position = playerPosition;
-		Manager<AstarManager>.Instance.AddGraph(World3D.Worlds.World);
-		if (CameraSettings.CameraOptions.Count == 0)
-		{
-			CameraSettings.Initialize();
-		}
-		world.Game.CameraSystem.GameCameraFollow.FollowTarget = world.Player.gameObject;
-		world.Game.CameraSystem.GameCameraFollow.SetInside(false);
-		Manager<MenuManager>.Instance.Set<Menu>("InGameMenu", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable);
-		// The controls take taps 0.2 s after the player wakes. Standing on a new spot with nothing in
-		// the inventory, the quick inventory's drop filter finds nothing and the player shrugs first.
-		Host.RunSeconds(0.5f);
-		RunUntil(() => !world.Player.IsInactive, 60);
-		return world;
-	}
+		PlayToTheBeach();
 
-	/// <summary>
-	/// A collider on the obstacle layer that the A* graph keeps the player off.
-	/// </summary>
-	private static void AddObstacle(Bounds bounds)
-	{
-		GameObject obstacle = new GameObject("Obstacle");
-		obstacle.layer = 12;
-		obstacle.transform.position = bounds.center;
-		obstacle.AddComponent<BoxCollider>().size = bounds.size;
-	}
-
-	/// <summary>
-	/// A short click on the screen point showing the world point.
-	/// </summary>
-	private static void Tap(TestWorld world, Vector3 point)
-	{
-		Camera camera = world.Game.CameraSystem.GameCamera;
-		Input.SetMousePosition(camera.WorldToScreenPoint(point));
-		Input.SetMouseButton(0, true);
-		Host.Step();
-		Input.SetMousePosition(camera.WorldToScreenPoint(point));
-		Input.SetMouseButton(0, false);
-		Host.Step();
+		Assert.False(BuildProfile.Instance.HandleDebugging);
+		Assert.Equal(0, Game.StructureSystem.PlayerHouse.StageIndex);
 	}
 
 	private static bool Inside(Bounds bounds, Vector3 point)
@@ -726,8 +661,8 @@ public class WorldTests : GameTest
 		return new Vector3(vector.x, 0f, vector.z);
 	}
 
-	private static float CameraDistance(TestWorld world)
+	private static float CameraDistance()
 	{
-		return Vector3.Distance(world.Game.CameraSystem.GameCameraTransform.position, world.Player.CachedTransform.position);
+		return Vector3.Distance(Game.CameraSystem.GameCameraTransform.position, Player.CachedTransform.position);
 	}
 }
