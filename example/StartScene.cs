@@ -48,6 +48,7 @@ public static class StartScene
 		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
+		Squirrel(managerRoot);
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
 		Levels(managerRoot.GetComponentInChildren<LevelManager>());
 		DailyRewardData gems = new DailyRewardData { ID = "GEMS" };
@@ -75,6 +76,8 @@ public static class StartScene
 		InventoryPopup(Add<InventoryPopup>(ui, "Popups/InventoryPopup"));
 		SaveGamePopup(Add<SaveGamePopup>(ui, "Popups/SaveGamePopup"));
 		Popups(ui);
+		QuestPopup(ui);
+		DonatePopup(Add<DonatePopup>(ui, "Popups/DonatePopup"));
 		FeedbackMessage(Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
 		Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
 		GameObject credits = Child(ui, "BaseObjects/BaseObjects/CreditsButton");
@@ -138,7 +141,7 @@ public static class StartScene
 		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Structures", ResourcesPaths = new[] { "Prefabs/Objects/Buildings/Playerhouse" } });
 		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new string[0] });
 		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Holes", ResourcesPaths = new string[0] });
-		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Characters/NPCs", ResourcesPaths = new[] { "Prefabs/Characters/NPCs/PigFemale" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Characters/NPCs", ResourcesPaths = new[] { "Prefabs/Characters/NPCs/PigFemale", "Prefabs/Characters/NPCs/Squirrel" } });
 	}
 
 	/// <summary>
@@ -183,6 +186,73 @@ public static class StartScene
 		playerHouse.Objects[0].Coordinates[0] = 30;
 		playerHouse.Objects[0].Coordinates[1] = 40;
 		worldManager.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Structure].Objects.Add(playerHouse);
+	}
+
+	/// <summary>
+	/// The squirrel who keeps the museum, north-west of the beach, and her quest: greet the guide,
+	/// for gems and a shell to donate.
+	/// </summary>
+	private static void Squirrel(GameObject managerRoot)
+	{
+		ObjectMapNPCData squirrel = new ObjectMapNPCData { Type = NPC.NPCType.Squirrel, Rotation = 90 };
+		squirrel.Coordinates[0] = 66;
+		squirrel.Coordinates[1] = 50;
+		managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World).NPCs.Add(squirrel);
+
+		QuestTree tree = new QuestTree(NPC.NPCType.Squirrel);
+		tree.DynamicQuestsEnabled = false;
+		Quest greeting = tree.AddQuest(0);
+		greeting.Title = "Greeting";
+		greeting.DialogID = "Greeting";
+		greeting.AddDynamicReward = false;
+		greeting.Reward.GemReward = 3;
+		greeting.Reward.RewardedItems.Add(new ItemReward("SHELL", 1));
+		((ObjectiveConversate)greeting.AddObjective(0, "Conversate")).Target = NPC.NPCType.PigFemale;
+		managerRoot.GetComponentInChildren<QuestManager>().QuestTrees.Add(tree);
+	}
+
+	/// <summary>
+	/// The quest popup: a new quest's giver, an active quest's title, description, objective badges
+	/// and skip price, a completed quest's title, and the rewards.
+	/// </summary>
+	private static void QuestPopup(GameObject ui)
+	{
+		GameObject panel = RewardPopup<QuestPopup>(ui, Prefab("RewardBadge"), "Content/InformationPanel/RewardPanel");
+		Add<UILabel>(panel, "Content/New/Description").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(panel, "Content/Active/Title");
+		Add<UILabel>(panel, "Content/Active/Description").gameObject.AddComponent<LocalizedObject>();
+		Add<UIGrid>(panel, "Content/Active/ObjectiveGrid");
+		Child(panel, "Content/Resignable/SkipButton/Price/Content/Pearl");
+		Child(panel, "Content/Resignable/SkipButton/Price/Content/Gem");
+		Add<UILabel>(panel, "Content/Resignable/SkipButton/Price/Content/Price");
+		Child(panel, "Content/NotResignable");
+		CenterContent completed = Add<CenterContent>(panel, "Content/Completed/Title");
+		completed.Label = Add<UILabel>(completed.gameObject, "Title");
+		Set(completed, "icon", Child(completed.gameObject, "Icon").transform);
+		Add<UILabel>(panel, "Content/NPCName");
+
+		GameObject badge = Prefab("ObjectiveBadge");
+		Add<MeshRenderer>(badge, "Content/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		foreach (string part in new[] { "Content/Incomplete", "Content/Complete", "Content/ViewButton" })
+		{
+			Child(badge, part);
+		}
+		Add<UILabel>(badge, "TypeAmount");
+		Set(Child(ui, "Popups/QuestPopup").GetComponent<QuestPopup>(), "objectiveBadgePrefab", badge.AddComponent<ObjectiveBadge>().gameObject);
+	}
+
+	/// <summary>
+	/// The museum's donation popup: the inventory's badges and the selected item's information.
+	/// </summary>
+	private static void DonatePopup(DonatePopup popup)
+	{
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		Child(panel, "Content/InformationPanel/Badge");
+		Add<UILabel>(panel, "Content/InformationPanel/Title");
+		Add<UILabel>(panel, "Content/InformationPanel/Description");
+		Add<UIGrid>(panel, "Content/Grid");
+		Set(popup, "itemBadgePrefab", Prefab("ItemBadge"));
 	}
 
 	/// <summary>

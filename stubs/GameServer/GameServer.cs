@@ -97,10 +97,17 @@ public sealed class GameServer : IDisposable
 			{
 				this.log.WriteLine("[GameServer] {0}: {1}", script, answer ?? "404");
 			}
-			context.Response.StatusCode = answer == null ? 404 : 200;
 			byte[] body = Encoding.UTF8.GetBytes(answer ?? string.Empty);
-			context.Response.OutputStream.Write(body, 0, body.Length);
-			context.Response.Close();
+			// Closing the server also ends the answer being written; the next GetContext returns.
+			try
+			{
+				context.Response.StatusCode = answer == null ? 404 : 200;
+				context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			}
+			catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException)
+			{
+			}
 		}
 	}
 

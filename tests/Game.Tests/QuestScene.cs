@@ -59,8 +59,8 @@ public static class QuestScene
 	}
 
 	/// <summary>
-	/// Registers a quest giver as the scene's NPC of that type: an inactive NPC with its dialog and
-	/// its quest-button head, as the NPC prefabs carry one.
+	/// Registers a quest giver as the scene's NPC of that type: an inactive NPC with its dialog, its
+	/// quest-button head and its quest popup model, as the NPC prefabs carry them.
 	/// </summary>
 	public static NPC AddNPC(NPC.NPCType npcType)
 	{
@@ -69,6 +69,7 @@ public static class QuestScene
 		NPC npc = npcObject.AddComponent<NPC>();
 		npc.npcType = npcType;
 		StartScene.Set(npc, "questHeadPrefab", Prefab(npcType + "Head"));
+		StartScene.Set(npc, "popupPrefab", Prefab(npcType + "Popup"));
 		// The part of NPC.Awake the quests reach; the rest needs the character rig and world.
 		npc.InitializeDialog();
 		Manager<GameManager>.Instance.NPCs[npcType] = npc;

@@ -1,148 +1,81 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 43: quests and objectives, started, advanced, completed and cancelled through QuestManager,
-/// with objectives counted through its objective handlers. Job 42: the objective and time-event
-/// classes the code creates by name.
+/// Jobs 43 and 41: the museum's squirrel offers her quest once she has introduced herself; it is
+/// taken and completed in her dialog, and the shell it rewards is donated to her museum. Job 42:
+/// the objective and time-event classes the code creates by name.
 /// </summary>
 public class QuestTests : GameTest
 {
-	private QuestTree tree;
-	private Quest quest;
-	private Objective collect;
-	private Objective harvest;
-
 	/// <summary>
-	/// A quest giver with one quest of two steps: collect two shells, then harvest a carrot; the
-	/// plainest form of the serialized QuestTree list on QuestManager.
+	/// Walks the player to the NPC with the keys, as a player steers: up and right move along the
+	/// camera's forward and right on the ground.
 	/// </summary>
-	private void BuildQuest()
+	private static void WalkTo(NPC npc)
 	{
-		QuestScene.Build();
-		QuestScene.AddNPC(NPC.NPCType.Goat);
-
-		tree = new QuestTree(NPC.NPCType.Goat);
-		quest = tree.AddQuest(0);
-		quest.DialogID = "GoatShells";
-		quest.AddDynamicReward = false;
-		collect = quest.AddObjective(0, "Collect");
-		collect.ID = "Shell";
-		collect.Amount = 2;
-		harvest = quest.AddObjective(1, "Harvest");
-		harvest.ID = "Carrot";
-		harvest.Progress = 1;
-		Manager<QuestManager>.Instance.QuestTrees.Add(tree);
-	}
-
-	/// <summary>
-	/// Starts the quest as a StartQuest dialog answer does once HasQuest has picked it.
-	/// </summary>
-	private void StartQuest()
-	{
-		Manager<QuestManager>.Instance.LastRequestedTree = tree;
-		Manager<QuestManager>.Instance.LastRequestedQuest = quest;
-		Manager<QuestManager>.Instance.StartQuest(false, false);
-	}
-
-	private static Item NewItem(string id)
-	{
-		GameObject itemObject = new GameObject(id);
-		itemObject.SetActive(false);
-		Item item = itemObject.AddComponent<Item>();
-		item.Data.ID = id;
-		return item;
-	}
-
-	private static Plant NewPlant(string id)
-	{
-		GameObject plantObject = new GameObject(id);
-		plantObject.SetActive(false);
-		Plant plant = plantObject.AddComponent<Plant>();
-		plant.Data.ID = id;
-		return plant;
+		Transform player = Manager<GameManager>.Instance.Player.CachedTransform;
+		Transform camera = Manager<GameManager>.Instance.CameraSystem.GameCameraTransform;
+		RunUntil(() =>
+		{
+			Vector3 way = npc.CachedTransform.position - player.position;
+			way.y = 0f;
+			float forward = Vector3.Dot(way, new Vector3(camera.forward.x, 0f, camera.forward.z).normalized) / way.magnitude;
+			float right = Vector3.Dot(way, new Vector3(camera.right.x, 0f, camera.right.z).normalized) / way.magnitude;
+			bool near = way.magnitude < 1.5f;
+			Input.SetKey(KeyCode.W, !near && forward > 0.38f);
+			Input.SetKey(KeyCode.S, !near && forward < -0.38f);
+			Input.SetKey(KeyCode.D, !near && right > 0.38f);
+			Input.SetKey(KeyCode.A, !near && right < -0.38f);
+			return near;
+		});
 	}
 
 	[Fact]
-	public void StartedQuestCountsCollectObjectiveUntilComplete()
+	public void SquirrelsQuestIsTakenAndRewardedWithAShellSheTakesForTheMuseum()
 	{
-		BuildQuest();
-		StartQuest();
+		StartOwned();
+		Play();
+		PlayIntro();
+		GameManager game = Manager<GameManager>.Instance;
+		MenuManager menus = Manager<MenuManager>.Instance;
+		NPC squirrel = game.NPCs[NPC.NPCType.Squirrel];
+		QuestTree tree = Manager<QuestManager>.Instance.GetTree(squirrel);
+		WalkTo(squirrel);
+		Talk(squirrel);
 
-		Assert.Contains(tree, Manager<QuestManager>.Instance.ActiveQuestTrees);
-		Assert.Same(quest, tree.ActiveQuest);
+		RunUntil(() => Manager<QuestManager>.Instance.ActiveQuestTrees.Contains(tree), 1200);
+		menus.InGameMenu.QuestButtons.Single(b => b.QuestTree == tree).SelectQuest();
+		QuestPopup popup = (QuestPopup)menus.Popups.Current;
+		Assert.True(popup.transform.Find("Anchor_Top/PopupPanel/Content/New").gameObject.activeSelf);
+		popup.Continue();
+		Talk(squirrel);
+		Quest quest = tree.ActiveQuest;
 		Assert.Equal(Quest.QuestStates.Start, quest.QuestState);
-		Assert.True(collect.Active);
-		Assert.False(harvest.Active);
-
-		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Collect, Objective.UpdateTypes.Add, NewItem("Shell"));
-		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Collect, Objective.UpdateTypes.Add, NewItem("Stone"));
-		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Harvest, Objective.UpdateTypes.Add, NewPlant("Shell"));
-		Assert.Equal(1, collect.CurrentAmount);
-		Assert.False(quest.ObjectiveComplete);
-
-		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Collect, Objective.UpdateTypes.Add, NewItem("Shell"));
-		Assert.True(collect.Complete);
-		Assert.Equal("2/2", collect.Ratio);
+		WalkTo(game.NPCs[NPC.NPCType.PigFemale]);
+		Talk(game.NPCs[NPC.NPCType.PigFemale]);
 		Assert.True(quest.ObjectiveComplete);
-		Assert.False(quest.QuestComplete);
-		// Completing an objective saves the game, quest progress included.
-		Assert.Contains("GoatShells", PlayerPrefs.GetString(HandleData.ActiveSaveId));
+		int gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount;
+		WalkTo(squirrel);
+		Talk(squirrel);
+		RunThrough(() => menus.Popups.Current == null);
 
-		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Collect, Objective.UpdateTypes.Remove, NewItem("Shell"));
-		Assert.False(collect.Complete);
-	}
-
-	[Fact]
-	public void AdvanceQuestMovesToNextStepThenCompletesQuest()
-	{
-		BuildQuest();
-		StartQuest();
-		collect.HandleProgress();
-		collect.HandleProgress();
-
-		Manager<QuestManager>.Instance.LastRequestedTree = tree;
-		Manager<QuestManager>.Instance.LastRequestedQuest = quest;
-		Manager<QuestManager>.Instance.AdvanceQuest();
-		Assert.Equal(1, quest.Progress);
-		Assert.Equal(Quest.QuestStates.Advance, quest.QuestState);
-		Assert.False(collect.Active);
-		Assert.True(harvest.Active);
-
-		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Harvest, Objective.UpdateTypes.Add, NewPlant("Carrot"));
-		Assert.True(quest.QuestComplete);
-
-		Manager<QuestManager>.Instance.LastRequestedTree = tree;
-		Manager<QuestManager>.Instance.LastRequestedQuest = quest;
-		Manager<QuestManager>.Instance.AdvanceQuest();
 		Assert.True(quest.Complete);
-		Assert.Equal(Quest.QuestStates.Complete, quest.QuestState);
-		Assert.Null(tree.ActiveQuest);
 		Assert.DoesNotContain(tree, Manager<QuestManager>.Instance.ActiveQuestTrees);
 		Assert.Equal(1, Manager<QuestManager>.Instance.QuestsCompleted);
-		Assert.Equal(1, Manager<QuestManager>.Instance.QuestsCompleteInSession);
-		Assert.False(quest.IsPlayable);
-	}
+		Assert.Equal(gems + 3, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
+		Item shell = game.ItemSystem.Inventory.Objects.Single(i => i.ID == "SHELL");
 
-	[Fact]
-	public void CancelQuestResetsProgressAndDropsTree()
-	{
-		BuildQuest();
-		StartQuest();
-		collect.HandleProgress();
+		game.Player.InteractWithEntity(squirrel);
+		RunUntil(() => menus.Popups.Current is DonatePopup);
+		((DonatePopup)menus.Popups.Current).Donate();
+		RunThrough(() => !DialogMenu.Enabled);
 
-		Manager<QuestManager>.Instance.LastRequestedTree = tree;
-		Manager<QuestManager>.Instance.LastRequestedQuest = quest;
-		Manager<QuestManager>.Instance.CancelQuest();
-
-		Assert.Equal(Quest.QuestStates.Inactive, quest.QuestState);
-		Assert.Equal(0, collect.CurrentAmount);
-		Assert.False(collect.Active);
-		Assert.Null(tree.ActiveQuest);
-		Assert.Empty(Manager<QuestManager>.Instance.ActiveQuestTrees);
-		Assert.Equal(0, Manager<QuestManager>.Instance.QuestsCompleted);
-		Assert.True(quest.IsPlayable);
+		Assert.True(game.MuseumSystem.IsItemDonated(shell));
+		Assert.DoesNotContain(shell, game.ItemSystem.Inventory.Objects);
+		Assert.Contains("\"MuseumSystem\":[[],[],[\"SHELL\"]]", PlayerPrefs.GetString(HandleData.ActiveSaveId));
 	}
 
 	/// <summary>

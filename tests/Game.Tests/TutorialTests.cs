@@ -1,118 +1,39 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 45: the tutorial steps of a tutorial quest, started on assignment or resumed after loading,
-/// moved on by TutorialManager.CheckConditions; and the step parts and conditions the tutorial
-/// creates by name from its enums.
+/// Job 45: the intro's tutorial steps, started with the game, moved on by the guide's introduction
+/// and ended with the intro; and the step parts and conditions the tutorial creates by name from
+/// its enums.
 /// </summary>
 public class TutorialTests : GameTest
 {
-	private QuestTree tree;
-	private Quest quest;
-	private Objective collect;
-	private TutorialInfo info;
-
-	/// <summary>
-	/// A tutorial quest whose objective has two execute steps: the first completes when the
-	/// objective progresses, the second when the quest popup closes; the plainest form of the
-	/// TutorialInfo assets under Data/TutorialManagerData.
-	/// </summary>
-	private void BuildTutorialQuest()
-	{
-		QuestScene.Build();
-		QuestScene.AddNPC(NPC.NPCType.Goat);
-		GameObject playerObject = new GameObject("Player");
-		playerObject.SetActive(false);
-		// The player GameManager instantiates from the PlayerUnibody prefab, which is not in the source.
-		StartScene.Set(Manager<GameManager>.Instance, "player", playerObject.AddComponent<Player>());
-		Manager<TutorialManager>.Instance.Initialize();
-
-		tree = new QuestTree(NPC.NPCType.Goat);
-		quest = tree.AddQuest(0);
-		quest.DialogID = "GoatTutorial";
-		quest.Tutorial = true;
-		quest.ExecuteTutorialSteps = true;
-		quest.AddDynamicReward = false;
-		collect = quest.AddObjective(0, "Collect");
-		collect.ID = "Shell";
-		collect.Amount = 2;
-		Manager<QuestManager>.Instance.QuestTrees.Add(tree);
-
-		info = ScriptableObject.CreateInstance<TutorialInfo>();
-		info.TutorialSteps.Add(Step(TutorialStep.Condition.ProgressObjective));
-		info.TutorialSteps.Add(Step(TutorialStep.Condition.ClosePopup));
-		collect.TutorialInfo = info;
-	}
-
-	private TutorialStepExecute Step(TutorialStep.Condition condition)
-	{
-		TutorialStepExecute step = ScriptableObject.CreateInstance<TutorialStepExecute>();
-		step.Init(info);
-		step.UpdateCompletionType(condition);
-		step.CompleteCondition.CompleteConditionType = condition;
-		if (step.CompleteCondition is TutorialStepCompleteConditionClosePopup)
-		{
-			((TutorialStepCompleteConditionClosePopup)step.CompleteCondition).PopupID = "QuestPopup";
-		}
-		return step;
-	}
-
 	[Fact]
-	public void ResumeTutorialStartsStepsAndReplaysConditionsQueuedWhileLoading()
+	public void IntroStepsRunFromTheStartToTheEndOfTheIntro()
 	{
-		BuildTutorialQuest();
-		// As QuestTree.StartActiveQuest does for a tutorial quest restored from a save.
-		Manager<TutorialManager>.Instance.AssignQuest(tree, quest, true);
-		Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.ProgressObjective, collect);
-		Assert.False(Manager<TutorialManager>.Instance.IsTutorialActive);
-		Assert.False(info.Started);
+		StartOwned();
+		Play();
+		TutorialManager tutorial = Manager<TutorialManager>.Instance;
+		NPC guide = Manager<GameManager>.Instance.NPCs[NPC.NPCType.PigFemale];
+		TutorialInfo steps = tutorial.TutorialInfo;
+		Assert.True(tutorial.IsTutorialActive);
+		Assert.True(steps.Started);
+		int events = GameAnalyticsSDK.GameAnalytics.Events.Count;
 
-		Manager<TutorialManager>.Instance.ResumeTutorial();
+		Talk(guide, 1);
+		Assert.False(steps.Started);
+		Assert.True(tutorial.CurrentTutorialQuest.ObjectiveComplete);
+		Assert.Contains("progression:Complete:Tutorial:", GameAnalyticsSDK.GameAnalytics.Events.Skip(events));
+		Talk(guide);
+		RunThrough(() => !tutorial.IntroTutorial, 1);
 
-		Assert.True(Manager<TutorialManager>.Instance.IsTutorialActive);
-		Assert.True(quest.TutorialStarted);
-		Assert.True(info.Started);
-		Assert.True(info.Priority);
-		Assert.Equal(1, info.Progress);
-	}
-
-	[Fact]
-	public void StartedTutorialQuestRunsStepsUntilConditionsAreMet()
-	{
-		BuildTutorialQuest();
-		Manager<QuestManager>.Instance.LastRequestedTree = tree;
-		Manager<QuestManager>.Instance.LastRequestedQuest = quest;
-		Manager<QuestManager>.Instance.StartQuest(false, false);
-
-		Assert.Same(quest, Manager<TutorialManager>.Instance.CurrentTutorialQuest);
-		Assert.True(Manager<TutorialManager>.Instance.IsTutorialActive);
-		Assert.True(info.Started);
-		Assert.Equal(0, info.Progress);
-
-		Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.ClosePopup, "QuestPopup");
-		Assert.Equal(0, info.Progress);
-
-		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Collect, Objective.UpdateTypes.Add, NewItem("Shell"));
-		Assert.Equal(1, info.Progress);
-
-		Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.ClosePopup, "InventoryPopup");
-		Assert.Equal(1, info.Progress);
-		// As Popup.Disable reports the quest popup closing.
-		Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.ClosePopup, "QuestPopup");
-		Assert.Null(info.CurrentStep);
-		Assert.False(info.Started);
-	}
-
-	private static Item NewItem(string id)
-	{
-		GameObject itemObject = new GameObject(id);
-		itemObject.SetActive(false);
-		Item item = itemObject.AddComponent<Item>();
-		item.Data.ID = id;
-		return item;
+		Assert.False(tutorial.IsTutorialActive);
+		Assert.Null(tutorial.CurrentTutorialQuest);
+		Assert.False(tutorial.RestrictedMovement);
+		Assert.True(Manager<MenuManager>.Instance.InGameMenu.InventoryButton.gameObject.activeSelf);
 	}
 
 	/// <summary>
