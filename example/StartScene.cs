@@ -110,6 +110,7 @@ public static class StartScene
 		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/_collisionGround");
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
+		Economy(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -753,5 +754,87 @@ public static class StartScene
 		Child(content, "Next/Disabled");
 		Child(content, "Previous/Disabled");
 		Add<UILabel>(content, "ContinueButton/Title");
+	}
+
+	/// <summary>
+	/// What the economy's jobs find in the scene: the progress message and the voucher code's
+	/// label.
+	/// </summary>
+	private static void Economy(GameObject managers, GameObject ui)
+	{
+		FeedbackMessage(Child(ui, "Messages/ProgressMessage")).AddComponent<ProgressMessage>();
+		GameObject tabs = ui.transform.Find("Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel").gameObject;
+		tabs.transform.Find("VouchersTab/CodeInput").GetComponent<UIInput>().label = Add<UILabel>(tabs, "VouchersTab/CodeInput/Label");
+		Catalogue(managers.GetComponentInChildren<StoreManager>(), tabs.GetComponentInChildren<CatalogueTab>());
+		ResourcePathEntry npcs = managers.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Characters/NPCs");
+		List<string> paths = new List<string>(npcs.ResourcesPaths);
+		ObjectMap world = managers.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World);
+		foreach (NPC.NPCType type in new[] { NPC.NPCType.Goat, NPC.NPCType.GeckoFemale })
+		{
+			paths.Add("Prefabs/Characters/NPCs/" + type);
+			ObjectMapNPCData npc = new ObjectMapNPCData { Type = type };
+			npc.Coordinates[0] = type == NPC.NPCType.Goat ? 58 : 56;
+			npc.Coordinates[1] = type == NPC.NPCType.Goat ? 31 : 27;
+			world.NPCs.Add(npc);
+		}
+		npcs.ResourcesPaths = paths.ToArray();
+		Store market = new Store { ID = "Market", NPCType = NPC.NPCType.Goat, World = World3D.Worlds.World };
+		market.StoreAvailable.AddRange((DayOfWeek[])Enum.GetValues(typeof(DayOfWeek)));
+		StoreCounter stall = new StoreCounter { ID = "MARKETSTALL" };
+		stall.Coordinates[0] = 58;
+		stall.Coordinates[1] = 29;
+		stall.Categories[0].Category = ItemInformationData.Categories.Miscellaneous;
+		market.StoreCounters.Add(stall);
+		managers.GetComponentInChildren<StoreManager>().Stores.Add(market);
+		SellItemPopup(Add<SellItemPopup>(ui, "Popups/SellItemPopup"));
+	}
+
+	/// <summary>
+	/// The popup an NPC buys things in: the inventory's badges, the selected ones, the gems they
+	/// fetch and the NPC.
+	/// </summary>
+	private static void SellItemPopup(SellItemPopup popup)
+	{
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		Add<UILabel>(panel, "Content/InformationPanel/GemPrice/Price");
+		Add<UILabel>(panel, "Content/NPCName");
+		Child(panel, "Content/InformationPanel/Badge");
+		Child(panel, "Content/NPC");
+		Add<UIGrid>(panel, "Content/ItemGrid");
+		Add<UIGrid>(panel, "Content/InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
+		foreach (string prefab in new[] { "itemBadgePrefab", "itemSelectionBadgePrefab" })
+		{
+			GameObject badge = Prefab("Sell" + prefab);
+			Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+			Add<UILabel>(badge, "Stacks");
+			Child(badge, "Inactive");
+			Child(badge, "Selected");
+			Set(popup, prefab, badge.AddComponent<ItemBadge>().gameObject);
+		}
+	}
+
+	/// <summary>
+	/// The catalogue: one category of miscellaneous things, with its tab button.
+	/// </summary>
+	private static void Catalogue(StoreManager stores, CatalogueTab tab)
+	{
+		CatalogueContent miscellaneous = new CatalogueContent { Id = "Miscellaneous", ContentType = CatalogueContent.ContentTypes.Category };
+		miscellaneous.Categories.Add(new ItemCategoryData { Category = ItemInformationData.Categories.Miscellaneous });
+		stores.Catalogue.Content.Add(miscellaneous);
+		GameObject button = Prefab("CatalogueTabButton");
+		Add<MeshFilter>(button, "Default/Object");
+		Add<MeshFilter>(button, "Selected/Object");
+		Set(tab, "catalogueTabButtonPrefab", button.AddComponent<CatalogueTabButton>().gameObject);
+		Child(tab.gameObject, "Content/Previous/PreviousButton/Inactive");
+		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/GemPrice/GemsLabel");
+		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/PearlPrice/PearlsLabel");
+		GameObject item = Child(Prefab("CatalogueBadge"), "Content/Item");
+		Add<UILabel>(item, "Back/Subtitle").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(item, "Back/Description");
+		foreach (string part in new[] { "Preview/Background", "Front/Active/BuyButton", "Front/Active/VIP", "Front/Active/Upgrade" })
+		{
+			Child(item, part);
+		}
 	}
 }
