@@ -766,18 +766,15 @@ public static class StartScene
 		GameObject tabs = ui.transform.Find("Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel").gameObject;
 		tabs.transform.Find("VouchersTab/CodeInput").GetComponent<UIInput>().label = Add<UILabel>(tabs, "VouchersTab/CodeInput/Label");
 		Catalogue(managers.GetComponentInChildren<StoreManager>(), tabs.GetComponentInChildren<CatalogueTab>());
-		ResourcePathEntry npcs = managers.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Characters/NPCs");
-		List<string> paths = new List<string>(npcs.ResourcesPaths);
 		ObjectMap world = managers.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World);
 		foreach (NPC.NPCType type in new[] { NPC.NPCType.Goat, NPC.NPCType.GeckoFemale })
 		{
-			paths.Add("Prefabs/Characters/NPCs/" + type);
+			AddResourcePath(managers, "Characters/NPCs", "Prefabs/Characters/NPCs/" + type);
 			ObjectMapNPCData npc = new ObjectMapNPCData { Type = type };
 			npc.Coordinates[0] = type == NPC.NPCType.Goat ? 58 : 56;
 			npc.Coordinates[1] = type == NPC.NPCType.Goat ? 31 : 27;
 			world.NPCs.Add(npc);
 		}
-		npcs.ResourcesPaths = paths.ToArray();
 		Store market = new Store { ID = "Market", NPCType = NPC.NPCType.Goat, World = World3D.Worlds.World };
 		market.StoreAvailable.AddRange((DayOfWeek[])Enum.GetValues(typeof(DayOfWeek)));
 		StoreCounter stall = new StoreCounter { ID = "MARKETSTALL" };
@@ -787,6 +784,113 @@ public static class StartScene
 		market.StoreCounters.Add(stall);
 		managers.GetComponentInChildren<StoreManager>().Stores.Add(market);
 		SellItemPopup(Add<SellItemPopup>(ui, "Popups/SellItemPopup"));
+		BankPopup(Add<BankPopup>(ui, "Popups/BankPopup").gameObject);
+		Child(ui, "BaseObjects/BaseObjects/CreditsButton/Content/Gems/Icon");
+		StockMarket(managers, world);
+		StockMarketPopup(Add<StockMarketPopup>(ui, "Popups/StockMarketPopup").gameObject);
+	}
+
+	/// <summary>
+	/// The fish market, whose board stands among the shops: its stock is read on the StockManager,
+	/// which starts its markets when it wakes.
+	/// </summary>
+	private static void StockMarket(GameObject managers, ObjectMap world)
+	{
+		StockMarket fish = new StockMarket();
+		Set(fish, "id", 1);
+		Set(fish, "name", "Fish");
+		Set(fish, "minValue", 2);
+		Set(fish, "maxValue", 6);
+		Set(fish, "minGoalTime", 1);
+		Set(fish, "maxGoalTime", 2);
+		Set(fish, "historyLength", 6);
+		Stock stock = new Stock();
+		Set(stock, "maxOwnedStocks", 10);
+		Set(fish, "stockInfo", stock);
+		GameObject stockManager = managers.transform.Find("StockManager").gameObject;
+		UnityEngine.Object.DestroyImmediate(stockManager.GetComponent<StockManager>());
+		stockManager.SetActive(false);
+		stockManager.AddComponent<StockManager>().stockMarkets.Add(fish);
+		stockManager.SetActive(true);
+		AddResourcePath(managers, "Entities", "Prefabs/Objects/Environment/Outdoor/StockMarketBoard");
+		ObjectMapDataObject board = new ObjectMapDataObject { ID = "STOCKMARKETBOARD" };
+		board.Objects[0].Coordinates[0] = 60;
+		board.Objects[0].Coordinates[1] = 33;
+		world.ObjectMapData[(int)ObjectMapData.Types.Entity].Objects.Add(board);
+	}
+
+	/// <summary>
+	/// The stock market's popup: the market's board with its price graph, and the panels to buy
+	/// an amount of stock or to sell what is held.
+	/// </summary>
+	private static void StockMarketPopup(GameObject popup)
+	{
+		GameObject panel = Child(popup, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		GameObject board = Child(panel, "Content/PopupBackground");
+		Add<LocalizedObject>(board, "Top/Title");
+		Child(board, "Top/Icon/Fish");
+		foreach (string value in new[] { "AverageValue", "MaxValue", "MinValue" })
+		{
+			Add<UILabel>(board, "Center/CenterPanel/Values/" + value);
+		}
+		Child(board, "Center/CenterPanel/StockHistory/pen");
+		Add<MeshFilter>(board, "Center/CenterPanel/StockHistory/GraphVisual");
+		Add<MeshFilter>(board, "Center/CenterPanel/StockHistory/baseline").sharedMesh = Resources.Load<Mesh>("Models/Objects/StockMarket/Baseline");
+		GameObject buy = Child(panel, "Content/BuyStockContent/BuyInfo");
+		Add<UILabel>(buy, "Price/Title");
+		Add<UILabel>(buy, "BuyAmount/Title");
+		Button<Button>(buy, "BuyButton");
+		GameObject sell = Child(panel, "Content/SellStockContent/SellInfo");
+		CenterLabel(sell, "Price", "Title");
+		Add<UILabel>(sell, "SellStats/Prices/Title1");
+		Add<UILabel>(sell, "SellStats/Prices/Title2");
+		Add<LocalizedObject>(sell, "Background/Body/Title");
+		Add<LocalizedObject>(sell, "Background/Title/Title");
+	}
+
+	/// <summary>
+	/// The bank's popup: a row for each deposit offer, and the vault the deposit is collected
+	/// from, with its timer, profit, buttons and the four bags that fly to the gems.
+	/// </summary>
+	private static void BankPopup(GameObject popup)
+	{
+		GameObject panel = Child(popup, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		for (int i = 1; i <= 3; i++)
+		{
+			GameObject option = Child(panel, "Content/DepositContent/BankOption" + i);
+			CenterLabel(option, "ProfitInfo/ProfitContent", "ProfitLabel");
+			CenterLabel(option, "DealInfo/TimeInfo", "Label");
+			Add<UILabel>(option, "DealInfo/PercentageLabel");
+			Add<UILabel>(option, "DealInfo/DepositButton/Price");
+			option.AddComponent<BankOption>();
+		}
+		GameObject withdrawal = Child(panel, "Content/WithdrawalContent");
+		CenterLabel(withdrawal, "TimeContent", "TimeLabel");
+		Child(withdrawal, "TimeContent/Icon");
+		CenterLabel(withdrawal, "ProfitInfo/ProfitContent", "Price");
+		Button<Button>(withdrawal, "WithdrawButton");
+		Child(withdrawal, "WithdrawButton/BackgroundInactive");
+		Child(withdrawal, "ContinueButton");
+		Add<LocalizedObject>(withdrawal, "Text_Collect");
+		Add<Animation>(withdrawal, "Vault/Object");
+		Child(withdrawal, "Target");
+		for (int i = 1; i <= 4; i++)
+		{
+			Add<ParticleEmitter>(withdrawal, "BagIcon" + i + "/GUISparkle");
+		}
+	}
+
+	/// <summary>
+	/// A label centred together with its icon (the content itself).
+	/// </summary>
+	private static void CenterLabel(GameObject parent, string path, string label)
+	{
+		GameObject content = Child(parent, path);
+		CenterContent center = content.AddComponent<CenterContent>();
+		Set(center, "icon", content.transform);
+		Set(center, "label", Add<UILabel>(content, label));
 	}
 
 	/// <summary>
@@ -812,6 +916,17 @@ public static class StartScene
 			Child(badge, "Selected");
 			Set(popup, prefab, badge.AddComponent<ItemBadge>().gameObject);
 		}
+	}
+
+	/// <summary>
+	/// Adds a prefab to those an object system loads.
+	/// </summary>
+	private static void AddResourcePath(GameObject managers, string system, string path)
+	{
+		ResourcePathEntry entry = managers.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == system);
+		List<string> paths = new List<string>(entry.ResourcesPaths);
+		paths.Add(path);
+		entry.ResourcesPaths = paths.ToArray();
 	}
 
 	/// <summary>
