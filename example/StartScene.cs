@@ -788,6 +788,77 @@ public static class StartScene
 		Child(ui, "BaseObjects/BaseObjects/CreditsButton/Content/Gems/Icon");
 		StockMarket(managers, world);
 		StockMarketPopup(Add<StockMarketPopup>(ui, "Popups/StockMarketPopup").gameObject);
+		Subscriptions(managers, ui, tabs.transform.Find("SubscriptionTab").gameObject);
+		StartOfGameMessage vip = new StartOfGameMessage { ID = "VIP", Title = "Become a VIP", Description = "A gift every week", ButtonText = "Subscribe", ButtonType = StartOfGameMessage.ButtonTypes.SubscriptionTab };
+		managers.GetComponentInChildren<StartOfGameMessageManager>().StartOfGameMessages.Add(vip);
+	}
+
+	/// <summary>
+	/// The VIP subscriptions: a month, and the lifetime one a Steam player gets at level 15 (the
+	/// levels go on to it); the first subscriber's gift and its popup, a year of weekly rewards,
+	/// and the parts of the subscription tab that show them.
+	/// </summary>
+	private static void Subscriptions(GameObject managers, GameObject ui, GameObject tab)
+	{
+		SubscriptionManager subscriptions = managers.GetComponentInChildren<SubscriptionManager>();
+		Subscription month = new Subscription();
+		Set(month, "id", "VIP_MONTH");
+		Set(month, "pearlReward", 50);
+		Subscription premium = new Subscription();
+		Set(premium, "id", "PREMIUM_LIFETIME");
+		Set(premium, "subscriptionType", Subscription.SubscriptionTypes.LifeTime);
+		subscriptions.Subscriptions.Add(month);
+		subscriptions.Subscriptions.Add(premium);
+		subscriptions.InstantReward.FirstReward.PearlReward = 25;
+		subscriptions.WeeklyRewards.InitialDate.SetDate(Date.Months.January, 1, 2024);
+		for (int week = 0; week < 53; week++)
+		{
+			subscriptions.WeeklyRewards.AddWeeklyReward(week);
+			subscriptions.WeeklyRewards.WeeklyRewards[week].Reward.GemReward = 3;
+		}
+		LevelManager levels = managers.GetComponentInChildren<LevelManager>();
+		while (levels.data.Count <= Constants.STEAM_PREMIUM_VIP_REWARD)
+		{
+			levels.data.Add(new LevelData());
+		}
+		RewardPopup<SubscriptionInstantRewardPopup>(ui, Prefab("RewardBadge"), "Content/InformationPanel/RewardPanel");
+		Set(tab.GetComponent<SubscriptionTab>(), "rewardBadgePrefab", Prefab("RewardBadge"));
+		GameObject subscribe = Child(tab, "SubscriptionPanel/SubscribePremium");
+		Add<LocalizedObject>(subscribe, "05_Perks/StoreDiscount/Discount");
+		Add<UILabel>(subscribe, "05_Perks/StoreDiscount/Perk/Title");
+		Add<LocalizedObject>(subscribe, "04_Information/Description");
+		CenterLabel(subscribe, "03_InstantReward/Title", "Label");
+		GameObject option = Child(subscribe, "02_Subscriptions/01_SubscriptionOption");
+		foreach (string label in new[] { "Duration", "Information/07_PercentageSaved/Label", "Information/02_PearlReward/Label", "Information/03_StoreDiscount/Label" })
+		{
+			Add<LocalizedObject>(option, label);
+		}
+		Add<UILabel>(option, "Price/PreviousPrice/Price");
+		Add<UILabel>(option, "Price/CurrentPrice/Price");
+		option.AddComponent<SubscriptionOption>();
+		GameObject subscribed = Child(tab, "SubscriptionPanel/Subscribed");
+		CenterLabel(subscribed, "01_Header/Duration", "Label");
+		CenterLabel(subscribed, "04_InstantReward/Title", "Label");
+		foreach (string part in new[] { "01_Header/Title", "01_Header/RenewSubscriptionButton", "01_Header/VIP", "03_Subscriptions" })
+		{
+			Child(subscribed, part);
+		}
+		foreach (string prefab in new[] { "SubscriptionWeeklyRewardIcon", "SubscriptionWeeklyRewardBadge" })
+		{
+			foreach (string highlight in new[] { "Single", "Double/Left", "Double/Right" })
+			{
+				foreach (string part in new[] { "Currency/Gems", "Currency/Pearls", "Currency/SpeedUps", "XP" })
+				{
+					Child(Prefab(prefab), "Content/" + highlight + "/" + part);
+				}
+			}
+		}
+		GameObject badge = Child(Prefab("SubscriptionWeeklyRewardBadge"), "Content");
+		Add<LocalizedObject>(badge, "WeekBanner/Week");
+		foreach (string part in new[] { "ThisWeek", "Selected", "Single/Item/Front/InformationButton/Selected" })
+		{
+			Child(badge, part);
+		}
 	}
 
 	/// <summary>

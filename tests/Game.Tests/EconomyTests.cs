@@ -29,6 +29,31 @@ public abstract class EconomyTest : GameTest
 	}
 
 	/// <summary>
+	/// Reads on through dialogs and closes each popup that opens until one of the type shows, and
+	/// returns it.
+	/// </summary>
+	protected static T Until<T>() where T : Popup
+	{
+		RunUntil(() =>
+		{
+			if (CurrentPopup is T)
+			{
+				return true;
+			}
+			if (DialogMenu.Enabled && DialogMenu.Dialog.FirstLine != null && !Manager<GameManager>.Instance.CameraSystem.IsTransitioning)
+			{
+				DialogMenu.NextDialog();
+			}
+			else if (CurrentPopup != null)
+			{
+				CurrentPopup.Close();
+			}
+			return false;
+		}, 3000);
+		return (T)CurrentPopup;
+	}
+
+	/// <summary>
 	/// Saves, starts the program again and continues the save from its slot.
 	/// </summary>
 	protected static void Continue()
@@ -125,5 +150,28 @@ public class StockMarketTests : EconomyTest
 		Host.Run(300);
 		popup.SellStocks();
 		Assert.Equal(12 - price + Manager<StockManager>.Instance.GetStockPrice(1), Gems.Amount);
+	}
+}
+
+/// <summary>
+/// Daily rewards (job 46).
+/// </summary>
+public class DailyRewardTests : EconomyTest
+{
+	[Fact]
+	public void TodaysRewardShowsAtTheIntroEndAndClosingClaimsIt()
+	{
+		StartOwned();
+		Play();
+		NPC guide = Manager<GameManager>.Instance.NPCs[NPC.NPCType.PigFemale];
+		Talk(guide, 1);
+		Manager<GameManager>.Instance.Player.InteractWithEntity(guide);
+		DailyRewardPopup popup = Until<DailyRewardPopup>();
+		int gems = Gems.Amount;
+		popup.Close();
+		Assert.Equal(gems + 7, Gems.Amount);
+		RunThrough(() => !Manager<TutorialManager>.Instance.IntroTutorial);
+		Continue();
+		Assert.False(Manager<DailyRewardManager>.Instance.HasRewards);
 	}
 }
