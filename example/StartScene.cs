@@ -757,8 +757,10 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// What the economy's jobs find in the scene: the progress message and the voucher code's
-	/// label.
+	/// What the economy's jobs find in the scene: the progress message, the voucher code's label,
+	/// the catalogue and its gift popup, the market (the goat, its stall and the sell popup), the
+	/// bank (the gecko and its popup), the stock market, the VIP subscriptions and the
+	/// start-of-game message that tells of them.
 	/// </summary>
 	private static void Economy(GameObject managers, GameObject ui)
 	{
@@ -766,15 +768,97 @@ public static class StartScene
 		GameObject tabs = ui.transform.Find("Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel").gameObject;
 		tabs.transform.Find("VouchersTab/CodeInput").GetComponent<UIInput>().label = Add<UILabel>(tabs, "VouchersTab/CodeInput/Label");
 		Catalogue(managers.GetComponentInChildren<StoreManager>(), tabs.GetComponentInChildren<CatalogueTab>());
+		FacebookSendGiftPopup(Add<FacebookSendGiftPopup>(ui, "Popups/FacebookSendGiftPopup"));
 		ObjectMap world = managers.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World);
-		foreach (NPC.NPCType type in new[] { NPC.NPCType.Goat, NPC.NPCType.GeckoFemale })
+		Market(managers, world);
+		SellItemPopup(Add<SellItemPopup>(ui, "Popups/SellItemPopup"));
+		Npc(managers, world, NPC.NPCType.GeckoFemale, 56, 27);
+		BankPopup(Add<BankPopup>(ui, "Popups/BankPopup").gameObject);
+		Child(ui, "BaseObjects/BaseObjects/CreditsButton/Content/Gems/Icon");
+		StockMarket(managers, world);
+		StockMarketPopup(Add<StockMarketPopup>(ui, "Popups/StockMarketPopup").gameObject);
+		Subscriptions(managers, ui, tabs.transform.Find("SubscriptionTab").gameObject);
+		StartOfGameMessage vip = new StartOfGameMessage { ID = "VIP", Title = "Become a VIP", Description = "A gift every week", ButtonText = "Subscribe", ButtonType = StartOfGameMessage.ButtonTypes.SubscriptionTab };
+		managers.GetComponentInChildren<StartOfGameMessageManager>().StartOfGameMessages.Add(vip);
+	}
+
+	/// <summary>
+	/// The catalogue: one category of miscellaneous things, with its tab button.
+	/// </summary>
+	private static void Catalogue(StoreManager stores, CatalogueTab tab)
+	{
+		CatalogueContent miscellaneous = new CatalogueContent { Id = "Miscellaneous", ContentType = CatalogueContent.ContentTypes.Category };
+		miscellaneous.Categories.Add(new ItemCategoryData { Category = ItemInformationData.Categories.Miscellaneous });
+		stores.Catalogue.Content.Add(miscellaneous);
+		GameObject button = Prefab("CatalogueTabButton");
+		Add<MeshFilter>(button, "Default/Object");
+		Add<MeshFilter>(button, "Selected/Object");
+		Set(tab, "catalogueTabButtonPrefab", button.AddComponent<CatalogueTabButton>().gameObject);
+		Child(tab.gameObject, "Content/Previous/PreviousButton/Inactive");
+		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/GemPrice/GemsLabel");
+		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/PearlPrice/PearlsLabel");
+		GameObject item = Child(Prefab("CatalogueBadge"), "Content/Item");
+		Add<UILabel>(item, "Back/Subtitle").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(item, "Back/Description");
+		foreach (string part in new[] { "Preview/Background", "Front/Active/BuyButton", "Front/Active/VIP", "Front/Active/Upgrade" })
 		{
-			AddResourcePath(managers, "Characters/NPCs", "Prefabs/Characters/NPCs/" + type);
-			ObjectMapNPCData npc = new ObjectMapNPCData { Type = type };
-			npc.Coordinates[0] = type == NPC.NPCType.Goat ? 58 : 56;
-			npc.Coordinates[1] = type == NPC.NPCType.Goat ? 31 : 27;
-			world.NPCs.Add(npc);
+			Child(item, part);
 		}
+	}
+
+	/// <summary>
+	/// The popup a gift is sent from: the item, its message, the login prompt and the scrolling
+	/// list of friends.
+	/// </summary>
+	private static void FacebookSendGiftPopup(FacebookSendGiftPopup popup)
+	{
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		Child(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		Add<MeshRenderer>(content, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(content, "Message").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(content, "ConnectWithFacebook/Reward/Reward").gameObject.AddComponent<LocalizedObject>();
+		Child(content, "UserFields/ScrollCollider");
+		GameObject field = Prefab("FacebookGiftUserField");
+		Add<UILabel>(field, "DisplayName");
+		Add<UITexture>(field, "ProfilePicture");
+		Child(field, "Installed");
+		ScrollViewSettings settings = new ScrollViewSettings();
+		Set(settings, "scrollView", Add<UIScrollView>(content, "UserFields/ScrollView"));
+		Set(settings, "parent", Add<UIGrid>(content, "UserFields/ScrollView/Grid").transform);
+		Set(settings, "objectPrefab", field.AddComponent<FacebookGiftUserField>().gameObject);
+		Set(settings, "uiObject", popup);
+		Set(popup, "scrollViewSettings", settings);
+	}
+
+	/// <summary>
+	/// Places an NPC in the exterior, with its prefab among those the NPCs are made from.
+	/// </summary>
+	private static void Npc(GameObject managers, ObjectMap world, NPC.NPCType type, int x, int y)
+	{
+		AddResourcePath(managers, "Characters/NPCs", "Prefabs/Characters/NPCs/" + type);
+		ObjectMapNPCData npc = new ObjectMapNPCData { Type = type };
+		npc.Coordinates[0] = x;
+		npc.Coordinates[1] = y;
+		world.NPCs.Add(npc);
+	}
+
+	/// <summary>
+	/// Adds a prefab to those an object system loads.
+	/// </summary>
+	private static void AddResourcePath(GameObject managers, string system, string path)
+	{
+		ResourcePathEntry entry = managers.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == system);
+		List<string> paths = new List<string>(entry.ResourcesPaths);
+		paths.Add(path);
+		entry.ResourcesPaths = paths.ToArray();
+	}
+
+	/// <summary>
+	/// The market: the goat keeps a stall of miscellaneous things, open every day.
+	/// </summary>
+	private static void Market(GameObject managers, ObjectMap world)
+	{
+		Npc(managers, world, NPC.NPCType.Goat, 58, 31);
 		Store market = new Store { ID = "Market", NPCType = NPC.NPCType.Goat, World = World3D.Worlds.World };
 		market.StoreAvailable.AddRange((DayOfWeek[])Enum.GetValues(typeof(DayOfWeek)));
 		StoreCounter stall = new StoreCounter { ID = "MARKETSTALL" };
@@ -783,14 +867,136 @@ public static class StartScene
 		stall.Categories[0].Category = ItemInformationData.Categories.Miscellaneous;
 		market.StoreCounters.Add(stall);
 		managers.GetComponentInChildren<StoreManager>().Stores.Add(market);
-		SellItemPopup(Add<SellItemPopup>(ui, "Popups/SellItemPopup"));
-		BankPopup(Add<BankPopup>(ui, "Popups/BankPopup").gameObject);
-		Child(ui, "BaseObjects/BaseObjects/CreditsButton/Content/Gems/Icon");
-		StockMarket(managers, world);
-		StockMarketPopup(Add<StockMarketPopup>(ui, "Popups/StockMarketPopup").gameObject);
-		Subscriptions(managers, ui, tabs.transform.Find("SubscriptionTab").gameObject);
-		StartOfGameMessage vip = new StartOfGameMessage { ID = "VIP", Title = "Become a VIP", Description = "A gift every week", ButtonText = "Subscribe", ButtonType = StartOfGameMessage.ButtonTypes.SubscriptionTab };
-		managers.GetComponentInChildren<StartOfGameMessageManager>().StartOfGameMessages.Add(vip);
+	}
+
+	/// <summary>
+	/// The popup an NPC buys things in: the inventory's badges, the selected ones, the gems they
+	/// fetch and the NPC.
+	/// </summary>
+	private static void SellItemPopup(SellItemPopup popup)
+	{
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		Add<UILabel>(panel, "Content/InformationPanel/GemPrice/Price");
+		Add<UILabel>(panel, "Content/NPCName");
+		Child(panel, "Content/InformationPanel/Badge");
+		Child(panel, "Content/NPC");
+		Add<UIGrid>(panel, "Content/ItemGrid");
+		Add<UIGrid>(panel, "Content/InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
+		foreach (string prefab in new[] { "itemBadgePrefab", "itemSelectionBadgePrefab" })
+		{
+			GameObject badge = Prefab("Sell" + prefab);
+			Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+			Add<UILabel>(badge, "Stacks");
+			Child(badge, "Inactive");
+			Child(badge, "Selected");
+			Set(popup, prefab, badge.AddComponent<ItemBadge>().gameObject);
+		}
+	}
+
+	/// <summary>
+	/// The bank's popup: a row for each deposit offer, and the vault the deposit is collected
+	/// from, with its timer, profit, buttons and the four bags that fly to the gems.
+	/// </summary>
+	private static void BankPopup(GameObject popup)
+	{
+		GameObject panel = Child(popup, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		for (int i = 1; i <= 3; i++)
+		{
+			GameObject option = Child(panel, "Content/DepositContent/BankOption" + i);
+			CenterLabel(option, "ProfitInfo/ProfitContent", "ProfitLabel");
+			CenterLabel(option, "DealInfo/TimeInfo", "Label");
+			Add<UILabel>(option, "DealInfo/PercentageLabel");
+			Add<UILabel>(option, "DealInfo/DepositButton/Price");
+			option.AddComponent<BankOption>();
+		}
+		GameObject withdrawal = Child(panel, "Content/WithdrawalContent");
+		CenterLabel(withdrawal, "TimeContent", "TimeLabel");
+		Child(withdrawal, "TimeContent/Icon");
+		CenterLabel(withdrawal, "ProfitInfo/ProfitContent", "Price");
+		Button<Button>(withdrawal, "WithdrawButton");
+		Child(withdrawal, "WithdrawButton/BackgroundInactive");
+		Child(withdrawal, "ContinueButton");
+		Add<LocalizedObject>(withdrawal, "Text_Collect");
+		Add<Animation>(withdrawal, "Vault/Object");
+		Child(withdrawal, "Target");
+		for (int i = 1; i <= 4; i++)
+		{
+			Add<ParticleEmitter>(withdrawal, "BagIcon" + i + "/GUISparkle");
+		}
+	}
+
+	/// <summary>
+	/// A label centred together with its icon (the content itself).
+	/// </summary>
+	private static void CenterLabel(GameObject parent, string path, string label)
+	{
+		GameObject content = Child(parent, path);
+		CenterContent center = content.AddComponent<CenterContent>();
+		Set(center, "icon", content.transform);
+		Set(center, "label", Add<UILabel>(content, label));
+	}
+
+	/// <summary>
+	/// The fish stock market, read on a board beside the market stall; the StockManager starts its
+	/// markets when it wakes.
+	/// </summary>
+	private static void StockMarket(GameObject managers, ObjectMap world)
+	{
+		StockMarket fish = new StockMarket();
+		Set(fish, "id", 1);
+		Set(fish, "name", "Fish");
+		Set(fish, "minValue", 2);
+		Set(fish, "maxValue", 6);
+		Set(fish, "minGoalTime", 1);
+		Set(fish, "maxGoalTime", 2);
+		Set(fish, "historyLength", 6);
+		Stock stock = new Stock();
+		Set(stock, "maxOwnedStocks", 10);
+		Set(fish, "stockInfo", stock);
+		// Unity sets a scene's values before its objects wake, and the StockManager starts its
+		// markets when it wakes: it is added again, inactive, with its market.
+		GameObject stockManager = managers.transform.Find("StockManager").gameObject;
+		UnityEngine.Object.DestroyImmediate(stockManager.GetComponent<StockManager>());
+		stockManager.SetActive(false);
+		stockManager.AddComponent<StockManager>().stockMarkets.Add(fish);
+		stockManager.SetActive(true);
+		AddResourcePath(managers, "Entities", "Prefabs/Objects/Environment/Outdoor/StockMarketBoard");
+		ObjectMapDataObject board = new ObjectMapDataObject { ID = "STOCKMARKETBOARD" };
+		board.Objects[0].Coordinates[0] = 60;
+		board.Objects[0].Coordinates[1] = 33;
+		world.ObjectMapData[(int)ObjectMapData.Types.Entity].Objects.Add(board);
+	}
+
+	/// <summary>
+	/// The stock market's popup: the market's board with its price graph, and the panels to buy
+	/// an amount of stock or to sell what is held.
+	/// </summary>
+	private static void StockMarketPopup(GameObject popup)
+	{
+		GameObject panel = Child(popup, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		GameObject board = Child(panel, "Content/PopupBackground");
+		Add<LocalizedObject>(board, "Top/Title");
+		Child(board, "Top/Icon/Fish");
+		foreach (string value in new[] { "AverageValue", "MaxValue", "MinValue" })
+		{
+			Add<UILabel>(board, "Center/CenterPanel/Values/" + value);
+		}
+		Child(board, "Center/CenterPanel/StockHistory/pen");
+		Add<MeshFilter>(board, "Center/CenterPanel/StockHistory/GraphVisual");
+		Add<MeshFilter>(board, "Center/CenterPanel/StockHistory/baseline").sharedMesh = Resources.Load<Mesh>("Models/Objects/StockMarket/Baseline");
+		GameObject buy = Child(panel, "Content/BuyStockContent/BuyInfo");
+		Add<UILabel>(buy, "Price/Title");
+		Add<UILabel>(buy, "BuyAmount/Title");
+		Button<Button>(buy, "BuyButton");
+		GameObject sell = Child(panel, "Content/SellStockContent/SellInfo");
+		CenterLabel(sell, "Price", "Title");
+		Add<UILabel>(sell, "SellStats/Prices/Title1");
+		Add<UILabel>(sell, "SellStats/Prices/Title2");
+		Add<LocalizedObject>(sell, "Background/Body/Title");
+		Add<LocalizedObject>(sell, "Background/Title/Title");
 	}
 
 	/// <summary>
@@ -858,169 +1064,6 @@ public static class StartScene
 		foreach (string part in new[] { "ThisWeek", "Selected", "Single/Item/Front/InformationButton/Selected" })
 		{
 			Child(badge, part);
-		}
-	}
-
-	/// <summary>
-	/// The fish market, whose board stands among the shops: its stock is read on the StockManager,
-	/// which starts its markets when it wakes.
-	/// </summary>
-	private static void StockMarket(GameObject managers, ObjectMap world)
-	{
-		StockMarket fish = new StockMarket();
-		Set(fish, "id", 1);
-		Set(fish, "name", "Fish");
-		Set(fish, "minValue", 2);
-		Set(fish, "maxValue", 6);
-		Set(fish, "minGoalTime", 1);
-		Set(fish, "maxGoalTime", 2);
-		Set(fish, "historyLength", 6);
-		Stock stock = new Stock();
-		Set(stock, "maxOwnedStocks", 10);
-		Set(fish, "stockInfo", stock);
-		GameObject stockManager = managers.transform.Find("StockManager").gameObject;
-		UnityEngine.Object.DestroyImmediate(stockManager.GetComponent<StockManager>());
-		stockManager.SetActive(false);
-		stockManager.AddComponent<StockManager>().stockMarkets.Add(fish);
-		stockManager.SetActive(true);
-		AddResourcePath(managers, "Entities", "Prefabs/Objects/Environment/Outdoor/StockMarketBoard");
-		ObjectMapDataObject board = new ObjectMapDataObject { ID = "STOCKMARKETBOARD" };
-		board.Objects[0].Coordinates[0] = 60;
-		board.Objects[0].Coordinates[1] = 33;
-		world.ObjectMapData[(int)ObjectMapData.Types.Entity].Objects.Add(board);
-	}
-
-	/// <summary>
-	/// The stock market's popup: the market's board with its price graph, and the panels to buy
-	/// an amount of stock or to sell what is held.
-	/// </summary>
-	private static void StockMarketPopup(GameObject popup)
-	{
-		GameObject panel = Child(popup, "Anchor_Top/PopupPanel");
-		Child(panel, "TitleBar/Title/Title");
-		GameObject board = Child(panel, "Content/PopupBackground");
-		Add<LocalizedObject>(board, "Top/Title");
-		Child(board, "Top/Icon/Fish");
-		foreach (string value in new[] { "AverageValue", "MaxValue", "MinValue" })
-		{
-			Add<UILabel>(board, "Center/CenterPanel/Values/" + value);
-		}
-		Child(board, "Center/CenterPanel/StockHistory/pen");
-		Add<MeshFilter>(board, "Center/CenterPanel/StockHistory/GraphVisual");
-		Add<MeshFilter>(board, "Center/CenterPanel/StockHistory/baseline").sharedMesh = Resources.Load<Mesh>("Models/Objects/StockMarket/Baseline");
-		GameObject buy = Child(panel, "Content/BuyStockContent/BuyInfo");
-		Add<UILabel>(buy, "Price/Title");
-		Add<UILabel>(buy, "BuyAmount/Title");
-		Button<Button>(buy, "BuyButton");
-		GameObject sell = Child(panel, "Content/SellStockContent/SellInfo");
-		CenterLabel(sell, "Price", "Title");
-		Add<UILabel>(sell, "SellStats/Prices/Title1");
-		Add<UILabel>(sell, "SellStats/Prices/Title2");
-		Add<LocalizedObject>(sell, "Background/Body/Title");
-		Add<LocalizedObject>(sell, "Background/Title/Title");
-	}
-
-	/// <summary>
-	/// The bank's popup: a row for each deposit offer, and the vault the deposit is collected
-	/// from, with its timer, profit, buttons and the four bags that fly to the gems.
-	/// </summary>
-	private static void BankPopup(GameObject popup)
-	{
-		GameObject panel = Child(popup, "Anchor_Top/PopupPanel");
-		Child(panel, "TitleBar/Title/Title");
-		for (int i = 1; i <= 3; i++)
-		{
-			GameObject option = Child(panel, "Content/DepositContent/BankOption" + i);
-			CenterLabel(option, "ProfitInfo/ProfitContent", "ProfitLabel");
-			CenterLabel(option, "DealInfo/TimeInfo", "Label");
-			Add<UILabel>(option, "DealInfo/PercentageLabel");
-			Add<UILabel>(option, "DealInfo/DepositButton/Price");
-			option.AddComponent<BankOption>();
-		}
-		GameObject withdrawal = Child(panel, "Content/WithdrawalContent");
-		CenterLabel(withdrawal, "TimeContent", "TimeLabel");
-		Child(withdrawal, "TimeContent/Icon");
-		CenterLabel(withdrawal, "ProfitInfo/ProfitContent", "Price");
-		Button<Button>(withdrawal, "WithdrawButton");
-		Child(withdrawal, "WithdrawButton/BackgroundInactive");
-		Child(withdrawal, "ContinueButton");
-		Add<LocalizedObject>(withdrawal, "Text_Collect");
-		Add<Animation>(withdrawal, "Vault/Object");
-		Child(withdrawal, "Target");
-		for (int i = 1; i <= 4; i++)
-		{
-			Add<ParticleEmitter>(withdrawal, "BagIcon" + i + "/GUISparkle");
-		}
-	}
-
-	/// <summary>
-	/// A label centred together with its icon (the content itself).
-	/// </summary>
-	private static void CenterLabel(GameObject parent, string path, string label)
-	{
-		GameObject content = Child(parent, path);
-		CenterContent center = content.AddComponent<CenterContent>();
-		Set(center, "icon", content.transform);
-		Set(center, "label", Add<UILabel>(content, label));
-	}
-
-	/// <summary>
-	/// The popup an NPC buys things in: the inventory's badges, the selected ones, the gems they
-	/// fetch and the NPC.
-	/// </summary>
-	private static void SellItemPopup(SellItemPopup popup)
-	{
-		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
-		Child(panel, "TitleBar/Title/Title");
-		Add<UILabel>(panel, "Content/InformationPanel/GemPrice/Price");
-		Add<UILabel>(panel, "Content/NPCName");
-		Child(panel, "Content/InformationPanel/Badge");
-		Child(panel, "Content/NPC");
-		Add<UIGrid>(panel, "Content/ItemGrid");
-		Add<UIGrid>(panel, "Content/InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
-		foreach (string prefab in new[] { "itemBadgePrefab", "itemSelectionBadgePrefab" })
-		{
-			GameObject badge = Prefab("Sell" + prefab);
-			Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
-			Add<UILabel>(badge, "Stacks");
-			Child(badge, "Inactive");
-			Child(badge, "Selected");
-			Set(popup, prefab, badge.AddComponent<ItemBadge>().gameObject);
-		}
-	}
-
-	/// <summary>
-	/// Adds a prefab to those an object system loads.
-	/// </summary>
-	private static void AddResourcePath(GameObject managers, string system, string path)
-	{
-		ResourcePathEntry entry = managers.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == system);
-		List<string> paths = new List<string>(entry.ResourcesPaths);
-		paths.Add(path);
-		entry.ResourcesPaths = paths.ToArray();
-	}
-
-	/// <summary>
-	/// The catalogue: one category of miscellaneous things, with its tab button.
-	/// </summary>
-	private static void Catalogue(StoreManager stores, CatalogueTab tab)
-	{
-		CatalogueContent miscellaneous = new CatalogueContent { Id = "Miscellaneous", ContentType = CatalogueContent.ContentTypes.Category };
-		miscellaneous.Categories.Add(new ItemCategoryData { Category = ItemInformationData.Categories.Miscellaneous });
-		stores.Catalogue.Content.Add(miscellaneous);
-		GameObject button = Prefab("CatalogueTabButton");
-		Add<MeshFilter>(button, "Default/Object");
-		Add<MeshFilter>(button, "Selected/Object");
-		Set(tab, "catalogueTabButtonPrefab", button.AddComponent<CatalogueTabButton>().gameObject);
-		Child(tab.gameObject, "Content/Previous/PreviousButton/Inactive");
-		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/GemPrice/GemsLabel");
-		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/PearlPrice/PearlsLabel");
-		GameObject item = Child(Prefab("CatalogueBadge"), "Content/Item");
-		Add<UILabel>(item, "Back/Subtitle").gameObject.AddComponent<LocalizedObject>();
-		Add<UILabel>(item, "Back/Description");
-		foreach (string part in new[] { "Preview/Background", "Front/Active/BuyButton", "Front/Active/VIP", "Front/Active/Upgrade" })
-		{
-			Child(item, part);
 		}
 	}
 }

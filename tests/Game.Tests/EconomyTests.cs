@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// What the economy's tests share: the player's gems, the inventory's tabs and a second start that
-/// continues the save.
+/// What the economy's tests share: the player's gems, the inventory's tabs, the message shown and a
+/// second start that continues the save.
 /// </summary>
 public abstract class EconomyTest : GameTest
 {
@@ -15,6 +15,18 @@ public abstract class EconomyTest : GameTest
 	protected static Popup CurrentPopup
 	{
 		get { return Manager<MenuManager>.Instance.Popups.Current; }
+	}
+
+	/// <summary>
+	/// The localization file of the message shown, such as "NotEnoughGems"; null when none shows.
+	/// </summary>
+	protected static string ShownMessage
+	{
+		get
+		{
+			Message message = Manager<MenuManager>.Instance.Messages.Current;
+			return message == null ? null : message.transform.Find("Anchor_Top/PopupPanel/Content/MessageArea/Message").GetComponent<LocalizedObject>().FileName;
+		}
 	}
 
 	/// <summary>
@@ -54,7 +66,7 @@ public abstract class EconomyTest : GameTest
 	}
 
 	/// <summary>
-	/// Saves, starts the program again and continues the save from its slot.
+	/// Saves, starts the program again, picks the save's slot and presses CONTINUE.
 	/// </summary>
 	protected static void Continue()
 	{
@@ -75,91 +87,76 @@ public abstract class EconomyTest : GameTest
 }
 
 /// <summary>
-/// The bank (job 39).
+/// The bank (job 39), the stock market (job 40), daily rewards (job 46) and vouchers (job 61).
 /// </summary>
-public class BankTests : EconomyTest
+public class EconomyTests : EconomyTest
 {
+	/// <summary>
+	/// Talks to the gecko, whose one offer is her bank.
+	/// </summary>
+	private static BankPopup Bank()
+	{
+		Manager<GameManager>.Instance.Player.InteractWithEntity(Manager<GameManager>.Instance.NPCs[NPC.NPCType.GeckoFemale]);
+		return Until<BankPopup>();
+	}
+
 	[Fact]
-	public void DepositPaysOutWithProfitOnceItsTimeIsUp()
+	public void Bank_TheGeckoKeepsADepositAndPaysItBackWithProfitOnceItsTimeIsUp()
 	{
 		using GameServer server = GameServer.Start();
 		StartOwned();
 		Play();
 		PlayIntro();
+		Talk(Manager<GameManager>.Instance.NPCs[NPC.NPCType.GeckoFemale]);
+		Bank().GetComponentInChildren<BankOption>().StoreGems();
+		Assert.Equal(12, Gems.Amount);
+		Assert.Equal("NotEnoughGems", ShownMessage);
+		Assert.True(Manager<GameManager>.Instance.BankSystem.CanStore);
 		Gems.Add(50);
 		Continue();
 		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
-		NPC gecko = Manager<GameManager>.Instance.NPCs[NPC.NPCType.GeckoFemale];
-		Talk(gecko);
-		Manager<GameManager>.Instance.Player.InteractWithEntity(gecko);
-		RunUntil(() => CurrentPopup is BankPopup);
-		BankPopup bank = (BankPopup)CurrentPopup;
+
+		BankPopup bank = Bank();
 		bank.GetComponentInChildren<BankOption>().StoreGems();
 		Assert.Equal(12, Gems.Amount);
+		Assert.True(bank.transform.Find("Anchor_Top/PopupPanel/Content/WithdrawalContent").gameObject.activeSelf);
 		bank.Close();
 		RunThrough(() => !DialogMenu.Enabled);
 		Host.FrameTime = 60f;
 		Host.RunSeconds(3660f);
 		Host.FrameTime = 1f / 30f;
-		Manager<GameManager>.Instance.Player.InteractWithEntity(gecko);
-		RunUntil(() => CurrentPopup is BankPopup);
-		bank.WithdrawGems();
-		RunUntil(() => Gems.Amount == 67);
-	}
-}
+		Bank().WithdrawGems();
+		RunUntil(() => Manager<GameManager>.Instance.BankSystem.CanStore);
 
-/// <summary>
-/// Vouchers (job 61).
-/// </summary>
-public class VoucherTests : EconomyTest
-{
-	[Fact]
-	public void RedeemAsksTheServerWhichKnowsNoCode()
-	{
-		using GameServer server = GameServer.Start();
-		StartOwned();
-		Play();
-		PlayIntro();
-		VouchersTab tab = (VouchersTab)OpenTab(InventoryPopup.TabPaths.VouchersTab).SelectedTab;
-		tab.GetComponentInChildren<UIInput>().value = "wxyz9876";
-		tab.Redeem();
-		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current is FeedbackMessage);
-		Assert.Contains("redeem_voucher", server.Requests);
+		Assert.Equal(67, Gems.Amount);
 	}
-}
 
-/// <summary>
-/// The stock market (job 40).
-/// </summary>
-public class StockMarketTests : EconomyTest
-{
 	[Fact]
-	public void BoardBuysAndSellsStock()
+	public void StockMarket_TheBoardSellsStockAtItsPriceAndBuysItBackAtTheNewOne()
 	{
 		StartOwned();
 		Play();
 		PlayIntro();
-		StockCounter board = Object.FindObjectOfType<StockCounter>();
-		Manager<GameManager>.Instance.Player.InteractWithEntity(board);
-		RunUntil(() => CurrentPopup is StockMarketPopup);
-		StockMarketPopup popup = (StockMarketPopup)CurrentPopup;
-		int price = Manager<StockManager>.Instance.GetStockPrice(1);
+		Manager<GameManager>.Instance.Player.InteractWithEntity(Object.FindObjectOfType<StockCounter>());
+		StockMarketPopup popup = Until<StockMarketPopup>();
+		StockMarket fish = Manager<StockManager>.Instance.GetStockMarketByID(1);
+		int cost = 2 * fish.CurrentValue;
+		popup.IncAmount();
 		popup.IncAmount();
 		popup.BuyStocks();
-		Assert.Equal(12 - price, Gems.Amount);
+		Assert.Equal(12 - cost, Gems.Amount);
+		Assert.Equal(2, Manager<StockManager>.Instance.GetStockByID(1).Amount);
 		Host.Run(300);
+		int sale = 2 * fish.CurrentValue;
 		popup.SellStocks();
-		Assert.Equal(12 - price + Manager<StockManager>.Instance.GetStockPrice(1), Gems.Amount);
-	}
-}
 
-/// <summary>
-/// Daily rewards (job 46).
-/// </summary>
-public class DailyRewardTests : EconomyTest
-{
+		Assert.Equal(12 - cost + sale, Gems.Amount);
+		Assert.Equal(0, Manager<StockManager>.Instance.GetStockByID(1).Amount);
+		Assert.True(popup.transform.Find("Anchor_Top/PopupPanel/Content/BuyStockContent").gameObject.activeSelf);
+	}
+
 	[Fact]
-	public void TodaysRewardShowsAtTheIntroEndAndClosingClaimsIt()
+	public void DailyReward_TodaysShowsAtTheIntroEndAndClosingItClaimsItForTheDay()
 	{
 		StartOwned();
 		Play();
@@ -172,6 +169,29 @@ public class DailyRewardTests : EconomyTest
 		Assert.Equal(gems + 7, Gems.Amount);
 		RunThrough(() => !Manager<TutorialManager>.Instance.IntroTutorial);
 		Continue();
+
 		Assert.False(Manager<DailyRewardManager>.Instance.HasRewards);
+	}
+
+	[Fact]
+	public void Vouchers_ACodeIsAskedOfTheServerWhichKnowsNoneAndAShortOneIsNotSent()
+	{
+		using GameServer server = GameServer.Start();
+		StartOwned();
+		Play();
+		PlayIntro();
+		VouchersTab tab = (VouchersTab)OpenTab(InventoryPopup.TabPaths.VouchersTab).SelectedTab;
+		UIInput code = tab.GetComponentInChildren<UIInput>();
+		code.value = "abc";
+		tab.Redeem();
+		Assert.Equal("VoucherIncomplete", ShownMessage);
+		code.value = "wxyz9876";
+		tab.Redeem();
+		Assert.Equal("RedeemingVoucher", ShownMessage);
+		RunUntil(() => ShownMessage != "RedeemingVoucher");
+
+		Assert.Equal("VoucherNotFound", ShownMessage);
+		Assert.Single(server.Requests, "redeem_voucher");
+		Assert.Equal(12, Gems.Amount);
 	}
 }

@@ -2,65 +2,81 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Buying from the catalogue (job 35).
+/// Buying from the catalogue (job 35), the market stall the intro's end stocks (job 36) and selling
+/// to the goat who keeps it (job 37).
 /// </summary>
-public class StoreTests : GameTest
+public class StoreTests : EconomyTest
 {
-	private static Currency Gems
+	private const string Pillow = "PILLOW_JAPANESE_RED";
+
+	private static int Pillows
 	{
-		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems; }
+		get { return Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.FindAll(i => i.ID == Pillow).Count; }
 	}
 
-	private static void BuyPillow()
+	/// <summary>
+	/// Plays the intro, opens the catalogue's tab and buys the pillow on its badge.
+	/// </summary>
+	private static CatalogueTab BuyPillow()
 	{
 		StartOwned();
 		Play();
 		PlayIntro();
-		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
-		InventoryPopup popup = Manager<MenuManager>.Instance.Get<InventoryPopup>("InventoryPopup");
-		popup.TabButtons[InventoryPopup.TabPaths.CatalogueTab].SelectTab();
-		CatalogueTab tab = (CatalogueTab)popup.SelectedTab;
+		CatalogueTab tab = (CatalogueTab)OpenTab(InventoryPopup.TabPaths.CatalogueTab).SelectedTab;
 		Host.Run(3);
-		tab.GetBadge("PILLOW_JAPANESE_RED").ItemBadge.HandleItemPurchase();
-		Host.Run(200);
-		popup.CloseInventory();
+		tab.GetBadge(Pillow).ItemBadge.HandleItemPurchase();
+		Host.Run(100);
+		return tab;
 	}
 
 	[Fact]
-	public void Catalogue_BadgeBuysTheItemWithGems()
+	public void Catalogue_ItsBadgeBuysThePillowAndASecondWithoutTheGemsIsRefused()
 	{
-		BuyPillow();
+		CatalogueTab tab = BuyPillow();
+		Assert.Equal("Miscellaneous", tab.SelectedCategory.ID);
 		Assert.Equal(2, Gems.Amount);
+		Assert.Equal(1, Pillows);
+		tab.GetBadge(Pillow).ItemBadge.HandleItemPurchase();
+
+		Assert.Equal(2, Gems.Amount);
+		Assert.Equal(1, Pillows);
+		Assert.Equal("NotEnoughGems", ShownMessage);
+		Assert.Equal(Pillow, CataloguePreviousButton.FocusedItem.ID);
 	}
 
 	[Fact]
-	public void Selling()
+	public void MarketStall_TheIntroEndStocksItAndTheGoatSellsThere()
+	{
+		StartOwned();
+		Play();
+		Assert.False(Manager<StoreManager>.Instance.Stores[0].StoreFilled);
+		PlayIntro();
+
+		Item pillow = GameObject.Find("MARKETSTALL [58, 29]").transform.Find("objectholder1").GetComponentInChildren<Item>();
+		Assert.Equal(Pillow, pillow.ID);
+		Assert.Equal(Entity.Properties.Buy, pillow.Property);
+		Assert.True(Manager<GameManager>.Instance.NPCs[NPC.NPCType.Goat].CanSell);
+	}
+
+	[Fact]
+	public void Selling_TheGoatBuysThePillowForItsSalePrice()
 	{
 		BuyPillow();
+		Manager<MenuManager>.Instance.Get<InventoryPopup>("InventoryPopup").CloseInventory();
 		NPC goat = Manager<GameManager>.Instance.NPCs[NPC.NPCType.Goat];
 		Talk(goat);
 		Manager<GameManager>.Instance.Player.InteractWithEntity(goat);
-		RunUntil(() => Manager<MenuManager>.Instance.Popups.Current is SellItemPopup);
-		SellItemPopup popup = (SellItemPopup)Manager<MenuManager>.Instance.Popups.Current;
-		popup.transform.Find("Anchor_Top/PopupPanel/Content/ItemGrid").GetComponentInChildren<ItemBadge>().Select();
+		SellItemPopup popup = Until<SellItemPopup>();
+		ItemBadge badge = popup.transform.Find("Anchor_Top/PopupPanel/Content/ItemGrid").GetComponentInChildren<ItemBadge>();
+		Assert.Equal(Pillow, badge.Item.ID);
+		badge.Select();
+		Assert.Equal("2", popup.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/GemPrice/Price").GetComponent<UILabel>().text);
 		popup.Sell();
 		Assert.Equal(4, Gems.Amount);
+		Assert.Equal(0, Pillows);
 		popup.Close();
-		RunThrough(() => !DialogMenu.Enabled);
-	}
-}
 
-public class ShopTests : GameTest
-{
-	[Fact]
-	public void ShopCounter_TheIntroEndFillsTheMarketStall()
-	{
-		StartOwned();
-		Play();
-		PlayIntro();
-		GameObject stall = GameObject.Find("MARKETSTALL [58, 29]");
-		Item pillow = stall.transform.Find("objectholder1").GetComponentInChildren<Item>();
-		Assert.Equal("PILLOW_JAPANESE_RED", pillow.ID);
-		Assert.True(Manager<GameManager>.Instance.NPCs[NPC.NPCType.Goat].CanSell);
+		Assert.Equal(Dialog.DialogTypes.Sell, DialogMenu.Dialog.DialogType);
+		RunThrough(() => !DialogMenu.Enabled);
 	}
 }

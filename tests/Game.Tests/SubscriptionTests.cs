@@ -1,13 +1,18 @@
-using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Subscriptions and their weekly rewards (job 59).
+/// Subscriptions and their weekly rewards (job 59), and the start-of-game message that leads to
+/// them (job 64).
 /// </summary>
 public class SubscriptionTests : EconomyTest
 {
+	private static SubscriptionManager Subscriptions
+	{
+		get { return Manager<SubscriptionManager>.Instance; }
+	}
+
 	[Fact]
-	public void SteamPremium()
+	public void SteamPremium_AtLevel15TheVipGiftAndThisWeeksRewardArePaidAndItsTabOpens()
 	{
 		StartOwned();
 		Play();
@@ -20,40 +25,46 @@ public class SubscriptionTests : EconomyTest
 		Assert.Equal(15, Gems.Amount);
 		InventoryPopup inventory = Until<InventoryPopup>();
 		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, inventory.SelectedPath);
-		Assert.True(Manager<SubscriptionManager>.Instance.IsSubscribed);
+		Assert.True(inventory.SelectedTab.transform.Find("SubscriptionPanel/Subscribed").gameObject.activeSelf);
 		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
+		Continue();
+
+		Assert.True(Subscriptions.IsPremiumLifeTimeSubscription);
+		Assert.True(Subscriptions.IsSubscribed);
+		Assert.False(Subscriptions.WeeklyRewards.HasRewards);
 	}
 
 	[Fact]
-	public void Subscribe()
+	public void Subscribe_TheMonthsOptionAsksSteamAndStaysUnpaid()
 	{
 		using GameServer server = GameServer.Start();
 		StartOwned();
 		Play();
 		PlayIntro();
 		OpenTab(InventoryPopup.TabPaths.SubscriptionTab).GetComponentInChildren<SubscriptionOption>().Subscribe();
+		Assert.Equal("HandlingPurchase", ShownMessage);
 		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current is FeedbackMessage);
-		Assert.False(Manager<SubscriptionManager>.Instance.IsSubscribed);
-		Assert.Equal(new string[0], server.Requests);
-	}
-}
 
-/// <summary>
-/// Start-of-game messages (job 64).
-/// </summary>
-public class StartMessageTests : EconomyTest
-{
+		Assert.Equal("PurchaseFailed", ShownMessage);
+		Assert.Contains("steam_purchase", server.Requests);
+		Assert.False(Subscriptions.IsSubscribed);
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+	}
+
 	[Fact]
-	public void Message()
+	public void StartOfGameMessage_ShowsOnceAndItsButtonOpensTheSubscriptionTab()
 	{
 		StartOwned();
 		Play();
 		PlayIntro();
 		Continue();
 		StartOfGameMessagePopup popup = Until<StartOfGameMessagePopup>();
+		Assert.Equal("BECOME A VIP", popup.transform.Find("Anchor_Top/PopupPanel/Content/Message/Title").GetComponent<UILabel>().text);
 		popup.Continue();
-		InventoryPopup inventory = Until<InventoryPopup>();
-		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, inventory.SelectedPath);
+		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, Until<InventoryPopup>().SelectedPath);
 		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
+		Continue();
+
+		Assert.Empty(Manager<StartOfGameMessageManager>.Instance.ActiveStartOfGameMessages);
 	}
 }
