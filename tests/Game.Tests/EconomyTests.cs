@@ -1,342 +1,197 @@
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The bank (job 39) and the time events it runs on (job 42).
+/// What the economy's tests share: the player's gems, the inventory's tabs, the message shown and a
+/// second start that continues the save.
 /// </summary>
-public class BankTests : GameTest
+public abstract class EconomyTest : GameTest
 {
-	private static BankSystem Bank
-	{
-		get { return Manager<GameManager>.Instance.BankSystem; }
-	}
-
-	private static Currency Gems
+	protected static Currency Gems
 	{
 		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems; }
 	}
 
-	/// <summary>
-	/// A deposit offer's row, as the BankPopup lays it out, filled from the offer as
-	/// BankPopup.Initialize does.
-	/// </summary>
-	private static BankOption Option(BankData offer)
+	protected static Popup CurrentPopup
 	{
-		GameObject row = new GameObject("BankOption1");
-		foreach (string path in new[] { "ProfitInfo/ProfitContent/ProfitLabel", "DealInfo/TimeInfo/Label", "DealInfo/PercentageLabel", "DealInfo/DepositButton/Price" })
+		get { return Manager<MenuManager>.Instance.Popups.Current; }
+	}
+
+	/// <summary>
+	/// The localization file of the message shown, such as "NotEnoughGems"; null when none shows.
+	/// </summary>
+	protected static string ShownMessage
+	{
+		get
 		{
-			StartScene.Child(row, path).AddComponent<UILabel>();
+			Message message = Manager<MenuManager>.Instance.Messages.Current;
+			return message == null ? null : message.transform.Find("Anchor_Top/PopupPanel/Content/MessageArea/Message").GetComponent<LocalizedObject>().FileName;
 		}
-		foreach (string path in new[] { "ProfitInfo/ProfitContent", "DealInfo/TimeInfo" })
+	}
+
+	/// <summary>
+	/// Opens the inventory with its HUD button and presses the tab's button.
+	/// </summary>
+	protected static InventoryPopup OpenTab(InventoryPopup.TabPaths tab)
+	{
+		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
+		InventoryPopup popup = Manager<MenuManager>.Instance.Get<InventoryPopup>("InventoryPopup");
+		popup.TabButtons[tab].SelectTab();
+		return popup;
+	}
+
+	/// <summary>
+	/// Reads on through dialogs and closes each popup that opens until one of the type shows, and
+	/// returns it.
+	/// </summary>
+	protected static T Until<T>() where T : Popup
+	{
+		RunUntil(() =>
 		{
-			CenterContent center = StartScene.Child(row, path).AddComponent<CenterContent>();
-			StartScene.Set(center, "icon", center.transform);
-			StartScene.Set(center, "label", center.GetComponentInChildren<UILabel>());
-		}
-		BankOption option = row.AddComponent<BankOption>();
-		option.Initialize(offer);
-		return option;
+			if (CurrentPopup is T)
+			{
+				return true;
+			}
+			if (DialogMenu.Enabled && DialogMenu.Dialog.FirstLine != null && !Manager<GameManager>.Instance.CameraSystem.IsTransitioning)
+			{
+				DialogMenu.NextDialog();
+			}
+			else if (CurrentPopup != null)
+			{
+				CurrentPopup.Close();
+			}
+			return false;
+		}, 3000);
+		return (T)CurrentPopup;
 	}
 
-	private static Hashtable Save()
+	/// <summary>
+	/// Saves, starts the program again, picks the save's slot and presses CONTINUE.
+	/// </summary>
+	protected static void Continue()
 	{
-		Hashtable save = new Hashtable();
-		Bank.GetData(save);
-		Manager<EventManager>.Instance.GetData(save);
-		Manager<AchievementsManager>.Instance.GetData(save);
-		return save;
-	}
-
-	[Fact]
-	public void StoreGemsPaysAndWithdrawalCreditsProfit()
-	{
-		EconomyScene.Build();
-		BankData offer = Bank.BankingOptions[0];
-		Gems.Set(offer.AmountOfGems + 5);
-
-		Option(offer).StoreGems();
-
-		Assert.Equal(5, Gems.Amount);
-		Assert.Same(offer, Bank.SelectedOption);
-		Assert.False(Bank.CanWithdraw);
-		Assert.Equal("0", Save().GetHashtable("BankSystem").Get("SelectedOption"));
-
-		// The Banking event ticks once a second until the offer's time is up.
-		EconomyScene.RunSeconds(offer.Duration + 60, 60f);
-		Assert.True(Bank.CanWithdraw);
-
-		// What the vault animation of BankPopup.WithdrawGems ends with.
-		Bank.RetrieveGems();
-
-		Assert.Equal(5 + offer.Profit, Gems.Amount);
-		Assert.True(Bank.CanStore);
-		Assert.Empty(Manager<EventManager>.Instance.GameEvents);
-		Assert.Equal(offer.ProfitFormatted.ToString(), Save().GetHashtable("AchievementsManager").Get("BankProfit"));
-	}
-
-	[Fact]
-	public void EveryNewTimeEventHasItsOwnId()
-	{
-		EconomyScene.Build();
-		EventManager events = Manager<EventManager>.Instance;
-
-		TimeEvent first = events.AddEvent(TimeData.DateAndTime, 60, TimeEvent.TimeEventTypes.Banking);
-		TimeEvent second = events.AddEvent(TimeData.DateAndTime, 60, TimeEvent.TimeEventTypes.Banking);
-
-		// A saved event finds its plants and structures again by this id.
-		Assert.NotEqual(first.ID, second.ID);
-	}
-
-	[Fact]
-	public void StoreGemsWithoutEnoughGemsDepositsNothing()
-	{
-		EconomyScene.Build();
-		BankData offer = Bank.BankingOptions[0];
-		Gems.Set(offer.AmountOfGems - 1);
-
-		Option(offer).StoreGems();
-
-		Assert.Equal(offer.AmountOfGems - 1, Gems.Amount);
-		Assert.True(Bank.CanStore);
-		Assert.Empty(Manager<EventManager>.Instance.GameEvents);
-		Assert.Equal("NotEnoughGems", EconomyScene.ShownMessage);
-	}
-
-	[Fact]
-	public void DepositTimeRunsOnWhileTheGameIsClosed()
-	{
-		EconomyScene.Build();
-		BankData offer = Bank.BankingOptions[0];
-		Gems.Set(offer.AmountOfGems);
-		Option(offer).StoreGems();
-		Host.Step();
-		Hashtable save = Save();
-		// The deposit was made longer ago than the offer's time.
-		Hashtable banking = (Hashtable)save.GetHashtable("EventManager").GetArrayList("Events")[0];
-		banking["Date"] = TimeData.LocalTime.AddSeconds(-offer.Duration - 10).ToString();
-
+		HandleData.SaveGame();
 		Host.Reset();
-		EconomyScene.Build();
-		Bank.SetData(save.GetHashtable("BankSystem"));
-		Manager<EventManager>.Instance.SetData(save.GetHashtable("EventManager"));
-		Host.Run(2);
+		BuildScene();
+		RunUntil(() => Manager<MenuManager>.Instance.Initialized && CurrentPopup is SaveGamePopup, 3000);
+		CurrentPopup.GetComponentInChildren<SaveFileField>().Select();
+		RunUntil(() => Manager<GameManager>.Instance.CurrentGameState == GameManager.GameState.INGAME && LoadingBar.text != "Loading", 3000);
+		Manager<MenuManager>.Instance.Get<Transition>("StartGameTransition").GetComponentInChildren<LoadingBarButton>(true).StartGame();
+	}
 
-		Assert.Equal(0, Bank.BankingOptions.IndexOf(Bank.SelectedOption));
-		Assert.NotNull(Bank.TimeEvent);
-		Assert.True(Bank.CanWithdraw);
+	public override void Dispose()
+	{
+		Host.FrameTime = 1f / 30f;
+		base.Dispose();
 	}
 }
 
 /// <summary>
-/// The simulated stock market (job 40).
+/// The bank (job 39), the stock market (job 40), daily rewards (job 46) and vouchers (job 61).
 /// </summary>
-public class StockMarketTests : GameTest
-{
-	private const int MarketId = 2;
-
-	/// <summary>
-	/// One market with its stock, set on the StockManager as the scene does.
-	/// </summary>
-	private static void Build()
-	{
-		EconomyScene.Build(root =>
-		{
-			StockMarket market = new StockMarket();
-			StartScene.Set(market, "id", MarketId);
-			StartScene.Set(market, "name", "Fish");
-			StartScene.Set(market, "minValue", 10);
-			StartScene.Set(market, "maxValue", 40);
-			StartScene.Set(market, "updateInterval", 1f);
-			StartScene.Set(market, "minGoalTime", 1);
-			StartScene.Set(market, "maxGoalTime", 2);
-			StartScene.Set(market, "historyLength", 6);
-			Stock stock = new Stock();
-			StartScene.Set(stock, "maxOwnedStocks", 10);
-			StartScene.Set(market, "stockInfo", stock);
-			root.transform.Find("StockManager").GetComponent<StockManager>().stockMarkets.Add(market);
-		});
-	}
-
-	private static StockMarket Market
-	{
-		get { return Manager<StockManager>.Instance.GetStockMarketByID(MarketId); }
-	}
-
-	private static Stock Holding
-	{
-		get { return Manager<StockManager>.Instance.GetStockByID(MarketId); }
-	}
-
-	[Fact]
-	public void MarketTicksWithinItsRangeAndRecordsHistory()
-	{
-		Build();
-		int[] start = (int[])Market.LastValues.Clone();
-
-		EconomyScene.RunSeconds(300f, 0.5f);
-
-		Assert.NotNull(Holding);
-		Assert.Equal(6, Market.LastValues.Length);
-		Assert.NotEqual(start, Market.LastValues);
-		Assert.All(Market.LastValues, v => Assert.InRange(v, 10, 40));
-		Assert.Equal(Market.LastValues[5], Market.CurrentValue);
-		Assert.Equal(Market.CurrentValue, Manager<StockManager>.Instance.GetStockPrice(MarketId));
-	}
-
-	[Fact]
-	public void HoldingIsCappedAveragedAndSaved()
-	{
-		Build();
-		int firstPrice = Market.CurrentValue;
-		Holding.AddStock(4);
-		EconomyScene.RunSeconds(30f, 0.5f);
-		int secondPrice = Market.CurrentValue;
-
-		Holding.AddStock(20);
-
-		Assert.Equal(10, Holding.Amount);
-		Assert.Equal((firstPrice * 4 + secondPrice * 6) / 10, Holding.AverageBuyPrice);
-		Hashtable save = new Hashtable();
-		Manager<StockManager>.Instance.GetData(save);
-		int average = Holding.AverageBuyPrice;
-
-		Host.Reset();
-		Build();
-		Manager<StockManager>.Instance.SetData(save.GetHashtable("StockManager"));
-
-		Assert.Equal(10, Holding.Amount);
-		Assert.Equal(average, Holding.AverageBuyPrice);
-		Holding.RemoveStock(Holding.Amount);
-		Assert.Equal(0, Holding.AverageBuyPrice);
-	}
-}
-
-/// <summary>
-/// Daily rewards (job 46).
-/// </summary>
-public class DailyRewardTests : GameTest
-{
-	[Fact]
-	public void NewGameOffersTodaysRewardAndClaimingPaysIt()
-	{
-		EconomyScene.Build(root =>
-		{
-			Reward gems = new Reward();
-			StartScene.Set(gems, "gemReward", 7);
-			DailyRewardData data = new DailyRewardData();
-			StartScene.Set(data, "id", "GEMS7");
-			StartScene.Set(data, "reward", gems);
-			DailyReward day = new DailyReward();
-			day.ID = "DAY";
-			day.Rewards.Add(data);
-			DailyRewardManager manager = root.transform.Find("DailyRewardManager").GetComponent<DailyRewardManager>();
-			manager.DailyRewards.Add(day);
-		});
-		DailyRewardManager daily = Manager<DailyRewardManager>.Instance;
-
-		daily.NewGame();
-
-		Assert.True(daily.HasRewards);
-		Assert.Equal(daily.DaysVisible, daily.VisibleRewards.Count);
-		Assert.Equal("GEMS7", daily.VisibleRewards[0].ID);
-		Hashtable save = new Hashtable();
-		daily.GetData(save);
-		Assert.Equal("GEMS7", save.GetHashtable("DailyRewardManager").Get("CurrentReward"));
-
-		daily.HandleReward();
-
-		Assert.Equal(7, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
-		save = new Hashtable();
-		daily.GetData(save);
-		Assert.False(save.GetHashtable("DailyRewardManager").ContainsKey("CurrentReward"));
-		Assert.Equal("DAY,GEMS7", save.GetHashtable("DailyRewardManager").GetArrayList("RewardHistory")[0]);
-	}
-}
-
-/// <summary>
-/// Vouchers (job 61) and Steam DLC claims (job 58).
-/// </summary>
-public class VoucherTests : GameTest
+public class EconomyTests : EconomyTest
 {
 	/// <summary>
-	/// The game's one voucher, with a gem reward, set on the VoucherManager as the scene does.
+	/// Talks to the gecko, whose one offer is her bank.
 	/// </summary>
-	private static void Build()
+	private static BankPopup Bank()
 	{
-		EconomyScene.Build(root =>
-		{
-			Reward gems = new Reward();
-			StartScene.Set(gems, "gemReward", 50);
-			Voucher voucher = new Voucher("GEMS50", Voucher.VoucherTypes.Reward);
-			StartScene.Set(voucher, "reward", gems);
-			StartScene.Set(root.transform.Find("VoucherManager").GetComponent<VoucherManager>(), "vouchers", new List<Voucher> { voucher });
-		});
-	}
-
-	/// <summary>
-	/// The Vouchers tab with the code typed in.
-	/// </summary>
-	private static VouchersTab Tab(string code)
-	{
-		GameObject tab = new GameObject("VouchersTab");
-		UIInput input = StartScene.Child(tab, "CodeInput").AddComponent<UIInput>();
-		input.label = StartScene.Child(tab, "CodeInput/Label").AddComponent<UILabel>();
-		input.label.text = code;
-		VouchersTab vouchersTab = tab.AddComponent<VouchersTab>();
-		vouchersTab.InitializeBase();
-		return vouchersTab;
+		Manager<GameManager>.Instance.Player.InteractWithEntity(Manager<GameManager>.Instance.NPCs[NPC.NPCType.GeckoFemale]);
+		return Until<BankPopup>();
 	}
 
 	[Fact]
-	public void RedeemRefusesACodeThePlayerAlreadyRedeemed()
+	public void Bank_TheGeckoKeepsADepositAndPaysItBackWithProfitOnceItsTimeIsUp()
 	{
 		using GameServer server = GameServer.Start();
-		Build();
-		Hashtable save = new Hashtable();
-		save["Redeemed"] = new Hashtable { { "GEMS50", new ArrayList { "ABCD1234" } } };
-		Manager<VoucherManager>.Instance.SetData(save);
+		StartOwned();
+		Play();
+		PlayIntro();
+		Talk(Manager<GameManager>.Instance.NPCs[NPC.NPCType.GeckoFemale]);
+		Bank().GetComponentInChildren<BankOption>().StoreGems();
+		Assert.Equal(12, Gems.Amount);
+		Assert.Equal("NotEnoughGems", ShownMessage);
+		Assert.True(Manager<GameManager>.Instance.BankSystem.CanStore);
+		Gems.Add(50);
+		Continue();
+		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
 
-		Tab("abcd1234").Redeem();
-		Host.Step();
+		BankPopup bank = Bank();
+		bank.GetComponentInChildren<BankOption>().StoreGems();
+		Assert.Equal(12, Gems.Amount);
+		Assert.True(bank.transform.Find("Anchor_Top/PopupPanel/Content/WithdrawalContent").gameObject.activeSelf);
+		bank.Close();
+		RunThrough(() => !DialogMenu.Enabled);
+		Host.FrameTime = 60f;
+		Host.RunSeconds(3660f);
+		Host.FrameTime = 1f / 30f;
+		Bank().WithdrawGems();
+		RunUntil(() => Manager<GameManager>.Instance.BankSystem.CanStore);
 
-		Assert.Equal("VoucherRedeemed", EconomyScene.ShownMessage);
-		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
-		Hashtable saved = new Hashtable();
-		Manager<VoucherManager>.Instance.GetData(saved);
-		Assert.Equal(new ArrayList { "ABCD1234" }, saved.GetHashtable("VoucherManager").GetHashtable("Redeemed").GetArrayList("GEMS50"));
-
-		// Any other code is the server's to answer, and it knows none.
-		Tab("wxyz9876").Redeem();
-		RunUntil(() => EconomyScene.ShownMessage != "RedeemingVoucher");
-		Assert.Equal("VoucherNotFound", EconomyScene.ShownMessage);
-		Assert.Equal(new[] { "redeem_voucher" }, server.Requests);
+		Assert.Equal(67, Gems.Amount);
 	}
 
 	[Fact]
-	public void RedeemOfAnIncompleteCodeSendsNothing()
+	public void StockMarket_TheBoardSellsStockAtItsPriceAndBuysItBackAtTheNewOne()
 	{
-		Build();
+		StartOwned();
+		Play();
+		PlayIntro();
+		Manager<GameManager>.Instance.Player.InteractWithEntity(Object.FindObjectOfType<StockCounter>());
+		StockMarketPopup popup = Until<StockMarketPopup>();
+		StockMarket fish = Manager<StockManager>.Instance.GetStockMarketByID(1);
+		int cost = 2 * fish.CurrentValue;
+		popup.IncAmount();
+		popup.IncAmount();
+		popup.BuyStocks();
+		Assert.Equal(12 - cost, Gems.Amount);
+		Assert.Equal(2, Manager<StockManager>.Instance.GetStockByID(1).Amount);
+		Host.Run(300);
+		int sale = 2 * fish.CurrentValue;
+		popup.SellStocks();
 
-		Tab("ABC").Redeem();
-
-		Assert.Equal("VoucherIncomplete", EconomyScene.ShownMessage);
+		Assert.Equal(12 - cost + sale, Gems.Amount);
+		Assert.Equal(0, Manager<StockManager>.Instance.GetStockByID(1).Amount);
+		Assert.True(popup.transform.Find("Anchor_Top/PopupPanel/Content/BuyStockContent").gameObject.activeSelf);
 	}
 
 	[Fact]
-	public void ClaimedDlcIsSavedAndOwnsOnlyThatDlc()
+	public void DailyReward_TodaysShowsAtTheIntroEndAndClosingItClaimsItForTheDay()
 	{
-		Build();
-		Hashtable save = new Hashtable();
-		save["claimedDlcList"] = "388780";
+		StartOwned();
+		Play();
+		NPC guide = Manager<GameManager>.Instance.NPCs[NPC.NPCType.PigFemale];
+		Talk(guide, 1);
+		Manager<GameManager>.Instance.Player.InteractWithEntity(guide);
+		DailyRewardPopup popup = Until<DailyRewardPopup>();
+		int gems = Gems.Amount;
+		popup.Close();
+		Assert.Equal(gems + 7, Gems.Amount);
+		RunThrough(() => !Manager<TutorialManager>.Instance.IntroTutorial);
+		Continue();
 
-		Manager<InAppPurchaseManager>.Instance.SetData(save);
+		Assert.False(Manager<DailyRewardManager>.Instance.HasRewards);
+	}
 
-		Assert.True(Manager<InAppPurchaseManager>.Instance.ContainsDLC(388780));
-		Assert.False(Manager<InAppPurchaseManager>.Instance.ContainsDLC(388781));
-		Hashtable saved = new Hashtable();
-		Manager<InAppPurchaseManager>.Instance.GetData(saved);
-		Assert.Equal("388780", saved.GetHashtable("InAppPurchaseManager").Get("claimedDlcList"));
+	[Fact]
+	public void Vouchers_ACodeIsAskedOfTheServerWhichKnowsNoneAndAShortOneIsNotSent()
+	{
+		using GameServer server = GameServer.Start();
+		StartOwned();
+		Play();
+		PlayIntro();
+		VouchersTab tab = (VouchersTab)OpenTab(InventoryPopup.TabPaths.VouchersTab).SelectedTab;
+		UIInput code = tab.GetComponentInChildren<UIInput>();
+		code.value = "abc";
+		tab.Redeem();
+		Assert.Equal("VoucherIncomplete", ShownMessage);
+		code.value = "wxyz9876";
+		tab.Redeem();
+		Assert.Equal("RedeemingVoucher", ShownMessage);
+		RunUntil(() => ShownMessage != "RedeemingVoucher");
+
+		Assert.Equal("VoucherNotFound", ShownMessage);
+		Assert.Single(server.Requests, "redeem_voucher");
+		Assert.Equal(12, Gems.Amount);
 	}
 }

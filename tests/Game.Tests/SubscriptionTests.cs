@@ -1,12 +1,10 @@
-using System.Collections;
-using System.Reflection;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Subscriptions and their weekly rewards (job 59).
+/// Subscriptions and their weekly rewards (job 59), and the start-of-game message that leads to
+/// them (job 64).
 /// </summary>
-public class SubscriptionTests : GameTest
+public class SubscriptionTests : EconomyTest
 {
 	private static SubscriptionManager Subscriptions
 	{
@@ -14,67 +12,59 @@ public class SubscriptionTests : GameTest
 	}
 
 	[Fact]
-	public void SubscribingStaysUnpaid()
+	public void SteamPremium_AtLevel15TheVipGiftAndThisWeeksRewardArePaidAndItsTabOpens()
 	{
-		EconomyScene.Build();
-		Subscription subscription = new Subscription();
-		subscription.ID = "VIP_MONTH";
-		subscription.PearlReward = 50;
-		Subscriptions.Subscriptions.Add(subscription);
-		// The store product InAppPurchaseManager.Initialize registers for the subscription.
-		string productId = "vip_month";
-		InAppPurchase product = new InAppPurchase(InAppPurchase.ProductTypes.Subscription, InAppPurchase.PurchaseTypes.Store, productId, subscription.CurrentTierPrice);
-		Manager<InAppPurchaseManager>.Instance.InAppPurchases.Add(productId, product);
-		StartScene.Set(subscription, "currentPurchase", product);
-		typeof(InAppPurchaseManager).GetField("isReadyForPurchase", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Manager<InAppPurchaseManager>.Instance, true);
-		GameObject optionObject = new GameObject("SubscriptionOption");
-		SubscriptionOption option = optionObject.AddComponent<SubscriptionOption>();
-		StartScene.Set(option, "subscription", subscription);
+		StartOwned();
+		Play();
+		PlayIntro();
+		Manager<LevelManager>.Instance.AddXP(1300, false);
+		Continue();
+		Until<SubscriptionInstantRewardPopup>();
+		Assert.Equal(25, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+		Until<SubscriptionWeeklyRewardPopup>().Close();
+		Assert.Equal(15, Gems.Amount);
+		InventoryPopup inventory = Until<InventoryPopup>();
+		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, inventory.SelectedPath);
+		Assert.True(inventory.SelectedTab.transform.Find("SubscriptionPanel/Subscribed").gameObject.activeSelf);
+		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
+		Continue();
 
-		option.Subscribe();
-		Host.Run(10);
-
-		Assert.Same(Manager<MenuManager>.Instance.Get<Message>("ProgressMessage"), Manager<MenuManager>.Instance.Messages.Current);
-		Assert.Equal("VIP_MONTH", Manager<InAppPurchaseManager>.Instance.InAppPurchases[productId].RewardId);
-		Assert.False(Subscriptions.IsSubscribed);
-		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
-		Assert.Equal(0, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
+		Assert.True(Subscriptions.IsPremiumLifeTimeSubscription);
+		Assert.True(Subscriptions.IsSubscribed);
+		Assert.False(Subscriptions.WeeklyRewards.HasRewards);
 	}
 
 	[Fact]
-	public void WeeklyRewardIsOfferedOncePerWeek()
+	public void Subscribe_TheMonthsOptionAsksSteamAndStaysUnpaid()
 	{
-		EconomyScene.Build(root =>
-		{
-			SubscriptionWeeklyRewards weekly = root.transform.Find("SubscriptionManager").GetComponent<SubscriptionManager>().WeeklyRewards;
-			weekly.InitialDate.SetDate(TimeData.Month(), TimeData.Day(), TimeData.LocalTime.Year);
-			weekly.AddWeeklyReward(0);
-			StartScene.Set(weekly.WeeklyRewards[0].Reward, "gemReward", 9);
-		});
-		GameObject popup = StartScene.Child(GameObject.Find("UI/Popups"), "SubscriptionWeeklyRewardPopup");
-		StartScene.Child(popup, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
-		StartScene.Child(popup, "Anchor_Top/PopupPanel/Content/InformationPanel/RewardPanel").AddComponent<UIPanel>();
-		StartScene.Child(popup, "Anchor_Top/PopupPanel/Content/InformationPanel/RewardPanel/RewardGrid").AddComponent<UIGrid>();
-		popup.AddComponent<SubscriptionWeeklyRewardPopup>();
-		Manager<MenuManager>.Instance.Popups.Add("UI/Popups", UIObject.ObjectTypes.Popup);
-		Hashtable save = new Hashtable();
-		save["LifeTimeSubscription"] = true;
-		save["WeeklyRewards"] = new Hashtable();
+		using GameServer server = GameServer.Start();
+		StartOwned();
+		Play();
+		PlayIntro();
+		OpenTab(InventoryPopup.TabPaths.SubscriptionTab).GetComponentInChildren<SubscriptionOption>().Subscribe();
+		Assert.Equal("HandlingPurchase", ShownMessage);
+		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current is FeedbackMessage);
 
-		Subscriptions.SetData(save);
+		Assert.Equal("PurchaseFailed", ShownMessage);
+		Assert.Contains("steam_purchase", server.Requests);
+		Assert.False(Subscriptions.IsSubscribed);
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+	}
 
-		Assert.True(Subscriptions.IsSubscribed);
-		Assert.True(Subscriptions.WeeklyRewards.HasRewards);
-		Subscriptions.WeeklyRewards.HandleWeeklyReward();
-		Assert.Equal(9, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
-		Hashtable saved = new Hashtable();
-		Subscriptions.GetData(saved);
+	[Fact]
+	public void StartOfGameMessage_ShowsOnceAndItsButtonOpensTheSubscriptionTab()
+	{
+		StartOwned();
+		Play();
+		PlayIntro();
+		Continue();
+		StartOfGameMessagePopup popup = Until<StartOfGameMessagePopup>();
+		Assert.Equal("BECOME A VIP", popup.transform.Find("Anchor_Top/PopupPanel/Content/Message/Title").GetComponent<UILabel>().text);
+		popup.Continue();
+		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, Until<InventoryPopup>().SelectedPath);
+		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
+		Continue();
 
-		SubscriptionWeeklyRewards reloaded = new SubscriptionWeeklyRewards();
-		reloaded.InitialDate.SetDate(TimeData.Month(), TimeData.Day(), TimeData.LocalTime.Year);
-		reloaded.AddWeeklyReward(0);
-		reloaded.SetData(saved.GetHashtable("SubscriptionManager").GetHashtable("WeeklyRewards"));
-		Assert.False(reloaded.HasRewards);
-		Assert.True(reloaded.IsRewarded);
+		Assert.Empty(Manager<StartOfGameMessageManager>.Instance.ActiveStartOfGameMessages);
 	}
 }
