@@ -110,6 +110,45 @@ public static class StartScene
 		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/_collisionGround");
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
+		Services(ui);
+	}
+
+	/// <summary>
+	/// What the services use: the save slot rows' new and delete marks, the popups asking to delete
+	/// a slot, to connect with Facebook, to choose between the local and the cloud save and to share,
+	/// the progress message, the music, Facebook's permissions and its one story (the daily reward,
+	/// whose gems come every day).
+	/// </summary>
+	private static void Services(GameObject ui)
+	{
+		Child(prefabs, "SaveFileField/New");
+		Child(prefabs, "SaveFileField/DeleteButton");
+		Child(Add<DeleteSaveGamePopup>(ui, "Popups/DeleteSaveGamePopup").gameObject, "Anchor_Top/PopupPanel");
+		Add<LocalizedObject>(ui, "Popups/FacebookConnectPopup/Anchor_Top/PopupPanel/Content/InformationPanel/Features/LoginReward/Title");
+		Add<FacebookConnectPopup>(ui, "Popups/FacebookConnectPopup");
+		foreach (string button in new[] { "LocalSaveButton", "FacebookSaveButton" })
+		{
+			Add<LocalizedObject>(ui, "Popups/ChooseSaveGamePopup/Anchor_Top/PopupPanel/Content/" + button + "/LevelLabel").transform.parent.gameObject.AddComponent<SelectSaveGameButton>();
+		}
+		Add<ChooseSaveGamePopup>(ui, "Popups/ChooseSaveGamePopup");
+		GameObject share = Child(ui, "Popups/ShareMessagePopup/Anchor_Top/PopupPanel");
+		Add<UILabel>(share, "TitleBar/Title/Title");
+		GameObject content = Child(share, "Content/InformationPanel/MessageContent");
+		Add<UILabel>(content, "Title");
+		Add<UILabel>(content, "Message");
+		Add<UITexture>(content, "Texture");
+		Set(content.AddComponent<CenterContent>(), "icon", Child(content, "Icon").transform);
+		Add<UIInput>(share, "Content/UserMessage").label = Add<UILabel>(share, "Content/UserMessage/Label");
+		share.transform.parent.parent.gameObject.AddComponent<ShareMessagePopup>();
+		FeedbackMessage(Child(ui, "Messages/ProgressMessage")).AddComponent<ProgressMessage>();
+
+		Manager<AudioManager>.Instance.AudioLoadList.Add(new AudioLoadInfo("Music2") { AudioPath = "Music/Music2", Loop = true, IsSoundEffect = false });
+		FacebookManager facebook = Manager<FacebookManager>.Instance;
+		Set(facebook, "facebookReadPermission", "public_profile,user_friends");
+		Set(facebook, "facebookPostPermission", "publish_actions");
+		facebook.OpenGraph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Item, "Daily reward", "DAILYREWARD", "A gift for coming back", "dailyreward.png", "1"));
+		facebook.OpenGraph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Receive) { PastTense = "received" });
+		Manager<DailyRewardManager>.Instance.DailyRewards[0].Rewards[0].IsRepeatable = true;
 	}
 
 	/// <summary>

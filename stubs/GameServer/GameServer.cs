@@ -1,7 +1,8 @@
 // Stand-in for the game's own PHP server (the CP/PHP/*.php scripts that Manager.AddURL names): an
 // HTTP server on the loopback interface that has nothing for this player. It answers the scripts the
-// game calls in the form their callers parse: the machine's current Unix time, no ad priorities,
-// registrations and notifications accepted, and no DLC, ownership, purchase, payment or voucher.
+// game calls in the form their callers parse: the machine's current Unix time (a test may run it
+// ahead), no ad priorities, registrations and notifications accepted, and no DLC, ownership,
+// purchase, payment or voucher.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,6 +43,11 @@ public sealed class GameServer : IDisposable
 	/// The server's address, without the game's path.
 	/// </summary>
 	public string Url { get; private set; }
+
+	/// <summary>
+	/// How far the server's clock runs ahead of the machine's; a test sets it to let days pass.
+	/// </summary>
+	public TimeSpan Ahead { get; set; }
 
 	/// <summary>
 	/// The Unix time of the last get_server_time answer; 0 before the first.
@@ -109,7 +115,7 @@ public sealed class GameServer : IDisposable
 		switch (script)
 		{
 			case "get_server_time":
-				this.UnixTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				this.UnixTime = DateTimeOffset.UtcNow.Add(this.Ahead).ToUnixTimeSeconds();
 				return this.UnixTime.ToString();
 			case "ads_prior_multiple_platform":
 			case "validate_transaction":

@@ -1,42 +1,19 @@
 using System;
-using System.Collections;
 using Parse;
+using Steamworks;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 5: the cloud save kept on Parse for a Facebook-linked player.
+/// Job 5: the save kept on Parse for a player logged in with Facebook.
 /// </summary>
-public class CloudSaveTests : SaveDataTest
+public class CloudSaveTests : FacebookTest
 {
-	private readonly string profileId = Guid.NewGuid().ToString("N");
-
-	public CloudSaveTests()
-	{
-		Prime31.Json.useSimpleJson = true;
-	}
-
-	/// <summary>
-	/// Facebook answers the login's user request, which registers the player on Parse; runs frames
-	/// until the cloud save was looked up and the answer handled.
-	/// </summary>
-	private void LogIn()
-	{
-		ParseManager parse = Manager<ParseManager>.Instance;
-		Manager<FacebookManager>.Instance.UpdateLoggedInUserCallBack(new FBResult("{\"id\":\"" + profileId + "\",\"name\":\"Ann Example\",\"email\":\"ann@example.com\"}"));
-		RunUntil(() => parse.IsCloudDataDownloaded);
-		for (int i = 0; i < 20; i++)
-		{
-			Host.Step();
-			System.Threading.Thread.Sleep(1);
-		}
-	}
-
 	private ParseObject Find(string className)
 	{
 		try
 		{
-			return new ParseQuery<ParseObject>(className).WhereContains("profileId", profileId).FirstAsync().Result;
+			return new ParseQuery<ParseObject>(className).WhereContains("profileId", this.profileId).FirstAsync().Result;
 		}
 		catch (AggregateException)
 		{
@@ -44,28 +21,11 @@ public class CloudSaveTests : SaveDataTest
 		}
 	}
 
-	private void SaveCloud(string record)
-	{
-		ParseObject cloud = new ParseObject(HandleData.SAVE_ID);
-		cloud.Add("profileId", profileId);
-		cloud.Add("data", record);
-		cloud.SaveAsync().Wait();
-	}
-
-	private static string WithDate(string record, int days)
-	{
-		Hashtable table = Prime31.Json.decode(record).ToHashtable();
-		table["Date"] = DateTime.Parse(table.Get("Date")).AddDays(days).ToString();
-		return Prime31.JsonExtensions.toJson(table);
-	}
-
 	[Fact]
-	public void FirstLoginWithoutCloudSaveRegistersPlayerAndUploadsLocalSaveOnPause()
+	public void TheFirstLoginRegistersThePlayerAndPausingUploadsTheSave()
 	{
-		HandleData.SaveGame();
-		EnterGame();
-
-		LogIn();
+		StartAndLogIn();
+		PlayIntro();
 
 		Assert.Equal("Ann Example", Find("Player")["name"]);
 		Assert.Null(Find(HandleData.SAVE_ID));
@@ -75,37 +35,26 @@ public class CloudSaveTests : SaveDataTest
 	}
 
 	[Fact]
-	public void LoginAtStartAfterAnEarlierSyncKeepsTheNewerSave()
+	public void ANewComputerChoosesTheCloudSaveAndContinuesIt()
 	{
-		HandleData.SaveGame();
-		string local = PlayerPrefs.GetString(HandleData.SAVE_ID);
-		string newerCloud = WithDate(local, 1);
-		SaveCloud(newerCloud);
-		HandleData.SetInt(HandleData.SYNCED_ONCE_ID, 1);
-		Manager<FacebookManager>.Instance.loginCalledFromInit = true;
+		StartAndLogIn();
+		PlayIntro();
+		Host.SetApplicationPause(true);
+		RunUntil(() => Find(HandleData.SAVE_ID) != null);
+		string cloud = (string)Find(HandleData.SAVE_ID)["data"];
+		SteamTestHooks.Reset();
+		PlayerPrefs.DeleteAll();
+		Host.Reset();
+		StartAndLogIn();
 
-		LogIn();
+		RunUntil(() => Manager<MenuManager>.Instance.Popups.Current is ChooseSaveGamePopup);
+		ChooseSaveGamePopup popup = (ChooseSaveGamePopup)Manager<MenuManager>.Instance.Popups.Current;
+		popup.SelectSaveGame(popup.transform.Find("Anchor_Top/PopupPanel/Content/FacebookSaveButton").GetComponent<SelectSaveGameButton>());
+		RunUntil(() => PlayerPrefs.GetString(HandleData.SAVE_ID) == cloud);
 
-		Assert.Equal(newerCloud, PlayerPrefs.GetString(HandleData.SAVE_ID));
-		string newerLocal = WithDate(local, 2);
-		HandleData.SetString(HandleData.SAVE_ID, newerLocal);
-		Manager<ParseManager>.Instance.DownloadCloudSave();
-		RunUntil(() => (string)Find(HandleData.SAVE_ID)["data"] == newerLocal);
-	}
-
-	[Fact]
-	public void LoginWithCloudSaveBeforeAnySyncLeavesTheChoiceToThePlayer()
-	{
-		HandleData.SaveGame();
-		string local = PlayerPrefs.GetString(HandleData.SAVE_ID);
-		string newerCloud = WithDate(local, 1);
-		SaveCloud(newerCloud);
-		Manager<FacebookManager>.Instance.loginCalledFromInit = true;
-
-		LogIn();
-
-		Assert.True(Manager<ParseManager>.Instance.NeedsManualSync());
-		Assert.Equal(local, PlayerPrefs.GetString(HandleData.SAVE_ID));
-		Assert.Equal(newerCloud, Find(HandleData.SAVE_ID)["data"]);
+		Assert.Equal(ProgressMessage.MessageTypes.RestartGame, ((ProgressMessage)Manager<MenuManager>.Instance.Messages.Current).MessageType);
+		SaveDataTests.Restart();
+		SaveDataTests.Pick(0);
+		Assert.Equal("Continue", LoadingBar.text);
 	}
 }

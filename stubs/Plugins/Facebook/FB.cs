@@ -1,6 +1,8 @@
 // Stand-in for the Facebook SDK for Unity's FB class. Facebook is not reachable here: Init
 // completes, nobody is logged in, a login answers cancelled, and Graph API calls and app requests
-// answer with Facebook's error for a missing access token. Every request is recorded in Requests.
+// answer with Facebook's error for a missing access token. Only a test's own FacebookTestHooks call
+// gives an account that logs in; the Graph API then answers "me" with it and "me/permissions" with
+// the scopes granted at login. Every request is recorded in Requests.
 using System.Collections.Generic;
 using Facebook;
 
@@ -14,6 +16,8 @@ public static class FB
 
 	private static bool isInitialized;
 	private static readonly List<string> requests = new List<string>();
+	internal static string user;
+	internal static readonly List<string> granted = new List<string>();
 
 	/// <summary>
 	/// Whether Init has completed.
@@ -24,11 +28,11 @@ public static class FB
 	}
 
 	/// <summary>
-	/// Whether a user is logged in; nobody ever is here.
+	/// Whether a user is logged in: once the test's account has logged in, until Logout.
 	/// </summary>
 	public static bool IsLoggedIn
 	{
-		get { return false; }
+		get { return granted.Count > 0; }
 	}
 
 	/// <summary>
@@ -51,21 +55,27 @@ public static class FB
 	}
 
 	/// <summary>
-	/// Asks the user to log in with the permissions in scope (comma separated); the login dialog
-	/// cannot be shown here, so the answer is a cancelled login.
+	/// Asks the user to log in with the permissions in scope (comma separated). Without the test's
+	/// account the login dialog cannot be shown, so the answer is a cancelled login; with it the
+	/// permissions are granted.
 	/// </summary>
 	public static void Login(string scope, FacebookDelegate callback = null)
 	{
 		requests.Add("Login " + scope);
+		if (user != null)
+		{
+			granted.AddRange(scope.Split(','));
+		}
 		if (callback != null)
 		{
-			callback(new FBResult("{\"is_logged_in\":false,\"user_id\":\"\",\"access_token\":\"\",\"cancelled\":true}"));
+			callback(new FBResult("{\"is_logged_in\":" + (user != null ? "true" : "false,\"cancelled\":true") + "}"));
 		}
 	}
 
 	public static void Logout()
 	{
 		requests.Add("Logout");
+		granted.Clear();
 	}
 
 	/// <summary>
@@ -74,7 +84,20 @@ public static class FB
 	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, object formData = null)
 	{
 		requests.Add("API " + method + " " + query);
-		if (callback != null)
+		if (callback == null)
+		{
+			return;
+		}
+		string path = query.TrimStart('/').Replace("v2.4/", string.Empty).Split('?')[0].TrimEnd('/');
+		if (IsLoggedIn && method == HttpMethod.GET && path == "me")
+		{
+			callback(new FBResult(user));
+		}
+		else if (IsLoggedIn && method == HttpMethod.GET && path == "me/permissions")
+		{
+			callback(new FBResult("{\"data\":[" + string.Join(",", granted.ConvertAll(p => "{\"permission\":\"" + p + "\",\"status\":\"granted\"}")) + "]}"));
+		}
+		else
 		{
 			callback(new FBResult(NoSessionText, NoSessionError));
 		}
