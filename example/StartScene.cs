@@ -149,6 +149,27 @@ public static class StartScene
 		facebook.OpenGraph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Item, "Daily reward", "DAILYREWARD", "A gift for coming back", "dailyreward.png", "1"));
 		facebook.OpenGraph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Receive) { PastTense = "received" });
 		Manager<DailyRewardManager>.Instance.DailyRewards[0].Rewards[0].IsRepeatable = true;
+		Chat(Manager<ChatManager>.Instance);
+	}
+
+	/// <summary>
+	/// The chat's IRC server (GAME_CHAT_SERVER, such as 127.0.0.1:6667, or the game's placeholder
+	/// host), its base channel and one room.
+	/// </summary>
+	private static void Chat(ChatManager chat)
+	{
+		string[] server = (Environment.GetEnvironmentVariable("GAME_CHAT_SERVER") ?? "irc.example:6667").Split(':');
+		IrcConnection irc = new IrcConnection();
+		Set(irc, "server", server[0]);
+		Set(irc, "port", int.Parse(server[1]));
+		Set(irc, "baseChannel", "#island");
+		Set(chat, "irc", irc);
+		ChatRoom room = new ChatRoom();
+		Set(room, "id", "_en");
+		Set(room, "displayName", "English");
+		ChatRoomList rooms = new ChatRoomList();
+		rooms.List.Add(room);
+		Set(chat, "chatRooms", rooms);
 	}
 
 	/// <summary>

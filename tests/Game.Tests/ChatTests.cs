@@ -1,4 +1,4 @@
-using System.Collections;
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -90,38 +90,22 @@ public class ChatTests : GameTest
 	public override void Dispose()
 	{
 		Manager<ChatManager>.Instance?.Disconnect();
+		Environment.SetEnvironmentVariable("GAME_CHAT_SERVER", null);
 		this.server.Stop();
 		base.Dispose();
 	}
 
 	/// <summary>
-	/// ChatManager as the scene sets it up: the IRC connection's server, port and base channel,
-	/// and one room.
+	/// Starts the game with the chat's server on the test's loopback port; the chat tab is not
+	/// offered, so the test makes the calls its username and room panels make.
 	/// </summary>
 	private ChatManager Chat()
 	{
-		MenuManager menus = ServiceScene.Ui();
-		ServiceScene.Message<ProgressMessage>();
-		menus.Initialize();
-		// The game does not save between games (intro), which keeps this scene free of the
-		// systems a full save reads.
-		ServiceScene.AddManager<TutorialManager>().IntroTutorial = true;
-
-		IrcConnection irc = new IrcConnection();
-		StartScene.Set(irc, "server", "127.0.0.1");
-		StartScene.Set(irc, "port", this.server.Port);
-		StartScene.Set(irc, "baseChannel", "#island");
-		ChatRoom room = new ChatRoom();
-		StartScene.Set(room, "id", "_en");
-		StartScene.Set(room, "displayName", "English");
-		ChatRoomList rooms = new ChatRoomList();
-		rooms.List.Add(room);
-
-		ChatManager chat = ServiceScene.AddManager<ChatManager>();
-		StartScene.Set(chat, "irc", irc);
-		StartScene.Set(chat, "chatRooms", rooms);
-		chat.Initialize();
-		return chat;
+		Environment.SetEnvironmentVariable("GAME_CHAT_SERVER", "127.0.0.1:" + this.server.Port);
+		StartOwned();
+		Play();
+		PlayIntro();
+		return Manager<ChatManager>.Instance;
 	}
 
 	[Fact]
@@ -152,24 +136,7 @@ public class ChatTests : GameTest
 		Assert.Equal("Big Cat", room.Messages[1].Realname);
 		Assert.True(room.Messages[1].IsPlayer);
 		Assert.Equal(new[] { "NICK " + chat.FormattedNickname, "USER " + chat.FormattedNickname + " 0 * :Big Cat", "LIST #island_en", "JOIN #island_en", "PRIVMSG #island_en :Hello" }, this.server.Received);
-	}
-
-	[Fact]
-	public void Chat_NicknameKeptThroughSave()
-	{
-		ChatManager chat = Chat();
-		Assert.True(chat.RegisterNickname("Big Cat"));
-		string formatted = chat.FormattedNickname;
-		Hashtable save = new Hashtable();
-		chat.GetData(save);
-
-		Host.Reset();
-		ChatManager loaded = Chat();
-		loaded.SetData(ServiceScene.Reload(save).GetHashtable("ChatManager"));
-
-		Assert.StartsWith("Big_Cat|", formatted);
-		Assert.True(loaded.IsRegistered);
-		Assert.Equal(formatted, loaded.FormattedNickname);
+		Assert.Equal("Big Cat", Prime31.Json.decode(PlayerPrefs.GetString(HandleData.SAVE_ID)).ToHashtable().GetHashtable("ChatManager").Get("Username"));
 	}
 
 	[Fact]

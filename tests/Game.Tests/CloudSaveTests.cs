@@ -43,6 +43,7 @@ public class CloudSaveTests : FacebookTest
 		RunUntil(() => Find(HandleData.SAVE_ID) != null);
 		string cloud = (string)Find(HandleData.SAVE_ID)["data"];
 		SteamTestHooks.Reset();
+		FacebookTestHooks.Reset();
 		PlayerPrefs.DeleteAll();
 		Host.Reset();
 		StartAndLogIn();

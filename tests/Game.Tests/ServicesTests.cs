@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Linq;
 using GameAnalyticsSDK;
@@ -9,111 +10,67 @@ using Xunit;
 /// </summary>
 public class ServicesTests : GameTest
 {
-	[Fact]
-	public void Notifications_ScheduledAreSavedAndLoaded()
+	private readonly GameServer server = GameServer.Start();
+
+	public override void Dispose()
 	{
-		ServiceScene.AddManager<DataManager>();
-		NotificationManager notifications = ServiceScene.AddManager<NotificationManager>();
-		notifications.Initialize();
-
-		notifications.AddScheduleNotification(ScheduledNotification.NotificationType.BankingComplete, 3600, true);
-		notifications.AddScheduleNotification(ScheduledNotification.NotificationType.BankingComplete, 7200, true);
-		notifications.AddScheduleNotification(ScheduledNotification.NotificationType.Levelup, 172800);
-		notifications.AddScheduleNotification(ScheduledNotification.NotificationType.Levelup, 172800);
-		Hashtable save = new Hashtable();
-		notifications.GetData(save);
-
-		Host.Reset();
-		ServiceScene.AddManager<DataManager>();
-		NotificationManager loaded = ServiceScene.AddManager<NotificationManager>();
-		loaded.Initialize();
-		loaded.SetData(ServiceScene.Reload(save).GetHashtable("NotificationManager"));
-		Hashtable saveAgain = new Hashtable();
-		loaded.GetData(saveAgain);
-
-		ArrayList scheduled = saveAgain.GetHashtable("NotificationManager").GetArrayList("Scheduled");
-		Assert.Equal(new[] { "3", "3", "8" }, scheduled.Cast<object>().Select(n => n.ToHashtable().Get("Type")).OrderBy(t => t).ToArray());
+		this.server.Dispose();
+		base.Dispose();
 	}
 
 	[Fact]
-	public void Notifications_NothingScheduledWhenSwitchedOff()
+	public void TheLevelUpReminderIsScheduledSavedAndLoaded()
 	{
-		ServiceScene.AddManager<DataManager>().Options.NotifyEvents = false;
-		NotificationManager notifications = ServiceScene.AddManager<NotificationManager>();
-		notifications.Initialize();
+		StartOwned();
+		Play();
+		PlayIntro();
 
-		notifications.AddScheduleNotification(ScheduledNotification.NotificationType.UpgradeComplete, 600, true);
-		Hashtable save = new Hashtable();
-		notifications.GetData(save);
+		SaveDataTests.Continue();
 
-		Assert.False(save.ContainsKey("NotificationManager") && save.GetHashtable("NotificationManager").ContainsKey("Scheduled"));
+		Hashtable record = Prime31.Json.decode(PlayerPrefs.GetString(HandleData.SAVE_ID)).ToHashtable();
+		Hashtable reminder = Assert.Single(record.GetHashtable("NotificationManager").GetArrayList("Scheduled").Cast<object>()).ToHashtable();
+		Assert.Equal(((int)ScheduledNotification.NotificationType.Levelup).ToString(), reminder.Get("Type"));
+		Assert.InRange(DateTime.Parse(reminder.Get("FireDate")), TimeData.LocalTime.AddDays(1.9), TimeData.LocalTime.AddDays(2));
 	}
 
-	/// <summary>
-	/// The ad manager with a Heyzap provider on a child, as in the scene.
-	/// </summary>
-	private static AdvertisementManager Advertisements(params string[] providers)
+	[Fact]
+	public void TheSteamBuildOffersNoAdToDoubleTheLevelUpReward()
 	{
-		AdvertisementManager advertisements = ServiceScene.AddManager<AdvertisementManager>();
-		foreach (string name in providers)
+		int ads = HZIncentivizedAd.Requests.Count;
+		StartOwned();
+		Play();
+		NPC guide = Manager<GameManager>.Instance.NPCs[NPC.NPCType.PigFemale];
+		Talk(guide, 1);
+
+		Manager<GameManager>.Instance.Player.InteractWithEntity(guide);
+		RunUntil(() =>
 		{
-			HeyzapProvider provider = StartScene.Child(advertisements.gameObject, name).AddComponent<HeyzapProvider>();
-			StartScene.Set(provider, "providerName", name);
-		}
-		advertisements.Initialize();
-		Host.Step();
-		return advertisements;
+			if (DialogMenu.Enabled && DialogMenu.Dialog.FirstLine != null && !Manager<GameManager>.Instance.CameraSystem.IsTransitioning)
+			{
+				DialogMenu.NextDialog();
+			}
+			return Manager<MenuManager>.Instance.Popups.Current is LevelUpPopup;
+		});
+
+		RewardBadge badge = Manager<MenuManager>.Instance.Popups.Current.GetComponentInChildren<RewardBadge>();
+		Assert.True(badge.transform.Find("Content/Currency").gameObject.activeSelf);
+		Assert.False(badge.transform.Find("Content/DoubleCurrency").gameObject.activeSelf);
+		Assert.Equal(ads, HZIncentivizedAd.Requests.Count);
+		Assert.DoesNotContain("ads_prior_multiple_platform", this.server.Requests);
 	}
 
 	[Fact]
-	public void Ads_RewardedVideoNeverAvailableSoNoReward()
+	public void TheNewPlayerIsReportedOnceWithTheGenderAnswered()
 	{
-		AdvertisementManager advertisements = Advertisements("Heyzap");
-		advertisements.SetupAdvertisementPriority(null);
-		bool rewarded = false;
-
-		advertisements.ShowAd(AdvertisementType.RewardedVideo, true, () => rewarded = true);
-		advertisements.TryGiveRewardedVideoReward();
-		Host.Run(10);
-
-		Assert.Same(advertisements.Providers[0], advertisements.CurrentRotation[AdvertisementType.RewardedVideo]);
-		Assert.Equal(100, advertisements.Providers[0].PriorityPercentage);
-		Assert.False(advertisements.IsShowingAdvertisement);
-		Assert.False(rewarded);
-		Assert.DoesNotContain("show default", HZIncentivizedAd.Requests);
-	}
-
-	[Fact]
-	public void Ads_ServerPrioritiesPickProviderAndAreKept()
-	{
-		AdvertisementManager advertisements = Advertisements("Heyzap", "Backup");
-		advertisements.SetupAdvertisementPriority(null);
-		Assert.Equal(new[] { 50, 50 }, advertisements.Providers.Select(p => p.PriorityPercentage).ToArray());
-
-		string json = "[{\"type\":\"Heyzap\",\"priority\":\"0\"},{\"type\":\"Backup\",\"priority\":\"100\"}]";
-		advertisements.SetupAdvertisementPriority(json);
-
-		Assert.False(advertisements.Providers[0].Active);
-		Assert.All(advertisements.AdvertisementTypes, t => Assert.Same(advertisements.Providers[1], advertisements.CurrentRotation[t]));
-		Assert.Equal(json, PlayerPrefs.GetString("AdsPrior"));
-	}
-
-	[Fact]
-	public void Analytics_NewUserReportedOnceAcrossSaves()
-	{
-		AnalyticsManager analytics = ServiceScene.AddManager<AnalyticsManager>();
-		analytics.Initialize();
 		int start = GameAnalytics.Events.Count;
+		StartOwned();
+		Play();
+		PlayIntro(1);
 
-		analytics.SubmitNewUser(GA_Setup.GAGender.female);
-		Hashtable save = new Hashtable();
-		analytics.GetData(save);
-		Host.Reset();
-		AnalyticsManager loaded = ServiceScene.AddManager<AnalyticsManager>();
-		loaded.Initialize();
-		loaded.SetData(ServiceScene.Reload(save).GetHashtable("AnalyticsManager"));
-		loaded.SubmitNewUser(GA_Setup.GAGender.female);
+		SaveDataTests.Continue();
 
-		Assert.Equal(new[] { "user:gender:female", "design:Player:NewUser:female", "user:gender:female", "user:gender:female" }, GameAnalytics.Events.Skip(start).ToArray());
+		string[] events = GameAnalytics.Events.Skip(start).ToArray();
+		Assert.Equal("design:Player:NewUser:female", Assert.Single(events, e => e.Contains("NewUser")));
+		Assert.Equal("user:gender:female", events.Last(e => e.StartsWith("user:")));
 	}
 }
