@@ -117,7 +117,8 @@ public static class StartScene
 	/// What the services use: the save slot rows' new and delete marks, the popups asking to delete
 	/// a slot, to connect with Facebook, to choose between the local and the cloud save and to share,
 	/// the progress message, the music, Facebook's permissions and its one story (the daily reward,
-	/// whose gems come every day).
+	/// whose gems come every day), the chat; the net the new game gives, the quick equipment bar's
+	/// parts and the caught-bug popup, whose catch goes on a leaderboard.
 	/// </summary>
 	private static void Services(GameObject ui)
 	{
@@ -150,6 +151,47 @@ public static class StartScene
 		facebook.OpenGraph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Receive) { PastTense = "received" });
 		Manager<DailyRewardManager>.Instance.DailyRewards[0].Rewards[0].IsRepeatable = true;
 		Chat(Manager<ChatManager>.Instance);
+		ObjectMapDataObject net = new ObjectMapDataObject { ID = "NET" };
+		net.Objects[0].Coordinates[0] = 58;
+		net.Objects[0].Coordinates[1] = 50;
+		Manager<WorldManager>.Instance.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Item].Objects.Add(net);
+		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
+		{
+			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
+		}
+		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
+		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
+		BugCaughtPopup(Add<BugCaughtPopup>(ui, "Popups/BugCaughtPopup"));
+	}
+
+	/// <summary>
+	/// The caught-bug popup: the header, the bug's information and ruler, and the friends'
+	/// rankings with their score rows.
+	/// </summary>
+	private static void BugCaughtPopup(BugCaughtPopup popup)
+	{
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		const string information = "Content/InformationPanel/Information/";
+		foreach (string label in new[] { "Content/Header/Record", information + "Species/Label", information + "Record/Label", information + "Length/Label", information + "Description/Label", information + "CollectablePanel/Ruler/Length_0", information + "CollectablePanel/Ruler/Length_1", information + "CollectablePanel/Ruler/Length_2", information + "CollectablePanel/Ruler/Length_3" })
+		{
+			Add<UILabel>(panel, label);
+		}
+		Add<UILabel>(panel, "Content/Header/Title").gameObject.AddComponent<LocalizedObject>();
+		Add<LocalizedObject>(panel, "Content/FriendRankings/Background/Title/Title").gameObject.AddComponent<UILabel>();
+		Add<MeshRenderer>(panel, information + "CollectablePanel/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		foreach (string part in new[] { information + "CollectablePanel/Ruler/Pointer", "Content/ContinueButton", "Content/ShareButton", "Content/FriendRankings/RetrievingScores", "Content/FriendRankings/RankPanel/RankGrid/ShowLeaderboardButton" })
+		{
+			Child(panel, part);
+		}
+		Add<UIPanel>(panel, "Content/FriendRankings/RankPanel").gameObject.AddComponent<UIScrollView>();
+		Add<UIGrid>(panel, "Content/FriendRankings/RankPanel/RankGrid");
+		GameObject score = Prefab("LeaderboardScoreField");
+		foreach (string label in new[] { "Rank", "Name", "Score" })
+		{
+			Add<UILabel>(score, label);
+		}
+		Child(score, "PlayerHighlight");
+		Set(popup, "collectableScorePrefab", score.AddComponent<LeaderboardScoreField>().gameObject);
 	}
 
 	/// <summary>

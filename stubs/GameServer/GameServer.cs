@@ -103,10 +103,18 @@ public sealed class GameServer : IDisposable
 			{
 				this.log.WriteLine("[GameServer] {0}: {1}", script, answer ?? "404");
 			}
-			context.Response.StatusCode = answer == null ? 404 : 200;
-			byte[] body = Encoding.UTF8.GetBytes(answer ?? string.Empty);
-			context.Response.OutputStream.Write(body, 0, body.Length);
-			context.Response.Close();
+			try
+			{
+				context.Response.StatusCode = answer == null ? 404 : 200;
+				byte[] body = Encoding.UTF8.GetBytes(answer ?? string.Empty);
+				context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			}
+			catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException)
+			{
+				// Stopped while answering.
+				return;
+			}
 		}
 	}
 

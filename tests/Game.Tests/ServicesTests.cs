@@ -24,13 +24,14 @@ public class ServicesTests : GameTest
 		StartOwned();
 		Play();
 		PlayIntro();
+		DateTime saved = DateTime.Parse(HandleData.LastSaveDate);
 
 		SaveDataTests.Continue();
 
 		Hashtable record = Prime31.Json.decode(PlayerPrefs.GetString(HandleData.SAVE_ID)).ToHashtable();
 		Hashtable reminder = Assert.Single(record.GetHashtable("NotificationManager").GetArrayList("Scheduled").Cast<object>()).ToHashtable();
 		Assert.Equal(((int)ScheduledNotification.NotificationType.Levelup).ToString(), reminder.Get("Type"));
-		Assert.InRange(DateTime.Parse(reminder.Get("FireDate")), TimeData.LocalTime.AddDays(1.9), TimeData.LocalTime.AddDays(2));
+		Assert.InRange(DateTime.Parse(reminder.Get("FireDate")), saved.AddDays(2).AddMinutes(-1), saved.AddDays(2));
 	}
 
 	[Fact]
@@ -66,11 +67,11 @@ public class ServicesTests : GameTest
 		StartOwned();
 		Play();
 		PlayIntro(1);
+		int continued = GameAnalytics.Events.Count;
 
 		SaveDataTests.Continue();
 
-		string[] events = GameAnalytics.Events.Skip(start).ToArray();
-		Assert.Equal("design:Player:NewUser:female", Assert.Single(events, e => e.Contains("NewUser")));
-		Assert.Equal("user:gender:female", events.Last(e => e.StartsWith("user:")));
+		Assert.Equal("design:Player:NewUser:female", Assert.Single(GameAnalytics.Events.Skip(start), e => e.Contains("NewUser")));
+		Assert.Contains("user:gender:female", GameAnalytics.Events.Skip(continued));
 	}
 }

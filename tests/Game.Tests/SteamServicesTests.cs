@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Achievements, screenshots and DLC against the Steam stand-in (jobs 49, 55, 58).
+/// Achievements, leaderboards, screenshots and DLC against the Steam stand-in (jobs 49, 50, 55, 58).
 /// </summary>
 public class SteamServicesTests : GameTest
 {
@@ -21,6 +21,47 @@ public class SteamServicesTests : GameTest
 		Assert.Contains("INTRODUCED_ALL_NPCS", SteamTestHooks.Achievements);
 		Assert.Equal(1, SteamTestHooks.Stats["QUESTS_COMPLETED"]);
 		Assert.Equal(40, SteamTestHooks.Stats["WEEDS_REMOVED"]);
+	}
+
+	[Fact]
+	public void ACaughtBugGoesOnItsSteamLeaderboardAndThePopupShowsItsTopScore()
+	{
+		StartOwned();
+		Play();
+		PlayIntro();
+		GameManager game = Manager<GameManager>.Instance;
+		MenuManager menus = Manager<MenuManager>.Instance;
+		Input.SetKey(KeyCode.Alpha6, true);
+		Host.Step();
+		Input.SetKey(KeyCode.Alpha6, false);
+		RunUntil(() => game.Player.EquipedItem != null && !menus.InGameMenu.EquipmentButton.Updating);
+		Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Add(1);
+		menus.InGameMenu.EquipmentButton.Refill();
+		Insect bug = game.InsectSystem.ActiveInsects.OrderBy(i => (i.CachedTransform.position - game.Player.CachedTransform.position).sqrMagnitude).First();
+		KeyCode[] keys = { KeyCode.W, KeyCode.A, KeyCode.S, KeyCode.D };
+		RunUntil(() =>
+		{
+			menus.Messages.Current?.Close();
+			Vector3 way = bug.CachedTransform.position - game.Player.CachedTransform.position;
+			foreach (KeyCode key in keys)
+			{
+				Input.SetKey(key, false);
+			}
+			Input.SetKey(keys[way.x > 0f ? (way.z > 0f ? 3 : 2) : (way.z > 0f ? 0 : 1)], new Vector2(way.x, way.z).magnitude > 0.5f);
+			return new Vector2(way.x, way.z).magnitude < 0.8f && !game.Player.IsMoving;
+		}, 3000);
+
+		menus.InGameMenu.EquipmentButton.UseEquipment();
+		RunUntil(() => menus.Popups.Current is BugCaughtPopup);
+
+		string board = "Bug_" + bug.InsectName;
+		RunUntil(() => menus.Popups.Current.GetComponentInChildren<LeaderboardScoreField>() != null, 30);
+		int score = SteamTestHooks.LeaderboardScores[board];
+		Assert.Equal((int)(Manager<LeaderboardManager>.Instance.GetLocalRecord(board) * 100), score);
+		Transform top = menus.Popups.Current.GetComponentInChildren<LeaderboardScoreField>().transform;
+		Assert.Equal("1", top.Find("Rank").GetComponent<UILabel>().text);
+		Assert.Equal((score / 100f).ToString("F"), top.Find("Score").GetComponent<UILabel>().text);
+		Assert.True(top.Find("PlayerHighlight").gameObject.activeSelf);
 	}
 
 	[Fact]
