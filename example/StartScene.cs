@@ -117,6 +117,78 @@ public static class StartScene
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
 		Economy(managerRoot, ui);
 		FieldScene(ui);
+		Services(ui);
+	}
+
+	/// <summary>
+	/// What the services use: the save slot rows' new and delete marks, the popups asking to delete
+	/// a slot, to connect with Facebook, to choose between the local and the cloud save and to share,
+	/// the progress message, the music, Facebook's permissions and its one story (the daily reward,
+	/// whose gems come every day), the chat; the net the new game gives, the quick equipment bar's
+	/// parts and the caught-bug popup, whose catch goes on a leaderboard.
+	/// </summary>
+	private static void Services(GameObject ui)
+	{
+		Child(prefabs, "SaveFileField/New");
+		Child(prefabs, "SaveFileField/DeleteButton");
+		Child(Add<DeleteSaveGamePopup>(ui, "Popups/DeleteSaveGamePopup").gameObject, "Anchor_Top/PopupPanel");
+		Add<LocalizedObject>(ui, "Popups/FacebookConnectPopup/Anchor_Top/PopupPanel/Content/InformationPanel/Features/LoginReward/Title");
+		Add<FacebookConnectPopup>(ui, "Popups/FacebookConnectPopup");
+		foreach (string button in new[] { "LocalSaveButton", "FacebookSaveButton" })
+		{
+			Add<LocalizedObject>(ui, "Popups/ChooseSaveGamePopup/Anchor_Top/PopupPanel/Content/" + button + "/LevelLabel").transform.parent.gameObject.AddComponent<SelectSaveGameButton>();
+		}
+		Add<ChooseSaveGamePopup>(ui, "Popups/ChooseSaveGamePopup");
+		GameObject share = Child(ui, "Popups/ShareMessagePopup/Anchor_Top/PopupPanel");
+		Add<UILabel>(share, "TitleBar/Title/Title");
+		GameObject content = Child(share, "Content/InformationPanel/MessageContent");
+		Add<UILabel>(content, "Title");
+		Add<UILabel>(content, "Message");
+		Add<UITexture>(content, "Texture");
+		Set(content.AddComponent<CenterContent>(), "icon", Child(content, "Icon").transform);
+		Add<UIInput>(share, "Content/UserMessage").label = Add<UILabel>(share, "Content/UserMessage/Label");
+		share.transform.parent.parent.gameObject.AddComponent<ShareMessagePopup>();
+		FeedbackMessage(Child(ui, "Messages/ProgressMessage")).AddComponent<ProgressMessage>();
+
+		Manager<AudioManager>.Instance.AudioLoadList.Add(new AudioLoadInfo("Music2") { AudioPath = "Music/Music2", Loop = true, IsSoundEffect = false });
+		FacebookManager facebook = Manager<FacebookManager>.Instance;
+		Set(facebook, "facebookReadPermission", "public_profile,user_friends");
+		Set(facebook, "facebookPostPermission", "publish_actions");
+		facebook.OpenGraph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Item, "Daily reward", "DAILYREWARD", "A gift for coming back", "dailyreward.png", "1"));
+		facebook.OpenGraph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Receive) { PastTense = "received" });
+		Manager<DailyRewardManager>.Instance.DailyRewards[0].Rewards[0].IsRepeatable = true;
+		Chat(Manager<ChatManager>.Instance);
+		ObjectMapDataObject net = new ObjectMapDataObject { ID = "NET" };
+		net.Objects[0].Coordinates[0] = 58;
+		net.Objects[0].Coordinates[1] = 50;
+		Manager<WorldManager>.Instance.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Item].Objects.Add(net);
+		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
+		{
+			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
+		}
+		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
+		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
+		CollectablePopup(Add<BugCaughtPopup>(ui, "Popups/BugCaughtPopup"));
+	}
+
+	/// <summary>
+	/// The chat's IRC server (GAME_CHAT_SERVER, such as 127.0.0.1:6667, or the game's placeholder
+	/// host), its base channel and one room.
+	/// </summary>
+	private static void Chat(ChatManager chat)
+	{
+		string[] server = (Environment.GetEnvironmentVariable("GAME_CHAT_SERVER") ?? "irc.example:6667").Split(':');
+		IrcConnection irc = new IrcConnection();
+		Set(irc, "server", server[0]);
+		Set(irc, "port", int.Parse(server[1]));
+		Set(irc, "baseChannel", "#island");
+		Set(chat, "irc", irc);
+		ChatRoom room = new ChatRoom();
+		Set(room, "id", "_en");
+		Set(room, "displayName", "English");
+		ChatRoomList rooms = new ChatRoomList();
+		rooms.List.Add(room);
+		Set(chat, "chatRooms", rooms);
 	}
 
 	/// <summary>
