@@ -75,6 +75,8 @@ public static class StartScene
 		InventoryPopup(Add<InventoryPopup>(ui, "Popups/InventoryPopup"));
 		SaveGamePopup(Add<SaveGamePopup>(ui, "Popups/SaveGamePopup"));
 		Popups(ui);
+		StoreTabs(ui);
+		Offers(managerRoot, ui);
 		FeedbackMessage(Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
 		Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
 		GameObject credits = Child(ui, "BaseObjects/BaseObjects/CreditsButton");
@@ -396,6 +398,10 @@ public static class StartScene
 	/// </summary>
 	private static GameObject CatalogueBadge()
 	{
+		if (prefabs.transform.Find("CatalogueBadge") != null)
+		{
+			return prefabs.transform.Find("CatalogueBadge").gameObject;
+		}
 		GameObject badge = Prefab("CatalogueBadge");
 		GameObject currency = Child(badge, "Content/Currency");
 		Add<UILabel>(currency, "Price");
@@ -753,5 +759,62 @@ public static class StartScene
 		Child(content, "Next/Disabled");
 		Child(content, "Previous/Disabled");
 		Add<UILabel>(content, "ContinueButton/Title");
+	}
+
+	/// <summary>
+	/// The offers: a gem pack listed in the currency category of the catalogue and the outfits, the
+	/// starter pack the intro's end starts (tiers 2 and 3, ten gems) with its popup, and the
+	/// progress message shown while a purchase is asked for.
+	/// </summary>
+	private static void Offers(GameObject managerRoot, GameObject ui)
+	{
+		StoreManager store = managerRoot.GetComponentInChildren<StoreManager>();
+		foreach (CatalogueContent content in new[] { store.Catalogue, store.Outfits })
+		{
+			CatalogueContent currency = new CatalogueContent { Id = "Currency" };
+			Set(currency, "contentType", CatalogueContent.ContentTypes.Currency);
+			content.Content.Add(currency);
+		}
+		CurrencyPurchase gems = new CurrencyPurchase();
+		Set(gems, "id", "GEMS_S");
+		Set(gems, "reward", 100);
+		managerRoot.GetComponentInChildren<InAppPurchaseManager>().GemPurchases.Purchases.Add(gems);
+		StarterPack pack = new StarterPack { ID = "STARTER_PACK" };
+		pack.Reward.GemReward = 10;
+		managerRoot.GetComponentInChildren<StarterPackManager>().StarterPacks.Add(pack);
+
+		GameObject panel = RewardPopup<StarterPackPopup>(ui, prefabs.transform.Find("RewardBadge").gameObject, "Content/InformationPanel/RewardPanel");
+		Add<UILabel>(panel, "TitleBar/Title/Title");
+		Add<UILabel>(panel, "Content/Description");
+		CenterContent time = Add<CenterContent>(panel, "Content/TimeContent");
+		Set(time, "icon", Child(panel, "Content/TimeContent/Icon").transform);
+		Set(time, "label", Add<UILabel>(panel, "Content/TimeContent/TimeLabel"));
+		Child(panel, "Content/Ad");
+		Add<LocalizedObject>(panel, "Content/InformationPanel/Title");
+		Add<LocalizedObject>(Button<Button>(panel, "Content/PurchaseButton").gameObject, "Title");
+		FeedbackMessage(Child(ui, "Messages/ProgressMessage")).AddComponent<ProgressMessage>();
+	}
+
+	/// <summary>
+	/// What the catalogue and outfit tabs show once the store has categories: a tab button per
+	/// category, the back button's inactive look, the gift button's prices and the currency badge's
+	/// VIP and ad marks.
+	/// </summary>
+	private static void StoreTabs(GameObject ui)
+	{
+		GameObject tabButton = Prefab("CatalogueTabButton");
+		Add<MeshFilter>(tabButton, "Default/Object");
+		Add<MeshFilter>(tabButton, "Selected/Object");
+		tabButton.AddComponent<CatalogueTabButton>();
+		Child(prefabs, "CatalogueBadge/Content/Currency/VIP");
+		Child(prefabs, "CatalogueBadge/Content/Currency/Ad");
+		foreach (string tab in new[] { "OutfitTab", "CatalogueTab" })
+		{
+			GameObject storeTab = ui.transform.Find("Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel/" + tab).gameObject;
+			Set(storeTab.GetComponent<Tab>(), "catalogueTabButtonPrefab", tabButton);
+			Child(storeTab, "Content/Previous/PreviousButton/Inactive");
+			Add<UILabel>(storeTab, "Content/Anchor_TopRight/GiftButton/GemPrice/GemsLabel");
+			Add<UILabel>(storeTab, "Content/Anchor_TopRight/GiftButton/PearlPrice/PearlsLabel");
+		}
 	}
 }

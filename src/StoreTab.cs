@@ -315,6 +315,9 @@ public class StoreTab<T> : ScrollViewTab<T> where T : UIObject {
 				AddConverter(converter);
 			}
 		}
+		foreach (InAppPurchase inAppPurchase in selectedCategory.InAppPurchases) {
+			AddInAppPurchase(inAppPurchase);
+		}
     }
 
 	/// <summary>

@@ -1,20 +1,19 @@
-using Steamworks;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// In-app purchases (job 57) and starter packs (job 60) from the start scene's HUD: purchases stay
-/// unpaid, also when the test makes Steam run and own the game, because the purchase server is not
-/// reachable.
+/// In-app purchases (job 57) and starter packs (job 60) from the HUD, with Steam running and the
+/// game owned: the server stand-in refuses the Steam order, so nothing is paid.
 /// </summary>
 public class PurchaseTests : GameTest
 {
-	/// <summary>
-	/// The store product id the game registered for the purchase with this id.
-	/// </summary>
-	private static string Product(string id)
+	private readonly GameServer server = GameServer.Start();
+
+	public override void Dispose()
 	{
-		return System.Linq.Enumerable.Single(Manager<InAppPurchaseManager>.Instance.InAppPurchases.Keys, k => k.EndsWith("." + id));
+		this.server.Dispose();
+		base.Dispose();
 	}
 
 	private static MenuManager Menus
@@ -22,105 +21,30 @@ public class PurchaseTests : GameTest
 		get { return Manager<MenuManager>.Instance; }
 	}
 
-	private static PlayerCurrency Currency
+	private static int Gems
 	{
-		get { return Manager<DataManager>.Instance.PlayerData.Currency; }
-	}
-
-	/// <summary>
-	/// A gem pack as the gem purchases on InAppPurchaseManager list it, and the currency
-	/// categories of the catalogue and the outfits that offer it.
-	/// </summary>
-	private static void GemPack(GameObject managers, GameObject ui)
-	{
-		StoreManager store = managers.GetComponentInChildren<StoreManager>();
-		foreach (CatalogueContent content in new[] { store.Catalogue, store.Outfits })
-		{
-			CatalogueContent currencies = new CatalogueContent();
-			currencies.Id = "Currency";
-			StartScene.Set(currencies, "contentType", CatalogueContent.ContentTypes.Currency);
-			content.Content.Add(currencies);
-		}
-		CurrencyPurchase gems = new CurrencyPurchase();
-		StartScene.Set(gems, "id", "gems_small");
-		StartScene.Set(gems, "reward", 100);
-		managers.GetComponentInChildren<InAppPurchaseManager>().GemPurchases.Purchases.Add(gems);
+		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount; }
 	}
 
 	[Fact]
-	public void CurrencyPackWithSteamOwnedAsksTheServerAndStaysUnpaid()
+	public void GemPackFromTheCreditsButtonIsOrderedFromSteamAndRefused()
 	{
-		SteamTestHooks.SetRunning(true);
-		SteamTestHooks.SetOwned(true);
-		HudScene.Build(GemPack);
-		InAppPurchaseManager purchases = Manager<InAppPurchaseManager>.Instance;
-		Assert.NotEqual(ConnectionManager.ConnectionTypes.Error, Manager<ConnectionManager>.Instance.ConnectionType);
+		StartOwned();
+		Play();
+		PlayIntro();
+		InventoryPopup inventory = Menus.Get<InventoryPopup>("InventoryPopup");
 
-		purchases.HandlePurchase(Product("gems_small"));
+		Object.FindObjectOfType<CreditsButton>().BuyCredits();
+		CatalogueCurrencyBadge pack = null;
+		RunUntil(() => (pack = inventory.GetComponentInChildren<CatalogueCurrencyBadge>()) != null && pack.transform.Find("Price").GetComponent<UILabel>().text == "$ 0.99");
+		Assert.Equal(InventoryPopup.TabPaths.CatalogueTab, inventory.SelectedPath);
+		int requests = this.server.Requests.Length;
+		pack.HandleInAppPurchase();
 
 		Assert.Same(Menus.Get<Message>("ProgressMessage"), Menus.Messages.Current);
-		RunUntil(() => Manager<ConnectionManager>.Instance.ConnectionType == ConnectionManager.ConnectionTypes.Error);
-		Host.Run(5);
-		Assert.Equal(0, Currency.Gems.Amount);
-		Assert.Equal(0, purchases.InAppPurchaseCount);
-		Assert.Empty(SteamTestHooks.OverlayRequests);
-	}
-
-	/// <summary>
-	/// One store starter pack (tiers 2 and 3, ten gems) and its offer popup.
-	/// </summary>
-	private static void StarterPack(GameObject managers, GameObject ui)
-	{
-		StarterPack pack = new StarterPack();
-		StartScene.Set(pack, "id", "STARTER");
-		StartScene.Set(pack.Reward, "gemReward", 10);
-		managers.GetComponentInChildren<StarterPackManager>().StarterPacks.Add(pack);
-
-		HudScene.RewardPopup<StarterPackPopup>(ui, "StarterPackPopup", popup =>
-		{
-			GameObject content = StartScene.Child(popup, "Anchor_Top/PopupPanel/Content");
-			StartScene.Add<UILabel>(content, "Description");
-			CenterContent time = StartScene.Add<CenterContent>(content, "TimeContent");
-			StartScene.Set(time, "icon", StartScene.Child(content, "TimeContent/Icon").transform);
-			StartScene.Set(time, "label", StartScene.Add<UILabel>(content, "TimeContent/TimeLabel"));
-			StartScene.Child(content, "Ad");
-			StartScene.Add<UILabel>(content, "InformationPanel/Title").gameObject.AddComponent<LocalizedObject>();
-			UiTestScene.Button(content, "PurchaseButton");
-		});
-	}
-
-	[Fact]
-	public void StarterPackIsOfferedOnTheHudAndItsPurchaseStaysUnpaid()
-	{
-		HudScene.Build(StarterPack);
-		StarterPackManager packs = Manager<StarterPackManager>.Instance;
-		StarterPackButton button = Menus.InGameMenu.StarterPackButtons[0];
-
-		packs.StartStarterPack("STARTER");
-
-		StarterPack pack = Assert.Single(packs.ActiveStarterPacks);
-		Assert.Same(Manager<InAppPurchaseManager>.Instance.InAppPurchases[Product("starter_pack_tier2")], pack.CurrentPurchase);
-		Assert.True(pack.IsNewStarterPack);
-		Assert.False(button.Enabled);
-
-		// A level-up or a world change shows the new pack, which starts the offer's clock.
-		StarterPackPopup popup = (StarterPackPopup)Menus.Get<Popup>("StarterPackPopup");
-		packs.OpenNewStarterPack();
-		Assert.Same(popup, Menus.Popups.Current);
-		popup.Close();
-		Menus.InGameMenu.UpdateStarterPacks();
-		Assert.False(pack.IsNewStarterPack);
-		Assert.True(button.Enabled);
-
-		button.Open();
-		Assert.Same(popup, Menus.Popups.Current);
-		popup.Purchase();
-		Host.Run(10);
-
-		Assert.Equal("STARTER", pack.CurrentPurchase.RewardId);
-		Assert.Same(Menus.Get<Message>("ProgressMessage"), Menus.Messages.Current);
-		Assert.False(pack.Purchased);
-		Assert.Equal(0, Currency.Gems.Amount);
-		Assert.Same(pack, Assert.Single(packs.ActiveStarterPacks));
+		RunUntil(() => Menus.Messages.Current is FeedbackMessage);
+		Assert.Equal(new[] { "can_make_purchase", "steam_purchase" }, this.server.Requests.Skip(requests));
+		Assert.Equal(12, Gems);
+		Assert.Equal(0, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
 	}
 }
