@@ -762,8 +762,8 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The offers: a gem pack listed in the currency category of the catalogue and the outfits, the
-	/// starter pack the intro's end starts (tiers 2 and 3, ten gems) with its popup, and the
+	/// The offers: the outfits' hats, a gem pack listed in the currency category of the catalogue and
+	/// the outfits, the starter pack the intro's end starts (tiers 2 and 3, ten gems) with its popup, and the
 	/// progress message shown while a purchase is asked for.
 	/// </summary>
 	private static void Offers(GameObject managerRoot, GameObject ui)
@@ -771,10 +771,11 @@ public static class StartScene
 		StoreManager store = managerRoot.GetComponentInChildren<StoreManager>();
 		foreach (CatalogueContent content in new[] { store.Catalogue, store.Outfits })
 		{
-			CatalogueContent currency = new CatalogueContent { Id = "Currency" };
-			Set(currency, "contentType", CatalogueContent.ContentTypes.Currency);
-			content.Content.Add(currency);
+			content.Content.Add(new CatalogueContent { Id = "Currency", ContentType = CatalogueContent.ContentTypes.Currency });
 		}
+		CatalogueContent hats = new CatalogueContent { Id = "Headgear", ContentType = CatalogueContent.ContentTypes.Category };
+		hats.Categories.Add(new ItemCategoryData("Outfit,Headgear"));
+		store.Outfits.Content.Insert(0, hats);
 		CurrencyPurchase gems = new CurrencyPurchase();
 		Set(gems, "id", "GEMS_S");
 		Set(gems, "reward", 100);
@@ -806,8 +807,10 @@ public static class StartScene
 		Add<MeshFilter>(tabButton, "Default/Object");
 		Add<MeshFilter>(tabButton, "Selected/Object");
 		tabButton.AddComponent<CatalogueTabButton>();
-		Child(prefabs, "CatalogueBadge/Content/Currency/VIP");
-		Child(prefabs, "CatalogueBadge/Content/Currency/Ad");
+		foreach (string part in new[] { "Currency/VIP", "Currency/Ad", "Item/Back", "Item/Preview/Background", "Item/Front/Active/BuyButton", "Item/Front/Active/VIP", "Item/Front/Active/Upgrade" })
+		{
+			Child(prefabs, "CatalogueBadge/Content/" + part);
+		}
 		foreach (string tab in new[] { "OutfitTab", "CatalogueTab" })
 		{
 			GameObject storeTab = ui.transform.Find("Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel/" + tab).gameObject;

@@ -37,73 +37,40 @@ internal static class OutfitRig
 		StartScene.Set(data, "playerPreview", preview);
 		return preview;
 	}
-
-	public static MeshFilter Hat(GameObject character)
-	{
-		return character.transform.Find(Head + "HAT").GetComponent<MeshFilter>();
-	}
 }
 
 /// <summary>
-/// Job 34: outfits tried on in the outfit tab's preview and worn by the player.
+/// Job 34: a hat of the outfit tab tried on in the preview, bought, worn and taken off.
 /// </summary>
 public class OutfitTests : GameTest
 {
-	public override void Dispose()
-	{
-		TestWorld.Clear();
-		base.Dispose();
-	}
-
-	/// <summary>
-	/// An owned hat with its own mesh, as the outfit item prefabs carry.
-	/// </summary>
-	private static Item Hat(TestWorld world, string id)
-	{
-		Item template = world.AddItem(id, ItemData.Types.Outfit, ItemInformationData.Categories.Outfit, false, 1);
-		ItemOutfitData outfit = new ItemOutfitData();
-		TestWorld.Set(outfit, "outfitType", ItemOutfitData.OutfitTypes.Headgear);
-		TestWorld.Set(template.CurrentStage.InformationData, "outfitData", outfit);
-		return world.Game.ItemSystem.CreateStoredItem(id, 1, false, false);
-	}
-
 	[Fact]
-	public void OutfitTab_PreviewTriesTheHatOnAndWearingItDressesThePlayer()
+	public void OutfitTabTriesTheHatOnThePreviewAndBuyingItDressesThePlayerUntilTakenOff()
 	{
-		TestWorld world = TestWorld.Build();
-		PlayerOutfitPreview preview = OutfitRig.Dress(world.Player);
-		PlayerOutfit worn = Manager<DataManager>.Instance.PlayerData.Outfit;
-		Item hat = Hat(world, "HAT_STRAW");
-		Assert.Contains(hat, world.Game.ItemSystem.Outfits.Objects);
-		OutfitTab tab = (OutfitTab)HudScene.InventoryPopup.Tabs[InventoryPopup.TabPaths.OutfitTab];
-		// The start scene's gift button lacks its price tags.
-		GiftButton gift = tab.transform.Find("Content/Anchor_TopRight/GiftButton").GetComponent<GiftButton>();
-		System.Collections.Generic.Dictionary<string, Transform> parts = TestWorld.Get<System.Collections.Generic.Dictionary<string, Transform>>(gift, "cachedTransforms");
-		parts["GemPrice"] = StartScene.Child(gift.gameObject, "GemPrice").transform;
-		parts["PearlPrice"] = StartScene.Child(gift.gameObject, "PearlPrice").transform;
+		StartOwned();
+		Play();
+		PlayIntro();
+		InventoryPopup inventory = Manager<MenuManager>.Instance.Get<InventoryPopup>("InventoryPopup");
+		PlayerData player = Manager<DataManager>.Instance.PlayerData;
+		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
+		inventory.TabButtons[InventoryPopup.TabPaths.OutfitTab].SelectTab();
+		CatalogueItemBadge hat = null;
+		RunUntil(() => (hat = inventory.GetComponentInChildren<CatalogueItemBadge>()) != null && hat.Item != null);
+		Assert.Equal("HAT_STRAW", hat.Item.ID);
 
-		// Selecting a hat in the tab (CatalogueItemBadge) tries it on the preview only.
-		tab.UpdateSelectedItem(hat, null, true, false, ItemOutfitData.OutfitTypes.Headgear);
-		Assert.Same(hat, preview.PreviewOutfitData[0]);
-		Assert.NotNull(OutfitRig.Hat(preview.gameObject).sharedMesh);
-		Assert.Null(worn.OutfitData[0]);
-		Assert.Null(OutfitRig.Hat(world.Player.gameObject).sharedMesh);
+		hat.TogglePreview();
+		Assert.Same(hat.Item, player.PlayerPreview.PreviewOutfitData[0]);
+		Assert.Null(player.Outfit.OutfitData[0]);
 
-		// Leaving the tab shows what the player wears again.
-		tab.Disable();
-		Assert.Null(preview.PreviewOutfitData[0]);
-		Assert.Null(OutfitRig.Hat(preview.gameObject).sharedMesh);
+		hat.HandleItemPurchase();
+		Item owned = Assert.Single(Manager<GameManager>.Instance.ItemSystem.Outfits.Objects);
+		Assert.Equal(2, player.Currency.Gems.Amount);
+		Assert.Same(owned, player.Outfit.OutfitData[0]);
+		Assert.Same(owned, player.GetEquipedOutfitByType(ItemOutfitData.OutfitTypes.Headgear));
+		Assert.True(owned.CurrentStage.OutfitData.Equiped);
 
-		// Use on the owned hat's badge wears it on the player and the preview.
-		preview.WearOutfitPart(hat, true, true);
-		Assert.Same(hat, worn.OutfitData[0]);
-		Assert.True(hat.CurrentStage.OutfitData.Equiped);
-		Assert.Same(hat, Manager<DataManager>.Instance.PlayerData.GetEquipedOutfitByType(ItemOutfitData.OutfitTypes.Headgear));
-		Assert.NotNull(OutfitRig.Hat(world.Player.gameObject).sharedMesh);
-
-		preview.RemoveOutfitPart(hat);
-		Assert.Null(worn.OutfitData[0]);
-		Assert.False(hat.CurrentStage.OutfitData.Equiped);
-		Assert.Null(OutfitRig.Hat(world.Player.gameObject).sharedMesh);
+		hat.Use();
+		Assert.Null(player.Outfit.OutfitData[0]);
+		Assert.False(owned.CurrentStage.OutfitData.Equiped);
 	}
 }
