@@ -77,6 +77,7 @@ public static class StartScene
 		Popups(ui);
 		StoreTabs(ui);
 		Offers(managerRoot, ui);
+		CabinetPopup(ui);
 		FeedbackMessage(Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
 		Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
 		GameObject credits = Child(ui, "BaseObjects/BaseObjects/CreditsButton");
@@ -819,5 +820,33 @@ public static class StartScene
 			Add<UILabel>(storeTab, "Content/Anchor_TopRight/GiftButton/GemPrice/GemsLabel");
 			Add<UILabel>(storeTab, "Content/Anchor_TopRight/GiftButton/PearlPrice/PearlsLabel");
 		}
+	}
+
+	/// <summary>
+	/// The cabinet popup: the inventory or the cabinet in a grid of item badges, the selection to
+	/// transfer, the switch and transfer buttons and the cabinet's page buttons.
+	/// </summary>
+	private static void CabinetPopup(GameObject ui)
+	{
+		CabinetPopup popup = Add<CabinetPopup>(ui, "Popups/CabinetPopup");
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		foreach (string label in new[] { "TitleBar/Title/Title", "Content/SwitchButton/Title", "Content/InformationPanel/TransferButton/Title", "Content/Title" })
+		{
+			Add<UILabel>(panel, label).gameObject.AddComponent<LocalizedObject>();
+		}
+		foreach (string part in new[] { "Content/Inventory", "Content/Cabinet", "Content/NextButton/BackgroundDisabled", "Content/PreviousButton/BackgroundDisabled", "Content/InformationPanel/Badge" })
+		{
+			Child(panel, part);
+		}
+		Add<UIGrid>(panel, "Content/ItemGrid");
+		Add<UIGrid>(panel, "Content/InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
+		GameObject badge = Prefab("CollectionItemBadge");
+		Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(badge, "Stacks");
+		Child(badge, "Inactive");
+		Child(badge, "Selected");
+		badge.AddComponent<ItemBadge>();
+		Set(popup, "itemBadgePrefab", badge);
+		Set(popup, "itemSelectionBadgePrefab", badge);
 	}
 }

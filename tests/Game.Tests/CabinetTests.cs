@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,78 +9,51 @@ using Xunit;
 /// </summary>
 public class CabinetTests : GameTest
 {
-	public override void Dispose()
-	{
-		TestWorld.Clear();
-		base.Dispose();
-	}
-
-	/// <summary>
-	/// The cabinet popup (not in the start scene): the inventory and selection grids, the mode
-	/// labels, the switch and transfer buttons and the page buttons.
-	/// </summary>
-	private static CabinetPopup CabinetPopup()
-	{
-		GameObject popup = StartScene.Child(GameObject.Find("UI"), "Popups/CabinetPopup");
-		GameObject panel = StartScene.Child(popup, "Anchor_Top/PopupPanel");
-		foreach (string label in new[] { "TitleBar/Title/Title", "Content/SwitchButton/Title", "Content/InformationPanel/TransferButton/Title", "Content/Title" })
-		{
-			StartScene.Add<UILabel>(panel, label).gameObject.AddComponent<LocalizedObject>();
-		}
-		foreach (string part in new[] { "Content/Inventory", "Content/Cabinet", "Content/NextButton/BackgroundDisabled", "Content/PreviousButton/BackgroundDisabled", "Content/InformationPanel/Badge" })
-		{
-			StartScene.Child(panel, part);
-		}
-		StartScene.Add<UIGrid>(panel, "Content/ItemGrid");
-		StartScene.Add<UIGrid>(panel, "Content/InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
-		CabinetPopup cabinet = popup.AddComponent<CabinetPopup>();
-		TestWorld.Set(cabinet, "itemBadgePrefab", HudScene.ItemBadge("ItemBadge"));
-		TestWorld.Set(cabinet, "itemSelectionBadgePrefab", HudScene.ItemBadge("ItemSelectionBadge"));
-		Manager<MenuManager>.Instance.Popups.Add("UI/Popups", UIObject.ObjectTypes.Popup);
-		return cabinet;
-	}
-
-	private static ItemBadge Badge(CabinetPopup popup, string id)
-	{
-		return TestWorld.Get<List<ItemBadge>>(popup, "itemBadges").Find(b => b.Item != null && b.Item.ID == id && b.Stacks > 0);
-	}
-
 	[Fact]
-	public void Cabinet_StoresSelectedItemsPagesByFifteenAndGivesThemBack()
+	public void CabinetStoresSelectedItemsPagesByFifteenAndGivesThemBack()
 	{
-		TestWorld world = TestWorld.Build();
-		CabinetPopup popup = CabinetPopup();
-		ItemSystem items = world.Game.ItemSystem;
-		world.AddItem("SHELL", ItemData.Types.Inventory, ItemInformationData.Categories.Collectable);
-		items.CreateStoredItem("SHELL", 3, false, false);
-		world.AddItem("CHAIR", ItemData.Types.Inventory, ItemInformationData.Categories.Decoration, false, 1);
-		for (int i = 0; i < 16; i++)
+		StartOwned();
+		Play();
+		PlayIntro();
+		// Shells collected over a long time: the inventory holds 15, the rest went to the cabinet.
+		for (int i = 0; i < 31; i++)
 		{
-			items.TransferObject(items.Inventory, items.Cabinet, items.CreateStoredItem("CHAIR", 1, false, false), 1);
+			Manager<GameManager>.Instance.ItemSystem.CreateStoredItem("SHELL");
 		}
+		HandleData.SaveGame();
+		Host.Reset();
+		BuildScene();
+		RunUntil(() => Manager<MenuManager>.Instance.Initialized && Manager<MenuManager>.Instance.Popups.Current is SaveGamePopup, 3000);
+		Manager<MenuManager>.Instance.Popups.Current.GetComponentInChildren<SaveFileField>().Select();
+		RunUntil(() => Manager<GameManager>.Instance.CurrentGameState == GameManager.GameState.INGAME && LoadingBar.text != "Loading", 3000);
+		// The full inventory is reported as the cabinet's shells are loaded.
+		Manager<MenuManager>.Instance.Messages.Current.Close();
+		Manager<MenuManager>.Instance.Get<Transition>("StartGameTransition").GetComponentInChildren<LoadingBarButton>(true).StartGame();
+		RunThrough(() => Manager<GameManager>.Instance.GameIsReady);
+		ItemSystem items = Manager<GameManager>.Instance.ItemSystem;
+		Assert.Equal(15, items.Inventory.Objects.Count);
 		Assert.Equal(16, items.Cabinet.Objects.Count);
-		Manager<MenuManager>.Instance.Set<Popup>("CabinetPopup");
 
-		Badge(popup, "SHELL").Select();
-		Badge(popup, "SHELL").Select();
+		// Nothing in the game opens the cabinet popup; the furniture that would is not in the source.
+		Manager<MenuManager>.Instance.Set<Popup>("CabinetPopup");
+		CabinetPopup popup = (CabinetPopup)Manager<MenuManager>.Instance.Popups.Current;
+		List<ItemBadge> badges = popup.transform.Find("Anchor_Top/PopupPanel/Content/ItemGrid").GetComponentsInChildren<ItemBadge>().ToList();
+		badges[0].Select();
+		badges[1].Select();
 		popup.Transfer();
-		Assert.Equal(1, items.Inventory.TotalStacks());
-		Assert.Equal(2, items.Cabinet.Objects.Find(i => i.ID == "SHELL").CurrentStage.InventoryData.Stacks);
+		Assert.Equal(13, items.Inventory.Objects.Count);
+		Assert.Equal(18, items.Cabinet.Objects.Count);
 
 		popup.Switch();
-		List<ItemBadge> badges = TestWorld.Get<List<ItemBadge>>(popup, "itemBadges");
-		Assert.Equal(15, badges.FindAll(b => b.Item != null).Count);
-		Assert.Null(Badge(popup, "SHELL"));
+		Assert.Equal(15, badges.Count(b => b.Stacks > 0));
 		popup.Next();
-		Assert.Equal(2, badges.FindAll(b => b.Item != null).Count);
-		ItemBadge shells = Badge(popup, "SHELL");
-		Assert.NotNull(shells);
-
-		shells.Select();
+		Assert.Equal(3, badges.Count(b => b.Stacks > 0));
+		badges.First(b => b.Stacks > 0).Select();
 		popup.Transfer();
-		Assert.Equal(2, items.Inventory.TotalStacks());
-		Assert.Equal(1, items.Cabinet.Objects.Find(i => i.ID == "SHELL").CurrentStage.InventoryData.Stacks);
+		Assert.Equal(14, items.Inventory.Objects.Count);
+		Assert.Equal(17, items.Cabinet.Objects.Count);
+		Assert.Equal(2, badges.Count(b => b.Stacks > 0));
 		popup.Previous();
-		Assert.Equal(15, badges.FindAll(b => b.Item != null).Count);
+		Assert.Equal(15, badges.Count(b => b.Stacks > 0));
 	}
 }
