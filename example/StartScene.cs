@@ -47,6 +47,7 @@ public static class StartScene
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
 		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
+		WestMeadow(managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
 		Levels(managerRoot.GetComponentInChildren<LevelManager>());
@@ -848,5 +849,16 @@ public static class StartScene
 		badge.AddComponent<ItemBadge>();
 		Set(popup, "itemBadgePrefab", badge);
 		Set(popup, "itemSelectionBadgePrefab", badge);
+	}
+
+	/// <summary>
+	/// The meadow west of the farm (x 55..61, y 38..46): a weed.
+	/// </summary>
+	private static void WestMeadow(WorldManager worldManager)
+	{
+		ObjectMapDataObject weed = new ObjectMapDataObject { ID = "WEED" };
+		weed.Objects[0].Coordinates[0] = 58;
+		weed.Objects[0].Coordinates[1] = 40;
+		worldManager.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Plant].Objects.Add(weed);
 	}
 }

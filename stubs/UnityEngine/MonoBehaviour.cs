@@ -38,7 +38,15 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			IEnumerator routine = Host.Invoke(this, methodName, value, true) as IEnumerator;
+			return this.StartCoroutine(methodName, value, true);
+		}
+
+		/// <summary>
+		/// Starts the method of that name taking the value, or (without one) the method taking none.
+		/// </summary>
+		private Coroutine StartCoroutine(string methodName, object value, bool hasValue)
+		{
+			IEnumerator routine = Host.Invoke(this, methodName, value, hasValue) as IEnumerator;
 			Coroutine coroutine = this.StartCoroutine(routine);
 			if (coroutine != null)
 			{
@@ -49,7 +57,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return this.StartCoroutine(methodName, null);
+			return this.StartCoroutine(methodName, null, false);
 		}
 
 		/// <summary>

@@ -47,4 +47,35 @@ public class PurchaseTests : GameTest
 		Assert.Equal(12, Gems);
 		Assert.Equal(0, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
 	}
+
+	[Fact]
+	public void StarterPackShownAtTheNextLevelUpIsOfferedOnTheHudAndItsOrderIsRefused()
+	{
+		StartOwned();
+		Play();
+		PlayIntro();
+		StarterPack pack = Assert.Single(Manager<StarterPackManager>.Instance.ActiveStarterPacks);
+		Assert.True(pack.IsNewStarterPack);
+		// The XP of a long time's play, one short of level 3.
+		Manager<LevelManager>.Instance.AddXP(99, false);
+
+		Manager<GameManager>.Instance.Player.InteractWithEntity(Manager<GameManager>.Instance.PlantSystem.Objects.Find(p => p.DataPositionX == 58 && p.DataPositionZ == 40));
+		RunUntil(() => Menus.Popups.Current is LevelUpPopup);
+		Menus.Popups.Current.Close();
+		Assert.IsType<StarterPackPopup>(Menus.Popups.Current);
+		Menus.Popups.Current.Close();
+		StarterPackButton button = Menus.InGameMenu.StarterPackButtons[0];
+		RunUntil(() => button.Enabled);
+		Assert.Same(pack, button.StarterPack);
+
+		button.Open();
+		int requests = this.server.Requests.Length;
+		((StarterPackPopup)Menus.Popups.Current).Purchase();
+		Assert.Same(Menus.Get<Message>("ProgressMessage"), Menus.Messages.Current);
+		RunUntil(() => Menus.Messages.Current is FeedbackMessage);
+		Assert.Equal(new[] { "can_make_purchase", "steam_purchase" }, this.server.Requests.Skip(requests));
+		Assert.Equal("STARTER_PACK", pack.CurrentPurchase.RewardId);
+		Assert.False(pack.Purchased);
+		Assert.Equal(12, Gems);
+	}
 }
