@@ -47,7 +47,7 @@ public static class StartScene
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
 		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
-		WestMeadow(managerRoot.GetComponentInChildren<WorldManager>());
+		WestMeadow(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
 		Levels(managerRoot.GetComponentInChildren<LevelManager>());
@@ -79,6 +79,8 @@ public static class StartScene
 		StoreTabs(ui);
 		Offers(managerRoot, ui);
 		CabinetPopup(ui);
+		SubscriptionOffer(managerRoot.GetComponentInChildren<SubscriptionManager>(), ui);
+		CollectablePopup(Add<BugCaughtPopup>(ui, "Popups/BugCaughtPopup"));
 		FeedbackMessage(Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
 		Add<ScreenshotButton>(ui, "BaseObjects/BaseObjects/ScreenshotButton");
 		GameObject credits = Child(ui, "BaseObjects/BaseObjects/CreditsButton");
@@ -852,13 +854,78 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The meadow west of the farm (x 55..61, y 38..46): a weed.
+	/// The meadow west of the farm (x 55..61, y 38..46): a weed, a VIP barrier and the butterfly's
+	/// museum exhibit, with the prefabs they load.
 	/// </summary>
-	private static void WestMeadow(WorldManager worldManager)
+	private static void WestMeadow(ResourceManager resources, WorldManager worldManager)
 	{
-		ObjectMapDataObject weed = new ObjectMapDataObject { ID = "WEED" };
-		weed.Objects[0].Coordinates[0] = 58;
-		weed.Objects[0].Coordinates[1] = 40;
-		worldManager.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Plant].Objects.Add(weed);
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Structures", ResourcesPaths = new[] { "Prefabs/Objects/Buildings/VIP_BARRIER" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Exhibits/BUTTERFLY" } });
+		ObjectMap map = worldManager.GetObjectMap(World3D.Worlds.World);
+		MapObject(map, ObjectMapData.Types.Plant, "WEED", 58, 40);
+		MapObject(map, ObjectMapData.Types.Structure, "VIP_BARRIER", 56, 44);
+		MapObject(map, ObjectMapData.Types.Entity, "BUTTERFLY", 60, 38);
+	}
+
+	/// <summary>
+	/// Places one object of the given type and id on the object map.
+	/// </summary>
+	private static ObjectMapDataObjectData MapObject(ObjectMap map, ObjectMapData.Types type, string id, int x, int y)
+	{
+		ObjectMapDataObject mapObject = new ObjectMapDataObject { ID = id };
+		mapObject.Objects[0].Coordinates[0] = x;
+		mapObject.Objects[0].Coordinates[1] = y;
+		map.ObjectMapData[(int)type].Objects.Add(mapObject);
+		return mapObject.Objects[0];
+	}
+
+	/// <summary>
+	/// A popup showing a caught or found collectable: its header, its picture, length and ruler,
+	/// and the rankings, a list of score rows.
+	/// </summary>
+	private static void CollectablePopup(CollectableCaughtPopup popup)
+	{
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		foreach (string part in new[] { "Header/Record", "ContinueButton", "ShareButton", "FriendRankings/RetrievingScores", "FriendRankings/RankPanel/RankGrid/ShowLeaderboardButton", "InformationPanel/Information/CollectablePanel/Ruler/Pointer" })
+		{
+			Child(content, part);
+		}
+		foreach (string label in new[] { "Header/Title", "FriendRankings/Background/Title/Title" })
+		{
+			Add<UILabel>(content, label).gameObject.AddComponent<LocalizedObject>();
+		}
+		foreach (string label in new[] { "Species/Label", "Record/Label", "Length/Label", "Description/Label", "CollectablePanel/Ruler/Length_0", "CollectablePanel/Ruler/Length_1", "CollectablePanel/Ruler/Length_2", "CollectablePanel/Ruler/Length_3" })
+		{
+			Add<UILabel>(content, "InformationPanel/Information/" + label);
+		}
+		Add<MeshRenderer>(content, "InformationPanel/Information/CollectablePanel/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UIPanel>(content, "FriendRankings/RankPanel").gameObject.AddComponent<UIScrollView>();
+		Add<UIGrid>(content, "FriendRankings/RankPanel/RankGrid");
+
+		GameObject score = Prefab("LeaderboardScoreField");
+		Child(score, "PlayerHighlight");
+		foreach (string label in new[] { "Rank", "Name", "Score" })
+		{
+			Add<UILabel>(score, label);
+		}
+		Set(popup, "collectableScorePrefab", score.AddComponent<LeaderboardScoreField>().gameObject);
+	}
+
+	/// <summary>
+	/// The subscription the subscription tab offers a player who is not subscribed, with its perks,
+	/// information text and welcome gift.
+	/// </summary>
+	private static void SubscriptionOffer(SubscriptionManager subscriptions, GameObject ui)
+	{
+		Subscription month = new Subscription();
+		Set(month, "id", "VIP_MONTH");
+		subscriptions.Subscriptions.Add(month);
+		GameObject subscribe = ui.transform.Find("Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel/SubscriptionTab/SubscriptionPanel/SubscribePremium").gameObject;
+		Add<LocalizedObject>(subscribe, "05_Perks/StoreDiscount/Discount");
+		Add<UILabel>(subscribe, "05_Perks/StoreDiscount/Perk/Title");
+		Add<LocalizedObject>(subscribe, "04_Information/Description");
+		CenterContent gift = Add<CenterContent>(subscribe, "03_InstantReward/Title");
+		gift.Label = Add<UILabel>(gift.gameObject, "Label");
+		Set(gift, "icon", Child(gift.gameObject, "Icon").transform);
 	}
 }

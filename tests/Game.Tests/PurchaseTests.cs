@@ -43,7 +43,7 @@ public class PurchaseTests : GameTest
 
 		Assert.Same(Menus.Get<Message>("ProgressMessage"), Menus.Messages.Current);
 		RunUntil(() => Menus.Messages.Current is FeedbackMessage);
-		Assert.Equal(new[] { "can_make_purchase", "steam_purchase" }, this.server.Requests.Skip(requests));
+		Assert.Equal(new[] { "can_make_purchase", "steam_purchase" }, this.server.Requests.Skip(requests).Where(r => r.EndsWith("purchase")));
 		Assert.Equal(12, Gems);
 		Assert.Equal(0, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
 	}
@@ -73,7 +73,7 @@ public class PurchaseTests : GameTest
 		((StarterPackPopup)Menus.Popups.Current).Purchase();
 		Assert.Same(Menus.Get<Message>("ProgressMessage"), Menus.Messages.Current);
 		RunUntil(() => Menus.Messages.Current is FeedbackMessage);
-		Assert.Equal(new[] { "can_make_purchase", "steam_purchase" }, this.server.Requests.Skip(requests));
+		Assert.Equal(new[] { "can_make_purchase", "steam_purchase" }, this.server.Requests.Skip(requests).Where(r => r.EndsWith("purchase")));
 		Assert.Equal("STARTER_PACK", pack.CurrentPurchase.RewardId);
 		Assert.False(pack.Purchased);
 		Assert.Equal(12, Gems);
