@@ -767,8 +767,8 @@ public static class StartScene
 
 	/// <summary>
 	/// The offers: the outfits' hats, a gem pack listed in the currency category of the catalogue and
-	/// the outfits, the starter pack the intro's end starts (tiers 2 and 3, ten gems) with its popup, and the
-	/// progress message shown while a purchase is asked for.
+	/// the outfits, the starter pack the intro's end starts (tiers 2 and 3, ten gems) with its popup,
+	/// and the progress message shown while a purchase is asked for.
 	/// </summary>
 	private static void Offers(GameObject managerRoot, GameObject ui)
 	{
