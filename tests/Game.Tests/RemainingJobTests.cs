@@ -563,6 +563,7 @@ public class RemainingJobTests : GameTest
 		tab.InitializeObjects();
 		// Its icon comes from the category meshes GameResources loads.
 		GameResources.Categories["Furniture"] = new Mesh();
+		GameResources.Categories["Currency"] = new Mesh();
 		AddParts(tab.PreviousButton, "Inactive");
 		// The bought item flies from its badge into the inventory button.
 		GameObject prefab = HudScene.Prefab("CatalogueAnimation");
