@@ -47,6 +47,7 @@ public static class StartScene
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
 		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
+		WestMeadow(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		FieldTools(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		NorthFarmObjects(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
@@ -78,6 +79,9 @@ public static class StartScene
 		InventoryPopup(Add<InventoryPopup>(ui, "Popups/InventoryPopup"));
 		SaveGamePopup(Add<SaveGamePopup>(ui, "Popups/SaveGamePopup"));
 		Popups(ui);
+		StoreTabs(ui);
+		Offers(managerRoot, ui);
+		CabinetPopup(ui);
 		QuestPopup(ui);
 		DonatePopup(Add<DonatePopup>(ui, "Popups/DonatePopup"));
 		FeedbackMessage(Child(ui, "Messages/FeedbackMessage")).AddComponent<FeedbackMessage>();
@@ -148,7 +152,6 @@ public static class StartScene
 		Set(content.AddComponent<CenterContent>(), "icon", Child(content, "Icon").transform);
 		Add<UIInput>(share, "Content/UserMessage").label = Add<UILabel>(share, "Content/UserMessage/Label");
 		share.transform.parent.parent.gameObject.AddComponent<ShareMessagePopup>();
-		FeedbackMessage(Child(ui, "Messages/ProgressMessage")).AddComponent<ProgressMessage>();
 
 		Manager<AudioManager>.Instance.AudioLoadList.Add(new AudioLoadInfo("Music2") { AudioPath = "Music/Music2", Loop = true, IsSoundEffect = false });
 		FacebookManager facebook = Manager<FacebookManager>.Instance;
@@ -623,6 +626,10 @@ public static class StartScene
 	/// </summary>
 	private static GameObject CatalogueBadge()
 	{
+		if (prefabs.transform.Find("CatalogueBadge") != null)
+		{
+			return prefabs.transform.Find("CatalogueBadge").gameObject;
+		}
 		GameObject badge = Prefab("CatalogueBadge");
 		GameObject currency = Child(badge, "Content/Currency");
 		Add<UILabel>(currency, "Price");
@@ -993,7 +1000,7 @@ public static class StartScene
 		FeedbackMessage(Child(ui, "Messages/ProgressMessage")).AddComponent<ProgressMessage>();
 		GameObject tabs = ui.transform.Find("Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel").gameObject;
 		tabs.transform.Find("VouchersTab/CodeInput").GetComponent<UIInput>().label = Add<UILabel>(tabs, "VouchersTab/CodeInput/Label");
-		Catalogue(managers.GetComponentInChildren<StoreManager>(), tabs.GetComponentInChildren<CatalogueTab>());
+		Catalogue(managers.GetComponentInChildren<StoreManager>());
 		FacebookSendGiftPopup(Add<FacebookSendGiftPopup>(ui, "Popups/FacebookSendGiftPopup"));
 		ObjectMap world = managers.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World);
 		Market(managers, world);
@@ -1009,20 +1016,13 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The catalogue: one category of miscellaneous things, with its tab button.
+	/// The catalogue: one category of miscellaneous things, and the back of its item badges.
 	/// </summary>
-	private static void Catalogue(StoreManager stores, CatalogueTab tab)
+	private static void Catalogue(StoreManager stores)
 	{
 		CatalogueContent miscellaneous = new CatalogueContent { Id = "Miscellaneous", ContentType = CatalogueContent.ContentTypes.Category };
 		miscellaneous.Categories.Add(new ItemCategoryData { Category = ItemInformationData.Categories.Miscellaneous });
 		stores.Catalogue.Content.Add(miscellaneous);
-		GameObject button = Prefab("CatalogueTabButton");
-		Add<MeshFilter>(button, "Default/Object");
-		Add<MeshFilter>(button, "Selected/Object");
-		Set(tab, "catalogueTabButtonPrefab", button.AddComponent<CatalogueTabButton>().gameObject);
-		Child(tab.gameObject, "Content/Previous/PreviousButton/Inactive");
-		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/GemPrice/GemsLabel");
-		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/PearlPrice/PearlsLabel");
 		GameObject item = Child(Prefab("CatalogueBadge"), "Content/Item");
 		Add<UILabel>(item, "Back/Subtitle").gameObject.AddComponent<LocalizedObject>();
 		Add<UILabel>(item, "Back/Description");
@@ -1291,5 +1291,106 @@ public static class StartScene
 		{
 			Child(badge, part);
 		}
+	}
+
+	/// <summary>
+	/// The offers: the outfits' hats, a gem pack listed in the currency category of the catalogue and
+	/// the outfits, the starter pack the intro's end starts (tiers 2 and 3, ten gems) with its popup,
+	/// and the progress message shown while a purchase is asked for.
+	/// </summary>
+	private static void Offers(GameObject managerRoot, GameObject ui)
+	{
+		StoreManager store = managerRoot.GetComponentInChildren<StoreManager>();
+		foreach (CatalogueContent content in new[] { store.Catalogue, store.Outfits })
+		{
+			content.Content.Add(new CatalogueContent { Id = "Currency", ContentType = CatalogueContent.ContentTypes.Currency });
+		}
+		CatalogueContent hats = new CatalogueContent { Id = "Headgear", ContentType = CatalogueContent.ContentTypes.Category };
+		hats.Categories.Add(new ItemCategoryData("Outfit,Headgear"));
+		store.Outfits.Content.Insert(0, hats);
+		CurrencyPurchase gems = new CurrencyPurchase();
+		Set(gems, "id", "GEMS_S");
+		Set(gems, "reward", 100);
+		managerRoot.GetComponentInChildren<InAppPurchaseManager>().GemPurchases.Purchases.Add(gems);
+		StarterPack pack = new StarterPack { ID = "STARTER_PACK" };
+		pack.Reward.GemReward = 10;
+		managerRoot.GetComponentInChildren<StarterPackManager>().StarterPacks.Add(pack);
+
+		GameObject panel = RewardPopup<StarterPackPopup>(ui, prefabs.transform.Find("RewardBadge").gameObject, "Content/InformationPanel/RewardPanel");
+		Add<UILabel>(panel, "TitleBar/Title/Title");
+		Add<UILabel>(panel, "Content/Description");
+		CenterContent time = Add<CenterContent>(panel, "Content/TimeContent");
+		Set(time, "icon", Child(panel, "Content/TimeContent/Icon").transform);
+		Set(time, "label", Add<UILabel>(panel, "Content/TimeContent/TimeLabel"));
+		Child(panel, "Content/Ad");
+		Add<LocalizedObject>(panel, "Content/InformationPanel/Title");
+		Add<LocalizedObject>(Button<Button>(panel, "Content/PurchaseButton").gameObject, "Title");
+	}
+
+	/// <summary>
+	/// What the catalogue and outfit tabs show once the store has categories: a tab button per
+	/// category, the back button's inactive look, the gift button's prices and the currency badge's
+	/// VIP and ad marks.
+	/// </summary>
+	private static void StoreTabs(GameObject ui)
+	{
+		GameObject tabButton = Prefab("CatalogueTabButton");
+		Add<MeshFilter>(tabButton, "Default/Object");
+		Add<MeshFilter>(tabButton, "Selected/Object");
+		tabButton.AddComponent<CatalogueTabButton>();
+		foreach (string part in new[] { "Currency/VIP", "Currency/Ad", "Item/Back", "Item/Preview/Background", "Item/Front/Active/BuyButton", "Item/Front/Active/VIP", "Item/Front/Active/Upgrade" })
+		{
+			Child(prefabs, "CatalogueBadge/Content/" + part);
+		}
+		foreach (string tab in new[] { "OutfitTab", "CatalogueTab" })
+		{
+			GameObject storeTab = ui.transform.Find("Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel/" + tab).gameObject;
+			Set(storeTab.GetComponent<Tab>(), "catalogueTabButtonPrefab", tabButton);
+			Child(storeTab, "Content/Previous/PreviousButton/Inactive");
+			Add<UILabel>(storeTab, "Content/Anchor_TopRight/GiftButton/GemPrice/GemsLabel");
+			Add<UILabel>(storeTab, "Content/Anchor_TopRight/GiftButton/PearlPrice/PearlsLabel");
+		}
+	}
+
+	/// <summary>
+	/// The cabinet popup: the inventory or the cabinet in a grid of item badges, the selection to
+	/// transfer, the switch and transfer buttons and the cabinet's page buttons.
+	/// </summary>
+	private static void CabinetPopup(GameObject ui)
+	{
+		CabinetPopup popup = Add<CabinetPopup>(ui, "Popups/CabinetPopup");
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		foreach (string label in new[] { "TitleBar/Title/Title", "Content/SwitchButton/Title", "Content/InformationPanel/TransferButton/Title", "Content/Title" })
+		{
+			Add<UILabel>(panel, label).gameObject.AddComponent<LocalizedObject>();
+		}
+		foreach (string part in new[] { "Content/Inventory", "Content/Cabinet", "Content/NextButton/BackgroundDisabled", "Content/PreviousButton/BackgroundDisabled", "Content/InformationPanel/Badge" })
+		{
+			Child(panel, part);
+		}
+		Add<UIGrid>(panel, "Content/ItemGrid");
+		Add<UIGrid>(panel, "Content/InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
+		GameObject badge = Prefab("CollectionItemBadge");
+		Add<MeshRenderer>(badge, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(badge, "Stacks");
+		Child(badge, "Inactive");
+		Child(badge, "Selected");
+		badge.AddComponent<ItemBadge>();
+		Set(popup, "itemBadgePrefab", badge);
+		Set(popup, "itemSelectionBadgePrefab", badge);
+	}
+
+	/// <summary>
+	/// The meadow west of the farm (x 55..61, y 38..46): a weed, a VIP barrier and the butterfly's
+	/// museum exhibit, with the prefabs they load.
+	/// </summary>
+	private static void WestMeadow(ResourceManager resources, WorldManager worldManager)
+	{
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Structures", ResourcesPaths = new[] { "Prefabs/Objects/Buildings/VIP_BARRIER" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Exhibits/BUTTERFLY" } });
+		ObjectMap map = worldManager.GetObjectMap(World3D.Worlds.World);
+		MapObject(map, ObjectMapData.Types.Plant, "WEED", 58, 40);
+		MapObject(map, ObjectMapData.Types.Structure, "VIP_BARRIER", 56, 44);
+		MapObject(map, ObjectMapData.Types.Entity, "BUTTERFLY", 60, 38);
 	}
 }
