@@ -47,6 +47,7 @@ public static class StartScene
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
 		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
+		FarmObjects(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
 		Levels(managerRoot.GetComponentInChildren<LevelManager>());
@@ -106,8 +107,8 @@ public static class StartScene
 		camera.AddComponent<CameraFollow>();
 		camera.AddComponent<CameraHider>();
 		GameObject interiors = new GameObject("AllInteriors");
-		Child(interiors, "Playerhouse_Terrain/offset/rooms");
-		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/_collisionGround");
+		PlayerhouseRoom(Child(interiors, "Playerhouse_Terrain/offset/rooms"));
+		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/collisionGround");
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
 	}
@@ -183,6 +184,60 @@ public static class StartScene
 		playerHouse.Objects[0].Coordinates[0] = 30;
 		playerHouse.Objects[0].Coordinates[1] = 40;
 		worldManager.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Structure].Objects.Add(playerHouse);
+	}
+
+	/// <summary>
+	/// The farm corner of the main world (x 62..69, y 38..46, around the farm plots): the tools, a
+	/// grown maple tree, a rock, a cobweb, a weed and items lying about (seeds, an apple, an old shoe,
+	/// a chair and a floor), with the prefabs they load; the quick equipment button's highlight marks
+	/// the equipped or suggested tool.
+	/// </summary>
+	private static void FarmObjects(ResourceManager resources, WorldManager worldManager)
+	{
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Plants", ResourcesPaths = new[] { "Prefabs/Objects/Plants/MAPLETREE", "Prefabs/Objects/Plants/MAPLETREESTUMP", "Prefabs/Objects/Plants/ARTICHOKE" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Entities/ROCK", "Prefabs/Objects/Entities/COBWEB" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Holes", ResourcesPaths = new[] { "Prefabs/Objects/Holes/BASIC_HOLE" } });
+		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
+		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
+		ObjectMap map = worldManager.GetObjectMap(World3D.Worlds.World);
+		foreach (string tool in new[] { "WATERINGCAN", "AXE", "PICKAXE", "DUSTER", "SHOVEL", "RAKE" })
+		{
+			MapObject(map, ObjectMapData.Types.Item, tool, 62, 38);
+		}
+		MapObject(map, ObjectMapData.Types.Plant, "MAPLETREE", 68, 44).StageIndex = 1;
+		MapObject(map, ObjectMapData.Types.Plant, "WEED", 62, 44);
+		MapObject(map, ObjectMapData.Types.Entity, "ROCK", 68, 41);
+		MapObject(map, ObjectMapData.Types.Entity, "COBWEB", 68, 38);
+		MapObject(map, ObjectMapData.Types.Item, "ARTICHOKE_SEEDBOX", 63, 41);
+		MapObject(map, ObjectMapData.Types.Item, "APPLE", 63, 44);
+		MapObject(map, ObjectMapData.Types.Item, "OLD_SHOE", 65, 38);
+		MapObject(map, ObjectMapData.Types.Item, "BASIC_CHAIR_DARK", 65, 45);
+		MapObject(map, ObjectMapData.Types.Item, "FLOOR_BLUE_CHECKER", 67, 46);
+	}
+
+	/// <summary>
+	/// The player house's room over its whole floor (x 145..154, z 36..45): the floor and wall quads
+	/// the deployed floor and wallpaper show on.
+	/// </summary>
+	private static void PlayerhouseRoom(GameObject rooms)
+	{
+		GameObject floor = Child(rooms, "Room/floor");
+		floor.transform.position = new Vector3(149.5f, 0f, 40.5f);
+		floor.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+		floor.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("Materials/Environment/Interiors/floor");
+		Add<MeshRenderer>(rooms, "Room/walls").sharedMaterial = Resources.Load<Material>("Materials/Environment/Interiors/walls");
+	}
+
+	/// <summary>
+	/// Places one object of the given type and id on the object map.
+	/// </summary>
+	private static ObjectMapDataObjectData MapObject(ObjectMap map, ObjectMapData.Types type, string id, int x, int y)
+	{
+		ObjectMapDataObject mapObject = new ObjectMapDataObject { ID = id };
+		mapObject.Objects[0].Coordinates[0] = x;
+		mapObject.Objects[0].Coordinates[1] = y;
+		map.ObjectMapData[(int)type].Objects.Add(mapObject);
+		return mapObject.Objects[0];
 	}
 
 	/// <summary>

@@ -115,6 +115,7 @@ public class Item : Entity
 	{
 		base.Initialize(fromData, storeObject);
 
+		CurrentStage.Initialize();
 		property = data.Property;
 	}
 

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// An animation clip: its length in seconds (art; a placeholder has length 0).
+	/// An animation clip: its length in seconds (read from its .anim file; a placeholder has length 0).
 	/// </summary>
 	public class AnimationClip : Object
 	{
@@ -86,12 +86,18 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
+		/// <summary>
+		/// The clips the component was given (Unity's serialized list), each the state of its name.
+		/// </summary>
+		private AnimationClip[] m_Animations = new AnimationClip[0];
+
 		public AnimationClip clip { get; set; }
 
 		public bool playAutomatically { get; set; } = true;
 
 		/// <summary>
-		/// The state of the named clip (made on first use: the clips are art that is not in the source).
+		/// The state of the named clip (made on first use; a clip the component was not given is art
+		/// that is not in the source).
 		/// </summary>
 		public AnimationState this[string name]
 		{
@@ -100,7 +106,7 @@ namespace UnityEngine
 				AnimationState state;
 				if (!this.states.TryGetValue(name, out state))
 				{
-					state = new AnimationState { name = name };
+					state = new AnimationState { name = name, clip = System.Array.Find(this.m_Animations, c => c != null && c.name == name) };
 					this.states[name] = state;
 				}
 				return state;
@@ -130,7 +136,7 @@ namespace UnityEngine
 		public AnimationClip GetClip(string name)
 		{
 			AnimationState state;
-			return this.states.TryGetValue(name, out state) ? state.clip : null;
+			return this.states.TryGetValue(name, out state) ? state.clip : System.Array.Find(this.m_Animations, c => c != null && c.name == name);
 		}
 
 		/// <summary>

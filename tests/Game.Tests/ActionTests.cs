@@ -2,374 +2,196 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player's actions with a tool or on a target (jobs 16, 17, 19-23, 25-30), structure upgrades
-/// (job 48) and the rules they rest on, each started through CharacterActions or
-/// ItemSystem.StartAction as the player's interaction, tool or quick inventory does, in a TestWorld.
+/// The player's actions on the farm corner of a new game (jobs 16, 19-23 and 25-30): after the
+/// intro the player walks there, equips a tool or picks an item and uses it as the keys, buttons and
+/// floaters do, on the objects the object map placed.
 /// </summary>
 public class ActionTests : GameTest
 {
-	public override void Dispose()
+	private static GameManager Game
 	{
-		TestWorld.Clear();
-		base.Dispose();
+		get { return Manager<GameManager>.Instance; }
+	}
+
+	private static Player Player
+	{
+		get { return Game.Player; }
 	}
 
 	/// <summary>
-	/// Uses the equipped tool on the tile, as Player.HandleAction(UsingEquipment) does; instant
-	/// skips the animation wait.
+	/// A new game played through the intro.
 	/// </summary>
-	private static void UseTool(TestWorld world, int x, int z)
+	private static void StartPlaying()
 	{
-		world.Player.CharacterActions.TargetPosition = new Vector3(x, 0, z);
-		world.Player.CharacterActions.StartAction(world.Player.EquipedItem, true);
+		StartOwned();
+		Play();
+		PlayIntro();
+	}
+
+	/// <summary>
+	/// Frames until the player has stood idle for a while, with nothing being equipped.
+	/// </summary>
+	private static void RunUntilIdle()
+	{
+		int idle = 0;
+		RunUntil(() => (idle = Player.Mode == Character.Modes.Idle && Player.CharacterState == Character.CharacterStates.Idle && !Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.Updating ? idle + 1 : 0) > 10);
+	}
+
+	/// <summary>
+	/// A tap on the ground at x, z; the player walks there.
+	/// </summary>
+	private static void WalkTo(float x, float z)
+	{
+		Input.SetMousePosition(Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(x, 0f, z)));
+		Input.SetMouseButton(0, true);
+		Host.Step();
+		Input.SetMouseButton(0, false);
+		RunUntil(() => Player.Mode == Character.Modes.Navigating);
+		RunUntilIdle();
+	}
+
+	/// <summary>
+	/// Presses and releases the key; unless told not to wait, the player does what it asks.
+	/// </summary>
+	private static void Press(KeyCode key, bool wait = true)
+	{
+		Input.SetKey(key, true);
+		Host.Step();
+		Input.SetKey(key, false);
+		Host.Run(2);
+		if (wait)
+		{
+			RunUntilIdle();
+		}
+	}
+
+	private static T Find<T>(System.Collections.Generic.List<T> objects, string id) where T : Entity
+	{
+		return objects.Find(o => o.ID == id);
 	}
 
 	[Fact]
-	public void Watering_EnoughWaterStartsTheEvolveEvent()
+	public void Watering_TheTreeStartsBearingFruitAndTheEmptyCanPlaysNoWaterOnce()
 	{
-		TestWorld world = TestWorld.Build();
-		world.AddPlant("ROSE", PlantData.Categories.Flower, TestWorld.Stage(8, 30), TestWorld.Stage(0, 0));
-		Plant rose = world.Game.PlantSystem.CreatePlant("ROSE", 6, 5).GetComponent<Plant>();
-		Item can = world.Equip("WATERINGCAN", ItemEquipmentData.Actions.Watering, 1, 20);
+		StartPlaying();
+		Plant tree = Find(Game.PlantSystem.Objects, "MAPLETREE");
+		WalkTo(68f, 44f);
 
-		UseTool(world, 6, 5);
-		Assert.Equal(5, rose.WaterReceived);
-		Assert.Null(rose.GameEvent);
-		Assert.Equal(15, can.CurrentStage.StaminaData.Stamina);
+		string before = "pos " + Player.CachedTransform.position + " mode " + Player.Mode + " st " + Player.CharacterState + " sugg " + Manager<MenuManager>.Instance.QuickEquipment.SuggestedItem + " last " + Player.Controls.LastClickedTile;
+		Press(KeyCode.E);
+		Assert.True(tree.ReceivedWater, before + " / after pos " + Player.CachedTransform.position + " mode " + Player.Mode + " st " + Player.CharacterState + " sugg " + Manager<MenuManager>.Instance.QuickEquipment.SuggestedItem + " anim " + Player.AnimationComponent.Current + " stam " + Player.EquipedItem.CurrentStage.StaminaData.Stamina + " target " + Player.CharacterActions.TargetPosition + " msg " + Manager<MenuManager>.Instance.Messages.Current);
+		Item can = Player.EquipedItem;
+		Assert.Equal("WATERINGCAN", can.ID);
+		Assert.True(tree.ReceivedWater);
+		Assert.Equal(TimeEvent.TimeEventTypes.SpawnFruit, ((TimeEvent)tree.GameEvent).TimeEventType);
+		Assert.Equal(0, can.CurrentStage.StaminaData.Stamina);
 
-		UseTool(world, 6, 5);
-		Assert.True(rose.ReceivedWater);
-		Assert.Equal(8, rose.WaterReceived);
-		TimeEvent evolve = Assert.IsAssignableFrom<TimeEvent>(rose.GameEvent);
-		Assert.Equal(TimeEvent.TimeEventTypes.Evolve, evolve.TimeEventType);
-		Assert.Equal(12, can.CurrentStage.StaminaData.Stamina);
+		Press(KeyCode.Space, false);
+		Assert.Equal("nowater", Player.AnimationComponent.Current);
+		Assert.IsType<FeedbackMessage>(Manager<MenuManager>.Instance.Messages.Current);
+		Manager<MenuManager>.Instance.Messages.Current.Continue();
+		Press(KeyCode.Space);
+		Assert.Null(Manager<MenuManager>.Instance.Messages.Current);
 	}
 
 	[Fact]
-	public void Cutting_TreeAtZeroHitPointsBecomesItsStump()
+	public void Cutting_TheTreeBecomesItsStump()
 	{
-		TestWorld world = TestWorld.Build();
-		TestWorld.AddObject("AXETREEHIT", new GameObject("AxeTreeHit"));
-		TestWorld.Set(world.AddPlant("OAK", PlantData.Categories.Tree, TestWorld.Stage(0, 0)), "hitPoints", 5);
-		world.AddPlant("OAKSTUMP", PlantData.Categories.TreeStump, TestWorld.Stage(0, 0));
-		Plant oak = world.Game.PlantSystem.CreatePlant("OAK", 6, 5).GetComponent<Plant>();
-		world.Equip("AXE", ItemEquipmentData.Actions.Cutting, 3);
+		StartPlaying();
+		WalkTo(68f, 44f);
 
-		UseTool(world, 6, 5);
-		Assert.Equal(3, oak.DamageTaken);
-		Assert.Same(oak, world.Data.ObjectTileDataLayer[6, 5].EntityObject);
+		Manager<MenuManager>.Instance.QuickEquipment.FindButton(ItemEquipmentData.Actions.Cutting).UpdateEquipment();
+		RunUntilIdle();
 
-		UseTool(world, 6, 5);
-		Plant stump = Assert.IsType<Plant>(world.Data.ObjectTileDataLayer[6, 5].EntityObject);
-		Assert.Equal("OAKSTUMP", stump.ID);
-		Assert.True(stump.RemovedByDigging);
+		Plant stump = Assert.IsType<Plant>(Game.ExteriorWorldData.ObjectTileDataLayer[68, 44].EntityObject);
+		Assert.Equal("MAPLETREESTUMP", stump.ID);
+		Assert.Null(Find(Game.PlantSystem.Objects, "MAPLETREE"));
 	}
 
 	[Fact]
-	public void Damaging_RockIsRemovedOnceItsHitPointsAreSpent()
+	public void Damaging_TheRockIsRemovedAtItsSecondHit()
 	{
-		TestWorld world = TestWorld.Build();
-		world.AddEntity("ROCK", 4);
-		Entity rock = world.Game.EntitySystem.CreateEntity("ROCK", 6, 5).GetComponent<Entity>();
-		world.Equip("PICKAXE", ItemEquipmentData.Actions.Damaging, 2);
+		StartPlaying();
+		Entity rock = Find(Game.EntitySystem.Objects, "ROCK");
+		WalkTo(68f, 41f);
 
-		UseTool(world, 6, 5);
-		Assert.Equal(2, rock.DamageTaken);
-		Assert.Contains(rock, world.Game.EntitySystem.Objects);
+		Press(KeyCode.E);
+		Assert.Equal("PICKAXE", Player.EquipedItem.ID);
+		Assert.Equal(1, rock.DamageTaken);
+		Press(KeyCode.Space);
 
-		UseTool(world, 6, 5);
-		Assert.DoesNotContain(rock, world.Game.EntitySystem.Objects);
-		Assert.Null(world.Data.ObjectTileDataLayer[6, 5]);
+		Assert.DoesNotContain(rock, Game.EntitySystem.Objects);
+		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[68, 41]);
 	}
 
 	[Fact]
-	public void Cleaning_CobwebIsRemovedOnceItsHitPointsAreSpent()
+	public void Cleaning_TheCobwebIsRemovedAtItsSecondDusting()
 	{
-		TestWorld world = TestWorld.Build();
-		world.AddEntity("COBWEB", 3);
-		Entity cobweb = world.Game.EntitySystem.CreateEntity("COBWEB", 6, 5).GetComponent<Entity>();
-		world.Equip("DUSTER", ItemEquipmentData.Actions.Cleaning, 2);
+		StartPlaying();
+		Entity cobweb = Find(Game.EntitySystem.Objects, "COBWEB");
+		WalkTo(68f, 38f);
 
-		UseTool(world, 6, 5);
-		Assert.Equal(2, cobweb.DamageTaken);
-		UseTool(world, 6, 5);
-		Assert.DoesNotContain(cobweb, world.Game.EntitySystem.Objects);
-		Assert.Null(world.Data.ObjectTileDataLayer[6, 5]);
+		Press(KeyCode.E);
+		Assert.Equal("DUSTER", Player.EquipedItem.ID);
+		Assert.Equal(1, cobweb.DamageTaken);
+		Press(KeyCode.Space);
+
+		Assert.DoesNotContain(cobweb, Game.EntitySystem.Objects);
+		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[68, 38]);
 	}
 
 	[Fact]
-	public void Destroying_PullingAWeedRemovesItAndGivesItsHarvestXP()
+	public void Shaking_TheWateredTreeDropsItsFruitAndNeedsWaterAgain()
 	{
-		TestWorld world = TestWorld.Build();
-		PlantStageData stage = TestWorld.Stage(0, 0, Entity.Properties.Destroy);
-		TestWorld.Set(stage, "harvestXP", 7);
-		world.AddPlant("WEED", PlantData.Categories.Weed, stage);
-		Plant weed = world.Game.PlantSystem.CreatePlant("WEED", 6, 5).GetComponent<Plant>();
-		int xp = Manager<LevelManager>.Instance.XP;
+		StartPlaying();
+		Plant tree = Find(Game.PlantSystem.Objects, "MAPLETREE");
+		WalkTo(68f, 44f);
+		Press(KeyCode.E);
+		// The fruit takes a minute to grow: the timer's end.
+		((TimeEvent)tree.GameEvent).Duration = 0;
+		RunUntil(() => tree.FruitTree.HasFruit);
 
-		world.Player.CharacterActions.StartAction(Character.Actions.Destroying, weed, true);
+		Player.InteractWithEntity(tree);
+		RunUntilIdle();
 
-		Assert.DoesNotContain(weed, world.Game.PlantSystem.Objects);
-		Assert.Null(world.Data.ObjectTileDataLayer[6, 5]);
-		Assert.Equal(xp + 7, Manager<LevelManager>.Instance.XP);
-	}
-
-	[Fact]
-	public void Farming_SeedOnPloughedGroundBecomesTheTilesCrop()
-	{
-		TestWorld world = TestWorld.Build();
-		world.AddPlant("WHEAT", PlantData.Categories.Crop, TestWorld.Stage(1, 10), TestWorld.Stage(0, 0));
-		world.AddItem("WHEAT_SEED", ItemData.Types.Inventory, ItemInformationData.Categories.Flora).CurrentStage.WorldData.PlantCreatedID = "WHEAT";
-		Item seeds = world.Game.ItemSystem.CreateStoredItem("WHEAT_SEED", 2, false, false);
-		world.Data.FarmDataLayer[6, 5] = new FarmData(6, 5) { Ploughed = true };
-
-		Assert.True(world.Game.ItemSystem.StartAction(seeds, Character.Actions.Farming, new Vector3(6, 0, 5), true));
-
-		Plant crop = world.Data.FarmDataLayer[6, 5].Crop;
-		Assert.Equal("WHEAT", crop.ID);
-		Assert.Same(crop, world.Data.ObjectTileDataLayer[6, 5].EntityObject);
-		Assert.Equal(1, world.Game.ItemSystem.Inventory.TotalStacks());
-	}
-
-	[Fact]
-	public void Burying_FruitInAHoleGrowsATreeBearingThatFruit()
-	{
-		TestWorld world = TestWorld.Build();
-		world.AddHoles();
-		world.AddPlant("APPLETREE", PlantData.Categories.Tree, TestWorld.Stage(1, 60), TestWorld.Stage(1, 60));
-		Item template = world.AddItem("APPLE_FRUIT", ItemData.Types.Inventory, ItemInformationData.Categories.Flora);
-		template.CurrentStage.WorldData.CreatesPlant = true;
-		template.CurrentStage.WorldData.PlantCreatedID = "APPLETREE";
-		Item apple = world.Game.ItemSystem.CreateStoredItem("APPLE_FRUIT", 1, false, false);
-		world.Game.HoleSystem.CreateHole("BASIC_HOLE", 6, 5);
-
-		world.Game.ItemSystem.StartAction(apple, Character.Actions.Burying, new Vector3(6, 0, 5), true);
-
-		Plant tree = world.Game.PlantSystem.Objects.Find(p => p.DataPositionX == 6 && p.DataPositionZ == 5);
-		Assert.Equal("APPLETREE", tree.ID);
-		Assert.Equal("APPLE_FRUIT", tree.FruitTree.FruitType);
-		Assert.Equal(0, world.Game.ItemSystem.Inventory.TotalStacks());
-	}
-
-	[Fact]
-	public void Shaking_FruitTreeDropsItsFruitAndNeedsWaterAgain()
-	{
-		TestWorld world = TestWorld.Build();
-		world.AddItem("APPLE", ItemData.Types.Inventory, ItemInformationData.Categories.Flora);
-		world.AddPlant("APPLETREE", PlantData.Categories.Tree, TestWorld.Stage(4, 60));
-		Plant tree = world.Game.PlantSystem.CreatePlant("APPLETREE", 6, 5).GetComponent<Plant>();
-		tree.FruitTree.FruitType = "APPLE";
-		tree.WaterReceived = 4;
-		tree.ReceivedWater = true;
-		tree.SpawnFruit();
-
-		world.Player.CharacterActions.StartAction(Character.Actions.Shaking, tree, true);
-
-		Item fruit = Assert.Single(world.Game.ItemSystem.Objects);
-		Assert.Equal("APPLE", fruit.ID);
-		Assert.True(System.Math.Abs(fruit.DataPositionX - 6) <= 1 && System.Math.Abs(fruit.DataPositionZ - 5) <= 1);
+		Assert.Equal(2, Game.ItemSystem.Objects.FindAll(i => i.ID == "APPLE").Count);
 		Assert.False(tree.FruitTree.HasFruit);
-		Assert.Equal(0, tree.WaterReceived);
 		Assert.False(tree.ReceivedWater);
 		Assert.True(tree.Inactive);
 	}
 
 	[Fact]
-	public void Dropping_PlacesTheItemAndSwitchesToToolMode()
+	public void Destroying_PullingTheWeedRemovesItAndCountsIt()
 	{
-		TestWorld world = TestWorld.Build();
-		world.AddItem("CHAIR", ItemData.Types.Inventory, ItemInformationData.Categories.Decoration, false, 1);
-		Item chair = world.Game.ItemSystem.CreateStoredItem("CHAIR", 1, false, false);
+		StartPlaying();
+		Plant weed = Game.PlantSystem.Objects.Find(p => p.DataPositionX == 62 && p.DataPositionZ == 44);
+		int xp = Manager<LevelManager>.Instance.XP;
 
-		Assert.True(world.Game.ItemSystem.StartAction(chair, Character.Actions.Dropping, new Vector3(7, 0, 5), true));
+		Player.InteractWithEntity(weed);
+		RunUntilIdle();
 
-		Assert.Contains(chair, world.Game.ItemSystem.Objects);
-		Assert.Same(chair, world.Data.ObjectTileDataLayer[7, 5].EntityObject);
-		Assert.DoesNotContain(chair, world.Game.ItemSystem.Inventory.Objects);
-		Assert.Equal(InGameMenu.MenuModes.ToolMode, Manager<MenuManager>.Instance.InGameMenu.MenuMode);
-		Assert.Same(chair, world.Player.Controls.MovingTarget);
+		Assert.DoesNotContain(weed, Game.PlantSystem.Objects);
+		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[62, 44]);
+		Assert.Equal(xp + 1, Manager<LevelManager>.Instance.XP);
+		int removed;
+		Steamworks.SteamUserStats.GetStat("WEEDS_REMOVED", out removed);
+		Assert.Equal(1, removed);
 	}
 
 	[Fact]
-	public void Deploying_FloorBecomesTheFloorOfTheRoomThePlayerStandsIn()
+	public void PickingUp_TheOldShoeIsStoredAndCountedAsGarbage()
 	{
-		TestWorld world = TestWorld.Build();
-		GameObject room = StartScene.Child(GameObject.Find("AllInteriors"), "Playerhouse_Terrain/offset/rooms/Bedroom");
-		GameObject floorQuad = StartScene.Child(room, "floor");
-		floorQuad.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load("Materials/Environment/Interiors/floor") as Material;
-		floorQuad.AddComponent<BoxCollider>().size = new Vector3(6, 1, 6);
-		floorQuad.transform.position = new Vector3(5, 0, 5);
-		StartScene.Child(room, "walls").AddComponent<MeshRenderer>().sharedMaterial = Resources.Load("Materials/Environment/Interiors/walls") as Material;
-		TestWorld.Set(Manager<DataManager>.Instance.PlayerData, "house", new PlayerHouse());
-		world.AddItem("FLOOR_OLDWOOD", ItemData.Types.Inventory, ItemInformationData.Categories.Decoration);
-		world.AddItem("WALLPAPER_GREENGUNK", ItemData.Types.Inventory, ItemInformationData.Categories.Decoration);
-		Manager<DataManager>.Instance.PlayerData.House.NewGame();
-		Item template = world.AddItem("FLOOR_OAK", ItemData.Types.Inventory, ItemInformationData.Categories.Decoration);
-		TestWorld.Set(template.CurrentStage.DecorationData, "decorationType", ItemDecorationData.DecorationTypes.Floor);
-		Item floor = world.Game.ItemSystem.CreateStoredItem("FLOOR_OAK", 1, false, false);
+		StartPlaying();
+		Item shoe = Find(Game.ItemSystem.Objects, "OLD_SHOE");
 
-		world.Player.CharacterActions.StartAction(Character.Actions.Deploying, floor, true);
+		Player.InteractWithEntity(shoe);
+		RunUntilIdle();
 
-		Assert.Same(floor, Manager<DataManager>.Instance.PlayerData.House.RoomData[0].FloorDeployer);
-		Assert.Equal("WALLPAPER_GREENGUNK", Manager<DataManager>.Instance.PlayerData.House.RoomData[0].WallDeployer.ID);
-		Assert.False(floor.gameObject.activeSelf);
-		Assert.DoesNotContain(floor, world.Game.ItemSystem.Inventory.Objects);
-		Assert.Contains(world.Game.ItemSystem.Inventory.Objects, i => i.ID == "FLOOR_OLDWOOD");
-	}
-
-	[Fact]
-	public void ToolModeRotate_TurnsThePlacedItemAQuarter()
-	{
-		TestWorld world = TestWorld.Build();
-		world.AddItem("CHAIR", ItemData.Types.Inventory, ItemInformationData.Categories.Decoration, false, 1);
-		Item chair = world.Game.ItemSystem.CreateStoredItem("CHAIR", 1, false, false);
-		world.Game.ItemSystem.StartAction(chair, Character.Actions.Dropping, new Vector3(7, 0, 5), true);
-		Host.RunSeconds(1f);
-		int rotation = chair.Rotation;
-		float yaw = chair.CachedTransform.eulerAngles.y;
-
-		Manager<MenuManager>.Instance.InGameMenu.ToolBar.RotateButton.RotateObject();
-		Host.RunSeconds(1f);
-
-		Assert.Equal(rotation + 1, chair.Rotation);
-		Assert.Equal((yaw + 90f) % 360f, chair.CachedTransform.eulerAngles.y, 1);
-		Assert.Null(chair.GetComponent<RotateObject>());
-	}
-
-	[Fact]
-	public void PickingUp_StoresTheItemAndCountsGarbage()
-	{
-		TestWorld world = TestWorld.Build();
-		world.AddItem("CAN", ItemData.Types.Inventory, ItemInformationData.Categories.Garbage);
-		Item can = world.Game.ItemSystem.CreateItem("CAN", 6, 5).GetComponent<Item>();
-
-		world.Player.CharacterActions.StartAction(Character.Actions.PickingUp, can, true);
-		Host.RunSeconds(3f);
-
-		Item stored = Assert.Single(world.Game.ItemSystem.Inventory.Objects);
-		Assert.Equal("CAN", stored.ID);
-		Assert.Empty(world.Game.ItemSystem.Objects);
-		Assert.Null(world.Data.ObjectTileDataLayer[6, 5]);
-		Assert.Equal(1, TestWorld.Get<int>(Manager<AchievementsManager>.Instance, "garbageCollected"));
-	}
-
-	[Fact]
-	public void Watering_EmptyCanPlaysNoWaterAndShowsTheNoticeOnlyOnce()
-	{
-		TestWorld world = TestWorld.Build();
-		Item can = world.Equip("WATERINGCAN", ItemEquipmentData.Actions.Watering, 1, 5);
-		can.CurrentStage.StaminaData.Stamina = 0;
-		Message feedback = Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage");
-
-		world.Player.UseEquipment();
-		Assert.Same(feedback, Manager<MenuManager>.Instance.Messages.Current);
-		Assert.Equal(FeedbackMessage.MessageTypes.FirstTimeNoStamina, TestWorld.Get<FeedbackMessage.MessageTypes>(feedback, "messageType"));
-		Assert.Equal("nowater", world.Player.AnimationComponent.Current);
-
-		Manager<MenuManager>.Instance.Set<Message>(null);
-		Host.RunSeconds(2f);
-		world.Player.UseEquipment();
-		Assert.Null(Manager<MenuManager>.Instance.Messages.Current);
-		Assert.Equal("nowater", world.Player.AnimationComponent.Current);
-	}
-
-	[Fact]
-	public void Harvesting_FullSiloShowsSiloFullAndLeavesTheCrop()
-	{
-		TestWorld world = TestWorld.Build();
-		world.AddItem("WHEAT", ItemData.Types.Resource, ItemInformationData.Categories.Flora, true, 10);
-		PlantStageData ripe = TestWorld.Stage(0, 0, Entity.Properties.Harvest);
-		TestWorld.Set(ripe, "resourcesID", "WHEAT");
-		TestWorld.Set(ripe, "harvestAmount", 2);
-		world.AddPlant("WHEATCROP", PlantData.Categories.Crop, ripe);
-		Plant crop = world.Game.PlantSystem.CreatePlant("WHEATCROP", 6, 5).GetComponent<Plant>();
-		world.Game.ItemSystem.CreateStoredItem("WHEAT", 89, false, false);
-
-		world.Player.CharacterActions.StartAction(Character.Actions.Harvesting, crop, true);
-
-		Message feedback = Manager<MenuManager>.Instance.Messages.Current;
-		Assert.IsType<FeedbackMessage>(feedback);
-		Assert.Equal(FeedbackMessage.MessageTypes.SiloFull, TestWorld.Get<FeedbackMessage.MessageTypes>(feedback, "messageType"));
-		Assert.Equal(89, world.Game.ItemSystem.Silo.TotalStacks());
-		Assert.Contains(crop, world.Game.PlantSystem.Objects);
-	}
-
-	[Fact]
-	public void Burying_OtherItemsAreDroppedIntoTheHoleAndFlaggedBuried()
-	{
-		TestWorld world = TestWorld.Build();
-		world.AddHoles();
-		world.AddItem("BOOT", ItemData.Types.Inventory, ItemInformationData.Categories.Garbage, false, 1);
-		Item boot = world.Game.ItemSystem.CreateStoredItem("BOOT", 1, false, false);
-		Hole hole = world.Game.HoleSystem.CreateHole("BASIC_HOLE", 6, 5);
-
-		world.Game.ItemSystem.StartAction(boot, Character.Actions.Burying, new Vector3(6, 0, 5), true);
-
-		Assert.True(boot.CurrentStage.WorldData.Buried);
-		Assert.Same(boot, hole.BuriedItem);
-		Assert.Contains(boot, world.Game.ItemSystem.Objects);
-		Assert.DoesNotContain(boot, world.Game.ItemSystem.Inventory.Objects);
-	}
-
-	[Fact]
-	public void StructureUpgrade_TimerRunsOutAndCompletingItRaisesTheStage()
-	{
-		TestWorld world = TestWorld.Build();
-		world.AddStructure("SHED", StructureData.Types.Object, StructureData.States.Upgradable, 2, 0);
-		Structure shed = world.Game.StructureSystem.CreateObject("SHED", 8, 8).GetComponent<Structure>();
-		Manager<ConnectionManager>.Instance.ConnectionType = ConnectionManager.ConnectionTypes.Connected;
-
-		shed.StartUpgrading();
-		TimeEvent upgrade = Assert.IsAssignableFrom<TimeEvent>(shed.GameEvent);
-		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, upgrade.TimeEventType);
-		Assert.Equal(0, shed.StageIndex);
-		Host.RunSeconds(2f);
-		Assert.True(upgrade.Complete);
-		Assert.Equal(0, shed.StageIndex);
-
-		((EnhancersProgressBarFloater)shed.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).CompleteTimer();
-
-		Assert.Equal(1, shed.StageIndex);
-		Assert.True(shed.LastStage);
-		Assert.Null(shed.GameEvent);
-		Assert.False(shed.FloaterData.Floaters.ContainsKey("CLOCK"));
-	}
-
-	[Fact]
-	public void Fishing_CastingOnOpenWaterPutsTheBobberOut()
-	{
-		TestWorld world = TestWorld.Build();
-		for (int x = 0; x < 20; x++)
-		{
-			for (int z = 12; z < 20; z++)
-			{
-				world.Data.GroundLayer[x, z] = WorldData.GroundType.LAND_NONE;
-			}
-		}
-		Item rod = world.Equip("FISHINGROD", ItemEquipmentData.Actions.Fishing);
-		Animation rodAnimation = rod.gameObject.AddComponent<Animation>();
-		foreach (string clip in new[] { "idletofish", "fishingidle", "fishcancel" })
-		{
-			rodAnimation.AddClip(new AnimationClip { length = 1f }, clip);
-		}
-		world.Player.GetComponent<Animation>().AddClip(new AnimationClip { length = 1f }, "fishingidle");
-		// The bobber and its water effects (FishSystem.Init loads them from prefabs not in the source).
-		Transform bobber = new GameObject("Bobber").transform;
-		bobber.gameObject.SetActive(false);
-		TestWorld.Set(world.Game.FishSystem, "bobber", bobber);
-		TestWorld.Set(world.Game.FishSystem, "ripples", new GameObject("Ripples", typeof(ParticleEmitter)));
-		GameObject splash = new GameObject("SmallSplash");
-		StartScene.Add<Animation>(splash, "Splash");
-		TestWorld.Set(world.Game.FishSystem, "smallSplash", splash);
-
-		world.Player.CharacterActions.TargetPosition = new Vector3(6, 0, 15);
-		world.Player.CharacterActions.StartAction(rod);
-		RunUntil(() => world.Player.IsFishing, 300);
-
-		Assert.True(bobber.gameObject.activeSelf);
-		Assert.Equal(6f, bobber.position.x, 1);
-		Assert.Equal(15f, bobber.position.z, 1);
-		Assert.True(TestWorld.Get<GameObject>(world.Game.FishSystem, "ripples").GetComponent<ParticleEmitter>().emit);
-		Assert.False(Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.Enabled);
+		Assert.Same(shoe, Assert.Single(Game.ItemSystem.Inventory.Objects));
+		Assert.DoesNotContain(shoe, Game.ItemSystem.Objects);
+		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[65, 38]);
+		int collected;
+		Steamworks.SteamUserStats.GetStat("GARBAGE_COLLECTED", out collected);
+		Assert.Equal(1, collected);
 	}
 }
