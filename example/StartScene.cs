@@ -47,7 +47,6 @@ public static class StartScene
 		Localization(managerRoot.GetComponentInChildren<LocalizationManager>());
 		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
-		FarmObjects(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(new ThemeEvent(ItemInformationData.Themes.Default));
 		Levels(managerRoot.GetComponentInChildren<LevelManager>());
@@ -111,6 +110,7 @@ public static class StartScene
 		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/collisionGround");
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
+		FarmObjects(managerRoot);
 	}
 
 	/// <summary>
@@ -189,17 +189,32 @@ public static class StartScene
 	/// <summary>
 	/// The farm corner of the main world (x 62..69, y 38..46, around the farm plots): the tools, a
 	/// grown maple tree, a rock, a cobweb, a weed and items lying about (seeds, an apple, an old shoe,
-	/// a chair and a floor), with the prefabs they load; the quick equipment button's highlight marks
-	/// the equipped or suggested tool.
+	/// a chair and a floor), with the prefabs they load; the catalogue's seed box, fruit and flower
+	/// bulb categories (and their tab buttons), which the quick inventory tops its burying and farming
+	/// bars up from; the quick equipment button's highlight, which marks the equipped or suggested
+	/// tool, and the quick inventory button's selection mark and gem or pearl price mark.
 	/// </summary>
-	private static void FarmObjects(ResourceManager resources, WorldManager worldManager)
+	private static void FarmObjects(GameObject managers)
 	{
+		ResourceManager resources = managers.GetComponentInChildren<ResourceManager>();
 		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Plants", ResourcesPaths = new[] { "Prefabs/Objects/Plants/MAPLETREE", "Prefabs/Objects/Plants/MAPLETREESTUMP", "Prefabs/Objects/Plants/ARTICHOKE" } });
 		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Entities/ROCK", "Prefabs/Objects/Entities/COBWEB" } });
 		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Holes", ResourcesPaths = new[] { "Prefabs/Objects/Holes/BASIC_HOLE" } });
+		StoreManager stores = managers.GetComponentInChildren<StoreManager>();
+		CatalogueCategory(stores, "Seedbox", new ItemCategoryData { Category = ItemInformationData.Categories.Flora, FloraType = ItemFloraData.FloraTypes.Seedbox });
+		CatalogueCategory(stores, "Fruit", new ItemCategoryData { Category = ItemInformationData.Categories.Consumption, ConsumptionType = ItemConsumptionData.ConsumptionTypes.Fruit });
+		CatalogueCategory(stores, "FlowerBulb", new ItemCategoryData { Category = ItemInformationData.Categories.Flora, FloraType = ItemFloraData.FloraTypes.FlowerBulb });
+		GameObject button = Prefab("CatalogueTabButton");
+		Add<MeshFilter>(button, "Default/Object");
+		Add<MeshFilter>(button, "Selected/Object");
+		Set(GameObject.Find("UI/Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel/CatalogueTab").GetComponent<CatalogueTab>(), "catalogueTabButtonPrefab", button.AddComponent<CatalogueTabButton>().gameObject);
 		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
 		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
-		ObjectMap map = worldManager.GetObjectMap(World3D.Worlds.World);
+		foreach (string mark in new[] { "Selected", "Gem", "Pearl" })
+		{
+			Child(prefabs, "QuickInventoryButton/" + mark);
+		}
+		ObjectMap map = managers.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World);
 		foreach (string tool in new[] { "WATERINGCAN", "AXE", "PICKAXE", "DUSTER", "SHOVEL", "RAKE" })
 		{
 			MapObject(map, ObjectMapData.Types.Item, tool, 62, 38);
@@ -226,6 +241,16 @@ public static class StartScene
 		floor.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
 		floor.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("Materials/Environment/Interiors/floor");
 		Add<MeshRenderer>(rooms, "Room/walls").sharedMaterial = Resources.Load<Material>("Materials/Environment/Interiors/walls");
+	}
+
+	/// <summary>
+	/// A catalogue category of the items matching the given category data.
+	/// </summary>
+	private static void CatalogueCategory(StoreManager stores, string id, ItemCategoryData category)
+	{
+		CatalogueContent content = new CatalogueContent { Id = id, ContentType = CatalogueContent.ContentTypes.Category };
+		content.Categories.Add(category);
+		stores.Catalogue.Content.Add(content);
 	}
 
 	/// <summary>

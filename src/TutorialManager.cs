@@ -832,6 +832,7 @@ public class TutorialManager : Manager<TutorialManager>
 
         // Cleared before the save, so the completed intro is stored.
         introTutorial = false;
+        isTutorialActive = currentTutorialQuest != null;
 
         Manager<GameManager>.Instance.PlantSystem.NewGame();
 

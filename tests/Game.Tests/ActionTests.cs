@@ -38,14 +38,23 @@ public class ActionTests : GameTest
 	}
 
 	/// <summary>
+	/// A click on the ground at x, z.
+	/// </summary>
+	private static void Tap(float x, float z)
+	{
+		Input.SetMousePosition(Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(x, Player.CachedTransform.position.y, z)));
+		Input.SetMouseButton(0, true);
+		Host.Step();
+		Input.SetMouseButton(0, false);
+		Host.Step();
+	}
+
+	/// <summary>
 	/// A tap on the ground at x, z; the player walks there.
 	/// </summary>
 	private static void WalkTo(float x, float z)
 	{
-		Input.SetMousePosition(Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(x, 0f, z)));
-		Input.SetMouseButton(0, true);
-		Host.Step();
-		Input.SetMouseButton(0, false);
+		Tap(x, z);
 		RunUntil(() => Player.Mode == Character.Modes.Navigating);
 		RunUntilIdle();
 	}
@@ -193,5 +202,67 @@ public class ActionTests : GameTest
 		int collected;
 		Steamworks.SteamUserStats.GetStat("GARBAGE_COLLECTED", out collected);
 		Assert.Equal(1, collected);
+	}
+
+	[Fact]
+	public void Dropping_TheChairFromTheInventoryIsPlacedAndHeldInToolMode()
+	{
+		StartPlaying();
+		Item chair = Find(Game.ItemSystem.Objects, "BASIC_CHAIR_DARK");
+		Player.InteractWithEntity(chair);
+		RunUntilIdle();
+
+		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
+		Popup popup = Manager<MenuManager>.Instance.Popups.Current;
+		InventoryTab tab = popup.GetComponentInChildren<InventoryTab>();
+		System.Array.Find(tab.GetComponentsInChildren<ItemBadge>(), b => b.Item == chair).Select();
+		tab.Drop();
+		popup.Close();
+		RunUntilIdle();
+
+		Assert.Contains(chair, Game.ItemSystem.Objects);
+		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+		Assert.Same(chair, Game.ExteriorWorldData.ObjectTileDataLayer[chair.DataPositionX, chair.DataPositionZ].EntityObject);
+		Assert.Equal(InGameMenu.MenuModes.ToolMode, Manager<MenuManager>.Instance.InGameMenu.MenuMode);
+		Assert.Same(chair, Player.Controls.MovingTarget);
+	}
+
+	[Fact]
+	public void ToolModeRotate_TheDoubleTappedChairTurnsAQuarter()
+	{
+		StartPlaying();
+		Item chair = Find(Game.ItemSystem.Objects, "BASIC_CHAIR_DARK");
+		float yaw = chair.CachedTransform.eulerAngles.y;
+		WalkTo(65f, 43f);
+
+		Tap(65f, 45f);
+		Tap(65f, 45f);
+		RunUntil(() => Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.ToolMode);
+		Manager<MenuManager>.Instance.InGameMenu.ToolBar.RotateButton.RotateObject();
+		Host.RunSeconds(1f);
+
+		Assert.Equal(1, chair.Rotation);
+		Assert.Equal((yaw + 90f) % 360f, chair.CachedTransform.eulerAngles.y, 1);
+	}
+
+	[Fact]
+	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCrop()
+	{
+		StartPlaying();
+		Player.InteractWithEntity(Find(Game.ItemSystem.Objects, "ARTICHOKE_SEEDBOX"));
+		RunUntilIdle();
+		WalkTo(65f, 41f);
+		Press(KeyCode.E);
+		Assert.Equal("RAKE", Player.EquipedItem.ID);
+		Assert.True(Game.ExteriorWorldData.FarmDataLayer[65, 41].Ploughed);
+
+		RunUntil(() => Manager<MenuManager>.Instance.QuickInventory.SelectedItem != null);
+		Player.AreaIndicators.DropIndicator.Floater.Interact();
+		RunUntilIdle();
+
+		Plant crop = Game.ExteriorWorldData.FarmDataLayer[65, 41].Crop;
+		Assert.Equal("ARTICHOKE", crop.ID);
+		Assert.Same(crop, Game.ExteriorWorldData.ObjectTileDataLayer[65, 41].EntityObject);
+		Assert.Empty(Game.ItemSystem.Inventory.Objects);
 	}
 }
