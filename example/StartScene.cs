@@ -111,6 +111,7 @@ public static class StartScene
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
 		FarmObjects(managerRoot);
+		FarmButtons(ui);
 	}
 
 	/// <summary>
@@ -188,11 +189,10 @@ public static class StartScene
 
 	/// <summary>
 	/// The farm corner of the main world (x 62..69, y 38..46, around the farm plots): the tools, a
-	/// grown maple tree, a rock, a cobweb, a weed and items lying about (seeds, an apple, an old shoe,
-	/// a chair and a floor), with the prefabs they load; the catalogue's seed box, fruit and flower
-	/// bulb categories (and their tab buttons), which the quick inventory tops its burying and farming
-	/// bars up from; the quick equipment button's highlight, which marks the equipped or suggested
-	/// tool, and the quick inventory button's selection mark and gem or pearl price mark.
+	/// grown maple tree, a ripe artichoke, a rock, a cobweb, a weed and items lying about (seeds, an
+	/// apple, an old shoe, a chair and a floor), with the prefabs they load; the catalogue's seed box,
+	/// fruit and flower bulb categories, which the quick inventory tops its burying and farming bars
+	/// up from.
 	/// </summary>
 	private static void FarmObjects(GameObject managers)
 	{
@@ -204,16 +204,7 @@ public static class StartScene
 		CatalogueCategory(stores, "Seedbox", new ItemCategoryData { Category = ItemInformationData.Categories.Flora, FloraType = ItemFloraData.FloraTypes.Seedbox });
 		CatalogueCategory(stores, "Fruit", new ItemCategoryData { Category = ItemInformationData.Categories.Consumption, ConsumptionType = ItemConsumptionData.ConsumptionTypes.Fruit });
 		CatalogueCategory(stores, "FlowerBulb", new ItemCategoryData { Category = ItemInformationData.Categories.Flora, FloraType = ItemFloraData.FloraTypes.FlowerBulb });
-		GameObject button = Prefab("CatalogueTabButton");
-		Add<MeshFilter>(button, "Default/Object");
-		Add<MeshFilter>(button, "Selected/Object");
-		Set(GameObject.Find("UI/Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel/CatalogueTab").GetComponent<CatalogueTab>(), "catalogueTabButtonPrefab", button.AddComponent<CatalogueTabButton>().gameObject);
-		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
-		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
-		foreach (string mark in new[] { "Selected", "Gem", "Pearl" })
-		{
-			Child(prefabs, "QuickInventoryButton/" + mark);
-		}
+
 		ObjectMap map = managers.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World);
 		foreach (string tool in new[] { "WATERINGCAN", "AXE", "PICKAXE", "DUSTER", "SHOVEL", "RAKE" })
 		{
@@ -221,6 +212,7 @@ public static class StartScene
 		}
 		MapObject(map, ObjectMapData.Types.Plant, "MAPLETREE", 68, 44).StageIndex = 1;
 		MapObject(map, ObjectMapData.Types.Plant, "WEED", 62, 44);
+		MapObject(map, ObjectMapData.Types.Plant, "ARTICHOKE", 66, 40).StageIndex = 1;
 		MapObject(map, ObjectMapData.Types.Entity, "ROCK", 68, 41);
 		MapObject(map, ObjectMapData.Types.Entity, "COBWEB", 68, 38);
 		MapObject(map, ObjectMapData.Types.Item, "ARTICHOKE_SEEDBOX", 63, 41);
@@ -228,6 +220,25 @@ public static class StartScene
 		MapObject(map, ObjectMapData.Types.Item, "OLD_SHOE", 65, 38);
 		MapObject(map, ObjectMapData.Types.Item, "BASIC_CHAIR_DARK", 65, 45);
 		MapObject(map, ObjectMapData.Types.Item, "FLOOR_BLUE_CHECKER", 67, 46);
+	}
+
+	/// <summary>
+	/// The buttons the farm work shows: the catalogue's category tab button, the quick equipment
+	/// button's highlight, which marks the equipped or suggested tool, and the quick inventory
+	/// button's selection mark and its gem or pearl price mark.
+	/// </summary>
+	private static void FarmButtons(GameObject ui)
+	{
+		GameObject button = Prefab("CatalogueTabButton");
+		Add<MeshFilter>(button, "Default/Object");
+		Add<MeshFilter>(button, "Selected/Object");
+		Set(ui.GetComponentInChildren<CatalogueTab>(true), "catalogueTabButtonPrefab", button.AddComponent<CatalogueTabButton>().gameObject);
+		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
+		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
+		foreach (string mark in new[] { "Selected", "Gem", "Pearl" })
+		{
+			Child(prefabs, "QuickInventoryButton/" + mark);
+		}
 	}
 
 	/// <summary>

@@ -2,9 +2,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player's actions on the farm corner of a new game (jobs 16, 19-23 and 25-30): after the
-/// intro the player walks there, equips a tool or picks an item and uses it as the keys, buttons and
-/// floaters do, on the objects the object map placed.
+/// The player's actions on the farm corner of a new game (jobs 16, 19-23 and 25-30, and harvesting
+/// into a full silo): after the intro the player walks there, equips a tool or picks an item up and
+/// uses it as the keys, buttons and floaters do, on the objects the object map placed.
 /// </summary>
 public class ActionTests : GameTest
 {
@@ -74,6 +74,9 @@ public class ActionTests : GameTest
 		}
 	}
 
+	/// <summary>
+	/// The first of the objects with the given id.
+	/// </summary>
 	private static T Find<T>(System.Collections.Generic.List<T> objects, string id) where T : Entity
 	{
 		return objects.Find(o => o.ID == id);
@@ -86,9 +89,7 @@ public class ActionTests : GameTest
 		Plant tree = Find(Game.PlantSystem.Objects, "MAPLETREE");
 		WalkTo(68f, 44f);
 
-		string before = "pos " + Player.CachedTransform.position + " mode " + Player.Mode + " st " + Player.CharacterState + " sugg " + Manager<MenuManager>.Instance.QuickEquipment.SuggestedItem + " last " + Player.Controls.LastClickedTile;
 		Press(KeyCode.E);
-		Assert.True(tree.ReceivedWater, before + " / after pos " + Player.CachedTransform.position + " mode " + Player.Mode + " st " + Player.CharacterState + " sugg " + Manager<MenuManager>.Instance.QuickEquipment.SuggestedItem + " anim " + Player.AnimationComponent.Current + " stam " + Player.EquipedItem.CurrentStage.StaminaData.Stamina + " target " + Player.CharacterActions.TargetPosition + " msg " + Manager<MenuManager>.Instance.Messages.Current);
 		Item can = Player.EquipedItem;
 		Assert.Equal("WATERINGCAN", can.ID);
 		Assert.True(tree.ReceivedWater);
@@ -264,5 +265,98 @@ public class ActionTests : GameTest
 		Assert.Equal("ARTICHOKE", crop.ID);
 		Assert.Same(crop, Game.ExteriorWorldData.ObjectTileDataLayer[65, 41].EntityObject);
 		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+	}
+
+	/// <summary>
+	/// Picks the item up, digs a hole with the shovel (key 1) where it lay and buries it there from
+	/// the quick inventory's burying bar, through the drop floater.
+	/// </summary>
+	private static Hole DigAndBury(string id)
+	{
+		Item item = Find(Game.ItemSystem.Objects, id);
+		int x = item.DataPositionX;
+		int z = item.DataPositionZ;
+		Player.InteractWithEntity(item);
+		RunUntilIdle();
+		Tap(x, z);
+		Press(KeyCode.Alpha1);
+		Hole hole = Game.ExteriorWorldData.ObjectTileDataLayer[x, z].HoleObject;
+		RunUntil(() => Manager<MenuManager>.Instance.QuickInventory.FilterType == QuickInventory.FilterTypes.Burying);
+		Player.AreaIndicators.DropIndicator.Floater.Interact();
+		RunUntilIdle();
+		return hole;
+	}
+
+	[Fact]
+	public void Burying_TheAppleGrowsATreeBearingApples()
+	{
+		StartPlaying();
+
+		DigAndBury("APPLE");
+
+		Plant tree = Assert.IsType<Plant>(Game.ExteriorWorldData.ObjectTileDataLayer[63, 44].EntityObject);
+		Assert.Equal("MAPLETREE", tree.ID);
+		Assert.Equal("APPLE", tree.FruitTree.FruitType);
+		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+	}
+
+	[Fact]
+	public void Burying_TheOldShoeLiesFlaggedBuriedInTheClosedHole()
+	{
+		StartPlaying();
+
+		Hole hole = DigAndBury("OLD_SHOE");
+
+		Item shoe = hole.BuriedItem;
+		Assert.Equal("OLD_SHOE", shoe.ID);
+		Assert.True(shoe.CurrentStage.WorldData.Buried);
+		Assert.True(hole.Closed);
+		Assert.Contains(shoe, Game.ItemSystem.Objects);
+		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+	}
+
+	[Fact]
+	public void Deploying_TheFloorBecomesTheFloorOfTheRoomThePlayerStandsIn()
+	{
+		StartPlaying();
+		Player.InteractWithEntity(Find(Game.ItemSystem.Objects, "FLOOR_BLUE_CHECKER"));
+		RunUntilIdle();
+		Host.Reset();
+		BuildScene();
+		RunUntil(() => Manager<MenuManager>.Instance.Initialized && Manager<MenuManager>.Instance.Popups.Current is SaveGamePopup, 3000);
+		Manager<MenuManager>.Instance.Popups.Current.GetComponentInChildren<SaveFileField>().Select();
+		RunUntil(() => Game.CurrentGameState == GameManager.GameState.INGAME && LoadingBar.text != "Loading", 3000);
+		Manager<MenuManager>.Instance.Get<Transition>("StartGameTransition").GetComponentInChildren<LoadingBarButton>(true).StartGame();
+		RunThrough(() => Game.GameIsReady);
+		Item floor = Find(Game.ItemSystem.Inventory.Objects, "FLOOR_BLUE_CHECKER");
+
+		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
+		Popup popup = Manager<MenuManager>.Instance.Popups.Current;
+		InventoryTab tab = popup.GetComponentInChildren<InventoryTab>();
+		System.Array.Find(tab.GetComponentsInChildren<ItemBadge>(), b => b.Item == floor).Select();
+		tab.Drop();
+		popup.Close();
+		RunUntilIdle();
+
+		RoomData room = Manager<DataManager>.Instance.PlayerData.House.GetRoomData(Player.CachedTransform.position);
+		Assert.Same(floor, room.FloorDeployer);
+		Assert.Equal("WALLPAPER_GREENGUNK", room.WallDeployer.ID);
+		Assert.Equal("FLOOR_OLDWOOD", Assert.Single(Game.ItemSystem.Inventory.Objects).ID);
+	}
+
+	[Fact]
+	public void Harvesting_AFullSiloShowsSiloFullAndLeavesTheCrop()
+	{
+		StartPlaying();
+		Plant crop = Find(Game.PlantSystem.Objects, "ARTICHOKE");
+		// The silo long harvesting has filled.
+		Game.ItemSystem.CreateStoredItem("ARTICHOKE", 99, false, false);
+
+		Player.InteractWithEntity(crop);
+		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current != null);
+
+		Assert.Contains(Manager<MenuManager>.Instance.Messages.Current.GetComponentsInChildren<LocalizedObject>(), l => l.FileName == "SiloFull");
+		Assert.Equal(99, Game.ItemSystem.Silo.TotalStacks());
+		Assert.Contains(crop, Game.PlantSystem.Objects);
 	}
 }
