@@ -18,6 +18,11 @@ public class ActionTests : GameTest
 		get { return Game.Player; }
 	}
 
+	private static MenuManager Menus
+	{
+		get { return Manager<MenuManager>.Instance; }
+	}
+
 	/// <summary>
 	/// A new game played through the intro.
 	/// </summary>
@@ -34,7 +39,7 @@ public class ActionTests : GameTest
 	private static void RunUntilIdle()
 	{
 		int idle = 0;
-		RunUntil(() => (idle = Player.Mode == Character.Modes.Idle && Player.CharacterState == Character.CharacterStates.Idle && !Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.Updating ? idle + 1 : 0) > 10);
+		RunUntil(() => (idle = Player.Mode == Character.Modes.Idle && Player.CharacterState == Character.CharacterStates.Idle && !Menus.InGameMenu.EquipmentButton.Updating ? idle + 1 : 0) > 10);
 	}
 
 	/// <summary>
@@ -75,6 +80,30 @@ public class ActionTests : GameTest
 	}
 
 	/// <summary>
+	/// Interacts with the entity, as its floater does, and waits until the player has done it.
+	/// </summary>
+	private static void Interact(Entity entity)
+	{
+		Player.InteractWithEntity(entity);
+		RunUntilIdle();
+	}
+
+	/// <summary>
+	/// Opens the inventory, selects the item, presses Drop and closes the popup; the player places
+	/// the item.
+	/// </summary>
+	private static void DropFromInventory(Item item)
+	{
+		Menus.InGameMenu.InventoryButton.OpenInventory();
+		Popup popup = Menus.Popups.Current;
+		InventoryTab tab = popup.GetComponentInChildren<InventoryTab>();
+		System.Array.Find(tab.GetComponentsInChildren<ItemBadge>(), b => b.Item == item).Select();
+		tab.Drop();
+		popup.Close();
+		RunUntilIdle();
+	}
+
+	/// <summary>
 	/// The first of the objects with the given id.
 	/// </summary>
 	private static T Find<T>(System.Collections.Generic.List<T> objects, string id) where T : Entity
@@ -98,10 +127,10 @@ public class ActionTests : GameTest
 
 		Press(KeyCode.Space, false);
 		Assert.Equal("nowater", Player.AnimationComponent.Current);
-		Assert.IsType<FeedbackMessage>(Manager<MenuManager>.Instance.Messages.Current);
-		Manager<MenuManager>.Instance.Messages.Current.Continue();
+		Assert.IsType<FeedbackMessage>(Menus.Messages.Current);
+		Menus.Messages.Current.Continue();
 		Press(KeyCode.Space);
-		Assert.Null(Manager<MenuManager>.Instance.Messages.Current);
+		Assert.Null(Menus.Messages.Current);
 	}
 
 	[Fact]
@@ -110,7 +139,7 @@ public class ActionTests : GameTest
 		StartPlaying();
 		WalkTo(68f, 44f);
 
-		Manager<MenuManager>.Instance.QuickEquipment.FindButton(ItemEquipmentData.Actions.Cutting).UpdateEquipment();
+		Menus.QuickEquipment.FindButton(ItemEquipmentData.Actions.Cutting).UpdateEquipment();
 		RunUntilIdle();
 
 		Plant stump = Assert.IsType<Plant>(Game.ExteriorWorldData.ObjectTileDataLayer[68, 44].EntityObject);
@@ -161,8 +190,7 @@ public class ActionTests : GameTest
 		((TimeEvent)tree.GameEvent).Duration = 0;
 		RunUntil(() => tree.FruitTree.HasFruit);
 
-		Player.InteractWithEntity(tree);
-		RunUntilIdle();
+		Interact(tree);
 
 		Assert.Equal(2, Game.ItemSystem.Objects.FindAll(i => i.ID == "APPLE").Count);
 		Assert.False(tree.FruitTree.HasFruit);
@@ -177,8 +205,7 @@ public class ActionTests : GameTest
 		Plant weed = Game.PlantSystem.Objects.Find(p => p.DataPositionX == 62 && p.DataPositionZ == 44);
 		int xp = Manager<LevelManager>.Instance.XP;
 
-		Player.InteractWithEntity(weed);
-		RunUntilIdle();
+		Interact(weed);
 
 		Assert.DoesNotContain(weed, Game.PlantSystem.Objects);
 		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[62, 44]);
@@ -194,8 +221,7 @@ public class ActionTests : GameTest
 		StartPlaying();
 		Item shoe = Find(Game.ItemSystem.Objects, "OLD_SHOE");
 
-		Player.InteractWithEntity(shoe);
-		RunUntilIdle();
+		Interact(shoe);
 
 		Assert.Same(shoe, Assert.Single(Game.ItemSystem.Inventory.Objects));
 		Assert.DoesNotContain(shoe, Game.ItemSystem.Objects);
@@ -210,21 +236,14 @@ public class ActionTests : GameTest
 	{
 		StartPlaying();
 		Item chair = Find(Game.ItemSystem.Objects, "BASIC_CHAIR_DARK");
-		Player.InteractWithEntity(chair);
-		RunUntilIdle();
+		Interact(chair);
 
-		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
-		Popup popup = Manager<MenuManager>.Instance.Popups.Current;
-		InventoryTab tab = popup.GetComponentInChildren<InventoryTab>();
-		System.Array.Find(tab.GetComponentsInChildren<ItemBadge>(), b => b.Item == chair).Select();
-		tab.Drop();
-		popup.Close();
-		RunUntilIdle();
+		DropFromInventory(chair);
 
 		Assert.Contains(chair, Game.ItemSystem.Objects);
 		Assert.Empty(Game.ItemSystem.Inventory.Objects);
 		Assert.Same(chair, Game.ExteriorWorldData.ObjectTileDataLayer[chair.DataPositionX, chair.DataPositionZ].EntityObject);
-		Assert.Equal(InGameMenu.MenuModes.ToolMode, Manager<MenuManager>.Instance.InGameMenu.MenuMode);
+		Assert.Equal(InGameMenu.MenuModes.ToolMode, Menus.InGameMenu.MenuMode);
 		Assert.Same(chair, Player.Controls.MovingTarget);
 	}
 
@@ -238,8 +257,8 @@ public class ActionTests : GameTest
 
 		Tap(65f, 45f);
 		Tap(65f, 45f);
-		RunUntil(() => Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.ToolMode);
-		Manager<MenuManager>.Instance.InGameMenu.ToolBar.RotateButton.RotateObject();
+		RunUntil(() => Menus.InGameMenu.MenuMode == InGameMenu.MenuModes.ToolMode);
+		Menus.InGameMenu.ToolBar.RotateButton.RotateObject();
 		Host.RunSeconds(1f);
 
 		Assert.Equal(1, chair.Rotation);
@@ -250,14 +269,13 @@ public class ActionTests : GameTest
 	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCrop()
 	{
 		StartPlaying();
-		Player.InteractWithEntity(Find(Game.ItemSystem.Objects, "ARTICHOKE_SEEDBOX"));
-		RunUntilIdle();
+		Interact(Find(Game.ItemSystem.Objects, "ARTICHOKE_SEEDBOX"));
 		WalkTo(65f, 41f);
 		Press(KeyCode.E);
 		Assert.Equal("RAKE", Player.EquipedItem.ID);
 		Assert.True(Game.ExteriorWorldData.FarmDataLayer[65, 41].Ploughed);
 
-		RunUntil(() => Manager<MenuManager>.Instance.QuickInventory.SelectedItem != null);
+		RunUntil(() => Menus.QuickInventory.SelectedItem != null);
 		Player.AreaIndicators.DropIndicator.Floater.Interact();
 		RunUntilIdle();
 
@@ -276,12 +294,11 @@ public class ActionTests : GameTest
 		Item item = Find(Game.ItemSystem.Objects, id);
 		int x = item.DataPositionX;
 		int z = item.DataPositionZ;
-		Player.InteractWithEntity(item);
-		RunUntilIdle();
+		Interact(item);
 		Tap(x, z);
 		Press(KeyCode.Alpha1);
 		Hole hole = Game.ExteriorWorldData.ObjectTileDataLayer[x, z].HoleObject;
-		RunUntil(() => Manager<MenuManager>.Instance.QuickInventory.FilterType == QuickInventory.FilterTypes.Burying);
+		RunUntil(() => Menus.QuickInventory.FilterType == QuickInventory.FilterTypes.Burying);
 		Player.AreaIndicators.DropIndicator.Floater.Interact();
 		RunUntilIdle();
 		return hole;
@@ -319,24 +336,17 @@ public class ActionTests : GameTest
 	public void Deploying_TheFloorBecomesTheFloorOfTheRoomThePlayerStandsIn()
 	{
 		StartPlaying();
-		Player.InteractWithEntity(Find(Game.ItemSystem.Objects, "FLOOR_BLUE_CHECKER"));
-		RunUntilIdle();
+		Interact(Find(Game.ItemSystem.Objects, "FLOOR_BLUE_CHECKER"));
 		Host.Reset();
 		BuildScene();
-		RunUntil(() => Manager<MenuManager>.Instance.Initialized && Manager<MenuManager>.Instance.Popups.Current is SaveGamePopup, 3000);
-		Manager<MenuManager>.Instance.Popups.Current.GetComponentInChildren<SaveFileField>().Select();
+		RunUntil(() => Menus.Initialized && Menus.Popups.Current is SaveGamePopup, 3000);
+		Menus.Popups.Current.GetComponentInChildren<SaveFileField>().Select();
 		RunUntil(() => Game.CurrentGameState == GameManager.GameState.INGAME && LoadingBar.text != "Loading", 3000);
-		Manager<MenuManager>.Instance.Get<Transition>("StartGameTransition").GetComponentInChildren<LoadingBarButton>(true).StartGame();
+		Menus.Get<Transition>("StartGameTransition").GetComponentInChildren<LoadingBarButton>(true).StartGame();
 		RunThrough(() => Game.GameIsReady);
 		Item floor = Find(Game.ItemSystem.Inventory.Objects, "FLOOR_BLUE_CHECKER");
 
-		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
-		Popup popup = Manager<MenuManager>.Instance.Popups.Current;
-		InventoryTab tab = popup.GetComponentInChildren<InventoryTab>();
-		System.Array.Find(tab.GetComponentsInChildren<ItemBadge>(), b => b.Item == floor).Select();
-		tab.Drop();
-		popup.Close();
-		RunUntilIdle();
+		DropFromInventory(floor);
 
 		RoomData room = Manager<DataManager>.Instance.PlayerData.House.GetRoomData(Player.CachedTransform.position);
 		Assert.Same(floor, room.FloorDeployer);
@@ -353,9 +363,9 @@ public class ActionTests : GameTest
 		Game.ItemSystem.CreateStoredItem("ARTICHOKE", 99, false, false);
 
 		Player.InteractWithEntity(crop);
-		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current != null);
+		RunUntil(() => Menus.Messages.Current != null);
 
-		Assert.Contains(Manager<MenuManager>.Instance.Messages.Current.GetComponentsInChildren<LocalizedObject>(), l => l.FileName == "SiloFull");
+		Assert.Contains(Menus.Messages.Current.GetComponentsInChildren<LocalizedObject>(), l => l.FileName == "SiloFull");
 		Assert.Equal(99, Game.ItemSystem.Silo.TotalStacks());
 		Assert.Contains(crop, Game.PlantSystem.Objects);
 	}
