@@ -48,7 +48,6 @@ public static class StartScene
 		ResourcePaths(managerRoot.GetComponentInChildren<ResourceManager>());
 		WorldMap(managerRoot.GetComponentInChildren<WorldManager>());
 		WestMeadow(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
-		FieldTools(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		NorthFarmObjects(managerRoot.GetComponentInChildren<ResourceManager>(), managerRoot.GetComponentInChildren<WorldManager>());
 		GuideQuests(managerRoot.GetComponentInChildren<QuestManager>());
 		Squirrel(managerRoot);
@@ -115,13 +114,15 @@ public static class StartScene
 		camera.AddComponent<CameraFollow>();
 		camera.AddComponent<CameraHider>();
 		GameObject interiors = new GameObject("AllInteriors");
-		Child(interiors, "Playerhouse_Terrain/offset/rooms");
+		PlayerhouseRoom(Child(interiors, "Playerhouse_Terrain/offset/rooms"));
 		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/collisionGround");
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
 		Economy(managerRoot, ui);
 		FieldScene(ui);
 		Services(ui);
+		FarmObjects(managerRoot);
+		FarmButtons(ui);
 	}
 
 	/// <summary>
@@ -310,21 +311,6 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The shovel and the rake, which a new game puts in the player's equipment, the hole the shovel
-	/// digs, and the quick equipment button's highlight, which marks the equipped or suggested tool.
-	/// </summary>
-	private static void FieldTools(ResourceManager resources, WorldManager worldManager)
-	{
-		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Holes", ResourcesPaths = new[] { "Prefabs/Objects/Holes/BASIC_HOLE" } });
-		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
-		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
-		foreach (string tool in new[] { "SHOVEL", "RAKE" })
-		{
-			MapObject(worldManager.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Item, tool, 63, 27);
-		}
-	}
-
-	/// <summary>
 	/// The north farm corner of the main world (x 62..69, y 26..34, around the farm plots): a shell
 	/// lying on the ground and the museum's note sign, with the prefab it loads.
 	/// </summary>
@@ -413,6 +399,79 @@ public static class StartScene
 		Add<UILabel>(panel, "Content/InformationPanel/Description");
 		Add<UIGrid>(panel, "Content/Grid");
 		Set(popup, "itemBadgePrefab", Prefab("ItemBadge"));
+	}
+
+	/// <summary>
+	/// The farm corner of the main world (x 62..69, y 38..46, around the farm plots): the tools, a
+	/// grown maple tree, a ripe artichoke, a rock, a cobweb, a weed and items lying about (seeds, an
+	/// apple, an old shoe, a chair and a floor), with the prefabs they load; the catalogue's seed box,
+	/// fruit and flower bulb categories, which the quick inventory tops its burying and farming bars
+	/// up from.
+	/// </summary>
+	private static void FarmObjects(GameObject managers)
+	{
+		ResourceManager resources = managers.GetComponentInChildren<ResourceManager>();
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Plants", ResourcesPaths = new[] { "Prefabs/Objects/Plants/MAPLETREE", "Prefabs/Objects/Plants/MAPLETREESTUMP", "Prefabs/Objects/Plants/ARTICHOKE" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Entities/ROCK", "Prefabs/Objects/Entities/COBWEB" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Holes", ResourcesPaths = new[] { "Prefabs/Objects/Holes/BASIC_HOLE" } });
+		StoreManager stores = managers.GetComponentInChildren<StoreManager>();
+		CatalogueCategory(stores, "Seedbox", new ItemCategoryData { Category = ItemInformationData.Categories.Flora, FloraType = ItemFloraData.FloraTypes.Seedbox });
+		CatalogueCategory(stores, "Fruit", new ItemCategoryData { Category = ItemInformationData.Categories.Consumption, ConsumptionType = ItemConsumptionData.ConsumptionTypes.Fruit });
+		CatalogueCategory(stores, "FlowerBulb", new ItemCategoryData { Category = ItemInformationData.Categories.Flora, FloraType = ItemFloraData.FloraTypes.FlowerBulb });
+
+		ObjectMap map = managers.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World);
+		foreach (string tool in new[] { "WATERINGCAN", "AXE", "PICKAXE", "DUSTER", "SHOVEL", "RAKE" })
+		{
+			MapObject(map, ObjectMapData.Types.Item, tool, 62, 38);
+		}
+		MapObject(map, ObjectMapData.Types.Plant, "MAPLETREE", 68, 44).StageIndex = 1;
+		MapObject(map, ObjectMapData.Types.Plant, "WEED", 62, 44);
+		MapObject(map, ObjectMapData.Types.Plant, "ARTICHOKE", 66, 40).StageIndex = 1;
+		MapObject(map, ObjectMapData.Types.Entity, "ROCK", 68, 41);
+		MapObject(map, ObjectMapData.Types.Entity, "COBWEB", 68, 38);
+		MapObject(map, ObjectMapData.Types.Item, "ARTICHOKE_SEEDBOX", 63, 41);
+		MapObject(map, ObjectMapData.Types.Item, "APPLE", 63, 44);
+		MapObject(map, ObjectMapData.Types.Item, "OLD_SHOE", 65, 38);
+		MapObject(map, ObjectMapData.Types.Item, "BASIC_CHAIR_DARK", 65, 45);
+		MapObject(map, ObjectMapData.Types.Item, "FLOOR_BLUE_CHECKER", 67, 46);
+	}
+
+	/// <summary>
+	/// The buttons the farm work shows: the quick equipment
+	/// button's highlight, which marks the equipped or suggested tool, and the quick inventory
+	/// button's selection mark and its gem or pearl price mark.
+	/// </summary>
+	private static void FarmButtons(GameObject ui)
+	{
+		Child(prefabs, "QuickEquipmentButton/Highlight/Unequip");
+		Child(prefabs, "QuickEquipmentButton/Highlight/Suggested");
+		foreach (string mark in new[] { "Selected", "Gem", "Pearl" })
+		{
+			Child(prefabs, "QuickInventoryButton/" + mark);
+		}
+	}
+
+	/// <summary>
+	/// The player house's room over its whole floor (x 145..154, z 36..45): the floor and wall quads
+	/// the deployed floor and wallpaper show on.
+	/// </summary>
+	private static void PlayerhouseRoom(GameObject rooms)
+	{
+		GameObject floor = Child(rooms, "Room/floor");
+		floor.transform.position = new Vector3(149.5f, 0f, 40.5f);
+		floor.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+		floor.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("Materials/Environment/Interiors/floor");
+		Add<MeshRenderer>(rooms, "Room/walls").sharedMaterial = Resources.Load<Material>("Materials/Environment/Interiors/walls");
+	}
+
+	/// <summary>
+	/// A catalogue category of the items matching the given category data.
+	/// </summary>
+	private static void CatalogueCategory(StoreManager stores, string id, ItemCategoryData category)
+	{
+		CatalogueContent content = new CatalogueContent { Id = id, ContentType = CatalogueContent.ContentTypes.Category };
+		content.Categories.Add(category);
+		stores.Catalogue.Content.Add(content);
 	}
 
 	/// <summary>
