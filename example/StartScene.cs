@@ -110,6 +110,7 @@ public static class StartScene
 		MeshCollider playerhouseGround = Add<MeshCollider>(interiors, "Playerhouse_Terrain/_collisionGround");
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
+		SettingsSoundsAndSeasons(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -753,5 +754,50 @@ public static class StartScene
 		Child(content, "Next/Disabled");
 		Child(content, "Previous/Disabled");
 		Add<UILabel>(content, "ContinueButton/Title");
+	}
+
+	/// <summary>
+	/// The settings tab's rows and language picker, the progress message, the sounds the start
+	/// plays, the German texts, the dated holiday and season, and the trailer's frame capture
+	/// (into the data folder).
+	/// </summary>
+	private static void SettingsSoundsAndSeasons(GameObject managerRoot, GameObject ui)
+	{
+		GameObject settings = Child(ui, "Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel/SettingsTab/Content");
+		Add<UITable>(settings, "Settings/SettingsPanel/Table");
+		foreach (string row in new[] { "06_LanguageSettings", "07_UsernameSettings", "08_GameCircleSettings", "09_RetrievePurchases", "02_NotificationSettings", "03_TimerSettings", "05_FacebookSettings", "12_DeleteSaveGame", "13_PremiumSettings", "14_Controls", "15_Achievements" })
+		{
+			Child(settings, "Settings/SettingsPanel/Table/" + row);
+		}
+		foreach (string button in new[] { "01_SoundSettings/Music/MusicButton", "01_SoundSettings/Sound/SoundButton", "02_NotificationSettings/GameNotifications/GameNotificationsButton", "02_NotificationSettings/FeatureNotifications/FeatureNotificationsButton", "05_FacebookSettings/FacebookConnect/FacebookConnectButton", "05_FacebookSettings/Share/ShareButton", "03_TimerSettings/AdTimers/AdTimersButton", "08_GameCircleSettings/GameCircle/GameCircleButton", "14_Controls/Movement/MovementButton", "14_Controls/Timers/TimerButton" })
+		{
+			Button<Button>(settings, "Settings/SettingsPanel/Table/" + button).transform.Find("Title").gameObject.AddComponent<LocalizedObject>();
+		}
+		Button<Button>(settings, "Settings/SettingsPanel/Table/06_LanguageSettings/Language/LanguageButton");
+		Add<UILabel>(settings, "Settings/SettingsPanel/Table/08_GameCircleSettings/GameCircle/Title").gameObject.AddComponent<LocalizedObject>();
+		Add<UITable>(settings, "LanguageSelect/LanguagePanel/Table");
+		foreach (LocalizationManager.Languages language in new[] { LocalizationManager.Languages.English_US, LocalizationManager.Languages.German })
+		{
+			string row = "LanguageSelect/LanguagePanel/Table/" + ((int)language).ToString("00") + "_" + language;
+			Child(settings, row + "/Selected");
+			Set(Button<LanguageButton>(settings, row), "language", language);
+		}
+		managerRoot.GetComponentInChildren<LocalizationManager>().LocalizationLanguages.Add(new LocalizationLanguage(LocalizationManager.Languages.German));
+		FeedbackMessage(Child(ui, "Messages/ProgressMessage")).AddComponent<ProgressMessage>();
+
+		AudioManager audio = managerRoot.GetComponentInChildren<AudioManager>();
+		audio.AudioLoadList.Add(new AudioLoadInfo("Music2") { AudioPath = "Music/Music2", Loop = true, IsSoundEffect = false });
+		audio.AudioLoadList.Add(new AudioLoadInfo("button") { AudioPath = "Sounds/UI/button" });
+
+		ThemeEvent christmas = new ThemeEvent(ItemInformationData.Themes.Christmas) { Type = ThemeEvent.Types.Holiday };
+		christmas.StartDate.SetDate(Date.Months.December, 20, 2014);
+		christmas.EndDate.SetDate(Date.Months.December, 31, 2014);
+		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(christmas);
+		SeasonEvent winter = new SeasonEvent(SeasonEvent.Seasons.Winter);
+		winter.StartDate.SetDate(Date.Months.December, 21, 2014);
+		winter.EndDate.SetDate(Date.Months.March, 20, 2015);
+		managerRoot.GetComponentInChildren<ThemeEventManager>().Seasons.Add(winter);
+
+		Set(GameObject.Find("GameCamera").AddComponent<CaptureSequence>(), "folder", System.IO.Path.Combine(Application.persistentDataPath, "Trailer"));
 	}
 }

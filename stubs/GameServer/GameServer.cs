@@ -49,6 +49,11 @@ public sealed class GameServer : IDisposable
 	public long UnixTime { get; private set; }
 
 	/// <summary>
+	/// The time the server's clock reads, as its host set it; unset, the machine's current time.
+	/// </summary>
+	public DateTimeOffset? Clock { get; set; }
+
+	/// <summary>
 	/// The scripts the game asked for, in order (file names without the extension).
 	/// </summary>
 	public string[] Requests
@@ -109,7 +114,7 @@ public sealed class GameServer : IDisposable
 		switch (script)
 		{
 			case "get_server_time":
-				this.UnixTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				this.UnixTime = (this.Clock ?? DateTimeOffset.UtcNow).ToUnixTimeSeconds();
 				return this.UnixTime.ToString();
 			case "ads_prior_multiple_platform":
 			case "validate_transaction":

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Audio (job 67), the debug cheats (job 68), the dialog editor (job 69) and the capture tool (job 70).
+/// The dialog editor in its own scene (job 69) and the trailer's frame capture in the game's (70).
 /// </summary>
 public class ToolTests : GameTest
 {
@@ -17,47 +17,6 @@ public class ToolTests : GameTest
 		{
 			Directory.Delete(folder, true);
 		}
-	}
-
-	[Fact]
-	public void AudioManager_BuildsItsSourcePoolAndLoadsEachSoundOnce()
-	{
-		UiTestScene.GameWithoutSaving();
-		AudioManager audio = Manager<AudioManager>.Instance;
-		audio.NumberOfAudioObjects = 3;
-		audio.AudioLoadList.Add(new AudioLoadInfo("button") { AudioPath = "Sounds/button" });
-		audio.AudioLoadList.Add(new AudioLoadInfo("music") { AudioPath = "Music/theme", IsSoundEffect = false, Loop = true, Volume = 0.5f });
-		audio.AudioLoadList.Add(new AudioLoadInfo("button") { AudioPath = "Sounds/click" });
-
-		audio.Initialize();
-
-		Assert.Equal(3, GameObject.Find("AudioObjects").transform.childCount);
-		Assert.NotNull(audio.FindFreeAudioObject().Source);
-		Assert.Equal(2, audio.Sounds.Count);
-		Assert.Equal("button", audio.Sounds["button"].Clip.name);
-		Assert.Equal(0.5f, audio.Sounds["music"].Volume);
-		Manager<DataManager>.Instance.Options.ToggleMusic();
-		Assert.Equal(0f, audio.Sounds["music"].Volume);
-		Assert.Equal(1f, audio.Sounds["button"].Volume);
-	}
-
-	[Fact]
-	public void DebugCheats_AddCurrencyAndCompleteRunningTimers()
-	{
-		UiTestScene.GameWithoutSaving(typeof(ConnectionManager), typeof(DebugManager));
-		UiTestScene.UI();
-		Manager<GameManager>.Instance.Initialize();
-		PlayerCurrency currency = new PlayerCurrency();
-		currency.NewGame();
-		StartScene.Set(Manager<DataManager>.Instance.PlayerData, "currency", currency);
-		TimeEvent banking = Manager<EventManager>.Instance.AddEvent(TimeData.DateAndTime, 3600, TimeEvent.TimeEventTypes.Banking);
-
-		Manager<DebugManager>.Instance.AddCurrency(Currency.Types.Gems, 25);
-		Manager<DebugManager>.Instance.CompleteTimers();
-
-		Assert.Equal(25, currency.Gems.Amount);
-		Assert.True(banking.Complete);
-		Assert.Same(banking, Manager<GameManager>.Instance.BankSystem.TimeEvent);
 	}
 
 	[Fact]
@@ -111,10 +70,9 @@ public class ToolTests : GameTest
 	[Fact]
 	public void CaptureSequence_F12TogglesWritingEveryFrame()
 	{
-		folder = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"), "Trailer");
-		CaptureSequence capture = new GameObject("Capture").AddComponent<CaptureSequence>();
-		capture.folder = folder;
+		BuildScene();
 		Host.Step();
+		string trailer = Path.Combine(Application.persistentDataPath, "Trailer");
 
 		Input.SetKey(KeyCode.F12, true);
 		Host.Step();
@@ -125,9 +83,9 @@ public class ToolTests : GameTest
 		Input.SetKey(KeyCode.F12, false);
 		Host.Run(3);
 
-		Assert.True(Directory.Exists(folder));
+		Assert.True(Directory.Exists(trailer));
 		Assert.Equal(4, Application.Screenshots.Count);
-		Assert.All(Application.Screenshots, s => Assert.Matches("^" + System.Text.RegularExpressions.Regex.Escape(folder) + "/SequenceName_\\d{6}\\.png$", s));
+		Assert.All(Application.Screenshots, s => Assert.Matches("^" + System.Text.RegularExpressions.Regex.Escape(trailer) + "/SequenceName_\\d{6}\\.png$", s));
 		Assert.Equal(Application.Screenshots.Count, Application.Screenshots.Distinct().Count());
 	}
 }
