@@ -111,6 +111,7 @@ public static class StartScene
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
 		SettingsSoundsAndSeasons(managerRoot, ui);
+		WorldMapAndTools(ui);
 	}
 
 	/// <summary>
@@ -799,5 +800,21 @@ public static class StartScene
 		managerRoot.GetComponentInChildren<ThemeEventManager>().Seasons.Add(winter);
 
 		Set(GameObject.Find("GameCamera").AddComponent<CaptureSequence>(), "folder", System.IO.Path.Combine(Application.persistentDataPath, "Trailer"));
+	}
+
+	/// <summary>
+	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
+	/// world.
+	/// </summary>
+	private static void WorldMapAndTools(GameObject ui)
+	{
+		Add<WorldMapButton>(ui, "Menus/InGameMenu/Anchor_BottomLeft/WorldMapButton");
+		GameObject camera = Prefab("WorldMapCamera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<DragCamera>();
+		WorldMapCamera worldMapCamera = camera.AddComponent<WorldMapCamera>();
+		Set(worldMapCamera, "outdoorCamera", new WorldMapCameraOption());
+		Set(worldMapCamera, "indoorCamera", new WorldMapCameraOption());
+		Set(ui.GetComponentInChildren<WorldMapMenu>(true), "worldMapCameraPrefab", camera);
 	}
 }
