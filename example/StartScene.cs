@@ -111,7 +111,7 @@ public static class StartScene
 		playerhouseGround.gameObject.layer = 9;
 		playerhouseGround.sharedMesh = Resources.Load<Mesh>("Models/Worlds/Interiors/Playerhouse/collisionmesh");
 		SettingsSoundsAndSeasons(managerRoot, ui);
-		WorldMapAndTools(ui);
+		WorldMapAndTools(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -804,10 +804,22 @@ public static class StartScene
 
 	/// <summary>
 	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
-	/// world.
+	/// world; the quick equipment buttons' highlights; a net in the grass by a daisy that draws
+	/// butterflies.
 	/// </summary>
-	private static void WorldMapAndTools(GameObject ui)
+	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
 	{
+		WorldManager worlds = managerRoot.GetComponentInChildren<WorldManager>();
+		ResourcePathEntry plants = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Plants");
+		plants.ResourcesPaths = new List<string>(plants.ResourcesPaths) { "Prefabs/Objects/Plants/Daisy" }.ToArray();
+		Place(worlds, ObjectMapData.Types.Item, "NET", 69, 25);
+		Place(worlds, ObjectMapData.Types.Plant, "DAISY", 64, 20);
+		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
+		{
+			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
+		}
+		Child(Prefab("QuickEquipmentButton"), "Highlight/Unequip");
+		Child(Prefab("QuickEquipmentButton"), "Highlight/Suggested");
 		Add<WorldMapButton>(ui, "Menus/InGameMenu/Anchor_BottomLeft/WorldMapButton");
 		GameObject camera = Prefab("WorldMapCamera");
 		camera.AddComponent<Camera>();
@@ -816,5 +828,17 @@ public static class StartScene
 		Set(worldMapCamera, "outdoorCamera", new WorldMapCameraOption());
 		Set(worldMapCamera, "indoorCamera", new WorldMapCameraOption());
 		Set(ui.GetComponentInChildren<WorldMapMenu>(true), "worldMapCameraPrefab", camera);
+	}
+
+	/// <summary>
+	/// Places an object of the exterior's object map at the cell, at the given stage.
+	/// </summary>
+	private static void Place(WorldManager worlds, ObjectMapData.Types type, string id, int x, int y, int stage = 0)
+	{
+		ObjectMapDataObject entry = new ObjectMapDataObject { ID = id };
+		entry.Objects[0].Coordinates[0] = x;
+		entry.Objects[0].Coordinates[1] = y;
+		entry.Objects[0].StageIndex = stage;
+		worlds.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)type].Objects.Add(entry);
 	}
 }

@@ -86,6 +86,12 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
+		/// <summary>
+		/// The clips the component holds (Unity's serialized list), each played under its name.
+		/// </summary>
+		[SerializeField]
+		private AnimationClip[] animations = new AnimationClip[0];
+
 		public AnimationClip clip { get; set; }
 
 		public bool playAutomatically { get; set; } = true;
@@ -100,7 +106,7 @@ namespace UnityEngine
 				AnimationState state;
 				if (!this.states.TryGetValue(name, out state))
 				{
-					state = new AnimationState { name = name };
+					state = new AnimationState { name = name, clip = System.Array.Find(this.animations, c => c != null && c.name == name) };
 					this.states[name] = state;
 				}
 				return state;

@@ -60,4 +60,76 @@ public class RemainingJobTests : GameTest
 		Assert.True(Manager<GameManager>.Instance.CameraSystem.GameCamera.gameObject.activeSelf);
 		Assert.False(camera.gameObject.activeSelf);
 	}
+
+	/// <summary>
+	/// The player's tool (the new game's object map gives it).
+	/// </summary>
+	private static Item Tool(string id)
+	{
+		return Manager<GameManager>.Instance.ItemSystem.Equipment.Objects.Find(i => i.ID == id);
+	}
+
+	/// <summary>
+	/// A short click on the ground at the world point.
+	/// </summary>
+	private static void Tap(Vector3 point)
+	{
+		Camera camera = Manager<GameManager>.Instance.CameraSystem.GameCamera;
+		Input.SetMousePosition(camera.WorldToScreenPoint(point));
+		Input.SetMouseButton(0, true);
+		Host.Step();
+		Input.SetMouseButton(0, false);
+		Host.Step();
+	}
+
+	[Fact]
+	public void QuickEquipmentEquipsTheNetAndItsRefillIsPaidInPearls()
+	{
+		StartPlaying();
+		Item net = Tool("NET");
+		EquipmentButton button = Menus.InGameMenu.EquipmentButton;
+
+		Menus.QuickEquipment.ToggleQuickMenu();
+		Menus.QuickEquipment.FindButton(ItemEquipmentData.Actions.Catching).UpdateEquipment();
+		RunUntil(() => !button.Updating);
+
+		Assert.Same(net, Player.EquipedItem);
+		Assert.Same(net, button.Item);
+		Assert.False(Menus.QuickEquipment.Open);
+		Assert.True(button.transform.Find("RefillButton").gameObject.activeSelf);
+		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+		pearls.Add(3);
+		button.Refill();
+		Assert.Equal(2, pearls.Amount);
+		Assert.False(button.transform.Find("RefillButton").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void NetSwungAtTheButterflyOnTheDaisyCatchesIt()
+	{
+		StartPlaying();
+		Input.SetKey(KeyCode.Alpha6, true);
+		Host.Step();
+		Input.SetKey(KeyCode.Alpha6, false);
+		RunUntil(() => Player.EquipedItem != null && !Menus.InGameMenu.EquipmentButton.Updating);
+		Player.InteractWithEntity(Manager<GameManager>.Instance.PlantSystem.Objects.Find(p => p.ID == "DAISY"));
+		Insect bug = Manager<GameManager>.Instance.InsectSystem.ActiveInsects.Find(i => i.DestinationPlant != null);
+		RunUntil(() =>
+		{
+			if (Player.Mode == Character.Modes.Idle && !Player.IsInactive)
+			{
+				Tap(bug.CachedTransform.position);
+			}
+			return Manager<GameManager>.Instance.InsectSystem.WithinCatchZone(Player.CachedTransform.position) != Vector3.zero;
+		}, 3000);
+		int xp = Manager<LevelManager>.Instance.XP;
+
+		Menus.FloaterObjects.InteractionButtons["Equipment"].Interact();
+		RunUntil(() => Menus.Popups.Current is BugCaughtPopup);
+
+		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "BUTTERFLY");
+		Assert.Equal(xp + 5 + 1, Manager<LevelManager>.Instance.XP);
+		Assert.DoesNotContain(bug, Manager<GameManager>.Instance.InsectSystem.ActiveInsects);
+		Assert.InRange(Manager<LeaderboardManager>.Instance.GetLocalRecord("Bug_BUTTERFLY"), 2f, 5f);
+	}
 }
