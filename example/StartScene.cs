@@ -804,20 +804,17 @@ public static class StartScene
 
 	/// <summary>
 	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
-	/// world; the quick equipment buttons' highlights; a net in the grass by a daisy that draws
-	/// butterflies.
+	/// world; the quick equipment bar's parts; the net the new game gives.
 	/// </summary>
 	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
 	{
 		WorldManager worlds = managerRoot.GetComponentInChildren<WorldManager>();
-		ResourcePathEntry plants = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Plants");
-		plants.ResourcesPaths = new List<string>(plants.ResourcesPaths) { "Prefabs/Objects/Plants/Daisy" }.ToArray();
 		Place(worlds, ObjectMapData.Types.Item, "NET", 69, 25);
-		Place(worlds, ObjectMapData.Types.Plant, "DAISY", 64, 20);
 		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
 		{
 			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
 		}
+		BugCaughtPopup(Add<BugCaughtPopup>(ui, "Popups/BugCaughtPopup"));
 		Child(Prefab("QuickEquipmentButton"), "Highlight/Unequip");
 		Child(Prefab("QuickEquipmentButton"), "Highlight/Suggested");
 		Add<WorldMapButton>(ui, "Menus/InGameMenu/Anchor_BottomLeft/WorldMapButton");
@@ -840,5 +837,35 @@ public static class StartScene
 		entry.Objects[0].Coordinates[1] = y;
 		entry.Objects[0].StageIndex = stage;
 		worlds.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)type].Objects.Add(entry);
+	}
+
+	/// <summary>
+	/// The caught-bug popup: the header, the bug's information and ruler, and the friends'
+	/// rankings with their score rows.
+	/// </summary>
+	private static void BugCaughtPopup(BugCaughtPopup popup)
+	{
+		GameObject panel = Child(popup.gameObject, "Anchor_Top/PopupPanel");
+		const string information = "Content/InformationPanel/Information/";
+		foreach (string label in new[] { "Content/Header/Record", information + "Species/Label", information + "Record/Label", information + "Length/Label", information + "Description/Label", information + "CollectablePanel/Ruler/Length_0", information + "CollectablePanel/Ruler/Length_1", information + "CollectablePanel/Ruler/Length_2", information + "CollectablePanel/Ruler/Length_3" })
+		{
+			Add<UILabel>(panel, label);
+		}
+		Add<UILabel>(panel, "Content/Header/Title").gameObject.AddComponent<LocalizedObject>();
+		Add<LocalizedObject>(panel, "Content/FriendRankings/Background/Title/Title").gameObject.AddComponent<UILabel>();
+		Add<MeshRenderer>(panel, information + "CollectablePanel/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		foreach (string part in new[] { information + "CollectablePanel/Ruler/Pointer", "Content/ContinueButton", "Content/ShareButton", "Content/FriendRankings/RetrievingScores", "Content/FriendRankings/RankPanel/RankGrid/ShowLeaderboardButton" })
+		{
+			Child(panel, part);
+		}
+		Add<UIPanel>(panel, "Content/FriendRankings/RankPanel").gameObject.AddComponent<UIScrollView>();
+		Add<UIGrid>(panel, "Content/FriendRankings/RankPanel/RankGrid");
+		GameObject score = Prefab("LeaderboardScoreField");
+		foreach (string label in new[] { "Rank", "Name", "Score" })
+		{
+			Add<UILabel>(score, label);
+		}
+		Child(score, "PlayerHighlight");
+		Set(popup, "collectableScorePrefab", score.AddComponent<LeaderboardScoreField>().gameObject);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -70,17 +71,9 @@ public class RemainingJobTests : GameTest
 	}
 
 	/// <summary>
-	/// A short click on the ground at the world point.
+	/// The walking keys: each walks along a diagonal of the world.
 	/// </summary>
-	private static void Tap(Vector3 point)
-	{
-		Camera camera = Manager<GameManager>.Instance.CameraSystem.GameCamera;
-		Input.SetMousePosition(camera.WorldToScreenPoint(point));
-		Input.SetMouseButton(0, true);
-		Host.Step();
-		Input.SetMouseButton(0, false);
-		Host.Step();
-	}
+	private static readonly KeyCode[] Keys = { KeyCode.W, KeyCode.A, KeyCode.S, KeyCode.D };
 
 	[Fact]
 	public void QuickEquipmentEquipsTheNetAndItsRefillIsPaidInPearls()
@@ -96,40 +89,54 @@ public class RemainingJobTests : GameTest
 		Assert.Same(net, Player.EquipedItem);
 		Assert.Same(net, button.Item);
 		Assert.False(Menus.QuickEquipment.Open);
+		Assert.Equal("0/2", button.transform.Find("Equipment/Stamina").GetComponent<UILabel>().text);
 		Assert.True(button.transform.Find("RefillButton").gameObject.activeSelf);
 		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
 		pearls.Add(3);
 		button.Refill();
 		Assert.Equal(2, pearls.Amount);
+		Assert.Equal("2/2", button.transform.Find("Equipment/Stamina").GetComponent<UILabel>().text);
 		Assert.False(button.transform.Find("RefillButton").gameObject.activeSelf);
 	}
 
 	[Fact]
-	public void NetSwungAtTheButterflyOnTheDaisyCatchesIt()
+	public void NetSwungAtABugCatchesIt()
 	{
 		StartPlaying();
 		Input.SetKey(KeyCode.Alpha6, true);
 		Host.Step();
 		Input.SetKey(KeyCode.Alpha6, false);
 		RunUntil(() => Player.EquipedItem != null && !Menus.InGameMenu.EquipmentButton.Updating);
-		Player.InteractWithEntity(Manager<GameManager>.Instance.PlantSystem.Objects.Find(p => p.ID == "DAISY"));
-		Insect bug = Manager<GameManager>.Instance.InsectSystem.ActiveInsects.Find(i => i.DestinationPlant != null);
+		Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Add(1);
+		Menus.InGameMenu.EquipmentButton.Refill();
+		Insect bug = Manager<GameManager>.Instance.InsectSystem.ActiveInsects.Where(i => !i.Frozen).OrderBy(i => (i.CachedTransform.position - Player.CachedTransform.position).sqrMagnitude).First();
 		RunUntil(() =>
 		{
-			if (Player.Mode == Character.Modes.Idle && !Player.IsInactive)
+			if (Menus.Messages.Current != null)
 			{
-				Tap(bug.CachedTransform.position);
+				Menus.Messages.Current.Close();
 			}
-			return Manager<GameManager>.Instance.InsectSystem.WithinCatchZone(Player.CachedTransform.position) != Vector3.zero;
-		}, 3000);
+			Vector3 way = bug.CachedTransform.position - Player.CachedTransform.position;
+			way.y = 0f;
+			foreach (KeyCode key in Keys)
+			{
+				Input.SetKey(key, false);
+			}
+			Input.SetKey(way.x > 0f ? (way.z > 0f ? KeyCode.D : KeyCode.S) : (way.z > 0f ? KeyCode.W : KeyCode.A), way.magnitude > 0.5f);
+			return way.magnitude < 0.8f && !Player.IsMoving;
+		}, 6000);
+		foreach (KeyCode key in Keys)
+		{
+			Input.SetKey(key, false);
+		}
 		int xp = Manager<LevelManager>.Instance.XP;
 
-		Menus.FloaterObjects.InteractionButtons["Equipment"].Interact();
+		Menus.InGameMenu.EquipmentButton.UseEquipment();
 		RunUntil(() => Menus.Popups.Current is BugCaughtPopup);
 
-		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "BUTTERFLY");
-		Assert.Equal(xp + 5 + 1, Manager<LevelManager>.Instance.XP);
+		Item caught = Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Find(i => i.ID == bug.InsectName);
+		Assert.Equal(xp + caught.CurrentStage.CollectableData.XP + 1, Manager<LevelManager>.Instance.XP);
 		Assert.DoesNotContain(bug, Manager<GameManager>.Instance.InsectSystem.ActiveInsects);
-		Assert.InRange(Manager<LeaderboardManager>.Instance.GetLocalRecord("Bug_BUTTERFLY"), 2f, 5f);
+		Assert.InRange(Manager<LeaderboardManager>.Instance.GetLocalRecord("Bug_" + bug.InsectName), 0.1f, 9f);
 	}
 }
