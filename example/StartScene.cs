@@ -804,12 +804,13 @@ public static class StartScene
 
 	/// <summary>
 	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
-	/// world; the quick equipment bar's parts; the net the new game gives.
+	/// world; the quick equipment bar's parts; the net and the rod the new game gives; the caught-bug popup.
 	/// </summary>
 	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
 	{
 		WorldManager worlds = managerRoot.GetComponentInChildren<WorldManager>();
 		Place(worlds, ObjectMapData.Types.Item, "NET", 69, 25);
+		Place(worlds, ObjectMapData.Types.Item, "FISHINGROD", 69, 24);
 		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
 		{
 			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);

@@ -103,10 +103,7 @@ public class RemainingJobTests : GameTest
 	public void NetSwungAtABugCatchesIt()
 	{
 		StartPlaying();
-		Input.SetKey(KeyCode.Alpha6, true);
-		Host.Step();
-		Input.SetKey(KeyCode.Alpha6, false);
-		RunUntil(() => Player.EquipedItem != null && !Menus.InGameMenu.EquipmentButton.Updating);
+		Equip(KeyCode.Alpha6);
 		Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Add(1);
 		Menus.InGameMenu.EquipmentButton.Refill();
 		Insect bug = Manager<GameManager>.Instance.InsectSystem.ActiveInsects.Where(i => !i.Frozen).OrderBy(i => (i.CachedTransform.position - Player.CachedTransform.position).sqrMagnitude).First();
@@ -138,5 +135,36 @@ public class RemainingJobTests : GameTest
 		Assert.Equal(xp + caught.CurrentStage.CollectableData.XP + 1, Manager<LevelManager>.Instance.XP);
 		Assert.DoesNotContain(bug, Manager<GameManager>.Instance.InsectSystem.ActiveInsects);
 		Assert.InRange(Manager<LeaderboardManager>.Instance.GetLocalRecord("Bug_" + bug.InsectName), 0.1f, 9f);
+	}
+
+	/// <summary>
+	/// Equips the tool of the number key's action.
+	/// </summary>
+	private static void Equip(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Host.Step();
+		Input.SetKey(key, false);
+		RunUntil(() => Player.EquipedItem != null && !Menus.InGameMenu.EquipmentButton.Updating);
+	}
+
+	[Fact]
+	public void RodCastFromTheBeachPutsTheBobberInTheSea()
+	{
+		StartPlaying();
+		Equip(KeyCode.Alpha4);
+		Input.SetKey(KeyCode.D, true);
+		RunUntil(() => Player.CachedTransform.position.x > 74.5f);
+		Input.SetKey(KeyCode.D, false);
+		FloaterObject cast = Menus.FloaterObjects.GetFloater(FloaterObjects.FloaterTypes.FishingButtonFloater, "FISHINGROD", null, ButtonFloater.ButtonFloaterTypes.Equipment);
+		RunUntil(() => !Player.IsMoving && cast.WorldPosition != Vector3.zero);
+
+		cast.GetComponent<FishingButtonFloater>().Interact();
+		RunUntil(() => Player.IsFishing);
+
+		Transform bobber = Manager<GameManager>.Instance.FishSystem.Bobber;
+		Assert.True(bobber.gameObject.activeSelf);
+		Assert.True(bobber.position.x >= 76f);
+		Assert.False(Menus.InGameMenu.EquipmentButton.gameObject.activeSelf);
 	}
 }
