@@ -804,13 +804,18 @@ public static class StartScene
 
 	/// <summary>
 	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
-	/// world; the quick equipment bar's parts; the net and the rod the new game gives; the caught-bug popup.
+	/// world; the quick equipment bar's parts; the net and the rod the new game gives; the caught-bug popup; the bakery to
+	/// build and its build popup.
 	/// </summary>
 	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
 	{
 		WorldManager worlds = managerRoot.GetComponentInChildren<WorldManager>();
 		Place(worlds, ObjectMapData.Types.Item, "NET", 69, 25);
 		Place(worlds, ObjectMapData.Types.Item, "FISHINGROD", 69, 24);
+		ResourcePathEntry structures = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Structures");
+		structures.ResourcesPaths = new List<string>(structures.ResourcesPaths) { "Prefabs/Objects/Buildings/Bakery" }.ToArray();
+		Place(worlds, ObjectMapData.Types.Structure, "BAKERY", 65, 21);
+		BuildPopup(Add<BuildPopup>(ui, "Popups/BuildPopup"));
 		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
 		{
 			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
@@ -868,5 +873,25 @@ public static class StartScene
 		}
 		Child(score, "PlayerHighlight");
 		Set(popup, "collectableScorePrefab", score.AddComponent<LeaderboardScoreField>().gameObject);
+	}
+
+	/// <summary>
+	/// The build popup: the structure's header, message and preview, and its price in gems or
+	/// pearls.
+	/// </summary>
+	private static void BuildPopup(BuildPopup popup)
+	{
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		Child(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		Add<UILabel>(content, "Header").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(content, "Message");
+		Child(content, "Preview/Object");
+		Add<UILabel>(content, "Preview/ShortDescription");
+		foreach (string price in new[] { "GemPrice", "PearlPrice" })
+		{
+			CenterContent center = Add<CenterContent>(content, "InformationPanel/Content/" + price);
+			center.Label = Add<UILabel>(center.gameObject, "Price");
+			Set(center, "icon", Child(center.gameObject, "Icon").transform);
+		}
 	}
 }

@@ -167,4 +167,51 @@ public class RemainingJobTests : GameTest
 		Assert.True(bobber.position.x >= 76f);
 		Assert.False(Menus.InGameMenu.EquipmentButton.gameObject.activeSelf);
 	}
+
+	/// <summary>
+	/// Walks to the bakery, reads it and builds it from its popup, paying its gems.
+	/// </summary>
+	private static Structure BuildBakery()
+	{
+		Structure bakery = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "BAKERY");
+		Player.InteractWithEntity(bakery);
+		RunUntil(() => Menus.Popups.Current is BuildPopup);
+		((BuildPopup)Menus.Popups.Current).Build();
+		return bakery;
+	}
+
+	[Fact]
+	public void BakeryBuiltFromItsPopupIsUpgradedOnceItsTimerRunsOut()
+	{
+		StartPlaying();
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+
+		Structure bakery = BuildBakery();
+
+		Assert.Equal(paid - 5, gems.Amount);
+		TimeEvent upgrade = (TimeEvent)bakery.GameEvent;
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, upgrade.TimeEventType);
+		Host.RunSeconds(60f);
+		RunUntil(() => upgrade.Complete);
+		Assert.Equal(0, bakery.StageIndex);
+		((EnhancersProgressBarFloater)bakery.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).CompleteTimer();
+		Assert.Equal(1, bakery.StageIndex);
+		Assert.Null(bakery.GameEvent);
+	}
+
+	[Fact]
+	public void SpeedUpsPayForTheBakerysTimeLeft()
+	{
+		StartPlaying();
+		Structure bakery = BuildBakery();
+		TimeEvent upgrade = (TimeEvent)bakery.GameEvent;
+		Currency speedUps = Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps;
+		speedUps.Add(25);
+
+		((EnhancersProgressBarFloater)bakery.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).EnhanceWithSpeedUps();
+		RunUntil(() => upgrade.Complete);
+
+		Assert.Equal(5, speedUps.Amount);
+	}
 }
