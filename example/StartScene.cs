@@ -805,7 +805,7 @@ public static class StartScene
 	/// <summary>
 	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
 	/// world; the quick equipment bar's parts; the net and the rod the new game gives; the caught-bug popup; the bakery to
-	/// build and its build popup.
+	/// build and its build popup; the silo, its HUD indicator and a ripe pumpkin.
 	/// </summary>
 	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
 	{
@@ -813,8 +813,23 @@ public static class StartScene
 		Place(worlds, ObjectMapData.Types.Item, "NET", 69, 25);
 		Place(worlds, ObjectMapData.Types.Item, "FISHINGROD", 69, 24);
 		ResourcePathEntry structures = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Structures");
-		structures.ResourcesPaths = new List<string>(structures.ResourcesPaths) { "Prefabs/Objects/Buildings/Bakery" }.ToArray();
+		structures.ResourcesPaths = new List<string>(structures.ResourcesPaths) { "Prefabs/Objects/Buildings/Bakery", "Prefabs/Objects/Buildings/Silo" }.ToArray();
 		Place(worlds, ObjectMapData.Types.Structure, "BAKERY", 65, 21);
+		Place(worlds, ObjectMapData.Types.Structure, "SILO", 62, 24);
+		ResourcePathEntry plants = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Plants");
+		plants.ResourcesPaths = new List<string>(plants.ResourcesPaths) { "Prefabs/Objects/Plants/Pumpkin" }.ToArray();
+		Place(worlds, ObjectMapData.Types.Plant, "PUMPKIN", 68, 18);
+		GameObject silo = Child(ui, "Menus/InGameMenu/Anchor_TopLeft/ResourceIndicatorButton");
+		foreach (string stage in new[] { "SiloStage0", "SiloStage1_Preview", "SiloStage2_Preview" })
+		{
+			Child(silo, "Silo/" + stage);
+		}
+		Add<UISlider>(silo, "ResourceIndicatorBar/Bar");
+		Child(silo, "ResourceIndicatorBar/Bar/Pointer");
+		Add<UISprite>(silo, "ResourceIndicatorBar/Bar/Fill");
+		Add<UILabel>(silo, "ResourceIndicatorBar/Bar/RatioBar/Ratio");
+		Add<ResourceIndicatorBar>(silo, "ResourceIndicatorBar");
+		silo.AddComponent<ResourceIndicatorButton>();
 		BuildPopup(Add<BuildPopup>(ui, "Popups/BuildPopup"));
 		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
 		{

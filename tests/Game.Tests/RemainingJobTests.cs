@@ -214,4 +214,21 @@ public class RemainingJobTests : GameTest
 
 		Assert.Equal(5, speedUps.Amount);
 	}
+
+	[Fact]
+	public void RipePumpkinIsHarvestedIntoTheSilo()
+	{
+		StartPlaying();
+		Plant pumpkin = Manager<GameManager>.Instance.PlantSystem.Objects.Find(p => p.ID == "PUMPKIN");
+		int xp = Manager<LevelManager>.Instance.XP;
+
+		Player.InteractWithEntity(pumpkin);
+		RunUntil(() => Manager<GameManager>.Instance.ItemSystem.Silo.TotalStacks() == 2);
+
+		Assert.Equal(xp + 3, Manager<LevelManager>.Instance.XP);
+		RunUntil(() => !Manager<GameManager>.Instance.PlantSystem.Objects.Contains(pumpkin));
+		UISlider silo = Menus.InGameMenu.transform.Find("Anchor_TopLeft/ResourceIndicatorButton/ResourceIndicatorBar/Bar").GetComponent<UISlider>();
+		RunUntil(() => silo.value > 0f);
+		Assert.Equal(0.1f, silo.value, 3);
+	}
 }
