@@ -804,8 +804,9 @@ public static class StartScene
 
 	/// <summary>
 	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
-	/// world; the quick equipment bar's parts; the net and the rod the new game gives; the caught-bug popup; the bakery to
-	/// build and its build popup; the silo, its HUD indicator and a ripe pumpkin.
+	/// world; the quick bars' parts; the net and the rod the new game gives; the caught-bug popup; the bakery to
+	/// build and its build popup; the silo, its HUD indicator, a ripe pumpkin and a
+	/// shell in the grass.
 	/// </summary>
 	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
 	{
@@ -819,6 +820,7 @@ public static class StartScene
 		ResourcePathEntry plants = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Plants");
 		plants.ResourcesPaths = new List<string>(plants.ResourcesPaths) { "Prefabs/Objects/Plants/Pumpkin" }.ToArray();
 		Place(worlds, ObjectMapData.Types.Plant, "PUMPKIN", 68, 18);
+		Place(worlds, ObjectMapData.Types.Item, "SHELL", 69, 21);
 		GameObject silo = Child(ui, "Menus/InGameMenu/Anchor_TopLeft/ResourceIndicatorButton");
 		foreach (string stage in new[] { "SiloStage0", "SiloStage1_Preview", "SiloStage2_Preview" })
 		{
@@ -836,6 +838,10 @@ public static class StartScene
 			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
 		}
 		BugCaughtPopup(Add<BugCaughtPopup>(ui, "Popups/BugCaughtPopup"));
+		foreach (string part in new[] { "Selected", "Gem", "Pearl" })
+		{
+			Child(Prefab("QuickInventoryButton"), part);
+		}
 		Child(Prefab("QuickEquipmentButton"), "Highlight/Unequip");
 		Child(Prefab("QuickEquipmentButton"), "Highlight/Suggested");
 		Add<WorldMapButton>(ui, "Menus/InGameMenu/Anchor_BottomLeft/WorldMapButton");

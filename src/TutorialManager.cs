@@ -832,6 +832,7 @@ public class TutorialManager : Manager<TutorialManager>
 
         // Cleared before the save, so the completed intro is stored.
         introTutorial = false;
+        isTutorialActive = false;
 
         Manager<GameManager>.Instance.PlantSystem.NewGame();
 

@@ -231,4 +231,31 @@ public class RemainingJobTests : GameTest
 		RunUntil(() => silo.value > 0f);
 		Assert.Equal(0.1f, silo.value, 3);
 	}
+
+	[Fact]
+	public void QuickInventoryDropsThePickedUpShellInFrontOfThePlayer()
+	{
+		StartPlaying();
+		ItemSystem items = Manager<GameManager>.Instance.ItemSystem;
+		Item shell = items.Objects.Find(i => i.ID == "SHELL");
+		Player.InteractWithEntity(shell);
+		RunUntil(() => items.Inventory.Objects.Contains(shell) && Player.Mode == Character.Modes.Idle && !Player.IsInactive);
+		QuickInventory quick = Menus.QuickInventory;
+
+		// The first press only clears the drop filter the bar tried to open on by itself while
+		// the inventory was empty.
+		quick.ToggleQuickMenu();
+		quick.ToggleQuickMenu();
+
+		Assert.True(quick.Open);
+		Assert.Equal(QuickInventory.FilterTypes.Dropping, quick.FilterType);
+		Assert.Same(shell, quick.SelectedItem);
+		RunUntil(() => Player.AreaIndicators.DropIndicator.TargetArea != Vector3.zero);
+		Vector3 spot = Player.AreaIndicators.DropIndicator.TargetArea;
+		quick.UseSelection();
+		RunUntil(() => items.Objects.Contains(shell) && !Player.IsInactive);
+		Assert.DoesNotContain(shell, items.Inventory.Objects);
+		Assert.Equal(spot.x, shell.CachedTransform.position.x);
+		Assert.Equal(spot.z, shell.CachedTransform.position.z);
+	}
 }
