@@ -833,6 +833,7 @@ public static class StartScene
 		Add<ResourceIndicatorBar>(silo, "ResourceIndicatorBar");
 		silo.AddComponent<ResourceIndicatorButton>();
 		BuildPopup(Add<BuildPopup>(ui, "Popups/BuildPopup"));
+		Seller(managerRoot, worlds, ui);
 		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
 		{
 			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
@@ -914,5 +915,41 @@ public static class StartScene
 			center.Label = Add<UILabel>(center.gameObject, "Price");
 			Set(center, "icon", Child(center.gameObject, "Icon").transform);
 		}
+	}
+
+	/// <summary>
+	/// The llama in the grass, who buys what the player sells from a store with no counters, and
+	/// the sell popup: the inventory's badges, the selected ones, their price and the NPC.
+	/// </summary>
+	private static void Seller(GameObject managerRoot, WorldManager worlds, GameObject ui)
+	{
+		ResourcePathEntry npcs = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Characters/NPCs");
+		npcs.ResourcesPaths = new List<string>(npcs.ResourcesPaths) { "Prefabs/Characters/NPCs/Llama" }.ToArray();
+		ObjectMapNPCData llama = new ObjectMapNPCData { Type = NPC.NPCType.Llama, Rotation = 180 };
+		llama.Coordinates[0] = 66;
+		llama.Coordinates[1] = 24;
+		worlds.GetObjectMap(World3D.Worlds.World).NPCs.Add(llama);
+		Store store = new Store();
+		Set(store, "id", "LLAMA");
+		Set(store, "npcType", NPC.NPCType.Llama);
+		Set(store, "world", World3D.Worlds.World);
+		Set(store, "storeAvailable", new List<DayOfWeek>((DayOfWeek[])Enum.GetValues(typeof(DayOfWeek))));
+		managerRoot.GetComponentInChildren<StoreManager>().Stores.Add(store);
+
+		SellItemPopup popup = Add<SellItemPopup>(ui, "Popups/SellItemPopup");
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		Child(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		Add<UILabel>(content, "InformationPanel/GemPrice/Price");
+		Add<UILabel>(content, "NPCName");
+		Child(content, "InformationPanel/Badge");
+		Child(content, "NPC");
+		Add<UIGrid>(content, "ItemGrid");
+		Add<UIGrid>(content, "InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
+		GameObject badge = Prefab("ItemBadge");
+		Add<UILabel>(badge, "Stacks");
+		Child(badge, "Inactive");
+		Child(badge, "Selected");
+		Set(popup, "itemBadgePrefab", badge);
+		Set(popup, "itemSelectionBadgePrefab", badge);
 	}
 }

@@ -258,4 +258,27 @@ public class RemainingJobTests : GameTest
 		Assert.Equal(spot.x, shell.CachedTransform.position.x);
 		Assert.Equal(spot.z, shell.CachedTransform.position.z);
 	}
+
+	[Fact]
+	public void ShellSoldToTheLlamaIsPaidInGems()
+	{
+		StartPlaying();
+		ItemSystem items = Manager<GameManager>.Instance.ItemSystem;
+		Item shell = items.Objects.Find(i => i.ID == "SHELL");
+		Player.InteractWithEntity(shell);
+		RunUntil(() => items.Inventory.Objects.Contains(shell) && Player.Mode == Character.Modes.Idle && !Player.IsInactive);
+		NPC llama = Manager<GameManager>.Instance.NPCs[NPC.NPCType.Llama];
+		Talk(llama);
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+
+		Player.InteractWithEntity(llama);
+		RunUntil(() => Menus.Popups.Current is SellItemPopup);
+		SellItemPopup popup = (SellItemPopup)Menus.Popups.Current;
+		popup.GetComponentsInChildren<ItemBadge>().First(b => b.Item == shell).Select();
+		popup.Sell();
+
+		Assert.Equal(paid + 7, gems.Amount);
+		Assert.DoesNotContain(shell, items.Inventory.Objects);
+	}
 }
