@@ -834,6 +834,7 @@ public static class StartScene
 		silo.AddComponent<ResourceIndicatorButton>();
 		BuildPopup(Add<BuildPopup>(ui, "Popups/BuildPopup"));
 		Seller(managerRoot, worlds, ui);
+		Catalogue(managerRoot.GetComponentInChildren<StoreManager>(), ui.GetComponentInChildren<CatalogueTab>(true));
 		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
 		{
 			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
@@ -951,5 +952,32 @@ public static class StartScene
 		Child(badge, "Selected");
 		Set(popup, "itemBadgePrefab", badge);
 		Set(popup, "itemSelectionBadgePrefab", badge);
+	}
+
+	/// <summary>
+	/// The catalogue's plants category, of potted plant decorations, the item badges' back and marks,
+	/// the category tab button with its default and selected icons, the back button's inactive look and the gift
+	/// button's prices.
+	/// </summary>
+	private static void Catalogue(StoreManager store, CatalogueTab tab)
+	{
+		CatalogueContent plants = new CatalogueContent { Id = "Plants" };
+		Set(plants, "contentType", CatalogueContent.ContentTypes.Category);
+		ItemCategoryData decorations = new ItemCategoryData { Category = ItemInformationData.Categories.Decoration };
+		Set(decorations, "decorationType", ItemDecorationData.DecorationTypes.Plant);
+		plants.Categories.Add(decorations);
+		store.Catalogue.Content.Add(plants);
+		Add<UILabel>(Prefab("CatalogueBadge"), "Content/Item/Back/Subtitle");
+		foreach (string part in new[] { "Front/Active/VIP", "Front/Active/Upgrade", "Front/Active/BuyButton", "Front/Inactive", "Preview/Background" })
+		{
+			Child(Prefab("CatalogueBadge"), "Content/Item/" + part);
+		}
+		Child(tab.gameObject, "Content/Previous/PreviousButton/Inactive");
+		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/GemPrice/GemsLabel");
+		Add<UILabel>(tab.gameObject, "Content/Anchor_TopRight/GiftButton/PearlPrice/PearlsLabel");
+		GameObject button = Prefab("CatalogueTabButton");
+		Add<MeshFilter>(button, "Default/Object");
+		Add<MeshFilter>(button, "Selected/Object");
+		Set(tab, "catalogueTabButtonPrefab", button.AddComponent<CatalogueTabButton>().gameObject);
 	}
 }

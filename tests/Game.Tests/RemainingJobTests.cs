@@ -281,4 +281,23 @@ public class RemainingJobTests : GameTest
 		Assert.Equal(paid + 7, gems.Amount);
 		Assert.DoesNotContain(shell, items.Inventory.Objects);
 	}
+
+	[Fact]
+	public void AloeBoughtInTheCataloguesPlantsIsPaidInGems()
+	{
+		StartPlaying();
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+		Menus.InGameMenu.InventoryButton.OpenInventory();
+		InventoryPopup popup = (InventoryPopup)Menus.Popups.Current;
+		popup.TabButtons[InventoryPopup.TabPaths.CatalogueTab].SelectTab();
+		CatalogueTab tab = (CatalogueTab)popup.SelectedTab;
+		tab.CatalogueTabButtons.Find(b => b.Category != null && b.Category.ID == "Plants").SelectTab();
+		Host.Run(3);
+
+		tab.GetBadge("ALOE_IN_POT").ItemBadge.HandleItemPurchase();
+
+		Assert.Equal(paid - 4, gems.Amount);
+		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "ALOE_IN_POT");
+	}
 }
