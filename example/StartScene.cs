@@ -804,23 +804,46 @@ public static class StartScene
 
 	/// <summary>
 	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
-	/// world; the quick bars' parts; the net and the rod the new game gives; the caught-bug popup; the bakery to
-	/// build and its build popup; the silo, its HUD indicator, a ripe pumpkin and a
-	/// shell in the grass.
+	/// world; the tools and trade of the exterior's grass (x 62..69, y 17..25): the net and the rod
+	/// the new game gives, the bakery to build, the silo, a ripe pumpkin, a shell and the llama who
+	/// buys; the quick bars' marks, the silo's HUD indicator, and the caught-bug, build and sell
+	/// popups and the catalogue.
 	/// </summary>
 	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
 	{
+		Add<WorldMapButton>(ui, "Menus/InGameMenu/Anchor_BottomLeft/WorldMapButton");
+		GameObject camera = Prefab("WorldMapCamera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<DragCamera>();
+		WorldMapCamera worldMapCamera = camera.AddComponent<WorldMapCamera>();
+		Set(worldMapCamera, "outdoorCamera", new WorldMapCameraOption());
+		Set(worldMapCamera, "indoorCamera", new WorldMapCameraOption());
+		Set(ui.GetComponentInChildren<WorldMapMenu>(true), "worldMapCameraPrefab", camera);
+
 		WorldManager worlds = managerRoot.GetComponentInChildren<WorldManager>();
+		ResourceManager resources = managerRoot.GetComponentInChildren<ResourceManager>();
+		ResourcePathEntry structures = resources.ResourcesPathEntries.Find(e => e.Path == "Structures");
+		structures.ResourcesPaths = new List<string>(structures.ResourcesPaths) { "Prefabs/Objects/Buildings/Bakery", "Prefabs/Objects/Buildings/Silo" }.ToArray();
+		ResourcePathEntry plants = resources.ResourcesPathEntries.Find(e => e.Path == "Plants");
+		plants.ResourcesPaths = new List<string>(plants.ResourcesPaths) { "Prefabs/Objects/Plants/Pumpkin" }.ToArray();
 		Place(worlds, ObjectMapData.Types.Item, "NET", 69, 25);
 		Place(worlds, ObjectMapData.Types.Item, "FISHINGROD", 69, 24);
-		ResourcePathEntry structures = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Structures");
-		structures.ResourcesPaths = new List<string>(structures.ResourcesPaths) { "Prefabs/Objects/Buildings/Bakery", "Prefabs/Objects/Buildings/Silo" }.ToArray();
 		Place(worlds, ObjectMapData.Types.Structure, "BAKERY", 65, 21);
 		Place(worlds, ObjectMapData.Types.Structure, "SILO", 62, 24);
-		ResourcePathEntry plants = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Plants");
-		plants.ResourcesPaths = new List<string>(plants.ResourcesPaths) { "Prefabs/Objects/Plants/Pumpkin" }.ToArray();
 		Place(worlds, ObjectMapData.Types.Plant, "PUMPKIN", 68, 18);
 		Place(worlds, ObjectMapData.Types.Item, "SHELL", 69, 21);
+		Seller(managerRoot, worlds, ui);
+
+		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
+		{
+			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
+		}
+		Child(Prefab("QuickEquipmentButton"), "Highlight/Unequip");
+		Child(Prefab("QuickEquipmentButton"), "Highlight/Suggested");
+		foreach (string part in new[] { "Selected", "Gem", "Pearl" })
+		{
+			Child(Prefab("QuickInventoryButton"), part);
+		}
 		GameObject silo = Child(ui, "Menus/InGameMenu/Anchor_TopLeft/ResourceIndicatorButton");
 		foreach (string stage in new[] { "SiloStage0", "SiloStage1_Preview", "SiloStage2_Preview" })
 		{
@@ -832,28 +855,9 @@ public static class StartScene
 		Add<UILabel>(silo, "ResourceIndicatorBar/Bar/RatioBar/Ratio");
 		Add<ResourceIndicatorBar>(silo, "ResourceIndicatorBar");
 		silo.AddComponent<ResourceIndicatorButton>();
-		BuildPopup(Add<BuildPopup>(ui, "Popups/BuildPopup"));
-		Seller(managerRoot, worlds, ui);
-		Catalogue(managerRoot.GetComponentInChildren<StoreManager>(), ui.GetComponentInChildren<CatalogueTab>(true));
-		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
-		{
-			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
-		}
 		BugCaughtPopup(Add<BugCaughtPopup>(ui, "Popups/BugCaughtPopup"));
-		foreach (string part in new[] { "Selected", "Gem", "Pearl" })
-		{
-			Child(Prefab("QuickInventoryButton"), part);
-		}
-		Child(Prefab("QuickEquipmentButton"), "Highlight/Unequip");
-		Child(Prefab("QuickEquipmentButton"), "Highlight/Suggested");
-		Add<WorldMapButton>(ui, "Menus/InGameMenu/Anchor_BottomLeft/WorldMapButton");
-		GameObject camera = Prefab("WorldMapCamera");
-		camera.AddComponent<Camera>();
-		camera.AddComponent<DragCamera>();
-		WorldMapCamera worldMapCamera = camera.AddComponent<WorldMapCamera>();
-		Set(worldMapCamera, "outdoorCamera", new WorldMapCameraOption());
-		Set(worldMapCamera, "indoorCamera", new WorldMapCameraOption());
-		Set(ui.GetComponentInChildren<WorldMapMenu>(true), "worldMapCameraPrefab", camera);
+		BuildPopup(Add<BuildPopup>(ui, "Popups/BuildPopup"));
+		Catalogue(managerRoot.GetComponentInChildren<StoreManager>(), ui.GetComponentInChildren<CatalogueTab>(true));
 	}
 
 	/// <summary>
@@ -955,9 +959,9 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The catalogue's plants category, of potted plant decorations, the item badges' back and marks,
-	/// the category tab button with its default and selected icons, the back button's inactive look and the gift
-	/// button's prices.
+	/// The catalogue's plants category, of potted plant decorations; the item badges' back and
+	/// marks, the category tab button with its default and selected icons, the back button's
+	/// inactive look and the gift button's prices.
 	/// </summary>
 	private static void Catalogue(StoreManager store, CatalogueTab tab)
 	{

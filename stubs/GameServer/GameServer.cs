@@ -1,7 +1,8 @@
 // Stand-in for the game's own PHP server (the CP/PHP/*.php scripts that Manager.AddURL names): an
 // HTTP server on the loopback interface that has nothing for this player. It answers the scripts the
-// game calls in the form their callers parse: the machine's current Unix time, no ad priorities,
-// registrations and notifications accepted, and no DLC, ownership, purchase, payment or voucher.
+// game calls in the form their callers parse: the machine's current Unix time (or the time the host
+// set), no ad priorities, registrations and notifications accepted, and no DLC, ownership, purchase,
+// payment or voucher.
 using System;
 using System.Collections.Generic;
 using System.IO;
