@@ -235,14 +235,24 @@ public class RemainingJobTests : GameTest
 		Assert.Equal(0.1f, silo.value, 3);
 	}
 
+	/// <summary>
+	/// Walks to the shell in the grass and picks it up.
+	/// </summary>
+	private static Item PickUpShell()
+	{
+		ItemSystem items = Manager<GameManager>.Instance.ItemSystem;
+		Item shell = items.Objects.Find(i => i.ID == "SHELL");
+		Player.InteractWithEntity(shell);
+		RunUntil(() => items.Inventory.Objects.Contains(shell) && Player.Mode == Character.Modes.Idle && !Player.IsInactive);
+		return shell;
+	}
+
 	[Fact]
 	public void QuickInventoryDropsThePickedUpShellInFrontOfThePlayer()
 	{
 		StartPlaying();
 		ItemSystem items = Manager<GameManager>.Instance.ItemSystem;
-		Item shell = items.Objects.Find(i => i.ID == "SHELL");
-		Player.InteractWithEntity(shell);
-		RunUntil(() => items.Inventory.Objects.Contains(shell) && Player.Mode == Character.Modes.Idle && !Player.IsInactive);
+		Item shell = PickUpShell();
 		QuickInventory quick = Menus.QuickInventory;
 
 		// The first press only clears the drop filter the bar tried to open on by itself while
@@ -266,10 +276,7 @@ public class RemainingJobTests : GameTest
 	public void ShellSoldToTheLlamaIsPaidInGems()
 	{
 		StartPlaying();
-		ItemSystem items = Manager<GameManager>.Instance.ItemSystem;
-		Item shell = items.Objects.Find(i => i.ID == "SHELL");
-		Player.InteractWithEntity(shell);
-		RunUntil(() => items.Inventory.Objects.Contains(shell) && Player.Mode == Character.Modes.Idle && !Player.IsInactive);
+		Item shell = PickUpShell();
 		NPC llama = Manager<GameManager>.Instance.NPCs[NPC.NPCType.Llama];
 		Talk(llama);
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
@@ -282,7 +289,7 @@ public class RemainingJobTests : GameTest
 		popup.Sell();
 
 		Assert.Equal(paid + 7, gems.Amount);
-		Assert.DoesNotContain(shell, items.Inventory.Objects);
+		Assert.DoesNotContain(shell, Manager<GameManager>.Instance.ItemSystem.Inventory.Objects);
 	}
 
 	[Fact]
