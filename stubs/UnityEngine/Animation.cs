@@ -97,7 +97,8 @@ namespace UnityEngine
 		public bool playAutomatically { get; set; } = true;
 
 		/// <summary>
-		/// The state of the named clip (made on first use: the clips are art that is not in the source).
+		/// The state of the named clip, made on first use with the held clip of that name (none when the
+		/// art is not in the source).
 		/// </summary>
 		public AnimationState this[string name]
 		{
