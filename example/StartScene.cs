@@ -123,14 +123,16 @@ public static class StartScene
 		Services(ui);
 		FarmObjects(managerRoot);
 		FarmButtons(ui);
+		SettingsSoundsAndSeasons(managerRoot, ui);
+		WorldMapAndTools(managerRoot, ui);
 	}
 
 	/// <summary>
 	/// What the services use: the save slot rows' new and delete marks, the popups asking to delete
 	/// a slot, to connect with Facebook, to choose between the local and the cloud save and to share,
-	/// the progress message, the music, Facebook's permissions and its one story (the daily reward,
-	/// whose gems come every day), the chat; the net the new game gives, the quick equipment bar's
-	/// parts and the caught-bug popup, whose catch goes on a leaderboard.
+	/// the music, Facebook's permissions and its one story (the daily reward, whose gems come every
+	/// day), the chat; the quick equipment bar's parts and the caught-bug popup, whose catch goes on
+	/// a leaderboard.
 	/// </summary>
 	private static void Services(GameObject ui)
 	{
@@ -162,10 +164,6 @@ public static class StartScene
 		facebook.OpenGraph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Receive) { PastTense = "received" });
 		Manager<DailyRewardManager>.Instance.DailyRewards[0].Rewards[0].IsRepeatable = true;
 		Chat(Manager<ChatManager>.Instance);
-		ObjectMapDataObject net = new ObjectMapDataObject { ID = "NET" };
-		net.Objects[0].Coordinates[0] = 58;
-		net.Objects[0].Coordinates[1] = 50;
-		Manager<WorldManager>.Instance.GetObjectMap(World3D.Worlds.World).ObjectMapData[(int)ObjectMapData.Types.Item].Objects.Add(net);
 		foreach (string part in new[] { "BarOffset/Bar/ExpandButton/Expand", "BarOffset/Bar/ExpandButton/Close", "ArrowHolder" })
 		{
 			Child(ui, "Menus/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/" + part);
@@ -1451,5 +1449,147 @@ public static class StartScene
 		MapObject(map, ObjectMapData.Types.Plant, "WEED", 58, 40);
 		MapObject(map, ObjectMapData.Types.Structure, "VIP_BARRIER", 56, 44);
 		MapObject(map, ObjectMapData.Types.Entity, "BUTTERFLY", 60, 38);
+	}
+
+	/// <summary>
+	/// The settings tab's rows and language picker, the progress message, the sounds the start
+	/// plays, the German texts, the dated holiday and season, and the trailer's frame capture
+	/// (into the data folder).
+	/// </summary>
+	private static void SettingsSoundsAndSeasons(GameObject managerRoot, GameObject ui)
+	{
+		GameObject settings = Child(ui, "Popups/InventoryPopup/Anchor_Top/PopupPanel/Content/TabPanel/SettingsTab/Content");
+		Add<UITable>(settings, "Settings/SettingsPanel/Table");
+		foreach (string row in new[] { "06_LanguageSettings", "07_UsernameSettings", "08_GameCircleSettings", "09_RetrievePurchases", "02_NotificationSettings", "03_TimerSettings", "05_FacebookSettings", "12_DeleteSaveGame", "13_PremiumSettings", "14_Controls", "15_Achievements" })
+		{
+			Child(settings, "Settings/SettingsPanel/Table/" + row);
+		}
+		foreach (string button in new[] { "01_SoundSettings/Music/MusicButton", "01_SoundSettings/Sound/SoundButton", "02_NotificationSettings/GameNotifications/GameNotificationsButton", "02_NotificationSettings/FeatureNotifications/FeatureNotificationsButton", "05_FacebookSettings/FacebookConnect/FacebookConnectButton", "05_FacebookSettings/Share/ShareButton", "03_TimerSettings/AdTimers/AdTimersButton", "08_GameCircleSettings/GameCircle/GameCircleButton", "14_Controls/Movement/MovementButton", "14_Controls/Timers/TimerButton" })
+		{
+			Button<Button>(settings, "Settings/SettingsPanel/Table/" + button).transform.Find("Title").gameObject.AddComponent<LocalizedObject>();
+		}
+		Button<Button>(settings, "Settings/SettingsPanel/Table/06_LanguageSettings/Language/LanguageButton");
+		Add<UILabel>(settings, "Settings/SettingsPanel/Table/08_GameCircleSettings/GameCircle/Title").gameObject.AddComponent<LocalizedObject>();
+		Add<UITable>(settings, "LanguageSelect/LanguagePanel/Table");
+		foreach (LocalizationManager.Languages language in new[] { LocalizationManager.Languages.English_US, LocalizationManager.Languages.German })
+		{
+			string row = "LanguageSelect/LanguagePanel/Table/" + ((int)language).ToString("00") + "_" + language;
+			Child(settings, row + "/Selected");
+			Set(Button<LanguageButton>(settings, row), "language", language);
+		}
+		managerRoot.GetComponentInChildren<LocalizationManager>().LocalizationLanguages.Add(new LocalizationLanguage(LocalizationManager.Languages.German));
+
+		AudioManager audio = managerRoot.GetComponentInChildren<AudioManager>();
+		audio.AudioLoadList.Add(new AudioLoadInfo("button") { AudioPath = "Sounds/UI/button" });
+
+		ThemeEvent christmas = new ThemeEvent(ItemInformationData.Themes.Christmas) { Type = ThemeEvent.Types.Holiday };
+		christmas.StartDate.SetDate(Date.Months.December, 20, 2014);
+		christmas.EndDate.SetDate(Date.Months.December, 31, 2014);
+		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(christmas);
+		SeasonEvent winter = new SeasonEvent(SeasonEvent.Seasons.Winter);
+		winter.StartDate.SetDate(Date.Months.December, 21, 2014);
+		winter.EndDate.SetDate(Date.Months.March, 20, 2015);
+		managerRoot.GetComponentInChildren<ThemeEventManager>().Seasons.Add(winter);
+
+		Set(GameObject.Find("GameCamera").AddComponent<CaptureSequence>(), "folder", System.IO.Path.Combine(Application.persistentDataPath, "Trailer"));
+	}
+
+	/// <summary>
+	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
+	/// world; the tools and trade of the exterior's grass (x 62..69, y 17..25): the net and the rod
+	/// the new game gives, the bakery to build, the silo, a ripe pumpkin, a shell and the llama who
+	/// buys; the silo's HUD indicator, the build popup and the catalogue's plants.
+	/// </summary>
+	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
+	{
+		Add<WorldMapButton>(ui, "Menus/InGameMenu/Anchor_BottomLeft/WorldMapButton");
+		GameObject camera = Prefab("WorldMapCamera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<DragCamera>();
+		WorldMapCamera worldMapCamera = camera.AddComponent<WorldMapCamera>();
+		Set(worldMapCamera, "outdoorCamera", new WorldMapCameraOption());
+		Set(worldMapCamera, "indoorCamera", new WorldMapCameraOption());
+		Set(ui.GetComponentInChildren<WorldMapMenu>(true), "worldMapCameraPrefab", camera);
+
+		WorldManager worlds = managerRoot.GetComponentInChildren<WorldManager>();
+		ResourceManager resources = managerRoot.GetComponentInChildren<ResourceManager>();
+		ResourcePathEntry structures = resources.ResourcesPathEntries.Find(e => e.Path == "Structures");
+		structures.ResourcesPaths = new List<string>(structures.ResourcesPaths) { "Prefabs/Objects/Buildings/Bakery", "Prefabs/Objects/Buildings/Silo" }.ToArray();
+		ResourcePathEntry plants = resources.ResourcesPathEntries.Find(e => e.Path == "Plants");
+		plants.ResourcesPaths = new List<string>(plants.ResourcesPaths) { "Prefabs/Objects/Plants/Pumpkin" }.ToArray();
+		MapObject(worlds.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Item, "NET", 69, 25);
+		MapObject(worlds.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Item, "FISHINGROD", 69, 24);
+		MapObject(worlds.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Structure, "BAKERY", 65, 21);
+		MapObject(worlds.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Structure, "SILO", 62, 24);
+		MapObject(worlds.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Plant, "PUMPKIN", 68, 18);
+		MapObject(worlds.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Item, "SHELL", 69, 21);
+		Seller(managerRoot, worlds);
+
+		GameObject silo = Child(ui, "Menus/InGameMenu/Anchor_TopLeft/ResourceIndicatorButton");
+		foreach (string stage in new[] { "SiloStage0", "SiloStage1_Preview", "SiloStage2_Preview" })
+		{
+			Child(silo, "Silo/" + stage);
+		}
+		Add<UISlider>(silo, "ResourceIndicatorBar/Bar");
+		Child(silo, "ResourceIndicatorBar/Bar/Pointer");
+		Add<UISprite>(silo, "ResourceIndicatorBar/Bar/Fill");
+		Add<UILabel>(silo, "ResourceIndicatorBar/Bar/RatioBar/Ratio");
+		Add<ResourceIndicatorBar>(silo, "ResourceIndicatorBar");
+		silo.AddComponent<ResourceIndicatorButton>();
+		BuildPopup(Add<BuildPopup>(ui, "Popups/BuildPopup"));
+		PlantsCategory(managerRoot.GetComponentInChildren<StoreManager>());
+	}
+
+	/// <summary>
+	/// The build popup: the structure's header, message and preview, and its price in gems or
+	/// pearls.
+	/// </summary>
+	private static void BuildPopup(BuildPopup popup)
+	{
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		Child(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		Add<UILabel>(content, "Header").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(content, "Message");
+		Child(content, "Preview/Object");
+		Add<UILabel>(content, "Preview/ShortDescription");
+		foreach (string price in new[] { "GemPrice", "PearlPrice" })
+		{
+			CenterContent center = Add<CenterContent>(content, "InformationPanel/Content/" + price);
+			center.Label = Add<UILabel>(center.gameObject, "Price");
+			Set(center, "icon", Child(center.gameObject, "Icon").transform);
+		}
+	}
+
+	/// <summary>
+	/// The llama in the grass, who buys what the player sells from a store with no counters.
+	/// </summary>
+	private static void Seller(GameObject managerRoot, WorldManager worlds)
+	{
+		ResourcePathEntry npcs = managerRoot.GetComponentInChildren<ResourceManager>().ResourcesPathEntries.Find(e => e.Path == "Characters/NPCs");
+		npcs.ResourcesPaths = new List<string>(npcs.ResourcesPaths) { "Prefabs/Characters/NPCs/Llama" }.ToArray();
+		ObjectMapNPCData llama = new ObjectMapNPCData { Type = NPC.NPCType.Llama, Rotation = 180 };
+		llama.Coordinates[0] = 66;
+		llama.Coordinates[1] = 24;
+		worlds.GetObjectMap(World3D.Worlds.World).NPCs.Add(llama);
+		Store store = new Store();
+		Set(store, "id", "LLAMA");
+		Set(store, "npcType", NPC.NPCType.Llama);
+		Set(store, "world", World3D.Worlds.World);
+		Set(store, "storeAvailable", new List<DayOfWeek>((DayOfWeek[])Enum.GetValues(typeof(DayOfWeek))));
+		managerRoot.GetComponentInChildren<StoreManager>().Stores.Add(store);
+	}
+
+	/// <summary>
+	/// The catalogue's plants category, of potted plant decorations.
+	/// </summary>
+	private static void PlantsCategory(StoreManager store)
+	{
+		CatalogueContent plants = new CatalogueContent { Id = "Plants" };
+		Set(plants, "contentType", CatalogueContent.ContentTypes.Category);
+		ItemCategoryData decorations = new ItemCategoryData { Category = ItemInformationData.Categories.Decoration };
+		Set(decorations, "decorationType", ItemDecorationData.DecorationTypes.Plant);
+		plants.Categories.Add(decorations);
+		store.Catalogue.Content.Add(plants);
+		Child(Prefab("CatalogueBadge"), "Content/Item/Front/Inactive");
 	}
 }

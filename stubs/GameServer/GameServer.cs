@@ -54,6 +54,7 @@ public sealed class GameServer : IDisposable
 	/// </summary>
 	public long UnixTime { get; private set; }
 
+
 	/// <summary>
 	/// The scripts the game asked for, in order (file names without the extension).
 	/// </summary>
