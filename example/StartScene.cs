@@ -266,7 +266,7 @@ public static class StartScene
 
 	/// <summary>
 	/// The quest trees: the guide's intro, met when she has introduced herself, with its tutorial
-	/// steps under Data/TutorialManagerData; the moose's farming quest.
+	/// steps under Data/TutorialManagerData, which ends the tutorial chain; the moose's farming quest.
 	/// </summary>
 	private static void GuideQuests(QuestManager questManager)
 	{
@@ -281,6 +281,7 @@ public static class StartScene
 		ObjectiveConversate meet = (ObjectiveConversate)intro.AddObjective(0, "Conversate");
 		meet.Target = NPC.NPCType.PigFemale;
 		meet.ConversationType = ObjectiveConversate.ConversationTypes.Introduction;
+		intro.CompleteEvents.Add(new EventDelegate(questManager.transform.parent.GetComponentInChildren<TutorialManager>(), "TutorialChainCompleted"));
 		questManager.QuestTrees.Add(guide);
 
 		QuestTree moose = new QuestTree(NPC.NPCType.Moose);
@@ -1079,7 +1080,7 @@ public static class StartScene
 	{
 		CatalogueContent miscellaneous = new CatalogueContent { Id = "Miscellaneous", ContentType = CatalogueContent.ContentTypes.Category };
 		miscellaneous.Categories.Add(new ItemCategoryData { Category = ItemInformationData.Categories.Miscellaneous });
-		stores.Catalogue.Content.Add(miscellaneous);
+		stores.Catalogue.Content.Insert(0, miscellaneous);
 		GameObject item = Child(Prefab("CatalogueBadge"), "Content/Item");
 		Add<UILabel>(item, "Back/Subtitle").gameObject.AddComponent<LocalizedObject>();
 		Add<UILabel>(item, "Back/Description");

@@ -360,13 +360,14 @@ public class ActionTests : GameTest
 		StartPlaying();
 		Plant crop = Find(Game.PlantSystem.Objects, "ARTICHOKE");
 		// The silo long harvesting has filled.
-		Game.ItemSystem.CreateStoredItem("ARTICHOKE", 99, false, false);
+		int limit = Game.ItemSystem.Silo.MaxStacks;
+		Game.ItemSystem.CreateStoredItem("ARTICHOKE", limit, false, false);
 
 		Player.InteractWithEntity(crop);
 		RunUntil(() => Menus.Messages.Current != null);
 
 		Assert.Contains(Menus.Messages.Current.GetComponentsInChildren<LocalizedObject>(), l => l.FileName == "SiloFull");
-		Assert.Equal(99, Game.ItemSystem.Silo.TotalStacks());
+		Assert.Equal(limit, Game.ItemSystem.Silo.TotalStacks());
 		Assert.Contains(crop, Game.PlantSystem.Objects);
 	}
 }

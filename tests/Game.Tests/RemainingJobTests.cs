@@ -92,6 +92,10 @@ public class RemainingJobTests : GameTest
 		Assert.Same(net, Player.EquipedItem);
 		Assert.Same(net, button.Item);
 		Assert.False(Menus.QuickEquipment.Open);
+		Assert.Equal("2/2", button.transform.Find("Equipment/Stamina").GetComponent<UILabel>().text);
+		// Spent on two catches.
+		net.CurrentStage.StaminaData.Stamina = 0;
+		button.UpdateStamina(net);
 		Assert.Equal("0/2", button.transform.Find("Equipment/Stamina").GetComponent<UILabel>().text);
 		Assert.True(button.transform.Find("RefillButton").gameObject.activeSelf);
 		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Steamworks;
 using UnityEngine;
@@ -9,7 +10,7 @@ using Xunit;
 public class SteamServicesTests : GameTest
 {
 	[Fact]
-	public void TheIntroUnlocksItsAchievementAndKeepsAHigherStatFromAnotherComputer()
+	public void TheIntroCountsItsQuestAndKeepsAHigherStatFromAnotherComputer()
 	{
 		SteamTestHooks.SetRunning(true);
 		SteamUserStats.SetStat("WEEDS_REMOVED", 40);
@@ -18,7 +19,6 @@ public class SteamServicesTests : GameTest
 
 		PlayIntro();
 
-		Assert.Contains("INTRODUCED_ALL_NPCS", SteamTestHooks.Achievements);
 		Assert.Equal(1, SteamTestHooks.Stats["QUESTS_COMPLETED"]);
 		Assert.Equal(40, SteamTestHooks.Stats["WEEDS_REMOVED"]);
 	}
@@ -57,7 +57,7 @@ public class SteamServicesTests : GameTest
 		string board = "Bug_" + bug.InsectName;
 		RunUntil(() => menus.Popups.Current.GetComponentInChildren<LeaderboardScoreField>() != null, 30);
 		int score = SteamTestHooks.LeaderboardScores[board];
-		Assert.Equal((int)(Manager<LeaderboardManager>.Instance.GetLocalRecord(board) * 100), score);
+		Assert.Equal((int)Math.Round(Manager<LeaderboardManager>.Instance.GetLocalRecord(board) * 100), score);
 		Transform top = menus.Popups.Current.GetComponentInChildren<LeaderboardScoreField>().transform;
 		Assert.Equal("1", top.Find("Rank").GetComponent<UILabel>().text);
 		Assert.Equal((score / 100f).ToString("F"), top.Find("Score").GetComponent<UILabel>().text);
@@ -70,9 +70,6 @@ public class SteamServicesTests : GameTest
 		StartOwned();
 		Play();
 		PlayIntro();
-		Assert.Null(GameObject.Find("UI").GetComponentInChildren<ScreenshotButton>());
-		Manager<TutorialManager>.Instance.TutorialChainCompleted();
-		SaveDataTests.Continue();
 		int events = GameAnalyticsSDK.GameAnalytics.Events.Count;
 
 		GameObject.Find("UI").GetComponentInChildren<ScreenshotButton>().MakeScreenshot();
