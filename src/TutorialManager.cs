@@ -871,9 +871,9 @@ public class TutorialManager : Manager<TutorialManager>
     }
 
     /// <summary>
-    /// The intro tutorial ends through a coroutine that leaves the tutorial flagged active. Other
-    /// quests are finished here directly, after which the next tutorial quest found among the
-    /// active trees is assigned and resumed.
+    /// The intro tutorial ends through a coroutine, which leaves the tutorial flagged active only
+    /// while a tutorial quest is assigned. Other quests are finished here directly, after which the
+    /// next tutorial quest found among the active trees is assigned and resumed.
     /// </summary>
     public void CleanupQuest()
     {
