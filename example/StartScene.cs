@@ -270,28 +270,29 @@ public static class StartScene
 	/// </summary>
 	private static void GuideQuests(QuestManager questManager)
 	{
-		QuestTree guide = new QuestTree(NPC.NPCType.PigFemale);
-		guide.DynamicQuestsEnabled = false;
-		Quest intro = guide.AddQuest(0);
-		intro.Title = "Intro";
-		intro.DialogID = "Intro";
+		Quest intro = Quest(questManager, NPC.NPCType.PigFemale, "Intro");
 		intro.Tutorial = true;
 		intro.ExecuteTutorialSteps = true;
-		intro.AddDynamicReward = false;
 		ObjectiveConversate meet = (ObjectiveConversate)intro.AddObjective(0, "Conversate");
 		meet.Target = NPC.NPCType.PigFemale;
 		meet.ConversationType = ObjectiveConversate.ConversationTypes.Introduction;
 		intro.CompleteEvents.Add(new EventDelegate(questManager.transform.parent.GetComponentInChildren<TutorialManager>(), "TutorialChainCompleted"));
-		questManager.QuestTrees.Add(guide);
+		Quest(questManager, NPC.NPCType.Moose, "Farming").AddObjective(0, "Farm");
+	}
 
-		QuestTree moose = new QuestTree(NPC.NPCType.Moose);
-		moose.DynamicQuestsEnabled = false;
-		Quest farming = moose.AddQuest(0);
-		farming.Title = "Farming";
-		farming.DialogID = "Farming";
-		farming.AddDynamicReward = false;
-		farming.AddObjective(0, "Farm");
-		questManager.QuestTrees.Add(moose);
+	/// <summary>
+	/// A quest giver's tree of one quest, named by its dialog, without dynamic quests or rewards.
+	/// </summary>
+	private static Quest Quest(QuestManager questManager, NPC.NPCType giver, string id)
+	{
+		QuestTree tree = new QuestTree(giver);
+		tree.DynamicQuestsEnabled = false;
+		Quest quest = tree.AddQuest(0);
+		quest.Title = id;
+		quest.DialogID = id;
+		quest.AddDynamicReward = false;
+		questManager.QuestTrees.Add(tree);
+		return quest;
 	}
 
 	/// <summary>
@@ -344,16 +345,10 @@ public static class StartScene
 		squirrel.Coordinates[1] = 50;
 		managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World).NPCs.Add(squirrel);
 
-		QuestTree tree = new QuestTree(NPC.NPCType.Squirrel);
-		tree.DynamicQuestsEnabled = false;
-		Quest greeting = tree.AddQuest(0);
-		greeting.Title = "Greeting";
-		greeting.DialogID = "Greeting";
-		greeting.AddDynamicReward = false;
+		Quest greeting = Quest(managerRoot.GetComponentInChildren<QuestManager>(), NPC.NPCType.Squirrel, "Greeting");
 		greeting.Reward.GemReward = 3;
 		greeting.Reward.RewardedItems.Add(new ItemReward("SHELL", 1));
 		((ObjectiveConversate)greeting.AddObjective(0, "Conversate")).Target = NPC.NPCType.PigFemale;
-		managerRoot.GetComponentInChildren<QuestManager>().QuestTrees.Add(tree);
 	}
 
 	/// <summary>

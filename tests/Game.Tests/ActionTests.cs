@@ -150,33 +150,32 @@ public class ActionTests : GameTest
 	[Fact]
 	public void Damaging_TheRockIsRemovedAtItsSecondHit()
 	{
-		StartPlaying();
-		Entity rock = Find(Game.EntitySystem.Objects, "ROCK");
-		WalkTo(68f, 41f);
-
-		Press(KeyCode.E);
-		Assert.Equal("PICKAXE", Player.EquipedItem.ID);
-		Assert.Equal(1, rock.DamageTaken);
-		Press(KeyCode.Space);
-
-		Assert.DoesNotContain(rock, Game.EntitySystem.Objects);
-		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[68, 41]);
+		RemovedAtTheSecondHit("ROCK", 68, 41, "PICKAXE");
 	}
 
 	[Fact]
 	public void Cleaning_TheCobwebIsRemovedAtItsSecondDusting()
 	{
+		RemovedAtTheSecondHit("COBWEB", 68, 38, "DUSTER");
+	}
+
+	/// <summary>
+	/// Walks to the entity's tile, where E takes the suggested tool and hits once, and Space hits
+	/// again, which removes the entity.
+	/// </summary>
+	private static void RemovedAtTheSecondHit(string id, int x, int z, string tool)
+	{
 		StartPlaying();
-		Entity cobweb = Find(Game.EntitySystem.Objects, "COBWEB");
-		WalkTo(68f, 38f);
+		Entity entity = Find(Game.EntitySystem.Objects, id);
+		WalkTo(x, z);
 
 		Press(KeyCode.E);
-		Assert.Equal("DUSTER", Player.EquipedItem.ID);
-		Assert.Equal(1, cobweb.DamageTaken);
+		Assert.Equal(tool, Player.EquipedItem.ID);
+		Assert.Equal(1, entity.DamageTaken);
 		Press(KeyCode.Space);
 
-		Assert.DoesNotContain(cobweb, Game.EntitySystem.Objects);
-		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[68, 38]);
+		Assert.DoesNotContain(entity, Game.EntitySystem.Objects);
+		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[x, z]);
 	}
 
 	[Fact]
