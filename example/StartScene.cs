@@ -125,6 +125,20 @@ public static class StartScene
 		FarmButtons(ui);
 		SettingsSoundsAndSeasons(managerRoot, ui);
 		WorldMapAndTools(managerRoot, ui);
+		PlayerhouseDoor(managerRoot, ui);
+	}
+
+	/// <summary>
+	/// A door on the beach north of the guide that leads into the player house's interior, and the
+	/// circle that closes over the screen while the player goes through.
+	/// </summary>
+	private static void PlayerhouseDoor(GameObject managerRoot, GameObject ui)
+	{
+		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Entities/PLAYERHOUSE_DOOR");
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "PLAYERHOUSE_DOOR", 72, 40);
+		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
+		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
+		Add<CircleTransition>(ui, "Transitions/CircleTransition");
 	}
 
 	/// <summary>
