@@ -8,21 +8,6 @@ using Xunit;
 /// </summary>
 public class ActionTests : GameTest
 {
-	private static GameManager Game
-	{
-		get { return Manager<GameManager>.Instance; }
-	}
-
-	private static Player Player
-	{
-		get { return Game.Player; }
-	}
-
-	private static MenuManager Menus
-	{
-		get { return Manager<MenuManager>.Instance; }
-	}
-
 	/// <summary>
 	/// A new game played through the intro.
 	/// </summary>

@@ -110,6 +110,21 @@ public abstract class GameTest : IDisposable
 		}, 3000);
 	}
 
+	protected static GameManager Game
+	{
+		get { return Manager<GameManager>.Instance; }
+	}
+
+	protected static Player Player
+	{
+		get { return Game.Player; }
+	}
+
+	protected static MenuManager Menus
+	{
+		get { return Manager<MenuManager>.Instance; }
+	}
+
 	protected static DialogMenu DialogMenu
 	{
 		get { return (DialogMenu)Manager<MenuManager>.Instance.Get<Menu>("DialogMenu"); }

@@ -8,11 +8,6 @@ using Xunit;
 /// </summary>
 public class HudTests : GameTest
 {
-	private static MenuManager Menus
-	{
-		get { return Manager<MenuManager>.Instance; }
-	}
-
 	private static void PressEscape()
 	{
 		Input.SetKey(KeyCode.Escape, true);

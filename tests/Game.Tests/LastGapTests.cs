@@ -10,11 +10,6 @@ using Xunit;
 /// </summary>
 public class LastGapTests : GameTest
 {
-	private static MenuManager Menus
-	{
-		get { return Manager<MenuManager>.Instance; }
-	}
-
 	[Fact]
 	public void SplashConnectButtonAsksFacebookAndACancelledLoginLeavesTheGameToStart()
 	{

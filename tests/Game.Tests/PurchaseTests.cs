@@ -16,11 +16,6 @@ public class PurchaseTests : GameTest
 		base.Dispose();
 	}
 
-	private static MenuManager Menus
-	{
-		get { return Manager<MenuManager>.Instance; }
-	}
-
 	private static int Gems
 	{
 		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount; }

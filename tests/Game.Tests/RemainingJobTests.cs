@@ -10,16 +10,6 @@ using Xunit;
 /// </summary>
 public class RemainingJobTests : GameTest
 {
-	private static MenuManager Menus
-	{
-		get { return Manager<MenuManager>.Instance; }
-	}
-
-	private static Player Player
-	{
-		get { return Manager<GameManager>.Instance.Player; }
-	}
-
 	/// <summary>
 	/// The scene's caught-bug popup (for the museum test, which reads an exhibit with it).
 	/// </summary>

@@ -9,11 +9,6 @@ using Xunit;
 /// </summary>
 public class SaveDataTests : GameTest
 {
-	private static MenuManager Menus
-	{
-		get { return Manager<MenuManager>.Instance; }
-	}
-
 	private static SaveFileField Row(int index)
 	{
 		return Menus.Get<Popup>("SaveGamePopup").GetComponentsInChildren<SaveFileField>(true)[index];

@@ -9,16 +9,6 @@ using Xunit;
 /// </summary>
 public class WorldTests : GameTest
 {
-	private static GameManager Game
-	{
-		get { return Manager<GameManager>.Instance; }
-	}
-
-	private static Player Player
-	{
-		get { return Game.Player; }
-	}
-
 	/// <summary>
 	/// A new game played through the intro: the player stands on the beach, the shovel and the rake
 	/// in the equipment.
