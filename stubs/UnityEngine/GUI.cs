@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUIStyle, GUISkin, GUIContent, Event): nothing is
-// drawn; controls return what they were given, and a button reports a click only when the host set one.
+// drawn; controls return what they were given, a button reports a click only when the host set one,
+// and a text field returns other text only when the host typed into it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -141,12 +142,16 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// The immediate-mode GUI. GUI.Button(rect, "Save") returns true in the frame after the host called GUI.SetClick("Save").
+	/// The immediate-mode GUI. GUI.Button(rect, "Save") returns true in the frame after the host called
+	/// GUI.SetClick("Save"); GUI.TextField(rect, "DialogID") returns "Cake" in the frame after the host
+	/// called GUI.SetTyping("DialogID", "Cake").
 	/// </summary>
 	public static class GUI
 	{
 		private static readonly List<string> clicks = new List<string>();
 		private static readonly List<string> nextClicks = new List<string>();
+		private static readonly List<KeyValuePair<string, string>> typings = new List<KeyValuePair<string, string>>();
+		private static readonly List<KeyValuePair<string, string>> nextTypings = new List<KeyValuePair<string, string>>();
 
 		public static GUISkin skin { get; set; } = new GUISkin();
 
@@ -165,6 +170,16 @@ namespace UnityEngine
 		public static void SetClick(string label)
 		{
 			nextClicks.Add(label);
+		}
+
+		/// <summary>
+		/// Types into a text field or area during the next frame's OnGUI: the first enabled one drawn
+		/// that shows this text ("" for an empty one) returns the typed text instead, as if the player
+		/// had replaced its text. Nothing is typed if no such field is drawn in that frame.
+		/// </summary>
+		public static void SetTyping(string shown, string typed)
+		{
+			nextTypings.Add(new KeyValuePair<string, string>(shown ?? string.Empty, typed ?? string.Empty));
 		}
 
 		public static bool Button(Rect position, string text)
@@ -191,11 +206,30 @@ namespace UnityEngine
 
 		public static string TextField(Rect position, string text)
 		{
-			return text;
+			return Typed(text);
 		}
 
 		public static string TextArea(Rect position, string text)
 		{
+			return Typed(text);
+		}
+
+		/// <summary>
+		/// The text a field showing this text returns: the typing set for it, which is then used up,
+		/// or else the text itself.
+		/// </summary>
+		private static string Typed(string text)
+		{
+			if (enabled)
+			{
+				int index = typings.FindIndex(typing => typing.Key == (text ?? string.Empty));
+				if (index >= 0)
+				{
+					string typed = typings[index].Value;
+					typings.RemoveAt(index);
+					return typed;
+				}
+			}
 			return text;
 		}
 
@@ -217,24 +251,31 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Moves the clicks set since the last frame into this frame (called at the start of OnGUI's turn).
+		/// Moves the clicks and typings set since the last frame into this frame (called at the start
+		/// of OnGUI's turn).
 		/// </summary>
 		internal static void BeginFrame()
 		{
 			clicks.Clear();
 			clicks.AddRange(nextClicks);
 			nextClicks.Clear();
+			typings.Clear();
+			typings.AddRange(nextTypings);
+			nextTypings.Clear();
 		}
 
 		internal static void EndFrame()
 		{
 			clicks.Clear();
+			typings.Clear();
 		}
 
 		internal static void Reset()
 		{
 			clicks.Clear();
 			nextClicks.Clear();
+			typings.Clear();
+			nextTypings.Clear();
 			skin = new GUISkin();
 			enabled = true;
 			color = Color.white;

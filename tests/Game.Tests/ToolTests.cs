@@ -1,14 +1,16 @@
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The dialog editor in its own scene (job 69) and the trailer's frame capture in the game's (70).
+/// The dialog editor in its own scene (job 69), the deprecated dialog creator in its own (issue 26) and the trailer's frame capture in the game's (70).
 /// </summary>
 public class ToolTests : GameTest
 {
 	private string folder;
+	private string savedFile;
 
 	public override void Dispose()
 	{
@@ -16,6 +18,10 @@ public class ToolTests : GameTest
 		if (folder != null && Directory.Exists(folder))
 		{
 			Directory.Delete(folder, true);
+		}
+		if (savedFile != null && File.Exists(savedFile))
+		{
+			File.Delete(savedFile);
 		}
 	}
 
@@ -42,29 +48,81 @@ public class ToolTests : GameTest
 	}
 
 	[Fact]
-	public void DialogEditor_SaveAndLoadButtonsGoThroughTheFileBrowser()
+	public void DialogEditor_SavesTheIdAndTextTypedIntoALineInAFileTheGameLoads()
+	{
+		DialogEditorScene.Build();
+		Host.Step();
+		Frame("Add line");
+		Frame("UNIQUE_ID=HELLO");
+		Frame("=Hello there!");
+		Frame("DialogID=Typed");
+		Frame("Moose", "PigFemale", "ChitChat", "Introduction");
+		// The game reads an NPC's dialogs from Data/Dialogs/<NPC>, named <NPC>_<dialog type>_<id>.
+		savedFile = Path.Combine(Resources.RootPath, "Data", "Dialogs", "PigFemale", "PigFemale_Introduction_Typed.txt");
+		FileBrowser.ChosenPath = Path.ChangeExtension(savedFile, null);
+		Frame("Save");
+		FileBrowser.ChosenPath = null;
+
+		using (JsonDocument saved = JsonDocument.Parse(File.ReadAllText(savedFile)))
+		{
+			JsonElement file = saved.RootElement;
+			Assert.Equal("Typed", file.GetProperty("Id").GetString());
+			Assert.Equal((int)Dialog.DialogTypes.Introduction, file.GetProperty("DialogType").GetInt32());
+			Assert.Equal((int)NPC.NPCType.PigFemale, file.GetProperty("NPCType").GetInt32());
+			JsonElement line = Assert.Single(file.GetProperty("BaseDialog").EnumerateArray());
+			Assert.Equal("HELLO", line.GetProperty("Id").GetString());
+			Assert.Equal("Hello there!", line.GetProperty("Line").GetString());
+			Assert.Equal((int)DialogEditorLine.Types.Line, line.GetProperty("Type").GetInt32());
+		}
+
+		Host.Reset();
+		Assert.Equal(2, new DialogInformation(NPC.NPCType.PigFemale).DialogCount["Introduction"]);
+		TextAsset asset = Resources.LoadAll("Data/Dialogs/PigFemale").OfType<TextAsset>().Single(a => a.name == "PigFemale_Introduction_Typed");
+		DialogLine loaded = new DialogData("Typed", asset, string.Empty).Load();
+		Assert.Equal("Hello there!", loaded.Text);
+		Assert.Null(loaded.NextLine);
+	}
+
+	[Fact]
+	public void DialogCreator_SavesTheDialogTypedIntoIt()
 	{
 		folder = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
-		DialogEditorScene.Build();
+		DialogCreatorScene.Build();
 		Host.Step();
-		DialogEditorFile file = Manager<DialogEditorManager>.Instance.SelectedDialogFile;
-		file.Id = "PigFemale_Hello";
-		file.BaseDialog.InsertLine(0, DialogEditorLine.Types.Line);
-		file.BaseDialog.Lines[0].Line = "Hello there!";
-
-		FileBrowser.ChosenPath = Path.Combine(folder, "hello");
-		GUI.SetClick("Save");
-		Host.Step();
-		FileBrowser.ChosenPath = Path.Combine(folder, "hello.txt");
-		GUI.SetClick("Load");
-		Host.Step();
+		Frame("New");
+		Frame("Add line");
+		Frame("=Hello there!");
+		Frame("DialogID=Greeting");
+		FileBrowser.ChosenPath = Path.Combine(folder, "greeting");
+		Frame("Save");
 		FileBrowser.ChosenPath = null;
 
-		DialogEditorFile opened = Manager<DialogEditorManager>.Instance.SelectedDialogFile;
-		Assert.NotSame(file, opened);
-		Assert.Equal("PigFemale_Hello", opened.Id);
-		Assert.Equal("Hello there!", opened.BaseDialog.Lines[0].Line);
+		Assert.Equal(
+			"DialogSettings|NPC_TYPE=-1,DIALOG_ID=Greeting,DIALOG_TYPE=-1\n" +
+			"DialogData|DIALOG#0=0/Hello there!/-2/-2\n",
+			File.ReadAllText(Path.Combine(folder, "greeting.txt")));
+	}
+
+	/// <summary>
+	/// Runs one frame for each input, given as on the tools' standard input: "shown=typed" types
+	/// into the first field showing that text, anything else clicks the control with that label.
+	/// </summary>
+	private static void Frame(params string[] inputs)
+	{
+		foreach (string input in inputs)
+		{
+			int equals = input.IndexOf('=');
+			if (equals >= 0)
+			{
+				GUI.SetTyping(input.Substring(0, equals), input.Substring(equals + 1));
+			}
+			else
+			{
+				GUI.SetClick(input);
+			}
+			Host.Step();
+		}
 	}
 
 	[Fact]
