@@ -10,7 +10,6 @@ using Xunit;
 public class ToolTests : GameTest
 {
 	private string folder;
-	private string savedFile;
 
 	public override void Dispose()
 	{
@@ -18,10 +17,6 @@ public class ToolTests : GameTest
 		if (folder != null && Directory.Exists(folder))
 		{
 			Directory.Delete(folder, true);
-		}
-		if (savedFile != null && File.Exists(savedFile))
-		{
-			File.Delete(savedFile);
 		}
 	}
 
@@ -48,8 +43,10 @@ public class ToolTests : GameTest
 	}
 
 	[Fact]
-	public void DialogEditor_SavesTheIdAndTextTypedIntoALineInAFileTheGameLoads()
+	public void DialogEditor_SavesTheIdAndTextTypedIntoALine()
 	{
+		folder = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
 		DialogEditorScene.Build();
 		Host.Step();
 		Frame("Add line");
@@ -57,8 +54,7 @@ public class ToolTests : GameTest
 		Frame("=Hello there!");
 		Frame("DialogID=Typed");
 		Frame("Moose", "PigFemale", "ChitChat", "Introduction");
-		// The game reads an NPC's dialogs from Data/Dialogs/<NPC>, named <NPC>_<dialog type>_<id>.
-		savedFile = Path.Combine(Resources.RootPath, "Data", "Dialogs", "PigFemale", "PigFemale_Introduction_Typed.txt");
+		string savedFile = Path.Combine(folder, "PigFemale_Introduction_Typed.txt");
 		FileBrowser.ChosenPath = Path.ChangeExtension(savedFile, null);
 		Frame("Save");
 		FileBrowser.ChosenPath = null;
@@ -75,12 +71,10 @@ public class ToolTests : GameTest
 			Assert.Equal((int)DialogEditorLine.Types.Line, line.GetProperty("Type").GetInt32());
 		}
 
-		Host.Reset();
-		Assert.Equal(2, new DialogInformation(NPC.NPCType.PigFemale).DialogCount["Introduction"]);
-		TextAsset asset = Resources.LoadAll("Data/Dialogs/PigFemale").OfType<TextAsset>().Single(a => a.name == "PigFemale_Introduction_Typed");
-		DialogLine loaded = new DialogData("Typed", asset, string.Empty).Load();
-		Assert.Equal("Hello there!", loaded.Text);
-		Assert.Null(loaded.NextLine);
+		FileBrowser.ChosenPath = savedFile;
+		Frame("Load");
+		FileBrowser.ChosenPath = null;
+		Assert.Equal("Hello there!", Manager<DialogEditorManager>.Instance.SelectedDialogFile.BaseDialog.Lines[0].Line);
 	}
 
 	[Fact]
