@@ -126,6 +126,10 @@ public static class StartScene
 		SettingsSoundsAndSeasons(managerRoot, ui);
 		WorldMapAndTools(managerRoot, ui);
 		PlayerhouseDoor(managerRoot, ui);
+		FacebookRequestPopups(ui);
+		SaveButtonLevels(ui);
+		ShareStories(Manager<FacebookManager>.Instance.OpenGraph);
+		FacebookLoginReward(Manager<FacebookManager>.Instance, Manager<VoucherManager>.Instance);
 	}
 
 	/// <summary>
@@ -139,6 +143,65 @@ public static class StartScene
 		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
 		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
 		Add<CircleTransition>(ui, "Transitions/CircleTransition");
+	}
+
+	/// <summary>
+	/// The popups of Facebook requests: asking friends for speed-ups, sending speed-ups to friends
+	/// who asked, and the gifts received from friends with their rewards.
+	/// </summary>
+	private static void FacebookRequestPopups(GameObject ui)
+	{
+		FacebookGiftPopup(Add<FacebookAskForSpeedUpsPopup>(ui, "Popups/FacebookAskForSpeedUpsPopup"));
+		FacebookGiftPopup(Add<FacebookSendSpeedUpsPopup>(ui, "Popups/FacebookSendSpeedUpsPopup"));
+		GameObject received = RewardPopup<FacebookReceivedObjectsPopup>(ui, prefabs.transform.Find("RewardBadge").gameObject, "Content/InformationPanel/RewardPanel");
+		Add<UITexture>(received, "Content/ProfilePicture");
+		Add<UILabel>(received, "Content/Message").gameObject.AddComponent<LocalizedObject>();
+	}
+
+	/// <summary>
+	/// The level shown on the local and the cloud save's buttons.
+	/// </summary>
+	private static void SaveButtonLevels(GameObject ui)
+	{
+		Manager<LocalizationManager>.Instance.AddLocalizationFile(new List<string> { "Popups" }, "ChooseSaveGamePopup");
+		foreach (string button in new[] { "LocalSaveButton", "FacebookSaveButton" })
+		{
+			GameObject label = Add<UILabel>(ui, "Popups/ChooseSaveGamePopup/Anchor_Top/PopupPanel/Content/" + button + "/LevelLabel").gameObject;
+			LocalizedObject level = label.GetComponent<LocalizedObject>();
+			level.FolderPath = "Popups";
+			level.FileName = "ChooseSaveGamePopup";
+			level.LocalizedStrings.Add(new LocalizedString { ID = "LEVEL" });
+		}
+	}
+
+	/// <summary>
+	/// The Open Graph objects the share buttons post, by the id each computes: the bugs, the fish
+	/// and the shell caught or found, the second level reached and the Christmas pack unlocked; and
+	/// the past tense of those actions.
+	/// </summary>
+	private static void ShareStories(OpenGraph graph)
+	{
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Bug, "Butterfly", "BUTTERFLY", "A butterfly caught with the net", "butterfly.png", "2"));
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Bug, "Ladybug", "LADYBUG", "A ladybug caught with the net", "ladybug.png", "3"));
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Fish, "Fish", "FISH", "A fish caught with the rod", "fish.png", "4"));
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Shell, "Shell", "SHELL", "A shell found on the beach", "shell.png", "5"));
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Level, "Level 2", "2", "The island's second level", "level2.png", "6"));
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Pack, "Christmas pack", "CHRISTMAS", "The Christmas things unlocked", "christmas.png", "7"));
+		graph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Catch) { PastTense = "caught" });
+		graph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Find) { PastTense = "found" });
+		graph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Reach) { PastTense = "reached" });
+		graph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Unlock) { PastTense = "unlocked" });
+	}
+
+	/// <summary>
+	/// The voucher the first Facebook login gives: pearls.
+	/// </summary>
+	private static void FacebookLoginReward(FacebookManager facebook, VoucherManager vouchers)
+	{
+		Voucher reward = new Voucher("FACEBOOK_LOGIN", Voucher.VoucherTypes.Reward);
+		reward.Reward.PearlReward = 10;
+		vouchers.Vouchers.Add(reward);
+		facebook.RegisterRewardVoucherId = reward.ID;
 	}
 
 	/// <summary>

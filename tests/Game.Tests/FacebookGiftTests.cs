@@ -3,10 +3,17 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Facebook gifts (job 53), with nobody logged in to Facebook.
+/// Facebook gifts (job 53), with nobody logged in to Facebook or with an account of the test's own
+/// (the Facebook stand-in's hooks).
 /// </summary>
 public class FacebookGiftTests : EconomyTest
 {
+	public override void Dispose()
+	{
+		FacebookTestHooks.Reset();
+		base.Dispose();
+	}
+
 	private static int AppRequestFetches
 	{
 		get { return FB.Requests.Count(r => r.EndsWith("/me/apprequests")); }
@@ -53,5 +60,38 @@ public class FacebookGiftTests : EconomyTest
 
 		Assert.IsType<InventoryPopup>(CurrentPopup);
 		Assert.Equal(12, Gems.Amount);
+	}
+
+	[Fact]
+	public void LoggedIn_TheFirstLoginPaysItsVoucherAndAFriendGetsAGiftGivesOneAndIsAskedForSpeedUps()
+	{
+		FacebookTestHooks.SetUser("1", "Ann Example", "ann@example.com");
+		FacebookTestHooks.AddFriend("2", "Bob Example", true);
+		FacebookTestHooks.AddRequest("2", "{\"requestType\":\"1\",\"requestObjectType\":\"4\",\"amount\":\"5\"}");
+		StartOwned();
+		Play();
+		PlayIntro();
+		Transform catalogue = OpenTab(InventoryPopup.TabPaths.CatalogueTab).SelectedTab.transform;
+		Host.Run(3);
+		catalogue.Find("Content/Anchor_TopRight/GiftButton").GetComponent<GiftButton>().HandleRequest();
+		((FacebookSendGiftPopup)CurrentPopup).Login();
+		RunUntil(() => CurrentPopup is VoucherRedeemedPopup);
+		Assert.Equal(10, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+		CurrentPopup.Close();
+		FacebookGiftUserField friend = CurrentPopup.GetComponentInChildren<FacebookGiftUserField>();
+		Assert.Equal("Bob Example", friend.transform.Find("DisplayName").GetComponent<UILabel>().text);
+		friend.HandleRequest();
+		RunUntil(() => FB.Requests.Last().StartsWith("AppRequest "));
+		Assert.Contains(" to=2 data={\"requestType\":\"1\",\"requestObjectType\":\"1\",\"item\":\"PILLOW_JAPANESE_RED\"", FB.Requests.Last());
+		Assert.Equal(2, Gems.Amount);
+		RunThrough(() => CurrentPopup == null);
+
+		Menus.InGameMenu.GetComponentInChildren<FacebookReceivedObjectButton>().HandleRequest();
+		((FacebookReceivedObjectsPopup)CurrentPopup).Close();
+		Assert.Equal(7, Gems.Amount);
+		Assert.Contains("API DELETE 1", FB.Requests);
+		GameObject.Find("UI").GetComponentInChildren<SpeedUpsButton>().GetSpeedUps();
+		((FacebookAskForSpeedUpsPopup)CurrentPopup).HandleRequest();
+		RunUntil(() => FB.Requests.Last().StartsWith("AppRequest Help me out by sending me a speed up to=2 "));
 	}
 }

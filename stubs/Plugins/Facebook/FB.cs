@@ -1,10 +1,14 @@
 // Stand-in for the Facebook SDK for Unity's FB class. Facebook is not reachable here: Init
 // completes, nobody is logged in, a login answers cancelled, and Graph API calls and app requests
 // answer with Facebook's error for a missing access token. Only a test's own FacebookTestHooks call
-// gives an account that logs in; the Graph API then answers "me" with it and "me/permissions" with
-// the scopes granted at login. Every request is recorded in Requests.
+// gives an account that logs in; the Graph API then answers "me" with it, "me/permissions" with
+// the scopes granted at login, "me/friends" and "me/invitable_friends" with the account's friends
+// who have and have not installed the game, and "me/apprequests" with the requests sent to the
+// player, which a DELETE of their id removes. App requests then get an id. Every request is
+// recorded in Requests.
 using System.Collections.Generic;
 using Facebook;
+using Facebook.MiniJSON;
 
 /// <summary>
 /// The Facebook SDK's entry point. Answers are given at once, to the callback passed in.
@@ -18,6 +22,9 @@ public static class FB
 	private static readonly List<string> requests = new List<string>();
 	internal static string user;
 	internal static readonly List<string> granted = new List<string>();
+	internal static readonly List<Dictionary<string, object>> friends = new List<Dictionary<string, object>>();
+	internal static readonly List<Dictionary<string, object>> appRequests = new List<Dictionary<string, object>>();
+	internal static int lastRequestId;
 
 	/// <summary>
 	/// Whether Init has completed.
@@ -37,7 +44,8 @@ public static class FB
 
 	/// <summary>
 	/// Every request made, in order, one line each: "Init", "Login &lt;scope&gt;", "Logout",
-	/// "API &lt;method&gt; &lt;query&gt;", "AppRequest &lt;message&gt; to=&lt;ids&gt; data=&lt;data&gt; title=&lt;title&gt;".
+	/// "API &lt;method&gt; &lt;query&gt;", "AppRequest &lt;message&gt; to=&lt;ids&gt; data=&lt;data&gt; title=&lt;title&gt;"
+	/// (followed by " request=&lt;id&gt;" when the request was sent).
 	/// </summary>
 	public static IList<string> Requests
 	{
@@ -97,6 +105,18 @@ public static class FB
 		{
 			callback(new FBResult("{\"data\":[" + string.Join(",", granted.ConvertAll(p => "{\"permission\":\"" + p + "\",\"status\":\"granted\"}")) + "]}"));
 		}
+		else if (IsLoggedIn && method == HttpMethod.GET && (path == "me/friends" || path == "me/invitable_friends"))
+		{
+			callback(new FBResult(Data(friends.FindAll(f => (bool)f["installed"] == (path == "me/friends")))));
+		}
+		else if (IsLoggedIn && method == HttpMethod.GET && path == "me/apprequests")
+		{
+			callback(new FBResult(Data(appRequests)));
+		}
+		else if (IsLoggedIn && method == HttpMethod.DELETE && appRequests.RemoveAll(r => (string)r["id"] == path) > 0)
+		{
+			callback(new FBResult("{\"success\":true}"));
+		}
 		else
 		{
 			callback(new FBResult(NoSessionText, NoSessionError));
@@ -108,10 +128,29 @@ public static class FB
 	/// </summary>
 	public static void AppRequest(string message, string[] to = null, List<object> filters = null, string[] excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate callback = null)
 	{
-		requests.Add("AppRequest " + message + " to=" + (to != null ? string.Join(",", to) : string.Empty) + " data=" + data + " title=" + title);
+		string line = "AppRequest " + message + " to=" + (to != null ? string.Join(",", to) : string.Empty) + " data=" + data + " title=" + title;
+		if (!IsLoggedIn)
+		{
+			requests.Add(line);
+			if (callback != null)
+			{
+				callback(new FBResult(NoSessionText, NoSessionError));
+			}
+			return;
+		}
+		string id = (++lastRequestId).ToString();
+		requests.Add(line + " request=" + id);
 		if (callback != null)
 		{
-			callback(new FBResult(NoSessionText, NoSessionError));
+			callback(new FBResult(Json.Serialize(new Dictionary<string, object> { { "request", id }, { "to", to ?? new string[0] } })));
 		}
+	}
+
+	/// <summary>
+	/// A Graph API list: the entries under "data".
+	/// </summary>
+	private static string Data(List<Dictionary<string, object>> entries)
+	{
+		return Json.Serialize(new Dictionary<string, object> { { "data", entries } });
 	}
 }

@@ -1,5 +1,7 @@
 // Test hooks of the Facebook stand-in: the only way to give the player a Facebook account that logs
-// in. Nothing in the game, the example or a setting calls these.
+// in, its friends and the requests they sent. Nothing in the game, the example or a setting calls
+// these.
+using System.Collections.Generic;
 
 /// <summary>
 /// For tests only. By default there is no account, so nobody logs in.
@@ -15,11 +17,30 @@ public static class FacebookTestHooks
 	}
 
 	/// <summary>
+	/// A friend of the account, who has installed the game or not.
+	/// </summary>
+	public static void AddFriend(string id, string name, bool installed)
+	{
+		FB.friends.Add(new Dictionary<string, object> { { "id", id }, { "name", name }, { "installed", installed } });
+	}
+
+	/// <summary>
+	/// A request the friend sent to the player, with the data (JSON) the friend's game put in it.
+	/// </summary>
+	public static void AddRequest(string friendId, string data)
+	{
+		Dictionary<string, object> friend = FB.friends.Find(f => (string)f["id"] == friendId);
+		FB.appRequests.Add(new Dictionary<string, object> { { "id", (++FB.lastRequestId).ToString() }, { "from", new Dictionary<string, object> { { "id", friendId }, { "name", friend["name"] } } }, { "data", data } });
+	}
+
+	/// <summary>
 	/// Back to the start: no account, nobody logged in.
 	/// </summary>
 	public static void Reset()
 	{
 		FB.user = null;
 		FB.granted.Clear();
+		FB.friends.Clear();
+		FB.appRequests.Clear();
 	}
 }
