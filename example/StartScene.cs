@@ -166,8 +166,7 @@ public static class StartScene
 		Manager<LocalizationManager>.Instance.AddLocalizationFile(new List<string> { "Popups" }, "ChooseSaveGamePopup");
 		foreach (string button in new[] { "LocalSaveButton", "FacebookSaveButton" })
 		{
-			GameObject label = Add<UILabel>(ui, "Popups/ChooseSaveGamePopup/Anchor_Top/PopupPanel/Content/" + button + "/LevelLabel").gameObject;
-			LocalizedObject level = label.GetComponent<LocalizedObject>();
+			LocalizedObject level = Add<UILabel>(ui, "Popups/ChooseSaveGamePopup/Anchor_Top/PopupPanel/Content/" + button + "/LevelLabel").GetComponent<LocalizedObject>();
 			level.FolderPath = "Popups";
 			level.FileName = "ChooseSaveGamePopup";
 			level.LocalizedStrings.Add(new LocalizedString { ID = "LEVEL" });

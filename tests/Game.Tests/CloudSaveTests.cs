@@ -50,7 +50,9 @@ public class CloudSaveTests : FacebookTest
 
 		RunUntil(() => Manager<MenuManager>.Instance.Popups.Current is ChooseSaveGamePopup);
 		ChooseSaveGamePopup popup = (ChooseSaveGamePopup)Manager<MenuManager>.Instance.Popups.Current;
-		popup.SelectSaveGame(popup.transform.Find("Anchor_Top/PopupPanel/Content/FacebookSaveButton").GetComponent<SelectSaveGameButton>());
+		Transform cloudButton = popup.transform.Find("Anchor_Top/PopupPanel/Content/FacebookSaveButton");
+		Assert.Equal("Level 2", cloudButton.Find("LevelLabel").GetComponent<UILabel>().text);
+		popup.SelectSaveGame(cloudButton.GetComponent<SelectSaveGameButton>());
 		RunUntil(() => PlayerPrefs.GetString(HandleData.SAVE_ID) == cloud);
 
 		Assert.Equal(ProgressMessage.MessageTypes.RestartGame, ((ProgressMessage)Manager<MenuManager>.Instance.Messages.Current).MessageType);

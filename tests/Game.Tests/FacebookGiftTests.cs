@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Facebook gifts (job 53), with nobody logged in to Facebook or with an account of the test's own
-/// (the Facebook stand-in's hooks).
+/// Facebook gifts and requests (job 53) and the first login's voucher (52), with nobody logged in to
+/// Facebook or with an account of the test's own (the Facebook stand-in's hooks).
 /// </summary>
 public class FacebookGiftTests : EconomyTest
 {
@@ -45,14 +45,15 @@ public class FacebookGiftTests : EconomyTest
 	}
 
 	[Fact]
-	public void GiftButton_TheCataloguesItemWaitsForALogin()
+	public void GiftButton_TheCataloguesItemWaitsForALoginThenGoesToAFriend_WhoseGiftPaysAndWhoIsAskedForSpeedUps()
 	{
 		StartOwned();
 		Play();
 		PlayIntro();
 		Transform catalogue = OpenTab(InventoryPopup.TabPaths.CatalogueTab).SelectedTab.transform;
 		Host.Run(3);
-		catalogue.Find("Content/Anchor_TopRight/GiftButton").GetComponent<GiftButton>().HandleRequest();
+		GiftButton giftButton = catalogue.Find("Content/Anchor_TopRight/GiftButton").GetComponent<GiftButton>();
+		giftButton.HandleRequest();
 		FacebookSendGiftPopup popup = (FacebookSendGiftPopup)CurrentPopup;
 		Assert.True(popup.transform.Find("Anchor_Top/PopupPanel/Content/ConnectWithFacebook").gameObject.activeSelf);
 		popup.HandleRequest();
@@ -60,25 +61,17 @@ public class FacebookGiftTests : EconomyTest
 
 		Assert.IsType<InventoryPopup>(CurrentPopup);
 		Assert.Equal(12, Gems.Amount);
-	}
 
-	[Fact]
-	public void LoggedIn_TheFirstLoginPaysItsVoucherAndAFriendGetsAGiftGivesOneAndIsAskedForSpeedUps()
-	{
+		// An account whose friend has the game and has sent the player five gems.
 		FacebookTestHooks.SetUser("1", "Ann Example", "ann@example.com");
 		FacebookTestHooks.AddFriend("2", "Bob Example", true);
 		FacebookTestHooks.AddRequest("2", "{\"requestType\":\"1\",\"requestObjectType\":\"4\",\"amount\":\"5\"}");
-		StartOwned();
-		Play();
-		PlayIntro();
-		Transform catalogue = OpenTab(InventoryPopup.TabPaths.CatalogueTab).SelectedTab.transform;
-		Host.Run(3);
-		catalogue.Find("Content/Anchor_TopRight/GiftButton").GetComponent<GiftButton>().HandleRequest();
-		((FacebookSendGiftPopup)CurrentPopup).Login();
+		giftButton.HandleRequest();
+		popup.Login();
 		RunUntil(() => CurrentPopup is VoucherRedeemedPopup);
 		Assert.Equal(10, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
 		CurrentPopup.Close();
-		FacebookGiftUserField friend = CurrentPopup.GetComponentInChildren<FacebookGiftUserField>();
+		FacebookGiftUserField friend = popup.GetComponentInChildren<FacebookGiftUserField>();
 		Assert.Equal("Bob Example", friend.transform.Find("DisplayName").GetComponent<UILabel>().text);
 		friend.HandleRequest();
 		RunUntil(() => FB.Requests.Last().StartsWith("AppRequest "));

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// From the program's start and the end of the intro, on the exterior's object map: the world map
-/// (job 12), the net's quick equipment and refill (13), catching a bug (18), casting the rod (17),
+/// (job 12), the net's quick equipment and refill (13), catching a bug and sharing it (18, 54), casting the rod (17),
 /// building the bakery (48) and speeding it up (42), harvesting (24), the quick inventory (32),
 /// selling (37) and the catalogue (35).
 /// </summary>
@@ -132,6 +132,9 @@ public class RemainingJobTests : GameTest
 		Assert.Equal(xp + caught.CurrentStage.CollectableData.XP + 1, Manager<LevelManager>.Instance.XP);
 		Assert.DoesNotContain(bug, Manager<GameManager>.Instance.InsectSystem.ActiveInsects);
 		Assert.InRange(Manager<LeaderboardManager>.Instance.GetLocalRecord("Bug_" + bug.InsectName), 0.1f, 9f);
+		BugCaughtPopup().Share();
+		RunUntil(() => Menus.Popups.Current is ShareMessagePopup);
+		Assert.Equal("I caught a " + Manager<FacebookManager>.Instance.OpenGraph.FindGraphDataById(bug.InsectName).Title, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/MessageContent/Title").GetComponent<UILabel>().text);
 	}
 
 	/// <summary>

@@ -92,11 +92,12 @@ public static class FB
 	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, object formData = null)
 	{
 		requests.Add("API " + method + " " + query);
+		string path = query.TrimStart('/').Replace("v2.4/", string.Empty).Split('?')[0].TrimEnd('/');
+		bool deleted = IsLoggedIn && method == HttpMethod.DELETE && appRequests.RemoveAll(r => (string)r["id"] == path) > 0;
 		if (callback == null)
 		{
 			return;
 		}
-		string path = query.TrimStart('/').Replace("v2.4/", string.Empty).Split('?')[0].TrimEnd('/');
 		if (IsLoggedIn && method == HttpMethod.GET && path == "me")
 		{
 			callback(new FBResult(user));
@@ -113,7 +114,7 @@ public static class FB
 		{
 			callback(new FBResult(Data(appRequests)));
 		}
-		else if (IsLoggedIn && method == HttpMethod.DELETE && appRequests.RemoveAll(r => (string)r["id"] == path) > 0)
+		else if (deleted)
 		{
 			callback(new FBResult("{\"success\":true}"));
 		}
