@@ -126,6 +126,7 @@ public static class StartScene
 		SettingsSoundsAndSeasons(managerRoot, ui);
 		WorldMapAndTools(managerRoot, ui);
 		PlayerhouseDoor(managerRoot, ui);
+		Fishing(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -139,6 +140,18 @@ public static class StartScene
 		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
 		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
 		Add<CircleTransition>(ui, "Transitions/CircleTransition");
+	}
+
+	/// <summary>
+	/// Fishing's part: the caught-fish popup, the catalogue's fish food category, which the bait
+	/// bar tops itself up from, and the stripe snapper's museum exhibit on the beach.
+	/// </summary>
+	private static void Fishing(GameObject managerRoot, GameObject ui)
+	{
+		CollectablePopup(Add<FishCaughtPopup>(ui, "Popups/FishCaughtPopup"));
+		CatalogueCategory(managerRoot.GetComponentInChildren<StoreManager>(), "FishFood", new ItemCategoryData { Category = ItemInformationData.Categories.Consumption, ConsumptionType = ItemConsumptionData.ConsumptionTypes.FishFood });
+		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Exhibits/STRIPE_SNAPPER");
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "STRIPE_SNAPPER", 74, 34);
 	}
 
 	/// <summary>

@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// A fish swimming in open water, shown as a silhouette. It swims between free water tiles, makes
-/// for fish food or the bobber when it notices them, and bites when it reaches one; a fish that
-/// got away flees and is removed.
+/// for fish food or the bobber when it notices them, and bites when it reaches one (the player's
+/// rod nibbles as it nears the bobber and bites as it takes it); a fish that got away flees and is
+/// removed.
 /// </summary>
 public class Fish : MonoBehaviour
 {
@@ -25,6 +26,7 @@ public class Fish : MonoBehaviour
 	private GameObject foodObject;
 	private Vector3 target;
 	private bool fleeing;
+	private bool nibbled;
 	private float fishLength;
 	private float maxLength;
 	private float minLength;
@@ -96,6 +98,7 @@ public class Fish : MonoBehaviour
 	public void GiveUpOnFood()
 	{
 		foodObject = null;
+		nibbled = false;
 		target = CachedTransform.position;
 	}
 
@@ -141,7 +144,18 @@ public class Fish : MonoBehaviour
 			GameObject food = foodObject;
 			foodObject = null;
 			fishSystem.EatFishFood(this, food);
+			if (food == fishSystem.Bobber.gameObject)
+			{
+				Manager<GameManager>.Instance.Player.FishBite();
+			}
 			return;
+		}
+
+		// The rod twitches once as the fish closes in on the bobber.
+		if (!nibbled && foodObject == fishSystem.Bobber.gameObject && distance <= 1f)
+		{
+			nibbled = true;
+			Manager<GameManager>.Instance.Player.FishNibble();
 		}
 
 		if (fleeing && distance <= 0.05f)

@@ -4,8 +4,9 @@ using Xunit;
 
 /// <summary>
 /// From the program's start and the end of the intro, on the exterior's object map: the world map
-/// (job 12), the net's quick equipment and refill (13), catching a bug (18), casting the rod (17),
-/// building the bakery (48) and speeding it up (42), harvesting (24), the quick inventory (32),
+/// (job 12), the net's quick equipment and refill (13), catching a bug (18), fishing with bait and
+/// the caught fish's exhibit (17, 41), building the bakery (48) and speeding it up (42), harvesting
+/// (24), the quick inventory (32),
 /// selling (37) and the catalogue (35).
 /// </summary>
 public class RemainingJobTests : GameTest
@@ -146,7 +147,7 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void RodCastFromTheBeachPutsTheBobberInTheSea()
+	public void RodCastFromTheBeachWithBaitCatchesTheBaitsFish()
 	{
 		StartPlaying();
 		Equip(KeyCode.Alpha4);
@@ -159,10 +160,33 @@ public class RemainingJobTests : GameTest
 		cast.GetComponent<FishingButtonFloater>().Interact();
 		RunUntil(() => Player.IsFishing);
 
-		Transform bobber = Manager<GameManager>.Instance.FishSystem.Bobber;
-		Assert.True(bobber.gameObject.activeSelf);
-		Assert.True(bobber.position.x >= 76f);
+		FishSystem fishing = Manager<GameManager>.Instance.FishSystem;
+		Assert.True(fishing.Bobber.gameObject.activeSelf);
+		Assert.True(fishing.Bobber.position.x >= 76f);
 		Assert.False(Menus.InGameMenu.EquipmentButton.gameObject.activeSelf);
+		// The bait bar offers the catalogue's fish food at its gem price.
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+		Assert.Equal("FISH_FOOD_BASIC", Menus.QuickInventory.SelectedItem.ID);
+		Player.AreaIndicators.DropIndicator.Floater.Interact();
+		Assert.Equal(paid - 1, gems.Amount);
+		RunUntil(() => fishing.FishBiting != null, 3000);
+		Assert.Equal("fishbiteidle", Player.AnimationComponent.Current);
+		RunUntil(() => fishing.CatchFishBarFloater.FishCaught);
+		int xp = Manager<LevelManager>.Instance.XP;
+
+		cast.GetComponent<FishingButtonFloater>().Interact();
+		RunUntil(() => Menus.Popups.Current is FishCaughtPopup);
+
+		// The bait's fish, not the fish's own.
+		Assert.Equal("STRIPE_SNAPPER", Assert.Single(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects).ID);
+		Assert.Equal(xp + 8, Manager<LevelManager>.Instance.XP);
+		string record = Manager<LeaderboardManager>.Instance.GetLocalRecord("Fish_STRIPE_SNAPPER").ToString("F");
+		Assert.Equal(record, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/Information/Length/Label").GetComponent<UILabel>().text);
+		Menus.Popups.Current.Close();
+		Player.InteractWithEntity(Manager<GameManager>.Instance.EntitySystem.Objects.Find(e => e.ID == "STRIPE_SNAPPER"));
+		RunUntil(() => Menus.Popups.Current is FishCaughtPopup);
+		Assert.Equal(record, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/Information/Record/Label").GetComponent<UILabel>().text);
 	}
 
 	/// <summary>
