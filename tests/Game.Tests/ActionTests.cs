@@ -180,6 +180,10 @@ public class ActionTests : GameTest
 		Assert.False(tree.FruitTree.HasFruit);
 		Assert.False(tree.ReceivedWater);
 		Assert.True(tree.Inactive);
+		// A later timer still runs out: the bakery's build.
+		TimeEvent build = (TimeEvent)RemainingJobTests.BuildBakery().GameEvent;
+		Host.RunSeconds(60f);
+		RunUntil(() => build.Complete);
 	}
 
 	[Fact]
@@ -250,7 +254,7 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCrop()
+	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCropWhichGrowsWhenWatered()
 	{
 		StartPlaying();
 		Interact(Find(Game.ItemSystem.Objects, "ARTICHOKE_SEEDBOX"));
@@ -267,6 +271,13 @@ public class ActionTests : GameTest
 		Assert.Equal("ARTICHOKE", crop.ID);
 		Assert.Same(crop, Game.ExteriorWorldData.ObjectTileDataLayer[65, 41].EntityObject);
 		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+		Transform holder = crop.CachedTransform.parent;
+
+		// Watered, it grows; the grow animation ends with the crop back in its place.
+		Press(KeyCode.E);
+		Assert.Equal("WATERINGCAN", Player.EquipedItem.ID);
+		Assert.Equal(1, crop.GrowthIndex);
+		RunUntil(() => crop.CachedTransform.parent == holder);
 	}
 
 	/// <summary>

@@ -192,7 +192,7 @@ public class RemainingJobTests : GameTest
 	/// <summary>
 	/// Walks to the bakery, reads it and builds it from its popup, paying its gems.
 	/// </summary>
-	private static Structure BuildBakery()
+	internal static Structure BuildBakery()
 	{
 		Structure bakery = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "BAKERY");
 		Player.InteractWithEntity(bakery);
