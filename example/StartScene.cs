@@ -130,6 +130,7 @@ public static class StartScene
 		SaveButtonLevels(ui);
 		ShareStories(Manager<FacebookManager>.Instance.OpenGraph);
 		FacebookLoginReward(Manager<FacebookManager>.Instance, Manager<VoucherManager>.Instance);
+		Fishing(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -201,6 +202,18 @@ public static class StartScene
 		reward.Reward.PearlReward = 10;
 		vouchers.Vouchers.Add(reward);
 		facebook.RegisterRewardVoucherId = reward.ID;
+	}
+
+	/// <summary>
+	/// Fishing's part: the caught-fish popup, the catalogue's fish food category, which the bait
+	/// bar tops itself up from, and the stripe snapper's museum exhibit on the beach.
+	/// </summary>
+	private static void Fishing(GameObject managerRoot, GameObject ui)
+	{
+		CollectablePopup(Add<FishCaughtPopup>(ui, "Popups/FishCaughtPopup"));
+		CatalogueCategory(managerRoot.GetComponentInChildren<StoreManager>(), "FishFood", new ItemCategoryData { Category = ItemInformationData.Categories.Consumption, ConsumptionType = ItemConsumptionData.ConsumptionTypes.FishFood });
+		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Exhibits/STRIPE_SNAPPER");
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "STRIPE_SNAPPER", 74, 34);
 	}
 
 	/// <summary>
