@@ -5,8 +5,8 @@ using Xunit;
 
 /// <summary>
 /// Jobs 43 and 41: the museum's squirrel offers her quest once she has introduced herself; it is
-/// taken and completed in her dialog, and the shell it rewards is donated to her museum. Job 42:
-/// the objective and time-event classes the code creates by name.
+/// declined, offered again, taken and completed in her dialog, and the shell it rewards is donated
+/// to her museum. Job 42: the objective and time-event classes the code creates by name.
 /// </summary>
 public class QuestTests : GameTest
 {
@@ -46,6 +46,10 @@ public class QuestTests : GameTest
 		WalkTo(squirrel);
 		Talk(squirrel);
 
+		RunUntil(() => Manager<QuestManager>.Instance.ActiveQuestTrees.Contains(tree), 1200);
+		Talk(squirrel, 1);
+		Assert.DoesNotContain(tree, Manager<QuestManager>.Instance.ActiveQuestTrees);
+		Assert.Null(tree.ActiveQuest);
 		RunUntil(() => Manager<QuestManager>.Instance.ActiveQuestTrees.Contains(tree), 1200);
 		menus.InGameMenu.QuestButtons.Single(b => b.QuestTree == tree).SelectQuest();
 		QuestPopup popup = (QuestPopup)menus.Popups.Current;
