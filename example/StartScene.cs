@@ -126,6 +126,7 @@ public static class StartScene
 		SettingsSoundsAndSeasons(managerRoot, ui);
 		WorldMapAndTools(managerRoot, ui);
 		PlayerhouseDoor(managerRoot, ui);
+		ChatWordFilter(managerRoot.GetComponentInChildren<ChatManager>());
 	}
 
 	/// <summary>
@@ -139,6 +140,16 @@ public static class StartScene
 		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
 		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
 		Add<CircleTransition>(ui, "Transitions/CircleTransition");
+	}
+
+	/// <summary>
+	/// The chat's word filter: one whole word it masks and refuses in a username.
+	/// </summary>
+	private static void ChatWordFilter(ChatManager chat)
+	{
+		FilteredWord word = new FilteredWord();
+		Set(word, "word", "crap");
+		Set(chat.WordFilter, "filteredWords", new List<FilteredWord> { word });
 	}
 
 	/// <summary>

@@ -114,6 +114,7 @@ public class ChatTests : GameTest
 		ChatManager chat = Chat();
 		ChatRoom room = chat.ChatRooms[0];
 
+		Assert.False(chat.RegisterNickname("Big C r a p"));
 		Assert.True(chat.RegisterNickname("Big Cat"));
 		chat.Connect();
 		RunUntil(() => chat.IsConnected, 2000);
