@@ -127,6 +127,7 @@ public static class StartScene
 		WorldMapAndTools(managerRoot, ui);
 		PlayerhouseDoor(managerRoot, ui);
 		ChatWordFilter(managerRoot.GetComponentInChildren<ChatManager>());
+		Moose(managerRoot);
 	}
 
 	/// <summary>
@@ -150,6 +151,15 @@ public static class StartScene
 		FilteredWord word = new FilteredWord();
 		Set(word, "word", "crap");
 		Set(chat.WordFilter, "filteredWords", new List<FilteredWord> { word });
+	}
+
+	/// <summary>
+	/// The moose on the beach east of the museum's squirrel, who gives the farming quest once he has
+	/// introduced himself.
+	/// </summary>
+	private static void Moose(GameObject managerRoot)
+	{
+		Npc(managerRoot, managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), NPC.NPCType.Moose, 74, 52);
 	}
 
 	/// <summary>
@@ -291,7 +301,8 @@ public static class StartScene
 
 	/// <summary>
 	/// The quest trees: the guide's intro, met when she has introduced herself, with its tutorial
-	/// steps under Data/TutorialManagerData, which ends the tutorial chain; the moose's farming quest.
+	/// steps under Data/TutorialManagerData, which ends the tutorial chain; the moose's farming quest,
+	/// of planting any seed box.
 	/// </summary>
 	private static void GuideQuests(QuestManager questManager)
 	{
@@ -302,7 +313,7 @@ public static class StartScene
 		meet.Target = NPC.NPCType.PigFemale;
 		meet.ConversationType = ObjectiveConversate.ConversationTypes.Introduction;
 		intro.CompleteEvents.Add(new EventDelegate(questManager.transform.parent.GetComponentInChildren<TutorialManager>(), "TutorialChainCompleted"));
-		Quest(questManager, NPC.NPCType.Moose, "Farming").AddObjective(0, "Farm");
+		Quest(questManager, NPC.NPCType.Moose, "Farming").AddObjective(0, "Farm").FilterType = Objective.FilterTypes.Category;
 	}
 
 	/// <summary>

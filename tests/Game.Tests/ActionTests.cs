@@ -250,9 +250,16 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCrop()
+	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCropForTheMoosesQuest()
 	{
 		StartPlaying();
+		NPC moose = Game.NPCs[NPC.NPCType.Moose];
+		QuestTree tree = Manager<QuestManager>.Instance.GetTree(moose);
+		Talk(moose);
+		RunUntil(() => Manager<QuestManager>.Instance.ActiveQuestTrees.Contains(tree), 1200);
+		Talk(moose);
+		Objective farm = tree.ActiveQuest.Objectives[0];
+		Assert.True(farm.Active);
 		Interact(Find(Game.ItemSystem.Objects, "ARTICHOKE_SEEDBOX"));
 		WalkTo(65f, 41f);
 		Press(KeyCode.E);
@@ -267,6 +274,8 @@ public class ActionTests : GameTest
 		Assert.Equal("ARTICHOKE", crop.ID);
 		Assert.Same(crop, Game.ExteriorWorldData.ObjectTileDataLayer[65, 41].EntityObject);
 		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+		Assert.Equal(1, farm.CurrentAmount);
+		Assert.True(tree.ActiveQuest.ObjectiveComplete);
 	}
 
 	/// <summary>
