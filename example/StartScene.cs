@@ -128,6 +128,7 @@ public static class StartScene
 		PlayerhouseDoor(managerRoot, ui);
 		ChatWordFilter(managerRoot.GetComponentInChildren<ChatManager>());
 		Moose(managerRoot);
+		Blockage(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -160,6 +161,31 @@ public static class StartScene
 	private static void Moose(GameObject managerRoot)
 	{
 		Npc(managerRoot, managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), NPC.NPCType.Moose, 74, 52);
+	}
+
+	/// <summary>
+	/// A blockage west of the meadow, cleared once its puzzle's nine pieces are placed, and the
+	/// popup they are placed in: the grid of piece buttons, the badge of the piece bought there
+	/// (the catalogue badge, whose buy button buys) with the pieces owned, the puzzle and the
+	/// continue button.
+	/// </summary>
+	private static void Blockage(GameObject managerRoot, GameObject ui)
+	{
+		AddResourcePath(managerRoot, "Structures", "Prefabs/Objects/Buildings/Blockage");
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Structure, "BLOCKAGE", 54, 36);
+		GameObject badge = CatalogueBadge();
+		Child(badge, "Content/Item/Front/Active/BuyButton").AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(badge.transform.Find("Content/Item").GetComponent<CatalogueItemBadge>(), "HandleItemPurchase"));
+		PuzzlePopup popup = Add<PuzzlePopup>(ui, "Popups/PuzzlePopup");
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		Child(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		Add<UIGrid>(content, "Grid");
+		Add<UILabel>(content, "Badge/Amount");
+		Child(content, "Puzzle/Object");
+		Add<UILabel>(content, "ContinueButton/Title").gameObject.AddComponent<LocalizedObject>();
+		GameObject button = Prefab("PuzzleButton");
+		Child(button, "Piece");
+		Set(popup, "puzzleButtonPrefab", button.AddComponent<PuzzleButton>().gameObject);
+		Set(popup, "catalogueBadgePrefab", badge);
 	}
 
 	/// <summary>

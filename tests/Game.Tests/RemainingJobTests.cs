@@ -6,7 +6,7 @@ using Xunit;
 /// From the program's start and the end of the intro, on the exterior's object map: the world map
 /// (job 12), the net's quick equipment and refill (13), catching a bug (18), casting the rod (17),
 /// building the bakery (48) and speeding it up (42), harvesting (24), the quick inventory (32),
-/// selling (37) and the catalogue (35).
+/// selling (37), the catalogue (35) and clearing a blockage through its puzzle (48).
 /// </summary>
 public class RemainingJobTests : GameTest
 {
@@ -210,6 +210,36 @@ public class RemainingJobTests : GameTest
 		RunUntil(() => upgrade.Complete);
 
 		Assert.Equal(5, speedUps.Amount);
+	}
+
+	[Fact]
+	public void BlockagePuzzlesPiecesBoughtAndPlacedStartItsClearing()
+	{
+		StartPlaying();
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+		Structure blockage = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "BLOCKAGE");
+		Player.InteractWithEntity(blockage);
+		RunUntil(() => Menus.Popups.Current is PuzzlePopup);
+		PuzzlePopup popup = (PuzzlePopup)Menus.Popups.Current;
+		PuzzleButton[] pieces = popup.GetComponentsInChildren<PuzzleButton>(true);
+		UIEventTrigger buy = popup.GetComponentInChildren<CatalogueItemBadge>(true).transform.Find("Front/Active/BuyButton").GetComponent<UIEventTrigger>();
+
+		pieces[0].Remove();
+		Assert.True(blockage.PuzzlePieces[0]);
+		foreach (PuzzleButton piece in pieces)
+		{
+			EventDelegate.Execute(buy.onClick);
+			piece.Remove();
+		}
+		RunUntil(() => !pieces.Any(p => p.Enabled));
+		Assert.Equal(paid - 9, gems.Amount);
+		Assert.DoesNotContain(true, blockage.PuzzlePieces);
+		popup.Continue();
+
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, ((TimeEvent)blockage.GameEvent).TimeEventType);
+		Assert.True(blockage.Inactive);
+		Assert.Null(Menus.Popups.Current);
 	}
 
 	[Fact]
