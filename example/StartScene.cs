@@ -131,6 +131,9 @@ public static class StartScene
 		ShareStories(Manager<FacebookManager>.Instance.OpenGraph);
 		FacebookLoginReward(Manager<FacebookManager>.Instance, Manager<VoucherManager>.Instance);
 		Fishing(managerRoot, ui);
+		ChatWordFilter(managerRoot.GetComponentInChildren<ChatManager>());
+		Moose(managerRoot);
+		Blockage(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -214,6 +217,50 @@ public static class StartScene
 		CatalogueCategory(managerRoot.GetComponentInChildren<StoreManager>(), "FishFood", new ItemCategoryData { Category = ItemInformationData.Categories.Consumption, ConsumptionType = ItemConsumptionData.ConsumptionTypes.FishFood });
 		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Exhibits/STRIPE_SNAPPER");
 		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "STRIPE_SNAPPER", 74, 34);
+	}
+
+	/// <summary>
+	/// The chat's word filter: one whole word it masks and refuses in a username.
+	/// </summary>
+	private static void ChatWordFilter(ChatManager chat)
+	{
+		FilteredWord word = new FilteredWord();
+		Set(word, "word", "crap");
+		Set(chat.WordFilter, "filteredWords", new List<FilteredWord> { word });
+	}
+
+	/// <summary>
+	/// The moose on the beach east of the museum's squirrel, who gives the farming quest once he has
+	/// introduced himself.
+	/// </summary>
+	private static void Moose(GameObject managerRoot)
+	{
+		Npc(managerRoot, managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), NPC.NPCType.Moose, 74, 52);
+	}
+
+	/// <summary>
+	/// A blockage west of the meadow, cleared once its puzzle's nine pieces are placed, and the
+	/// popup they are placed in: the grid of piece buttons, the badge of the piece bought there
+	/// (the catalogue badge, whose buy button buys) with the pieces owned, the puzzle and the
+	/// continue button.
+	/// </summary>
+	private static void Blockage(GameObject managerRoot, GameObject ui)
+	{
+		AddResourcePath(managerRoot, "Structures", "Prefabs/Objects/Buildings/Blockage");
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Structure, "BLOCKAGE", 54, 36);
+		GameObject badge = CatalogueBadge();
+		Child(badge, "Content/Item/Front/Active/BuyButton").AddComponent<UIEventTrigger>().onClick.Add(new EventDelegate(badge.transform.Find("Content/Item").GetComponent<CatalogueItemBadge>(), "HandleItemPurchase"));
+		PuzzlePopup popup = Add<PuzzlePopup>(ui, "Popups/PuzzlePopup");
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		Child(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		Add<UIGrid>(content, "Grid");
+		Add<UILabel>(content, "Badge/Amount");
+		Child(content, "Puzzle/Object");
+		Add<UILabel>(content, "ContinueButton/Title").gameObject.AddComponent<LocalizedObject>();
+		GameObject button = Prefab("PuzzleButton");
+		Child(button, "Piece");
+		Set(popup, "puzzleButtonPrefab", button.AddComponent<PuzzleButton>().gameObject);
+		Set(popup, "catalogueBadgePrefab", badge);
 	}
 
 	/// <summary>
@@ -355,7 +402,8 @@ public static class StartScene
 
 	/// <summary>
 	/// The quest trees: the guide's intro, met when she has introduced herself, with its tutorial
-	/// steps under Data/TutorialManagerData, which ends the tutorial chain; the moose's farming quest.
+	/// steps under Data/TutorialManagerData, which ends the tutorial chain; the moose's farming quest,
+	/// of planting any seed box.
 	/// </summary>
 	private static void GuideQuests(QuestManager questManager)
 	{
@@ -366,7 +414,7 @@ public static class StartScene
 		meet.Target = NPC.NPCType.PigFemale;
 		meet.ConversationType = ObjectiveConversate.ConversationTypes.Introduction;
 		intro.CompleteEvents.Add(new EventDelegate(questManager.transform.parent.GetComponentInChildren<TutorialManager>(), "TutorialChainCompleted"));
-		Quest(questManager, NPC.NPCType.Moose, "Farming").AddObjective(0, "Farm");
+		Quest(questManager, NPC.NPCType.Moose, "Farming").AddObjective(0, "Farm").FilterType = Objective.FilterTypes.Category;
 	}
 
 	/// <summary>
