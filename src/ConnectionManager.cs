@@ -331,7 +331,7 @@ public class ConnectionManager : Manager<ConnectionManager>
 		{
 			if (PersistantConnection && onPauseCoroutine == null)
 			{
-				onPauseCoroutine = StartCoroutine(GetServerTime(true));
+				onPauseCoroutine = StartCoroutine(GetServerTime());
 			}
 
 			// Music2 restarts on resume if no audio object still holds it.

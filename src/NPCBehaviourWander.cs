@@ -38,8 +38,8 @@ public class NPCBehaviourWander : NPCBehaviour
     private Vector3 FindDestination()
     {
         Vector3 newPos = new Vector3(Mathf.Round(Npc.CachedTransform.position.x + Random.Range(-5, 5)), 0.5f, Mathf.Round(Npc.CachedTransform.position.z + Random.Range(-5, 5)));
-        // Rejects targets closer than 2 units (squared distance 4) and tiles flagged "Teleport".
-        if ((Npc.CachedTransform.position - newPos).sqrMagnitude < 4 || GridData.CheckLocation("Teleport", Npc.WorldLayer, (int)newPos.x, (int)newPos.z, false))
+        // Rejects targets closer than 2 units (squared distance 4) and tiles "Teleport" refuses.
+        if ((Npc.CachedTransform.position - newPos).sqrMagnitude < 4 || !GridData.CheckLocation("Teleport", Npc.WorldLayer, (int)newPos.x, (int)newPos.z, false))
             return Vector3.zero;
         return newPos;
     }

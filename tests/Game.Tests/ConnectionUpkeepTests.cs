@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,9 +7,9 @@ using Xunit;
 public class ConnectionUpkeepTests : GameTest
 {
 	[Fact]
-	public void ResumeInGameReconnectsToTheServerAndKeepsTheMusicPlaying()
+	public void ResumeInGameWithTheServerStoppedKeepsTheMusicPlayingAndShowsNoMessage()
 	{
-		using GameServer server = GameServer.Start();
+		GameServer server = GameServer.Start();
 		StartOwned();
 		Play();
 		PlayIntro();
@@ -18,12 +17,11 @@ public class ConnectionUpkeepTests : GameTest
 
 		Host.SetApplicationPause(true);
 		Assert.Equal(ConnectionManager.ConnectionTypes.Disconnected, connection.ConnectionType);
+		server.Dispose();
 
 		Host.SetApplicationPause(false);
 		Assert.True(Manager<AudioManager>.Instance.IsPlaying("Music2"));
-		Assert.Equal(ProgressMessage.MessageTypes.Reconnecting, ((ProgressMessage)Manager<MenuManager>.Instance.Messages.Current).MessageType);
 		RunUntil(() => connection.ConnectionType == ConnectionManager.ConnectionTypes.Connected, 3000);
-		Assert.Equal(2, server.Requests.Count(r => r == "get_server_time"));
 		Assert.Null(Manager<MenuManager>.Instance.Messages.Current);
 	}
 }

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// Job 44: talking to an NPC, from the interaction through its lines and a question to the end of
-/// the dialog, back in the game.
+/// the dialog, back in the game; an NPC wandering once the player sees it.
 /// </summary>
 public class NpcTests : GameTest
 {
@@ -37,5 +37,30 @@ public class NpcTests : GameTest
 		Assert.False(game.Player.IsTalking);
 		RunUntil(() => Manager<MenuManager>.Instance.Menus.Current == Manager<MenuManager>.Instance.InGameMenu);
 		Assert.True(game.CameraSystem.GameCameraFollow.enabled);
+	}
+
+	[Fact]
+	public void AnNpcComingOnScreenWandersToAFreeTileAndTheFramesGoOn()
+	{
+		StartOwned();
+		Play();
+		PlayIntro();
+		GameManager game = Manager<GameManager>.Instance;
+		NPC goat = game.NPCs[NPC.NPCType.Goat];
+		Assert.True(goat.OutOfScreen);
+
+		RunUntil(() =>
+		{
+			Vector3 view = game.CameraSystem.GameCamera.WorldToViewportPoint(goat.CachedTransform.position);
+			Input.SetKey(KeyCode.W, view.y > 0.8f);
+			Input.SetKey(KeyCode.A, view.x < 0.2f);
+			return goat.HandlePath.CurrentSettings != null;
+		});
+		Input.SetKey(KeyCode.W, false);
+		Input.SetKey(KeyCode.A, false);
+
+		Vector3 tile = goat.HandlePath.CurrentSettings.ClickPosition;
+		Assert.True(GridData.CheckLocation("Teleport", goat.WorldLayer, (int)tile.x, (int)tile.z));
+		RunUntil(() => goat.HandlePath.ReachedTarget);
 	}
 }
