@@ -120,6 +120,18 @@ public class Item : Entity
 	}
 
 	/// <summary>
+	/// A tool whose stamina regenerates starts its regeneration event once it is no longer full;
+	/// the event then keeps refilling it.
+	/// </summary>
+	private void Update()
+	{
+		if (gameEvent == null && CurrentStage.EquipmentData != null && CurrentStage.EquipmentData.StaminaRegeneration && !CurrentStage.StaminaData.IsFull)
+		{
+			Manager<EventManager>.Instance.AddEvent(TimeData.DateAndTime, CurrentStage.RegenerationData.Interval, TimeEvent.TimeEventTypes.RegenerateStamina, string.Empty, this);
+		}
+	}
+
+	/// <summary>
 	/// Removes the item from where it is: the world, or its collection (one stack). Destroys the
 	/// object when asked and nothing else holds it.
 	/// </summary>

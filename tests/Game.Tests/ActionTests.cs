@@ -97,7 +97,7 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void Watering_TheTreeStartsBearingFruitAndTheEmptyCanPlaysNoWaterOnce()
+	public void Watering_TheTreeStartsBearingFruitAndTheEmptyCanPlaysNoWaterOnceThenRefills()
 	{
 		StartPlaying();
 		Plant tree = Find(Game.PlantSystem.Objects, "MAPLETREE");
@@ -116,6 +116,8 @@ public class ActionTests : GameTest
 		Menus.Messages.Current.Continue();
 		Press(KeyCode.Space);
 		Assert.Null(Menus.Messages.Current);
+		Host.RunSeconds(can.CurrentStage.RegenerationData.Interval);
+		RunUntil(() => can.CurrentStage.StaminaData.IsFull, 60);
 	}
 
 	[Fact]
