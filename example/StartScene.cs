@@ -126,6 +126,7 @@ public static class StartScene
 		SettingsSoundsAndSeasons(managerRoot, ui);
 		WorldMapAndTools(managerRoot, ui);
 		PlayerhouseDoor(managerRoot, ui);
+		LevelUpCurrencies(managerRoot.GetComponentInChildren<LevelManager>());
 	}
 
 	/// <summary>
@@ -139,6 +140,16 @@ public static class StartScene
 		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
 		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
 		Add<CircleTransition>(ui, "Transitions/CircleTransition");
+	}
+
+	/// <summary>
+	/// The intro's level-up also pays pearls and speed-ups, which refill a tool, finish a timer or
+	/// skip a quest.
+	/// </summary>
+	private static void LevelUpCurrencies(LevelManager levels)
+	{
+		levels.data[1].Reward.PearlReward = 5;
+		levels.data[1].Reward.SpeedUpReward = 20;
 	}
 
 	/// <summary>

@@ -89,9 +89,9 @@ public class RemainingJobTests : GameTest
 		Assert.Equal("0/2", button.transform.Find("Equipment/Stamina").GetComponent<UILabel>().text);
 		Assert.True(button.transform.Find("RefillButton").gameObject.activeSelf);
 		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
-		pearls.Add(3);
+		int earned = pearls.Amount;
 		button.Refill();
-		Assert.Equal(2, pearls.Amount);
+		Assert.Equal(earned - 1, pearls.Amount);
 		Assert.Equal("2/2", button.transform.Find("Equipment/Stamina").GetComponent<UILabel>().text);
 		Assert.False(button.transform.Find("RefillButton").gameObject.activeSelf);
 	}
@@ -204,12 +204,11 @@ public class RemainingJobTests : GameTest
 		Structure bakery = BuildBakery();
 		TimeEvent upgrade = (TimeEvent)bakery.GameEvent;
 		Currency speedUps = Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps;
-		speedUps.Add(25);
 
 		((EnhancersProgressBarFloater)bakery.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).EnhanceWithSpeedUps();
 		RunUntil(() => upgrade.Complete);
 
-		Assert.Equal(5, speedUps.Amount);
+		Assert.Equal(0, speedUps.Amount);
 	}
 
 	[Fact]

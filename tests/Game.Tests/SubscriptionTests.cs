@@ -17,10 +17,11 @@ public class SubscriptionTests : EconomyTest
 		StartOwned();
 		Play();
 		PlayIntro();
+		int pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount;
 		Manager<LevelManager>.Instance.AddXP(1300, false);
 		Continue();
 		Until<SubscriptionInstantRewardPopup>();
-		Assert.Equal(25, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+		Assert.Equal(pearls + 25, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
 		Until<SubscriptionWeeklyRewardPopup>().Close();
 		Assert.Equal(15, Gems.Amount);
 		InventoryPopup inventory = Until<InventoryPopup>();
@@ -41,6 +42,7 @@ public class SubscriptionTests : EconomyTest
 		StartOwned();
 		Play();
 		PlayIntro();
+		int pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount;
 		OpenTab(InventoryPopup.TabPaths.SubscriptionTab).GetComponentInChildren<SubscriptionOption>().Subscribe();
 		Assert.Equal("HandlingPurchase", ShownMessage);
 		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current is FeedbackMessage);
@@ -48,7 +50,7 @@ public class SubscriptionTests : EconomyTest
 		Assert.Equal("PurchaseFailed", ShownMessage);
 		Assert.Contains("steam_purchase", server.Requests);
 		Assert.False(Subscriptions.IsSubscribed);
-		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+		Assert.Equal(pearls, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
 	}
 
 	[Fact]
