@@ -127,6 +127,7 @@ public static class StartScene
 		WorldMapAndTools(managerRoot, ui);
 		PlayerhouseDoor(managerRoot, ui);
 		LevelUpCurrencies(managerRoot.GetComponentInChildren<LevelManager>());
+		ThemeUnlock(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -150,6 +151,25 @@ public static class StartScene
 	{
 		levels.data[1].Reward.PearlReward = 5;
 		levels.data[1].Reward.SpeedUpReward = 20;
+	}
+
+	/// <summary>
+	/// A theme a daily reward unlocks: the Japanese pack, locked until then, is every third day's
+	/// big reward; the popup that shows it with its items, and the catalogue's and outfits' store
+	/// fronts an unlocked theme's set joins.
+	/// </summary>
+	private static void ThemeUnlock(GameObject managerRoot, GameObject ui)
+	{
+		ThemeEvent japanese = new ThemeEvent(ItemInformationData.Themes.Japanese) { IsUnlocked = false, IsUnlockable = true, ThemePackPrefab = Prefab("ThemepackJapanese") };
+		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(japanese);
+		managerRoot.GetComponentInChildren<DailyRewardManager>().BigRewardDayIndex = 3;
+		StoreManager stores = managerRoot.GetComponentInChildren<StoreManager>();
+		foreach (CatalogueContent content in new[] { stores.Catalogue, stores.Outfits })
+		{
+			content.Content.Add(new CatalogueContent { Id = "ThemeStorefront", ContentType = CatalogueContent.ContentTypes.StoreFront });
+		}
+		GameObject panel = RewardPopup<ThemeUnlockedPopup>(ui, prefabs.transform.Find("RewardBadge").gameObject, "Content/InformationPanel/RewardPanel");
+		Child(panel, "Content/Themepack");
 	}
 
 	/// <summary>

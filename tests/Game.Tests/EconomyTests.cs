@@ -156,8 +156,9 @@ public class EconomyTests : EconomyTest
 	}
 
 	[Fact]
-	public void DailyReward_TodaysShowsAtTheIntroEndAndClosingItClaimsItForTheDay()
+	public void DailyReward_TodaysShowsAtTheIntroEndAndClosingItClaimsItForTheDayAndTheThirdDaysUnlocksATheme()
 	{
+		using GameServer server = GameServer.Start();
 		StartOwned();
 		Play();
 		NPC guide = Manager<GameManager>.Instance.NPCs[NPC.NPCType.PigFemale];
@@ -171,6 +172,15 @@ public class EconomyTests : EconomyTest
 		Continue();
 
 		Assert.False(Manager<DailyRewardManager>.Instance.HasRewards);
+		server.Ahead = System.TimeSpan.FromDays(1);
+		Continue();
+		Until<DailyRewardPopup>().Close();
+		server.Ahead = System.TimeSpan.FromDays(2);
+		Continue();
+		Until<DailyRewardPopup>().Close();
+		ThemeUnlockedPopup unlocked = Assert.IsType<ThemeUnlockedPopup>(CurrentPopup);
+		Assert.True(Manager<ThemeEventManager>.Instance.GetEvent(ItemInformationData.Themes.Japanese).IsActive);
+		Assert.Single(unlocked.GetComponentsInChildren<RewardBadge>());
 	}
 
 	[Fact]
