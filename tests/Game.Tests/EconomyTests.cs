@@ -87,7 +87,8 @@ public abstract class EconomyTest : GameTest
 }
 
 /// <summary>
-/// The bank (job 39), the stock market (job 40), daily rewards (job 46) and vouchers (job 61).
+/// The bank (job 39), the stock market (job 40), daily rewards and the theme one unlocks (jobs 46,
+/// 63) and vouchers (job 61).
 /// </summary>
 public class EconomyTests : EconomyTest
 {
