@@ -134,6 +134,8 @@ public static class StartScene
 		ChatWordFilter(managerRoot.GetComponentInChildren<ChatManager>());
 		Moose(managerRoot);
 		Blockage(managerRoot, ui);
+		LevelUpCurrencies(managerRoot.GetComponentInChildren<LevelManager>());
+		ThemeUnlock(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -179,7 +181,7 @@ public static class StartScene
 
 	/// <summary>
 	/// The Open Graph objects the share buttons post, by the id each computes: the bugs, the fish
-	/// and the shell caught or found, the second level reached and the Christmas pack unlocked; and
+	/// and the shell caught or found, the second level reached and the Japanese pack unlocked; and
 	/// the past tense of those actions.
 	/// </summary>
 	private static void ShareStories(OpenGraph graph)
@@ -189,7 +191,7 @@ public static class StartScene
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Fish, "Fish", "FISH", "A fish caught with the rod", "fish.png", "4"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Shell, "Shell", "SHELL", "A shell found on the beach", "shell.png", "5"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Level, "Level 2", "2", "The island's second level", "level2.png", "6"));
-		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Pack, "Christmas pack", "CHRISTMAS", "The Christmas things unlocked", "christmas.png", "7"));
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Pack, "Japanese pack", "JAPANESE", "The Japanese things unlocked", "japanese.png", "7"));
 		graph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Catch) { PastTense = "caught" });
 		graph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Find) { PastTense = "found" });
 		graph.GrammarData.Add(new OpenGraphGrammarData(OpenGraph.GraphAction.Reach) { PastTense = "reached" });
@@ -261,6 +263,35 @@ public static class StartScene
 		Child(button, "Piece");
 		Set(popup, "puzzleButtonPrefab", button.AddComponent<PuzzleButton>().gameObject);
 		Set(popup, "catalogueBadgePrefab", badge);
+	}
+
+	/// <summary>
+	/// The intro's level-up also pays pearls and speed-ups, which refill a tool, finish a timer or
+	/// skip a quest.
+	/// </summary>
+	private static void LevelUpCurrencies(LevelManager levels)
+	{
+		levels.data[1].Reward.PearlReward = 5;
+		levels.data[1].Reward.SpeedUpReward = 20;
+	}
+
+	/// <summary>
+	/// A theme a daily reward unlocks: the Japanese pack, locked until then, is every third day's
+	/// big reward; the popup that shows it with its items, and the catalogue's and outfits' store
+	/// fronts an unlocked theme's set joins.
+	/// </summary>
+	private static void ThemeUnlock(GameObject managerRoot, GameObject ui)
+	{
+		ThemeEvent japanese = new ThemeEvent(ItemInformationData.Themes.Japanese) { IsUnlocked = false, IsUnlockable = true, ThemePackPrefab = Prefab("ThemepackJapanese") };
+		managerRoot.GetComponentInChildren<ThemeEventManager>().Events.Add(japanese);
+		managerRoot.GetComponentInChildren<DailyRewardManager>().BigRewardDayIndex = 3;
+		StoreManager stores = managerRoot.GetComponentInChildren<StoreManager>();
+		foreach (CatalogueContent content in new[] { stores.Catalogue, stores.Outfits })
+		{
+			content.Content.Add(new CatalogueContent { Id = "ThemeStorefront", ContentType = CatalogueContent.ContentTypes.StoreFront });
+		}
+		GameObject panel = RewardPopup<ThemeUnlockedPopup>(ui, prefabs.transform.Find("RewardBadge").gameObject, "Content/InformationPanel/RewardPanel");
+		Child(panel, "Content/Themepack");
 	}
 
 	/// <summary>

@@ -87,7 +87,8 @@ public abstract class EconomyTest : GameTest
 }
 
 /// <summary>
-/// The bank (job 39), the stock market (job 40), daily rewards (job 46) and vouchers (job 61).
+/// The bank (job 39), the stock market (job 40), daily rewards and the theme one unlocks (jobs 46,
+/// 63) and vouchers (job 61).
 /// </summary>
 public class EconomyTests : EconomyTest
 {
@@ -156,8 +157,9 @@ public class EconomyTests : EconomyTest
 	}
 
 	[Fact]
-	public void DailyReward_TodaysShowsAtTheIntroEndAndClosingItClaimsItForTheDay()
+	public void DailyReward_TodaysShowsAtTheIntroEndAndClosingItClaimsItForTheDayAndTheThirdDaysUnlocksATheme()
 	{
+		using GameServer server = GameServer.Start();
 		StartOwned();
 		Play();
 		NPC guide = Manager<GameManager>.Instance.NPCs[NPC.NPCType.PigFemale];
@@ -171,6 +173,15 @@ public class EconomyTests : EconomyTest
 		Continue();
 
 		Assert.False(Manager<DailyRewardManager>.Instance.HasRewards);
+		server.Ahead = System.TimeSpan.FromDays(1);
+		Continue();
+		Until<DailyRewardPopup>().Close();
+		server.Ahead = System.TimeSpan.FromDays(2);
+		Continue();
+		Until<DailyRewardPopup>().Close();
+		ThemeUnlockedPopup unlocked = Assert.IsType<ThemeUnlockedPopup>(CurrentPopup);
+		Assert.True(Manager<ThemeEventManager>.Instance.GetEvent(ItemInformationData.Themes.Japanese).IsActive);
+		Assert.Single(unlocked.GetComponentsInChildren<RewardBadge>());
 	}
 
 	[Fact]
