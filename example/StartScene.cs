@@ -126,6 +126,10 @@ public static class StartScene
 		SettingsSoundsAndSeasons(managerRoot, ui);
 		WorldMapAndTools(managerRoot, ui);
 		PlayerhouseDoor(managerRoot, ui);
+		ResourcePopup(ui);
+		UpgradePopup(ui);
+		BuyItemMenu(ui);
+		ShopOffers(managerRoot.GetComponentInChildren<StoreManager>(), ui);
 	}
 
 	/// <summary>
@@ -139,6 +143,91 @@ public static class StartScene
 		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
 		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
 		Add<CircleTransition>(ui, "Transitions/CircleTransition");
+	}
+
+	/// <summary>
+	/// The silo's popup: the sell popup's grids and price, the silo's stage pictures, its fill bar
+	/// and the panel offering the next stage with its build button.
+	/// </summary>
+	private static void ResourcePopup(GameObject ui)
+	{
+		ResourcePopup popup = Add<ResourcePopup>(ui, "Popups/ResourcePopup");
+		GameObject content = Child(popup.gameObject, "Anchor_Top/PopupPanel/Content");
+		Child(popup.gameObject, "Anchor_Top/PopupPanel/TitleBar/Title/Title");
+		Child(content, "InformationPanel/Badge");
+		Add<UILabel>(content, "InformationPanel/GemPrice/Price");
+		Add<UIGrid>(content, "ItemGrid");
+		Add<UIGrid>(content, "InformationPanel/ItemSelectionPanel/ItemSelectionGrid");
+		foreach (string stage in new[] { "Silo/SiloStage0", "Silo/SiloStage1_Preview", "Silo/SiloStage2_Preview", "SiloUpgrade/SiloStage1_Preview", "SiloUpgrade/SiloStage2_Preview" })
+		{
+			Child(content, "IndicationPanel/" + stage);
+		}
+		Add<LocalizedObject>(Button<Button>(content, "IndicationPanel/SiloUpgrade/BuildButton").gameObject, "Title");
+		GameObject bar = Child(content, "IndicationPanel/ResourceIndicatorBar");
+		Add<UISlider>(bar, "Bar");
+		Child(bar, "Bar/Pointer");
+		Add<UISprite>(bar, "Bar/Fill");
+		Add<UILabel>(bar, "Bar/RatioBar/Ratio");
+		bar.AddComponent<ResourceIndicatorBar>();
+		Set(popup, "itemBadgePrefab", prefabs.transform.Find("SellitemBadgePrefab").gameObject);
+		Set(popup, "itemSelectionBadgePrefab", prefabs.transform.Find("SellitemSelectionBadgePrefab").gameObject);
+	}
+
+	/// <summary>
+	/// The upgrade popup: the next stage's header and message, the stage now and after it with
+	/// their short descriptions, and the price in gems or pearls.
+	/// </summary>
+	private static void UpgradePopup(GameObject ui)
+	{
+		GameObject panel = Child(Add<UpgradePopup>(ui, "Popups/UpgradePopup").gameObject, "Anchor_Top/PopupPanel");
+		Child(panel, "TitleBar/Title/Title");
+		Add<UILabel>(panel, "Content/Header").gameObject.AddComponent<LocalizedObject>();
+		Add<UILabel>(panel, "Content/Message");
+		foreach (string stage in new[] { "Now", "After" })
+		{
+			Child(panel, "Content/Preview/" + stage + "/Object");
+			Add<UILabel>(panel, "Content/Preview/" + stage + "/ShortDescription");
+		}
+		foreach (string price in new[] { "GemPrice", "PearlPrice" })
+		{
+			CenterContent center = Add<CenterContent>(panel, "Content/InformationPanel/Content/" + price);
+			center.Label = Add<UILabel>(center.gameObject, "Price");
+			Set(center, "icon", Child(center.gameObject, "Icon").transform);
+		}
+	}
+
+	/// <summary>
+	/// The menu a stocked item is bought in: the item with its title and description, its VIP
+	/// mark, the gems and pearls buttons with their prices and the inventory button.
+	/// </summary>
+	private static void BuyItemMenu(GameObject ui)
+	{
+		GameObject bottom = Child(Add<BuyItemMenu>(ui, "Menus/BuyItemMenu").gameObject, "Anchor_Bottom");
+		Child(bottom, "VIP");
+		Add<MeshRenderer>(bottom, "ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
+		Add<UILabel>(bottom, "GemsButton/PriceTag/Price");
+		Add<UILabel>(bottom, "PearlsButton/PriceTag/Price");
+		Add<UILabel>(bottom, "DialogPanel/TitleBar/Title/Title");
+		Add<UILabel>(bottom, "DialogPanel/Dialog");
+		GameObject inventory = Child(ui, "Menus/BuyItemMenu/Anchor_TopLeft/InventoryButton");
+		Add<MeshFilter>(inventory, "Inventory/Icon");
+		Child(inventory, "Inventory/Pouch");
+		inventory.AddComponent<InventoryButton>();
+	}
+
+	/// <summary>
+	/// The outfits' clothing, the popup a paid starter pack is received in, and the part of the
+	/// store's badges that tells whether a badge is in view.
+	/// </summary>
+	private static void ShopOffers(StoreManager store, GameObject ui)
+	{
+		CatalogueContent clothing = new CatalogueContent { Id = "Clothing", ContentType = CatalogueContent.ContentTypes.Category };
+		clothing.Categories.Add(new ItemCategoryData("Outfit,Clothing"));
+		store.Outfits.Content.Insert(1, clothing);
+		GameObject received = RewardPopup<StarterPackReceivedPopup>(ui, prefabs.transform.Find("RewardBadge").gameObject, "Content/InformationPanel/RewardPanel");
+		Add<UILabel>(received, "TitleBar/Title/Title");
+		GameObject badge = prefabs.transform.Find("CatalogueBadge").gameObject;
+		Set(badge.GetComponent<CatalogueBadge>(), "widgetToCheck", Add<UISprite>(badge, "Background"));
 	}
 
 	/// <summary>

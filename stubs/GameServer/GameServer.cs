@@ -2,7 +2,7 @@
 // HTTP server on the loopback interface that has nothing for this player. It answers the scripts the
 // game calls in the form their callers parse: the machine's current Unix time (a test may run it
 // ahead), no ad priorities, registrations and notifications accepted, and no DLC, ownership,
-// purchase, payment or voucher.
+// purchase, payment or voucher; only a test may have it take and pay Steam orders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +48,12 @@ public sealed class GameServer : IDisposable
 	/// How far the server's clock runs ahead of the machine's; a test sets it to let days pass.
 	/// </summary>
 	public TimeSpan Ahead { get; set; }
+
+	/// <summary>
+	/// Whether steam_purchase takes the order and steam_query reports it paid; a test sets it for
+	/// a player who pays.
+	/// </summary>
+	public bool PaysOrders { get; set; }
 
 	/// <summary>
 	/// The Unix time of the last get_server_time answer; 0 before the first.
@@ -138,6 +144,10 @@ public sealed class GameServer : IDisposable
 			case "steam_ownership":
 			case "redeem_voucher":
 				return "{}";
+			case "steam_purchase" when this.PaysOrders:
+				return "{\"response\":{\"result\":\"OK\",\"params\":{\"orderid\":1,\"transid\":1}}}";
+			case "steam_query" when this.PaysOrders:
+				return "{\"response\":{\"result\":\"OK\",\"params\":{\"status\":\"Succeeded\"}}}";
 			case "steam_purchase":
 				return "{\"response\":{\"result\":\"Failure\",\"params\":{\"orderid\":-1}}}";
 			case "steam_query":

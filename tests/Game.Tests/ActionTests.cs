@@ -339,7 +339,7 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void Harvesting_AFullSiloShowsSiloFullAndLeavesTheCrop()
+	public void Harvesting_AFullSiloShowsSiloFullAndLeavesTheCropUntilTheSiloPopupSellsItsStock()
 	{
 		StartPlaying();
 		Plant crop = Find(Game.PlantSystem.Objects, "ARTICHOKE");
@@ -353,5 +353,14 @@ public class ActionTests : GameTest
 		Assert.Contains(Menus.Messages.Current.GetComponentsInChildren<LocalizedObject>(), l => l.FileName == "SiloFull");
 		Assert.Equal(limit, Game.ItemSystem.Silo.TotalStacks());
 		Assert.Contains(crop, Game.PlantSystem.Objects);
+
+		Menus.Messages.Current.Continue();
+		ResourcePopup silo = Assert.IsType<ResourcePopup>(Menus.Popups.Current);
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+		silo.GetComponentInChildren<ItemBadge>().Select();
+		silo.Sell();
+		Assert.Equal(paid + 2 * limit, gems.Amount);
+		Assert.Equal(0, Game.ItemSystem.Silo.TotalStacks());
 	}
 }

@@ -16,9 +16,9 @@ public class OutfitTests : GameTest
 		PlayerData player = Manager<DataManager>.Instance.PlayerData;
 		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
 		inventory.TabButtons[InventoryPopup.TabPaths.OutfitTab].SelectTab();
-		CatalogueItemBadge hat = null;
-		RunUntil(() => (hat = inventory.GetComponentInChildren<CatalogueItemBadge>()) != null && hat.Item != null);
-		Assert.Equal("HAT_STRAW", hat.Item.ID);
+		OutfitTab tab = (OutfitTab)inventory.SelectedTab;
+		RunUntil(() => tab.GetBadge("HAT_STRAW") != null);
+		CatalogueItemBadge hat = tab.GetBadge("HAT_STRAW").ItemBadge;
 
 		hat.TogglePreview();
 		Assert.Same(hat.Item, player.PlayerPreview.PreviewOutfitData[0]);
@@ -34,5 +34,11 @@ public class OutfitTests : GameTest
 		hat.Use();
 		Assert.Null(player.Outfit.OutfitData[0]);
 		Assert.False(owned.CurrentStage.OutfitData.Equiped);
+
+		inventory.TabButtons[InventoryPopup.TabPaths.CatalogueTab].SelectTab();
+		inventory.TabButtons[InventoryPopup.TabPaths.OutfitTab].SelectTab();
+		tab.CatalogueTabButtons.Find(b => b.Category != null && b.Category.ID == "Clothing").SelectTab();
+		Host.Run(3);
+		Assert.NotNull(tab.GetBadge(player.Gender == PlayerData.Genders.Male ? "CLOTHING_M_CRUSOE" : "CLOTHING_F_CRUSOE"));
 	}
 }

@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// In-app purchases (job 57) and starter packs (job 60) from the HUD, with Steam running and the
-/// game owned: the server stand-in refuses the Steam order, so nothing is paid.
+/// game owned: the server stand-in refuses the Steam order, so nothing is paid, unless the test
+/// has the player pay.
 /// </summary>
 public class PurchaseTests : GameTest
 {
@@ -44,7 +45,7 @@ public class PurchaseTests : GameTest
 	}
 
 	[Fact]
-	public void StarterPackShownAtTheNextLevelUpIsOfferedOnTheHudAndItsOrderIsRefused()
+	public void StarterPackShownAtTheNextLevelUpIsOfferedOnTheHudRefusedUnpaidAndReceivedOncePaid()
 	{
 		StartOwned();
 		Play();
@@ -72,5 +73,15 @@ public class PurchaseTests : GameTest
 		Assert.Equal("STARTER_PACK", pack.CurrentPurchase.RewardId);
 		Assert.False(pack.Purchased);
 		Assert.Equal(12, Gems);
+
+		// The player pays: the server takes the order and Steam reports it authorized.
+		this.server.PaysOrders = true;
+		Menus.Messages.Current.Close();
+		((StarterPackPopup)Menus.Popups.Current).Purchase();
+		RunUntil(() => this.server.Requests.Count(r => r == "steam_purchase") == 2);
+		Steamworks.SteamTestHooks.Post(new Steamworks.MicroTxnAuthorizationResponse_t { m_bAuthorized = 1 });
+		RunUntil(() => Menus.Popups.Current is StarterPackReceivedPopup);
+		Assert.True(pack.Purchased);
+		Assert.Equal(22, Gems);
 	}
 }

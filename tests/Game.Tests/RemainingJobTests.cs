@@ -195,6 +195,12 @@ public class RemainingJobTests : GameTest
 		((EnhancersProgressBarFloater)bakery.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).CompleteTimer();
 		Assert.Equal(1, bakery.StageIndex);
 		Assert.Null(bakery.GameEvent);
+
+		Player.InteractWithEntity(bakery);
+		RunUntil(() => Menus.Popups.Current is UpgradePopup);
+		((UpgradePopup)Menus.Popups.Current).Build();
+		Assert.Equal(paid - 10, gems.Amount);
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, ((TimeEvent)bakery.GameEvent).TimeEventType);
 	}
 
 	[Fact]
@@ -227,6 +233,13 @@ public class RemainingJobTests : GameTest
 		UISlider silo = Menus.InGameMenu.transform.Find("Anchor_TopLeft/ResourceIndicatorButton/ResourceIndicatorBar/Bar").GetComponent<UISlider>();
 		RunUntil(() => silo.value > 0f);
 		Assert.Equal(0.1f, silo.value, 3);
+
+		Menus.InGameMenu.transform.Find("Anchor_TopLeft/ResourceIndicatorButton").GetComponent<ResourceIndicatorButton>().OpenPopup();
+		((ResourcePopup)Menus.Popups.Current).Upgrade();
+		((BuildPopup)Menus.Popups.Current).Build();
+		Structure building = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "SILO");
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, ((TimeEvent)building.GameEvent).TimeEventType);
+		Assert.Equal(9, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
 	}
 
 	/// <summary>
@@ -303,5 +316,14 @@ public class RemainingJobTests : GameTest
 
 		Assert.Equal(paid - 4, gems.Amount);
 		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "ALOE_IN_POT");
+
+		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+		pearls.Add(2);
+		tab.GetBadge("CACTUS_IN_POT").ItemBadge.HandleItemPurchase();
+		Assert.Equal(0, pearls.Amount);
+		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "CACTUS_IN_POT");
+		tab.GetBadge("PALM_IN_POT").ItemBadge.HandleItemPurchase();
+		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, popup.SelectedPath);
+		Assert.Equal(paid - 4, gems.Amount);
 	}
 }

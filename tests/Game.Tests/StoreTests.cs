@@ -42,6 +42,9 @@ public class StoreTests : EconomyTest
 		Assert.Equal(1, Pillows);
 		Assert.Equal("NotEnoughGems", ShownMessage);
 		Assert.Equal(Pillow, CataloguePreviousButton.FocusedItem.ID);
+
+		Manager<MenuManager>.Instance.Messages.Current.Continue();
+		Assert.Same(tab.CurrencyCategory, tab.SelectedCategory);
 	}
 
 	[Fact]
@@ -56,6 +59,16 @@ public class StoreTests : EconomyTest
 		Assert.Equal(Pillow, pillow.ID);
 		Assert.Equal(Entity.Properties.Buy, pillow.Property);
 		Assert.True(Manager<GameManager>.Instance.NPCs[NPC.NPCType.Goat].CanSell);
+
+		Manager<GameManager>.Instance.Player.InteractWithEntity(pillow);
+		BuyItemMenu menu = null;
+		RunUntil(() => (menu = Manager<MenuManager>.Instance.Menus.Current as BuyItemMenu) != null);
+		Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Add(1);
+		menu.PurchaseWithGems();
+		menu.PurchaseWithPearls();
+		Assert.Equal(7, Gems.Amount);
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+		Assert.Equal(2, Pillows);
 	}
 
 	[Fact]
