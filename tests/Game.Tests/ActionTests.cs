@@ -358,7 +358,7 @@ public class ActionTests : GameTest
 		ResourcePopup silo = Assert.IsType<ResourcePopup>(Menus.Popups.Current);
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
 		int paid = gems.Amount;
-		silo.GetComponentInChildren<ItemBadge>().Select();
+		silo.transform.Find("Anchor_Top/PopupPanel/Content/ItemGrid").GetComponentInChildren<ItemBadge>().Select();
 		silo.Sell();
 		Assert.Equal(paid + 2 * limit, gems.Amount);
 		Assert.Equal(0, Game.ItemSystem.Silo.TotalStacks());

@@ -319,7 +319,7 @@ public class RemainingJobTests : GameTest
 
 		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
 		pearls.Add(2);
-		tab.GetBadge("CACTUS_IN_POT").ItemBadge.HandleItemPurchase();
+		((CatalogueBadge)Assert.Single(tab.GetBadges("CACTUS_IN_POT"))).ItemBadge.HandleItemPurchase();
 		Assert.Equal(0, pearls.Amount);
 		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "CACTUS_IN_POT");
 		tab.GetBadge("PALM_IN_POT").ItemBadge.HandleItemPurchase();
