@@ -250,7 +250,7 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCrop()
+	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCropAndMoreAreBoughtFromTheDropFloater()
 	{
 		StartPlaying();
 		Interact(Find(Game.ItemSystem.Objects, "ARTICHOKE_SEEDBOX"));
@@ -267,6 +267,15 @@ public class ActionTests : GameTest
 		Assert.Equal("ARTICHOKE", crop.ID);
 		Assert.Same(crop, Game.ExteriorWorldData.ObjectTileDataLayer[65, 41].EntityObject);
 		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+
+		// The rake ploughs the plot in front, and the bar offers the seeds again at their price.
+		Press(KeyCode.Space);
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+		Player.AreaIndicators.DropIndicator.Floater.Interact();
+		RunUntilIdle();
+		Assert.Equal(paid - 1, gems.Amount);
+		Assert.Equal("ARTICHOKE", Game.ExteriorWorldData.FarmDataLayer[65, 40].Crop.ID);
 	}
 
 	/// <summary>

@@ -178,7 +178,7 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void BakeryBuiltFromItsPopupIsUpgradedOnceItsTimerRunsOut()
+	public void BakeryBuiltFromItsPopupIsUpgradedOnceItsTimerRunsOutAndReadAgainOffersTheNextStage()
 	{
 		StartPlaying();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
@@ -219,7 +219,7 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void RipePumpkinIsHarvestedIntoTheSilo()
+	public void RipePumpkinIsHarvestedIntoTheSiloWhosePopupBuildsAndUpgradesIt()
 	{
 		StartPlaying();
 		Plant pumpkin = Manager<GameManager>.Instance.PlantSystem.Objects.Find(p => p.ID == "PUMPKIN");
@@ -238,8 +238,18 @@ public class RemainingJobTests : GameTest
 		((ResourcePopup)Menus.Popups.Current).Upgrade();
 		((BuildPopup)Menus.Popups.Current).Build();
 		Structure building = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "SILO");
-		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, ((TimeEvent)building.GameEvent).TimeEventType);
+		TimeEvent upgrade = (TimeEvent)building.GameEvent;
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, upgrade.TimeEventType);
 		Assert.Equal(9, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
+		Host.RunSeconds(60f);
+		RunUntil(() => upgrade.Complete);
+		((EnhancersProgressBarFloater)building.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).CompleteTimer();
+		Assert.Equal(40, Manager<GameManager>.Instance.ItemSystem.Silo.MaxStacks);
+
+		Player.InteractWithEntity(building);
+		RunUntil(() => Menus.Popups.Current is ResourcePopup);
+		((ResourcePopup)Menus.Popups.Current).Upgrade();
+		Assert.IsType<UpgradePopup>(Menus.Popups.Current);
 	}
 
 	/// <summary>
@@ -300,7 +310,7 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void AloeBoughtInTheCataloguesPlantsIsPaidInGems()
+	public void CataloguesPlantsArePaidInGemsOrPearlsAndTheVipPlantOpensTheSubscriptionTab()
 	{
 		StartPlaying();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
