@@ -2,12 +2,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 34: a hat of the outfit tab tried on in the preview, bought, worn and taken off.
+/// Job 34: a hat of the outfit tab tried on in the preview, bought, worn and taken off; the tab
+/// opened again lists the clothing.
 /// </summary>
 public class OutfitTests : GameTest
 {
 	[Fact]
-	public void OutfitTabTriesTheHatOnThePreviewAndBuyingItDressesThePlayerUntilTakenOff()
+	public void OutfitTabTriesTheHatOnThePreviewAndBuyingItDressesThePlayerUntilTakenOffAndOpenedAgainListsClothing()
 	{
 		StartOwned();
 		Play();

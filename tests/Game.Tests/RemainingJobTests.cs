@@ -5,8 +5,8 @@ using Xunit;
 /// <summary>
 /// From the program's start and the end of the intro, on the exterior's object map: the world map
 /// (job 12), the net's quick equipment and refill (13), catching a bug (18), casting the rod (17),
-/// building the bakery (48) and speeding it up (42), harvesting (24), the quick inventory (32),
-/// selling (37) and the catalogue (35).
+/// building and upgrading the bakery (48) and speeding it up (42), harvesting into the silo and
+/// building it from its popup (24, 38), the quick inventory (32), selling (37) and the catalogue (35).
 /// </summary>
 public class RemainingJobTests : GameTest
 {

@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Buying from the catalogue (job 35), the market stall the intro's end stocks (job 36) and selling
-/// to the goat who keeps it (job 37).
+/// Buying from the catalogue (job 35), the market stall the intro's end stocks and its buy menu
+/// (job 36) and selling to the goat who keeps it (job 37).
 /// </summary>
 public class StoreTests : EconomyTest
 {
@@ -30,7 +30,7 @@ public class StoreTests : EconomyTest
 	}
 
 	[Fact]
-	public void Catalogue_ItsBadgeBuysThePillowAndASecondWithoutTheGemsIsRefused()
+	public void Catalogue_ItsBadgeBuysThePillowAndASecondWithoutTheGemsIsRefusedForTheGemPacks()
 	{
 		CatalogueTab tab = BuyPillow();
 		Assert.Equal("Miscellaneous", tab.SelectedCategory.ID);
@@ -48,7 +48,7 @@ public class StoreTests : EconomyTest
 	}
 
 	[Fact]
-	public void MarketStall_TheIntroEndStocksItAndTheGoatSellsThere()
+	public void MarketStall_TheIntroEndStocksItItsBuyMenuSellsForGemsOrPearlsAndTheGoatSellsThere()
 	{
 		StartOwned();
 		Play();
