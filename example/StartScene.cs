@@ -129,7 +129,7 @@ public static class StartScene
 		ResourcePopup(ui);
 		UpgradePopup(ui);
 		BuyItemMenu(ui);
-		ShopOffers(managerRoot.GetComponentInChildren<StoreManager>(), ui);
+		ShopOffers(managerRoot, ui);
 	}
 
 	/// <summary>
@@ -216,11 +216,13 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The outfits' clothing, the popup a paid starter pack is received in, and the part of the
-	/// store's badges that tells whether a badge is in view.
+	/// The tulip the catalogue's bulb grows, the outfits' clothing, the popup a paid starter pack is
+	/// received in, and the part of the store's badges that tells whether a badge is in view.
 	/// </summary>
-	private static void ShopOffers(StoreManager store, GameObject ui)
+	private static void ShopOffers(GameObject managerRoot, GameObject ui)
 	{
+		StoreManager store = managerRoot.GetComponentInChildren<StoreManager>();
+		AddResourcePath(managerRoot, "Plants", "Prefabs/Objects/Plants/TULIP");
 		CatalogueContent clothing = new CatalogueContent { Id = "Clothing", ContentType = CatalogueContent.ContentTypes.Category };
 		clothing.Categories.Add(new ItemCategoryData("Outfit,Clothing"));
 		store.Outfits.Content.Insert(1, clothing);
