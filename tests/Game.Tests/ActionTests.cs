@@ -256,7 +256,7 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void Farming_TheSeedsSownOnThePloughedPlotBecomeItsCropForTheMoosesQuestAndGrowWhenWatered()
+	public void Farming_TheSeedsSownForTheMoosesQuestBecomeCropsWhichGrowWhenWateredAndMoreAreBoughtFromTheDropFloater()
 	{
 		StartPlaying();
 		NPC moose = Game.NPCs[NPC.NPCType.Moose];
@@ -282,9 +282,19 @@ public class ActionTests : GameTest
 		Assert.Empty(Game.ItemSystem.Inventory.Objects);
 		Assert.Equal(1, farm.CurrentAmount);
 		Assert.True(tree.ActiveQuest.ObjectiveComplete);
-		Transform holder = crop.CachedTransform.parent;
 
-		// Watered, it grows; the grow animation ends with the crop back in its place.
+		// The rake ploughs the plot in front, and the bar offers the seeds again at their price.
+		Press(KeyCode.Space);
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+		Player.AreaIndicators.DropIndicator.Floater.Interact();
+		RunUntilIdle();
+		Assert.Equal(paid - 1, gems.Amount);
+		Assert.Equal("ARTICHOKE", Game.ExteriorWorldData.FarmDataLayer[65, 40].Crop.ID);
+
+		// Watered, the new crop grows; the grow animation ends with the crop back in its place.
+		crop = Game.ExteriorWorldData.FarmDataLayer[65, 40].Crop;
+		Transform holder = crop.CachedTransform.parent;
 		Press(KeyCode.E);
 		Assert.Equal("WATERINGCAN", Player.EquipedItem.ID);
 		Assert.Equal(1, crop.GrowthIndex);
@@ -361,7 +371,7 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void Harvesting_AFullSiloShowsSiloFullAndLeavesTheCrop()
+	public void Harvesting_AFullSiloShowsSiloFullAndLeavesTheCropUntilTheSiloPopupSellsItsStock()
 	{
 		StartPlaying();
 		Plant crop = Find(Game.PlantSystem.Objects, "ARTICHOKE");
@@ -375,5 +385,14 @@ public class ActionTests : GameTest
 		Assert.Contains(Menus.Messages.Current.GetComponentsInChildren<LocalizedObject>(), l => l.FileName == "SiloFull");
 		Assert.Equal(limit, Game.ItemSystem.Silo.TotalStacks());
 		Assert.Contains(crop, Game.PlantSystem.Objects);
+
+		Menus.Messages.Current.Continue();
+		ResourcePopup silo = Assert.IsType<ResourcePopup>(Menus.Popups.Current);
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+		silo.transform.Find("Anchor_Top/PopupPanel/Content/ItemGrid").GetComponentInChildren<ItemBadge>().Select();
+		silo.Sell();
+		Assert.Equal(paid + 2 * limit, gems.Amount);
+		Assert.Equal(0, Game.ItemSystem.Silo.TotalStacks());
 	}
 }

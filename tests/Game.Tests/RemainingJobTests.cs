@@ -5,9 +5,9 @@ using Xunit;
 /// <summary>
 /// From the program's start and the end of the intro, on the exterior's object map: the world map
 /// (job 12), the net's quick equipment and refill (13), catching a bug and sharing it (18, 54), fishing
-/// with bait and the caught fish's exhibit (17, 41), building the bakery (48) and speeding it up (42),
-/// harvesting (24), the quick inventory (32), selling (37), the catalogue (35) and clearing a blockage
-/// through its puzzle (48).
+/// with bait and the caught fish's exhibit (17, 41), building and upgrading the bakery (48) and speeding
+/// it up (42), harvesting into the silo and building it from its popup (24, 38), the quick inventory
+/// (32), selling (37), the catalogue (35) and clearing a blockage through its puzzle (48).
 /// </summary>
 public class RemainingJobTests : GameTest
 {
@@ -205,7 +205,7 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void BakeryBuiltFromItsPopupIsUpgradedOnceItsTimerRunsOut()
+	public void BakeryBuiltFromItsPopupIsUpgradedOnceItsTimerRunsOutAndReadAgainOffersTheNextStage()
 	{
 		StartPlaying();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
@@ -222,6 +222,12 @@ public class RemainingJobTests : GameTest
 		((EnhancersProgressBarFloater)bakery.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).CompleteTimer();
 		Assert.Equal(1, bakery.StageIndex);
 		Assert.Null(bakery.GameEvent);
+
+		Player.InteractWithEntity(bakery);
+		RunUntil(() => Menus.Popups.Current is UpgradePopup);
+		((UpgradePopup)Menus.Popups.Current).Build();
+		Assert.Equal(paid - 10, gems.Amount);
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, ((TimeEvent)bakery.GameEvent).TimeEventType);
 	}
 
 	[Fact]
@@ -269,7 +275,7 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void RipePumpkinIsHarvestedIntoTheSilo()
+	public void RipePumpkinIsHarvestedIntoTheSiloWhosePopupBuildsAndUpgradesIt()
 	{
 		StartPlaying();
 		Plant pumpkin = Manager<GameManager>.Instance.PlantSystem.Objects.Find(p => p.ID == "PUMPKIN");
@@ -283,6 +289,23 @@ public class RemainingJobTests : GameTest
 		UISlider silo = Menus.InGameMenu.transform.Find("Anchor_TopLeft/ResourceIndicatorButton/ResourceIndicatorBar/Bar").GetComponent<UISlider>();
 		RunUntil(() => silo.value > 0f);
 		Assert.Equal(0.1f, silo.value, 3);
+
+		Menus.InGameMenu.transform.Find("Anchor_TopLeft/ResourceIndicatorButton").GetComponent<ResourceIndicatorButton>().OpenPopup();
+		((ResourcePopup)Menus.Popups.Current).Upgrade();
+		((BuildPopup)Menus.Popups.Current).Build();
+		Structure building = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "SILO");
+		TimeEvent upgrade = (TimeEvent)building.GameEvent;
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, upgrade.TimeEventType);
+		Assert.Equal(9, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
+		Host.RunSeconds(60f);
+		RunUntil(() => upgrade.Complete);
+		((EnhancersProgressBarFloater)building.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).CompleteTimer();
+		Assert.Equal(40, Manager<GameManager>.Instance.ItemSystem.Silo.MaxStacks);
+
+		Player.InteractWithEntity(building);
+		RunUntil(() => Menus.Popups.Current is ResourcePopup);
+		((ResourcePopup)Menus.Popups.Current).Upgrade();
+		Assert.IsType<UpgradePopup>(Menus.Popups.Current);
 	}
 
 	/// <summary>
@@ -343,7 +366,7 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void AloeBoughtInTheCataloguesPlantsIsPaidInGems()
+	public void CataloguesPlantsArePaidInGemsOrPearlsAndTheVipPlantOpensTheSubscriptionTab()
 	{
 		StartPlaying();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
@@ -359,5 +382,14 @@ public class RemainingJobTests : GameTest
 
 		Assert.Equal(paid - 4, gems.Amount);
 		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "ALOE_IN_POT");
+
+		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+		pearls.Add(2);
+		((CatalogueBadge)Assert.Single(tab.GetBadges("CACTUS_IN_POT"))).ItemBadge.HandleItemPurchase();
+		Assert.Equal(0, pearls.Amount);
+		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "CACTUS_IN_POT");
+		tab.GetBadge("PALM_IN_POT").ItemBadge.HandleItemPurchase();
+		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, popup.SelectedPath);
+		Assert.Equal(paid - 4, gems.Amount);
 	}
 }

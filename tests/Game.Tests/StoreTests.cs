@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Buying from the catalogue (job 35), the market stall the intro's end stocks (job 36) and selling
-/// to the goat who keeps it (job 37).
+/// Buying from the catalogue (job 35), the market stall the intro's end stocks and its buy menu
+/// (job 36) and selling to the goat who keeps it (job 37).
 /// </summary>
 public class StoreTests : EconomyTest
 {
@@ -30,7 +30,7 @@ public class StoreTests : EconomyTest
 	}
 
 	[Fact]
-	public void Catalogue_ItsBadgeBuysThePillowAndASecondWithoutTheGemsIsRefused()
+	public void Catalogue_ItsBadgeBuysThePillowAndASecondWithoutTheGemsIsRefusedForTheGemPacks()
 	{
 		CatalogueTab tab = BuyPillow();
 		Assert.Equal("Miscellaneous", tab.SelectedCategory.ID);
@@ -42,10 +42,13 @@ public class StoreTests : EconomyTest
 		Assert.Equal(1, Pillows);
 		Assert.Equal("NotEnoughGems", ShownMessage);
 		Assert.Equal(Pillow, CataloguePreviousButton.FocusedItem.ID);
+
+		Manager<MenuManager>.Instance.Messages.Current.Continue();
+		Assert.Same(tab.CurrencyCategory, tab.SelectedCategory);
 	}
 
 	[Fact]
-	public void MarketStall_TheIntroEndStocksItAndTheGoatSellsThere()
+	public void MarketStall_TheIntroEndStocksItItsBuyMenuSellsForGemsOrPearlsAndTheGoatSellsThere()
 	{
 		StartOwned();
 		Play();
@@ -56,6 +59,16 @@ public class StoreTests : EconomyTest
 		Assert.Equal(Pillow, pillow.ID);
 		Assert.Equal(Entity.Properties.Buy, pillow.Property);
 		Assert.True(Manager<GameManager>.Instance.NPCs[NPC.NPCType.Goat].CanSell);
+
+		Manager<GameManager>.Instance.Player.InteractWithEntity(pillow);
+		BuyItemMenu menu = null;
+		RunUntil(() => (menu = Manager<MenuManager>.Instance.Menus.Current as BuyItemMenu) != null);
+		Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Add(1);
+		menu.PurchaseWithGems();
+		menu.PurchaseWithPearls();
+		Assert.Equal(7, Gems.Amount);
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+		Assert.Equal(2, Pillows);
 	}
 
 	[Fact]
