@@ -126,6 +126,7 @@ public static class StartScene
 		SettingsSoundsAndSeasons(managerRoot, ui);
 		WorldMapAndTools(managerRoot, ui);
 		PlayerhouseDoor(managerRoot, ui);
+		VipBeachDoor(managerRoot);
 	}
 
 	/// <summary>
@@ -135,10 +136,19 @@ public static class StartScene
 	private static void PlayerhouseDoor(GameObject managerRoot, GameObject ui)
 	{
 		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Entities/PLAYERHOUSE_DOOR");
-		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "PLAYERHOUSE_DOOR", 72, 40);
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "PLAYERHOUSE_DOOR", 74, 54);
 		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
 		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
 		Add<CircleTransition>(ui, "Transitions/CircleTransition");
+	}
+
+	/// <summary>
+	/// A VIP door further up the beach, into the tent, for owners of the Platypus DLC.
+	/// </summary>
+	private static void VipBeachDoor(GameObject managerRoot)
+	{
+		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Entities/VIP_DOOR");
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "VIP_DOOR", 70, 58);
 	}
 
 	/// <summary>

@@ -454,9 +454,12 @@ public class Entity : MonoBehaviour
 		Manager<GameManager>.Instance.Player.UpdateInteraction();
 	}
 
+	/// <summary>
+	/// A door is entered when the player's collider (layer 10) enters its trigger.
+	/// </summary>
 	protected virtual void OnTriggerEnter(Collider otherCollider)
 	{
-		if (property == Properties.Door)
+		if (property == Properties.Door && otherCollider.gameObject.layer == 10)
 		{
 			EnterBuilding(otherCollider.gameObject);
 		}

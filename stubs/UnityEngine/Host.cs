@@ -36,8 +36,8 @@ namespace UnityEngine
 		public static float FrameTime = 1f / 30f;
 
 		/// <summary>
-		/// Runs one frame: time advances, then Start, FixedUpdate, Update, invokes, coroutines,
-		/// LateUpdate, OnGUI, end-of-frame coroutines and the destroys that are due.
+		/// Runs one frame: time advances, then Start, FixedUpdate, trigger enters, Update, invokes,
+		/// coroutines, LateUpdate, OnGUI, end-of-frame coroutines and the destroys that are due.
 		/// </summary>
 		public static void Step()
 		{
@@ -52,6 +52,7 @@ namespace UnityEngine
 				}
 			}
 			SendToStarted("FixedUpdate");
+			Physics.SendTriggerEnters();
 			RunCoroutines(false, true);
 			SendToStarted("Update");
 			RunInvokes();

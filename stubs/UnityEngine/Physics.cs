@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics types: colliders keep their shape and give world bounds, a raycast
-// tests the enabled colliders' bounds (a scene without colliders is hit by nothing), and the
-// character controller moves its transform without collision response.
+// tests the enabled colliders' bounds (a scene without colliders is hit by nothing), a trigger's
+// bounds coming to overlap another collider's raise OnTriggerEnter, and the character controller
+// moves its transform without collision response.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -241,6 +242,11 @@ namespace UnityEngine
 		private static readonly HashSet<long> ignored = new HashSet<long>();
 
 		/// <summary>
+		/// The pairs of colliders whose bounds overlapped in the last frame, one of them a trigger.
+		/// </summary>
+		private static HashSet<long> touching = new HashSet<long>();
+
+		/// <summary>
 		/// Casts a ray against the bounds of the enabled colliders on active objects in the layer mask.
 		/// </summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -284,6 +290,57 @@ namespace UnityEngine
 		public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
 		{
 			return ignored.Contains(Key(collider1, collider2));
+		}
+
+		/// <summary>
+		/// Sends OnTriggerEnter to both objects of each pair of enabled colliders on active objects,
+		/// one of them a trigger, whose bounds have come to overlap since the last frame.
+		/// </summary>
+		internal static void SendTriggerEnters()
+		{
+			List<Collider> colliders = new List<Collider>();
+			List<Bounds> bounds = new List<Bounds>();
+			foreach (Object found in Host.FindActive(typeof(Collider)))
+			{
+				Collider collider = (Collider)found;
+				if (collider.enabled)
+				{
+					colliders.Add(collider);
+					bounds.Add(collider.bounds);
+				}
+			}
+			HashSet<long> overlapping = new HashSet<long>();
+			List<Collider> entered = new List<Collider>();
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					if ((colliders[i].isTrigger || colliders[j].isTrigger) && bounds[i].Intersects(bounds[j]))
+					{
+						long key = Key(colliders[i], colliders[j]);
+						overlapping.Add(key);
+						if (!touching.Contains(key))
+						{
+							entered.Add(colliders[i]);
+							entered.Add(colliders[j]);
+						}
+					}
+				}
+			}
+			touching = overlapping;
+			for (int i = 0; i < entered.Count; i += 2)
+			{
+				SendTriggerEnter(entered[i], entered[i + 1]);
+				SendTriggerEnter(entered[i + 1], entered[i]);
+			}
+		}
+
+		private static void SendTriggerEnter(Collider collider, Collider other)
+		{
+			foreach (Component component in collider.gameObject.GetComponents<MonoBehaviour>())
+			{
+				Host.Call(component, "OnTriggerEnter", other, true);
+			}
 		}
 
 		private static long Key(Collider a, Collider b)

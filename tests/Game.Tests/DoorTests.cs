@@ -2,31 +2,32 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Buildings: the player goes in through the player house's door and out again.
+/// Buildings: the player walks in through the player house's door and out again; the VIP door
+/// asks for the Platypus DLC.
 /// </summary>
 public class DoorTests : GameTest
 {
 	[Fact]
-	public void ThePlayerEntersThePlayerhouseThroughItsDoorAndLeavesAgain()
+	public void ThePlayerWalksIntoThePlayerhouseAndOutAgainAndTheVipDoorAsksForTheDlc()
 	{
 		StartOwned();
 		Play();
 		PlayIntro();
-		Player player = Manager<GameManager>.Instance.Player;
-		Door door = (Door)Manager<GameManager>.Instance.EntitySystem.Objects.Find(e => e.ID == "PLAYERHOUSE_DOOR");
 
-		player.InteractWithEntity(door);
-		RunUntil(() => player.World3D.World == World3D.Worlds.Playerhouse && !player.IsInactive && !Manager<GameManager>.Instance.CameraSystem.IsTransitioning && Manager<MenuManager>.Instance.Transitions.Current == null, 3000);
+		Tap(Game.EntitySystem.Objects.Find(e => e.ID == "PLAYERHOUSE_DOOR").CachedTransform.position);
+		RunThrough(() => Player.World3D.World == World3D.Worlds.Playerhouse && !Player.IsInactive && !Game.CameraSystem.IsTransitioning && Menus.Transitions.Current == null);
+		Assert.InRange(Player.CachedTransform.position.x, 145f, 154f);
+		Assert.InRange(Player.CachedTransform.position.z, 36f, 45f);
 
-		Vector3 inside = player.CachedTransform.position;
-		Assert.InRange(inside.x, 145f, 154f);
-		Assert.InRange(inside.z, 36f, 45f);
+		Input.SetKey(KeyCode.S, true);
+		RunThrough(() => Player.World3D.World == World3D.Worlds.World && !Player.IsInactive && !Game.CameraSystem.IsTransitioning && Menus.Transitions.Current == null);
+		Input.SetKey(KeyCode.S, false);
+		Assert.InRange(Player.CachedTransform.position.x, 73f, 75f);
+		Assert.InRange(Player.CachedTransform.position.z, 55f, 58f);
 
-		Door partner = Manager<GameManager>.Instance.WorldSystem.FindWorld3D(World3D.Worlds.Playerhouse).ObjectHolder.GetComponentInChildren<Door>();
-		player.InteractWithEntity(partner);
-		RunUntil(() => player.World3D.World == World3D.Worlds.World && Manager<MenuManager>.Instance.Transitions.Current == null, 3000);
-
-		Assert.InRange(player.CachedTransform.position.x, 71f, 73f);
-		Assert.InRange(player.CachedTransform.position.z, 41f, 43f);
+		Assert.Null(Menus.Messages.Current);
+		Tap(Game.EntitySystem.Objects.Find(e => e.ID == "VIP_DOOR").CachedTransform.position);
+		Assert.Equal("DownloadPlatypusDLC", Assert.IsType<FeedbackMessage>(Menus.Messages.Current).GetComponentInChildren<LocalizedObject>().FileName);
+		Assert.Equal(World3D.Worlds.World, Player.World3D.World);
 	}
 }

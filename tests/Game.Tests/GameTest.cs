@@ -110,6 +110,19 @@ public abstract class GameTest : IDisposable
 		}, 3000);
 	}
 
+	/// <summary>
+	/// Clicks the ground at the point, then runs frames until the player stands still again.
+	/// </summary>
+	protected static void Tap(Vector3 point)
+	{
+		Input.SetMousePosition(Game.CameraSystem.GameCamera.WorldToScreenPoint(point));
+		Input.SetMouseButton(0, true);
+		Host.Step();
+		Input.SetMouseButton(0, false);
+		Host.Step();
+		RunUntil(() => !Player.IsMoving);
+	}
+
 	protected static GameManager Game
 	{
 		get { return Manager<GameManager>.Instance; }

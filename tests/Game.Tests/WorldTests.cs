@@ -33,19 +33,6 @@ public class WorldTests : GameTest
 		RunThrough(() => !Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.Updating && Player.Mode == Character.Modes.Idle && !Player.IsInactive);
 	}
 
-	/// <summary>
-	/// Clicks the ground at the point, then runs frames until the player stands still again.
-	/// </summary>
-	private static void Tap(Vector3 point)
-	{
-		Input.SetMousePosition(Game.CameraSystem.GameCamera.WorldToScreenPoint(point));
-		Input.SetMouseButton(0, true);
-		Host.Step();
-		Input.SetMouseButton(0, false);
-		Host.Step();
-		RunUntil(() => !Player.IsMoving);
-	}
-
 	[Fact]
 	public void DiggingWithTheShovelOpensAHoleAndDiggingAgainFillsItIn()
 	{
@@ -98,7 +85,9 @@ public class WorldTests : GameTest
 	public void ReadingTheNoteSignOpensItsMessage()
 	{
 		PlayToTheBeach();
-		Player.InteractWithEntity(Game.EntitySystem.Objects.Find(e => e.ID == "NOTE_SIGN_RED"));
+		Tap(new Vector3(66f, Player.CachedTransform.position.y, 34f));
+		RunUntil(() => Player.AreaIndicators.InteractionIndicator.Floaters.ContainsKey("READ"));
+		Player.AreaIndicators.InteractionIndicator.Floaters["READ"].Interact();
 
 		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current is TutorialMessage);
 		Assert.Equal(Character.Modes.Interacting, Player.Mode);
