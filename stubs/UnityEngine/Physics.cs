@@ -61,6 +61,11 @@ namespace UnityEngine
 	/// </summary>
 	public class Collider : Component
 	{
+		public Collider()
+		{
+			Physics.made.Add(this);
+		}
+
 		public bool enabled { get; set; } = true;
 
 		public bool isTrigger { get; set; }
@@ -242,6 +247,11 @@ namespace UnityEngine
 		private static readonly HashSet<long> ignored = new HashSet<long>();
 
 		/// <summary>
+		/// The colliders made, until they are found destroyed or on a prefab template.
+		/// </summary>
+		internal static readonly List<Collider> made = new List<Collider>();
+
+		/// <summary>
 		/// The pairs of colliders whose bounds overlapped in the last frame, one of them a trigger.
 		/// </summary>
 		private static HashSet<long> touching = new HashSet<long>();
@@ -298,17 +308,9 @@ namespace UnityEngine
 		/// </summary>
 		internal static void SendTriggerEnters()
 		{
-			List<Collider> colliders = new List<Collider>();
-			List<Bounds> bounds = new List<Bounds>();
-			foreach (Object found in Host.FindActive(typeof(Collider)))
-			{
-				Collider collider = (Collider)found;
-				if (collider.enabled)
-				{
-					colliders.Add(collider);
-					bounds.Add(collider.bounds);
-				}
-			}
+			made.RemoveAll(c => c.destroyed || c.gameObject.isTemplate);
+			List<Collider> colliders = made.FindAll(c => c.enabled && c.gameObject.activeInHierarchy);
+			List<Bounds> bounds = colliders.ConvertAll(c => c.bounds);
 			HashSet<long> overlapping = new HashSet<long>();
 			List<Collider> entered = new List<Collider>();
 			for (int i = 0; i < colliders.Count; i++)
