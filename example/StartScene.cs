@@ -140,6 +140,7 @@ public static class StartScene
 		UpgradePopup(ui);
 		BuyItemMenu(ui);
 		ShopOffers(managerRoot, ui);
+		VipBeachDoor(managerRoot);
 	}
 
 	/// <summary>
@@ -149,7 +150,7 @@ public static class StartScene
 	private static void PlayerhouseDoor(GameObject managerRoot, GameObject ui)
 	{
 		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Entities/PLAYERHOUSE_DOOR");
-		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "PLAYERHOUSE_DOOR", 72, 40);
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "PLAYERHOUSE_DOOR", 74, 54);
 		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
 		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
 		Add<CircleTransition>(ui, "Transitions/CircleTransition");
@@ -383,6 +384,15 @@ public static class StartScene
 		Add<UILabel>(received, "TitleBar/Title/Title");
 		GameObject badge = prefabs.transform.Find("CatalogueBadge").gameObject;
 		Set(badge.GetComponent<CatalogueBadge>(), "widgetToCheck", Add<UISprite>(badge, "Background"));
+	}
+
+	/// <summary>
+	/// A VIP door further up the beach, into the tent, for owners of the Platypus DLC.
+	/// </summary>
+	private static void VipBeachDoor(GameObject managerRoot)
+	{
+		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Entities/VIP_DOOR");
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "VIP_DOOR", 70, 58);
 	}
 
 	/// <summary>
