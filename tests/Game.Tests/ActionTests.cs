@@ -283,17 +283,18 @@ public class ActionTests : GameTest
 		Assert.Equal(1, farm.CurrentAmount);
 		Assert.True(tree.ActiveQuest.ObjectiveComplete);
 
-		// The rake ploughs the plot in front, and the bar offers the seeds again at their price.
+		// The rake ploughs the free plot next to the player, who came from the moose's side, and the
+		// bar offers the seeds again at their price.
 		Press(KeyCode.Space);
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
 		int paid = gems.Amount;
 		Player.AreaIndicators.DropIndicator.Floater.Interact();
 		RunUntilIdle();
 		Assert.Equal(paid - 1, gems.Amount);
-		Assert.Equal("ARTICHOKE", Game.ExteriorWorldData.FarmDataLayer[65, 40].Crop.ID);
+		Assert.Equal("ARTICHOKE", Game.ExteriorWorldData.FarmDataLayer[66, 41].Crop.ID);
 
 		// Watered, the new crop grows; the grow animation ends with the crop back in its place.
-		crop = Game.ExteriorWorldData.FarmDataLayer[65, 40].Crop;
+		crop = Game.ExteriorWorldData.FarmDataLayer[66, 41].Crop;
 		Transform holder = crop.CachedTransform.parent;
 		Press(KeyCode.E);
 		Assert.Equal("WATERINGCAN", Player.EquipedItem.ID);

@@ -66,10 +66,11 @@ public class FacebookGiftTests : EconomyTest
 		FacebookTestHooks.SetUser("1", "Ann Example", "ann@example.com");
 		FacebookTestHooks.AddFriend("2", "Bob Example", true);
 		FacebookTestHooks.AddRequest("2", "{\"requestType\":\"1\",\"requestObjectType\":\"4\",\"amount\":\"5\"}");
+		int pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount;
 		giftButton.HandleRequest();
 		popup.Login();
 		RunUntil(() => CurrentPopup is VoucherRedeemedPopup);
-		Assert.Equal(10, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+		Assert.Equal(pearls + 10, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
 		CurrentPopup.Close();
 		FacebookGiftUserField friend = popup.GetComponentInChildren<FacebookGiftUserField>();
 		Assert.Equal("Bob Example", friend.transform.Find("DisplayName").GetComponent<UILabel>().text);

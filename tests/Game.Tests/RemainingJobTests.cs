@@ -384,9 +384,10 @@ public class RemainingJobTests : GameTest
 		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "ALOE_IN_POT");
 
 		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+		int earned = pearls.Amount;
 		pearls.Add(2);
 		((CatalogueBadge)Assert.Single(tab.GetBadges("CACTUS_IN_POT"))).ItemBadge.HandleItemPurchase();
-		Assert.Equal(0, pearls.Amount);
+		Assert.Equal(earned, pearls.Amount);
 		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "CACTUS_IN_POT");
 		tab.GetBadge("PALM_IN_POT").ItemBadge.HandleItemPurchase();
 		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, popup.SelectedPath);

@@ -63,11 +63,13 @@ public class StoreTests : EconomyTest
 		Manager<GameManager>.Instance.Player.InteractWithEntity(pillow);
 		BuyItemMenu menu = null;
 		RunUntil(() => (menu = Manager<MenuManager>.Instance.Menus.Current as BuyItemMenu) != null);
-		Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Add(1);
+		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+		int earned = pearls.Amount;
+		pearls.Add(1);
 		menu.PurchaseWithGems();
 		menu.PurchaseWithPearls();
 		Assert.Equal(7, Gems.Amount);
-		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount);
+		Assert.Equal(earned, pearls.Amount);
 		Assert.Equal(2, Pillows);
 	}
 
