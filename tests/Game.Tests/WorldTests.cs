@@ -33,12 +33,22 @@ public class WorldTests : GameTest
 		RunThrough(() => !Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.Updating && Player.Mode == Character.Modes.Idle && !Player.IsInactive);
 	}
 
+	/// <summary>
+	/// Played to the beach, the player taps a beach tile and walks there, so the shovel digs near
+	/// him rather than at the last tile clicked in the intro (the guide's, left when she wanders),
+	/// then presses the shovel's key.
+	/// </summary>
+	private static void DigOnTheBeach()
+	{
+		PlayToTheBeach();
+		Tap(new Vector3(74f, 0f, 46f));
+		Press(KeyCode.Alpha1);
+	}
+
 	[Fact]
 	public void DiggingWithTheShovelOpensAHoleAndDiggingAgainFillsItIn()
 	{
-		PlayToTheBeach();
-
-		Press(KeyCode.Alpha1);
+		DigOnTheBeach();
 		Hole hole = Assert.Single(Game.HoleSystem.Objects);
 		Vector3 spot = hole.CachedTransform.position;
 		Assert.Equal("SHOVEL", Player.EquipedItem.ID);
@@ -52,8 +62,7 @@ public class WorldTests : GameTest
 	[Fact]
 	public void DiggingFindsNoMoreThanTwoBugsOrShellsADay()
 	{
-		PlayToTheBeach();
-		Press(KeyCode.Alpha1);
+		DigOnTheBeach();
 		for (int digs = 0; Manager<DataManager>.Instance.DiggingEvents < Constants.MAX_DIGGING_EVENTS; digs++)
 		{
 			Assert.True(digs < 400);
