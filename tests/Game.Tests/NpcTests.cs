@@ -39,6 +39,18 @@ public class NpcTests : GameTest
 		Assert.True(game.CameraSystem.GameCameraFollow.enabled);
 	}
 
+	/// <summary>
+	/// Walks the player up and left while the NPC is near the screen's top or left edge, so it comes
+	/// and stays on screen, until done.
+	/// </summary>
+	private static bool Follow(NPC npc, bool done)
+	{
+		Vector3 view = Manager<GameManager>.Instance.CameraSystem.GameCamera.WorldToViewportPoint(npc.CachedTransform.position);
+		Input.SetKey(KeyCode.W, !done && view.y > 0.8f);
+		Input.SetKey(KeyCode.A, !done && view.x < 0.2f);
+		return done;
+	}
+
 	[Fact]
 	public void AnNpcComingOnScreenWandersToAFreeTileAndTheFramesGoOn()
 	{
@@ -49,18 +61,9 @@ public class NpcTests : GameTest
 		NPC goat = game.NPCs[NPC.NPCType.Goat];
 		Assert.True(goat.OutOfScreen);
 
-		RunUntil(() =>
-		{
-			Vector3 view = game.CameraSystem.GameCamera.WorldToViewportPoint(goat.CachedTransform.position);
-			Input.SetKey(KeyCode.W, view.y > 0.8f);
-			Input.SetKey(KeyCode.A, view.x < 0.2f);
-			return goat.HandlePath.CurrentSettings != null;
-		});
-		Input.SetKey(KeyCode.W, false);
-		Input.SetKey(KeyCode.A, false);
-
+		RunUntil(() => Follow(goat, goat.HandlePath.CurrentSettings != null));
 		Vector3 tile = goat.HandlePath.CurrentSettings.ClickPosition;
 		Assert.True(GridData.CheckLocation("Teleport", goat.WorldLayer, (int)tile.x, (int)tile.z));
-		RunUntil(() => goat.HandlePath.ReachedTarget);
+		RunUntil(() => Follow(goat, goat.HandlePath.ReachedTarget));
 	}
 }
