@@ -11,8 +11,9 @@ using Xunit;
 public class QuestTests : GameTest
 {
 	/// <summary>
-	/// Walks the player to the NPC with the keys, as a player steers: up and right move along the
-	/// camera's forward and right on the ground.
+	/// Walks the player to the NPC, wherever she wanders, with the keys as a player steers: up and
+	/// right move along the camera's forward and right on the ground. One key is held at a time,
+	/// the one nearest the way, since each held key turns the player towards its own direction.
 	/// </summary>
 	private static void WalkTo(NPC npc)
 	{
@@ -25,10 +26,11 @@ public class QuestTests : GameTest
 			float forward = Vector3.Dot(way, new Vector3(camera.forward.x, 0f, camera.forward.z).normalized) / way.magnitude;
 			float right = Vector3.Dot(way, new Vector3(camera.right.x, 0f, camera.right.z).normalized) / way.magnitude;
 			bool near = way.magnitude < 1.5f;
-			Input.SetKey(KeyCode.W, !near && forward > 0.38f);
-			Input.SetKey(KeyCode.S, !near && forward < -0.38f);
-			Input.SetKey(KeyCode.D, !near && right > 0.38f);
-			Input.SetKey(KeyCode.A, !near && right < -0.38f);
+			bool ahead = Mathf.Abs(forward) > Mathf.Abs(right);
+			Input.SetKey(KeyCode.W, !near && ahead && forward > 0f);
+			Input.SetKey(KeyCode.S, !near && ahead && forward < 0f);
+			Input.SetKey(KeyCode.D, !near && !ahead && right > 0f);
+			Input.SetKey(KeyCode.A, !near && !ahead && right < 0f);
 			return near;
 		});
 	}
