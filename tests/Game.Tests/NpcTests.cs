@@ -45,7 +45,7 @@ public class NpcTests : GameTest
 	/// </summary>
 	private static bool Follow(NPC npc, bool done)
 	{
-		Vector3 view = Manager<GameManager>.Instance.CameraSystem.GameCamera.WorldToViewportPoint(npc.CachedTransform.position);
+		Vector3 view = Game.CameraSystem.GameCamera.WorldToViewportPoint(npc.CachedTransform.position);
 		Input.SetKey(KeyCode.W, !done && view.y > 0.8f);
 		Input.SetKey(KeyCode.A, !done && view.x < 0.2f);
 		return done;
@@ -57,8 +57,7 @@ public class NpcTests : GameTest
 		StartOwned();
 		Play();
 		PlayIntro();
-		GameManager game = Manager<GameManager>.Instance;
-		NPC goat = game.NPCs[NPC.NPCType.Goat];
+		NPC goat = Game.NPCs[NPC.NPCType.Goat];
 		Assert.True(goat.OutOfScreen);
 
 		RunUntil(() => Follow(goat, goat.HandlePath.CurrentSettings != null));

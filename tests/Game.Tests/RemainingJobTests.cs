@@ -163,7 +163,7 @@ public class RemainingJobTests : GameTest
 		cast.GetComponent<FishingButtonFloater>().Interact();
 		RunUntil(() => Player.IsFishing);
 
-		FishSystem fishing = Manager<GameManager>.Instance.FishSystem;
+		FishSystem fishing = Game.FishSystem;
 		Assert.True(fishing.Bobber.gameObject.activeSelf);
 		Assert.True(fishing.Bobber.position.x >= 76f);
 		Assert.False(Menus.InGameMenu.EquipmentButton.gameObject.activeSelf);
@@ -182,12 +182,12 @@ public class RemainingJobTests : GameTest
 		RunUntil(() => Menus.Popups.Current is FishCaughtPopup);
 
 		// The bait's fish, not the fish's own.
-		Assert.Equal("STRIPE_SNAPPER", Assert.Single(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects).ID);
+		Assert.Equal("STRIPE_SNAPPER", Assert.Single(Game.ItemSystem.Inventory.Objects).ID);
 		Assert.Equal(xp + 8, Manager<LevelManager>.Instance.XP);
 		string record = Manager<LeaderboardManager>.Instance.GetLocalRecord("Fish_STRIPE_SNAPPER").ToString("F");
 		Assert.Equal(record, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/Information/Length/Label").GetComponent<UILabel>().text);
 		Menus.Popups.Current.Close();
-		Player.InteractWithEntity(Manager<GameManager>.Instance.EntitySystem.Objects.Find(e => e.ID == "STRIPE_SNAPPER"));
+		Player.InteractWithEntity(Game.EntitySystem.Objects.Find(e => e.ID == "STRIPE_SNAPPER"));
 		RunUntil(() => Menus.Popups.Current is FishCaughtPopup);
 		Assert.Equal(record, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/Information/Record/Label").GetComponent<UILabel>().text);
 	}
@@ -250,7 +250,7 @@ public class RemainingJobTests : GameTest
 		StartPlaying();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
 		int paid = gems.Amount;
-		Structure blockage = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "BLOCKAGE");
+		Structure blockage = Game.StructureSystem.Objects.Find(s => s.ID == "BLOCKAGE");
 		Player.InteractWithEntity(blockage);
 		RunUntil(() => Menus.Popups.Current is PuzzlePopup);
 		PuzzlePopup popup = (PuzzlePopup)Menus.Popups.Current;
@@ -293,14 +293,14 @@ public class RemainingJobTests : GameTest
 		Menus.InGameMenu.transform.Find("Anchor_TopLeft/ResourceIndicatorButton").GetComponent<ResourceIndicatorButton>().OpenPopup();
 		((ResourcePopup)Menus.Popups.Current).Upgrade();
 		((BuildPopup)Menus.Popups.Current).Build();
-		Structure building = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "SILO");
+		Structure building = Game.StructureSystem.Objects.Find(s => s.ID == "SILO");
 		TimeEvent upgrade = (TimeEvent)building.GameEvent;
 		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, upgrade.TimeEventType);
 		Assert.Equal(9, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
 		Host.RunSeconds(60f);
 		RunUntil(() => upgrade.Complete);
 		((EnhancersProgressBarFloater)building.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).CompleteTimer();
-		Assert.Equal(40, Manager<GameManager>.Instance.ItemSystem.Silo.MaxStacks);
+		Assert.Equal(40, Game.ItemSystem.Silo.MaxStacks);
 
 		Player.InteractWithEntity(building);
 		RunUntil(() => Menus.Popups.Current is ResourcePopup);
@@ -388,7 +388,7 @@ public class RemainingJobTests : GameTest
 		pearls.Add(2);
 		((CatalogueBadge)Assert.Single(tab.GetBadges("CACTUS_IN_POT"))).ItemBadge.HandleItemPurchase();
 		Assert.Equal(earned, pearls.Amount);
-		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects, i => i.ID == "CACTUS_IN_POT");
+		Assert.Contains(Game.ItemSystem.Inventory.Objects, i => i.ID == "CACTUS_IN_POT");
 		tab.GetBadge("PALM_IN_POT").ItemBadge.HandleItemPurchase();
 		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, popup.SelectedPath);
 		Assert.Equal(paid - 4, gems.Amount);

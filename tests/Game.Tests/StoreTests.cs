@@ -43,7 +43,7 @@ public class StoreTests : EconomyTest
 		Assert.Equal("NotEnoughGems", ShownMessage);
 		Assert.Equal(Pillow, CataloguePreviousButton.FocusedItem.ID);
 
-		Manager<MenuManager>.Instance.Messages.Current.Continue();
+		Menus.Messages.Current.Continue();
 		Assert.Same(tab.CurrencyCategory, tab.SelectedCategory);
 	}
 
@@ -60,9 +60,9 @@ public class StoreTests : EconomyTest
 		Assert.Equal(Entity.Properties.Buy, pillow.Property);
 		Assert.True(Manager<GameManager>.Instance.NPCs[NPC.NPCType.Goat].CanSell);
 
-		Manager<GameManager>.Instance.Player.InteractWithEntity(pillow);
+		Player.InteractWithEntity(pillow);
 		BuyItemMenu menu = null;
-		RunUntil(() => (menu = Manager<MenuManager>.Instance.Menus.Current as BuyItemMenu) != null);
+		RunUntil(() => (menu = Menus.Menus.Current as BuyItemMenu) != null);
 		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
 		int earned = pearls.Amount;
 		pearls.Add(1);
