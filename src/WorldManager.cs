@@ -49,7 +49,8 @@ public class WorldManager : Manager<WorldManager>
 
 	/// <summary>
 	/// Makes a world ready to enter: its objects are built on the first visit, and with
-	/// hideOtherInteriors the object holders of the other interiors are switched off.
+	/// hideOtherInteriors entering an interior switches off the object holders of the other
+	/// interiors. Going out keeps the interior left on: its door still runs the way out.
 	/// </summary>
 	public void BuildWorld(World3D.Worlds world, bool buildObjects, bool hideOtherInteriors)
 	{
@@ -58,7 +59,7 @@ public class WorldManager : Manager<WorldManager>
 			GetObjectMap(world).Build();
 		}
 
-		if (hideOtherInteriors)
+		if (hideOtherInteriors && world != World3D.Worlds.World)
 		{
 			foreach (World3D.Worlds other in System.Enum.GetValues(typeof(World3D.Worlds)))
 			{
