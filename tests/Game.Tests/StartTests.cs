@@ -98,5 +98,11 @@ public class StartTests : GameTest
 		Assert.Equal(2, Manager<LevelManager>.Instance.Level);
 		Assert.Equal(gems, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
 		Assert.True(Manager<QuestManager>.Instance.QuestTrees[0].Quests[0].Complete);
+
+		Assert.Equal(World3D.Worlds.Playerhouse, Player.World3D.World);
+		RunThrough(() => !Menus.PopupActive);
+		Tap(new Vector3(151f, 0f, 38.5f));
+		Tap(new Vector3(150f, 0f, 36f));
+		RunThrough(() => Player.World3D.World == World3D.Worlds.World && !Player.IsInactive && !Game.CameraSystem.IsTransitioning && Menus.Transitions.Current == null);
 	}
 }
