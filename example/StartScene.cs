@@ -144,13 +144,14 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// A door on the beach north of the guide that leads into the player house's interior, and the
-	/// circle that closes over the screen while the player goes through.
+	/// A door at the north end of the beach that leads into the player house's interior, and the
+	/// circle that closes over the screen while the player goes through. It faces west, so the player
+	/// leaves it on the side of the other places and no path between them comes up to it.
 	/// </summary>
 	private static void PlayerhouseDoor(GameObject managerRoot, GameObject ui)
 	{
 		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Entities/PLAYERHOUSE_DOOR");
-		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "PLAYERHOUSE_DOOR", 74, 54);
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "PLAYERHOUSE_DOOR", 74, 66).Rotation = 270;
 		Animation fade = Add<Animation>(ui, "Transitions/CircleTransition/Anchor_Center/CircleFadeHolder/CircleFade");
 		Set(fade, "m_Animations", new[] { Resources.Load<AnimationClip>("Animations/UI/CircleTransition/close"), Resources.Load<AnimationClip>("Animations/UI/CircleTransition/open") });
 		Add<CircleTransition>(ui, "Transitions/CircleTransition");
@@ -387,12 +388,13 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// A VIP door further up the beach, into the tent, for owners of the Platypus DLC.
+	/// A VIP door at the north end of the beach, into the tent, for owners of the Platypus DLC; no
+	/// path between the other places, nor from the player house's door, comes up to it.
 	/// </summary>
 	private static void VipBeachDoor(GameObject managerRoot)
 	{
 		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Entities/VIP_DOOR");
-		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "VIP_DOOR", 70, 58);
+		MapObject(managerRoot.GetComponentInChildren<WorldManager>().GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Entity, "VIP_DOOR", 70, 74);
 	}
 
 	/// <summary>

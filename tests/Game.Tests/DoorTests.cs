@@ -2,13 +2,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Buildings: the player walks in through the player house's door and out again; the VIP door
-/// asks for the Platypus DLC.
+/// Buildings: the player walks in through the player house's door and out again, and a tap then
+/// walks him on; the VIP door asks for the Platypus DLC.
 /// </summary>
 public class DoorTests : GameTest
 {
 	[Fact]
-	public void ThePlayerWalksIntoThePlayerhouseAndOutAgainAndTheVipDoorAsksForTheDlc()
+	public void ThePlayerWalksIntoThePlayerhouseAndOutAgainAndOnAndTheVipDoorAsksForTheDlc()
 	{
 		StartOwned();
 		Play();
@@ -22,8 +22,14 @@ public class DoorTests : GameTest
 		Input.SetKey(KeyCode.S, true);
 		RunThrough(() => Player.World3D.World == World3D.Worlds.World && !Player.IsInactive && !Game.CameraSystem.IsTransitioning && Menus.Transitions.Current == null);
 		Input.SetKey(KeyCode.S, false);
-		Assert.InRange(Player.CachedTransform.position.x, 73f, 75f);
-		Assert.InRange(Player.CachedTransform.position.z, 55f, 58f);
+		Assert.InRange(Player.CachedTransform.position.x, 71f, 73f);
+		Assert.InRange(Player.CachedTransform.position.z, 65f, 67f);
+
+		Tap(new Vector3(68f, 0f, 64f));
+		Assert.Equal(World3D.Worlds.World, Player.World3D.World);
+		Assert.True(Game.CameraSystem.GameCameraFollow.enabled);
+		Assert.InRange(Player.CachedTransform.position.x, 67f, 69f);
+		Assert.InRange(Player.CachedTransform.position.z, 63f, 65f);
 
 		Assert.Null(Menus.Messages.Current);
 		Tap(Game.EntitySystem.Objects.Find(e => e.ID == "VIP_DOOR").CachedTransform.position);
