@@ -171,11 +171,18 @@ public class ItemBadge : UIObject
 	}
 
 	/// <summary>
-	/// Empties the badge.
+	/// Empties the badge. The collection its item came from is marked changed, so the next popup
+	/// that shows it fills its badges again.
 	/// </summary>
 	public override void Clear()
 	{
 		base.Clear();
+
+		if (item != null && item.Data.Collection != null)
+		{
+			item.Data.Collection.Changed = true;
+		}
+
 		UpdateBadge();
 	}
 

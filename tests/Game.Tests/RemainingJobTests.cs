@@ -346,23 +346,29 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void ShellSoldToTheLlamaIsPaidInGems()
+	public void ShellSoldToTheLlamaIsPaidInGemsFromHerPopupOpenedAgain()
 	{
 		StartPlaying();
 		Item shell = PickUpShell();
+		Item other = PickUpShell();
 		NPC llama = Manager<GameManager>.Instance.NPCs[NPC.NPCType.Llama];
 		Talk(llama);
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
 		int paid = gems.Amount;
-
 		Player.InteractWithEntity(llama);
 		RunUntil(() => Menus.Popups.Current is SellItemPopup);
 		SellItemPopup popup = (SellItemPopup)Menus.Popups.Current;
+		popup.Close();
+		RunThrough(() => !DialogMenu.Enabled);
+
+		Player.InteractWithEntity(llama);
+		RunUntil(() => Menus.Popups.Current is SellItemPopup);
 		popup.GetComponentsInChildren<ItemBadge>().First(b => b.Item == shell).Select();
 		popup.Sell();
 
 		Assert.Equal(paid + 7, gems.Amount);
 		Assert.DoesNotContain(shell, Manager<GameManager>.Instance.ItemSystem.Inventory.Objects);
+		Assert.Contains(popup.GetComponentsInChildren<ItemBadge>(), b => b.Item == other);
 	}
 
 	[Fact]
