@@ -245,7 +245,7 @@ public class RemainingJobTests : GameTest
 	}
 
 	[Fact]
-	public void BlockagePuzzlesPiecesBoughtAndPlacedStartItsClearing()
+	public void BlockagePuzzlesPiecesBoughtAndPlacedStartItsClearingWhichSpeedUpsFinish()
 	{
 		StartPlaying();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
@@ -269,13 +269,19 @@ public class RemainingJobTests : GameTest
 		Assert.DoesNotContain(true, blockage.PuzzlePieces);
 		popup.Continue();
 
-		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, ((TimeEvent)blockage.GameEvent).TimeEventType);
+		TimeEvent clearing = (TimeEvent)blockage.GameEvent;
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, clearing.TimeEventType);
 		Assert.True(blockage.Inactive);
 		Assert.Null(Menus.Popups.Current);
+		((EnhancersProgressBarFloater)blockage.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).EnhanceWithSpeedUps();
+		RunUntil(() => clearing.Complete);
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps.Amount);
+		Assert.True(blockage.LastStage);
+		Assert.False(blockage.Interactable);
 	}
 
 	[Fact]
-	public void RipePumpkinIsHarvestedIntoTheSiloWhosePopupBuildsAndUpgradesIt()
+	public void RipePumpkinIsHarvestedIntoTheSiloWhosePopupOpenedAgainSellsItAndBuildsAndUpgradesItToItsLastStage()
 	{
 		StartPlaying();
 		Plant pumpkin = Manager<GameManager>.Instance.PlantSystem.Objects.Find(p => p.ID == "PUMPKIN");
