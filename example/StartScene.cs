@@ -585,10 +585,10 @@ public static class StartScene
 	/// </summary>
 	private static void NorthFarmObjects(ResourceManager resources, WorldManager worldManager)
 	{
-		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Entities/NOTE_SIGN_RED" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Entities/NOTE_SIGN_MUSEUM" } });
 		ObjectMap map = worldManager.GetObjectMap(World3D.Worlds.World);
 		MapObject(map, ObjectMapData.Types.Item, "SHELL", 67, 32);
-		MapObject(map, ObjectMapData.Types.Entity, "NOTE_SIGN_RED", 66, 34);
+		MapObject(map, ObjectMapData.Types.Entity, "NOTE_SIGN_MUSEUM", 66, 34);
 	}
 
 	/// <summary>
@@ -1762,8 +1762,9 @@ public static class StartScene
 	/// <summary>
 	/// The HUD's world map button and the map's camera, which looks down on the outdoor or indoor
 	/// world; the tools and trade of the exterior's grass (x 62..69, y 17..25): the net and the rod
-	/// the new game gives, the bakery to build, the silo, a ripe pumpkin, a shell and the llama who
-	/// buys; the silo's HUD indicator, the build popup and the catalogue's plants.
+	/// the new game gives, the bakery to build and the note sign it is read through, the silo, a ripe
+	/// pumpkin, a shell and the llama who buys; the silo's HUD indicator, the build popup and the
+	/// catalogue's plants.
 	/// </summary>
 	private static void WorldMapAndTools(GameObject managerRoot, GameObject ui)
 	{
@@ -1780,6 +1781,7 @@ public static class StartScene
 		ResourceManager resources = managerRoot.GetComponentInChildren<ResourceManager>();
 		ResourcePathEntry structures = resources.ResourcesPathEntries.Find(e => e.Path == "Structures");
 		structures.ResourcesPaths = new List<string>(structures.ResourcesPaths) { "Prefabs/Objects/Buildings/Bakery", "Prefabs/Objects/Buildings/Silo" }.ToArray();
+		AddResourcePath(managerRoot, "Entities", "Prefabs/Objects/Entities/NOTE_SIGN_RED");
 		ResourcePathEntry plants = resources.ResourcesPathEntries.Find(e => e.Path == "Plants");
 		plants.ResourcesPaths = new List<string>(plants.ResourcesPaths) { "Prefabs/Objects/Plants/Pumpkin" }.ToArray();
 		MapObject(worlds.GetObjectMap(World3D.Worlds.World), ObjectMapData.Types.Item, "NET", 69, 25);

@@ -193,19 +193,19 @@ public class RemainingJobTests : GameTest
 	}
 
 	/// <summary>
-	/// Walks to the bakery, reads it and builds it from its popup, paying its gems.
+	/// Walks to the bakery's sign, reads it and builds the bakery from its popup, paying its gems.
 	/// </summary>
 	internal static Structure BuildBakery()
 	{
 		Structure bakery = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == "BAKERY");
-		Player.InteractWithEntity(bakery);
+		Player.InteractWithEntity(bakery.NoteSign);
 		RunUntil(() => Menus.Popups.Current is BuildPopup);
 		((BuildPopup)Menus.Popups.Current).Build();
 		return bakery;
 	}
 
 	[Fact]
-	public void BakeryBuiltFromItsPopupIsUpgradedOnceItsTimerRunsOutAndReadAgainOffersTheNextStage()
+	public void BakeryBuiltFromItsSignsPopupIsUpgradedOnceItsTimerRunsOutPearlsFinishTheNextAndItsLastStageHasNothingToRead()
 	{
 		StartPlaying();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
@@ -223,11 +223,24 @@ public class RemainingJobTests : GameTest
 		Assert.Equal(1, bakery.StageIndex);
 		Assert.Null(bakery.GameEvent);
 
-		Player.InteractWithEntity(bakery);
+		Player.InteractWithEntity(bakery.NoteSign);
 		RunUntil(() => Menus.Popups.Current is UpgradePopup);
 		((UpgradePopup)Menus.Popups.Current).Build();
 		Assert.Equal(paid - 10, gems.Amount);
-		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, ((TimeEvent)bakery.GameEvent).TimeEventType);
+		upgrade = (TimeEvent)bakery.GameEvent;
+		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, upgrade.TimeEventType);
+		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+		int earned = pearls.Amount;
+		((EnhancersProgressBarFloater)bakery.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).EnhanceWithPearls();
+		RunUntil(() => upgrade.Complete);
+		Assert.Equal(earned - 3, pearls.Amount);
+
+		// The last stage drops its sign: nothing is left to read.
+		Player.InteractWithEntity(bakery);
+		Host.Run(60);
+		Assert.True(bakery.LastStage);
+		Assert.True(bakery.NoteSign == null);
+		Assert.Null(Menus.Popups.Current);
 	}
 
 	[Fact]
@@ -296,22 +309,48 @@ public class RemainingJobTests : GameTest
 		RunUntil(() => silo.value > 0f);
 		Assert.Equal(0.1f, silo.value, 3);
 
-		Menus.InGameMenu.transform.Find("Anchor_TopLeft/ResourceIndicatorButton").GetComponent<ResourceIndicatorButton>().OpenPopup();
-		((ResourcePopup)Menus.Popups.Current).Upgrade();
+		ResourceIndicatorButton indicator = Menus.InGameMenu.transform.Find("Anchor_TopLeft/ResourceIndicatorButton").GetComponent<ResourceIndicatorButton>();
+		indicator.OpenPopup();
+		Menus.Popups.Current.Close();
+		indicator.OpenPopup();
+		ResourcePopup popup = (ResourcePopup)Menus.Popups.Current;
+		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
+		int paid = gems.Amount;
+		foreach (ItemBadge badge in popup.transform.Find("Anchor_Top/PopupPanel/Content/ItemGrid").GetComponentsInChildren<ItemBadge>().Where(b => b.Occupied))
+		{
+			badge.Select();
+		}
+		popup.Sell();
+		Assert.Equal(0, Game.ItemSystem.Silo.TotalStacks());
+		Assert.Equal(paid + 4, gems.Amount);
+		popup.Upgrade();
 		((BuildPopup)Menus.Popups.Current).Build();
 		Structure building = Game.StructureSystem.Objects.Find(s => s.ID == "SILO");
 		TimeEvent upgrade = (TimeEvent)building.GameEvent;
 		Assert.Equal(TimeEvent.TimeEventTypes.Upgrade, upgrade.TimeEventType);
-		Assert.Equal(9, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
-		Host.RunSeconds(60f);
+		Assert.Equal(paid + 1, gems.Amount);
+		((EnhancersProgressBarFloater)building.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).EnhanceWithSpeedUps();
 		RunUntil(() => upgrade.Complete);
-		((EnhancersProgressBarFloater)building.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).CompleteTimer();
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps.Amount);
 		Assert.Equal(40, Game.ItemSystem.Silo.MaxStacks);
 
 		Player.InteractWithEntity(building);
 		RunUntil(() => Menus.Popups.Current is ResourcePopup);
-		((ResourcePopup)Menus.Popups.Current).Upgrade();
-		Assert.IsType<UpgradePopup>(Menus.Popups.Current);
+		popup.Upgrade();
+		((UpgradePopup)Menus.Popups.Current).Build();
+		upgrade = (TimeEvent)building.GameEvent;
+		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+		int earned = pearls.Amount;
+		((EnhancersProgressBarFloater)building.FloaterData.Floaters["ENHANCERSPROGRESSBAR"]).EnhanceWithPearls();
+		RunUntil(() => upgrade.Complete);
+		Assert.Equal(earned - 3, pearls.Amount);
+		Assert.Equal(60, Game.ItemSystem.Silo.MaxStacks);
+
+		Player.InteractWithEntity(building);
+		RunUntil(() => Menus.Popups.Current is ResourcePopup);
+		Assert.False(popup.transform.Find("Anchor_Top/PopupPanel/Content/IndicationPanel/SiloUpgrade").gameObject.activeSelf);
+		popup.Close();
+		Assert.Null(Menus.Popups.Current);
 	}
 
 	/// <summary>

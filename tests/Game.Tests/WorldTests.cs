@@ -108,7 +108,7 @@ public class WorldTests : GameTest
 	{
 		PlayToTheBeach();
 		Tap(new Vector3(70f, 0f, 34f));
-		Bounds sign = Game.EntitySystem.Objects.Find(e => e.ID == "NOTE_SIGN_RED").CollisionData.Collider.bounds;
+		Bounds sign = Game.EntitySystem.Objects.Find(e => e.ID == "NOTE_SIGN_MUSEUM").CollisionData.Collider.bounds;
 
 		Tap(new Vector3(63f, 0f, 34f));
 		Assert.DoesNotContain(Player.HandlePath.PathNodes, p => Inside(sign, p));
