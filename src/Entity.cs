@@ -466,6 +466,20 @@ public class Entity : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The player leaving the interaction sphere takes the entity out of his colliding entities
+	/// and floaters.
+	/// </summary>
+	protected virtual void OnTriggerExit(Collider otherCollider)
+	{
+		Player player = Manager<GameManager>.Instance.Player;
+		if (player != null && otherCollider.gameObject == player.gameObject)
+		{
+			player.CollidingEntities.SafelyRemove(this);
+			player.UpdateTargetEntities();
+		}
+	}
+
+	/// <summary>
 	/// Entering through a door: the player is stopped and its indicators cleared; Door adds the
 	/// transition itself.
 	/// </summary>

@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics types: colliders keep their shape and give world bounds, a raycast
 // tests the enabled colliders' bounds (a scene without colliders is hit by nothing), a trigger's
-// bounds coming to overlap another collider's raise OnTriggerEnter, and the character controller
-// moves its transform without collision response.
+// bounds coming to overlap another collider's raise OnTriggerEnter (and OnTriggerExit when they no
+// longer do), and the character controller moves its transform without collision response.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -304,7 +304,9 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Sends OnTriggerEnter to both objects of each pair of enabled colliders on active objects,
-		/// one of them a trigger, whose bounds have come to overlap since the last frame.
+		/// one of them a trigger, whose bounds have come to overlap since the last frame, and
+		/// OnTriggerExit to both of each such pair whose bounds no longer overlap. As in Unity, a
+		/// collider destroyed, disabled or deactivated while it overlaps sends no OnTriggerExit.
 		/// </summary>
 		internal static void SendTriggerEnters()
 		{
@@ -313,35 +315,53 @@ namespace UnityEngine
 			List<Bounds> bounds = colliders.ConvertAll(c => c.bounds);
 			HashSet<long> overlapping = new HashSet<long>();
 			List<Collider> entered = new List<Collider>();
+			List<Collider> exited = new List<Collider>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
-					if ((colliders[i].isTrigger || colliders[j].isTrigger) && bounds[i].Intersects(bounds[j]))
+					if (colliders[i].isTrigger || colliders[j].isTrigger)
 					{
 						long key = Key(colliders[i], colliders[j]);
-						overlapping.Add(key);
-						if (!touching.Contains(key))
+						if (bounds[i].Intersects(bounds[j]))
 						{
-							entered.Add(colliders[i]);
-							entered.Add(colliders[j]);
+							overlapping.Add(key);
+							if (!touching.Contains(key))
+							{
+								entered.Add(colliders[i]);
+								entered.Add(colliders[j]);
+							}
+						}
+						else if (touching.Contains(key))
+						{
+							exited.Add(colliders[i]);
+							exited.Add(colliders[j]);
 						}
 					}
 				}
 			}
 			touching = overlapping;
-			for (int i = 0; i < entered.Count; i += 2)
+			SendTriggerMessages(entered, "OnTriggerEnter");
+			SendTriggerMessages(exited, "OnTriggerExit");
+		}
+
+		/// <summary>
+		/// Sends the message to both objects of each pair in the list, naming the other collider.
+		/// </summary>
+		private static void SendTriggerMessages(List<Collider> pairs, string message)
+		{
+			for (int i = 0; i < pairs.Count; i += 2)
 			{
-				SendTriggerEnter(entered[i], entered[i + 1]);
-				SendTriggerEnter(entered[i + 1], entered[i]);
+				SendTriggerMessage(pairs[i], pairs[i + 1], message);
+				SendTriggerMessage(pairs[i + 1], pairs[i], message);
 			}
 		}
 
-		private static void SendTriggerEnter(Collider collider, Collider other)
+		private static void SendTriggerMessage(Collider collider, Collider other, string message)
 		{
 			foreach (Component component in collider.gameObject.GetComponents<MonoBehaviour>())
 			{
-				Host.Call(component, "OnTriggerEnter", other, true);
+				Host.Call(component, message, other, true);
 			}
 		}
 

@@ -91,7 +91,7 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void ReadingTheNoteSignOpensItsMessage()
+	public void ReadingTheNoteSignOpensItsMessageAndWalkingAwayLeavesItsFloaterForTheShells()
 	{
 		PlayToTheBeach();
 		Tap(new Vector3(66f, Player.CachedTransform.position.y, 34f));
@@ -101,6 +101,22 @@ public class WorldTests : GameTest
 		RunUntil(() => Manager<MenuManager>.Instance.Messages.Current is TutorialMessage);
 		Assert.Equal(Character.Modes.Interacting, Player.Mode);
 		Assert.Equal("NoteMuseum", Manager<MenuManager>.Instance.Messages.Current.GetComponentInChildren<LocalizedObject>().FileName);
+
+		// The player takes no input in the frame after a message closes.
+		Manager<MenuManager>.Instance.Messages.Current.Continue();
+		Host.Step();
+		Tap(new Vector3(74f, Player.CachedTransform.position.y, 34f));
+		Assert.Equal(Character.Modes.Idle, Player.Mode);
+		Assert.DoesNotContain(Player.CollidingEntities, e => e.ID == "NOTE_SIGN_RED");
+		Assert.False(Player.AreaIndicators.InteractionIndicator.Floaters.ContainsKey("READ"));
+
+		Item shell = Game.ItemSystem.Objects.Find(i => i.ID == "SHELL");
+		Tap(new Vector3(67f, Player.CachedTransform.position.y, 32f));
+		RunUntil(() => Player.AreaIndicators.InteractionIndicator.Floaters.ContainsKey("PICKUP"));
+		Assert.False(Player.AreaIndicators.InteractionIndicator.Floaters.ContainsKey("READ"));
+		Assert.Same(shell, Player.AreaIndicators.InteractionIndicator.Floaters["PICKUP"].Entity);
+		Player.AreaIndicators.InteractionIndicator.Floaters["PICKUP"].Interact();
+		RunUntil(() => Game.ItemSystem.Inventory.Objects.Contains(shell));
 	}
 
 	[Fact]
