@@ -125,12 +125,12 @@ public static class ListExtensions
 	}
 
 	/// <summary>
-	/// Removes the entry if the list contains it.
+	/// Removes the entry, as often as the list contains it.
 	/// </summary>
 	public static void SafelyRemove<T>(this List<T> list, T entry)
 	{
-		if (list != null && list.Contains(entry))
-			list.Remove(entry);
+		if (list != null)
+			list.RemoveAll(e => EqualityComparer<T>.Default.Equals(e, entry));
 	}
 
 	/// <summary>

@@ -6,11 +6,12 @@ using UnityEngine;
 public static class VectorExtensions
 {
 	/// <summary>
-	/// Gets if two points lie closer than the range, compared on the squared distance as Character
-	/// does when it walks to a grid point.
+	/// Gets if two points lie closer than the range on the ground, compared on the squared distance
+	/// with the target at the position's height, as Character does when it walks to a grid point.
 	/// </summary>
 	public static bool WithinSquareRange(this Vector3 position, Vector3 target, float range)
 	{
+		target.y = position.y;
 		return (target - position).sqrMagnitude < range * range;
 	}
 

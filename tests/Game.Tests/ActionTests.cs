@@ -124,6 +124,15 @@ public class ActionTests : GameTest
 	public void Cutting_TheTreeBecomesItsStump()
 	{
 		StartPlaying();
+		CutTheMapleTree();
+	}
+
+	/// <summary>
+	/// Walks to the maple tree, where the axe's button takes the axe and cuts the tree down to its
+	/// stump.
+	/// </summary>
+	private static void CutTheMapleTree()
+	{
 		WalkTo(68f, 44f);
 
 		Menus.QuickEquipment.FindButton(ItemEquipmentData.Actions.Cutting).UpdateEquipment();
@@ -137,32 +146,40 @@ public class ActionTests : GameTest
 	[Fact]
 	public void Damaging_TheRockIsRemovedAtItsSecondHit()
 	{
-		RemovedAtTheSecondHit("ROCK", 68, 41, "PICKAXE");
+		StartPlaying();
+		RemovedAtTheSecondHit("ROCK", 68, 41, "PICKAXE", KeyCode.E);
 	}
 
 	[Fact]
-	public void Cleaning_TheCobwebIsRemovedAtItsSecondDusting()
+	public void Cleaning_TheCobwebIsRemovedAtItsSecondDustingThenThePickaxeBreaksTheRockAndTheAxeCutsTheTree()
 	{
-		RemovedAtTheSecondHit("COBWEB", 68, 38, "DUSTER");
+		StartPlaying();
+		// Tapped, the cobweb joins the player's interaction, and again when he comes back to it.
+		WalkTo(68f, 38f);
+		WalkTo(66f, 38f);
+		RemovedAtTheSecondHit("COBWEB", 68, 38, "DUSTER", KeyCode.E);
+
+		RemovedAtTheSecondHit("ROCK", 68, 41, "PICKAXE", KeyCode.Alpha8);
+		CutTheMapleTree();
 	}
 
 	/// <summary>
-	/// Walks to the entity's tile, where E takes the suggested tool and hits once, and Space hits
-	/// again, which removes the entity.
+	/// Walks to the entity's tile, where the key takes the tool and hits once, and Space hits
+	/// again, which removes the entity from the world and from the player's interaction.
 	/// </summary>
-	private static void RemovedAtTheSecondHit(string id, int x, int z, string tool)
+	private static void RemovedAtTheSecondHit(string id, int x, int z, string tool, KeyCode key)
 	{
-		StartPlaying();
 		Entity entity = Find(Game.EntitySystem.Objects, id);
 		WalkTo(x, z);
 
-		Press(KeyCode.E);
+		Press(key);
 		Assert.Equal(tool, Player.EquipedItem.ID);
 		Assert.Equal(1, entity.DamageTaken);
 		Press(KeyCode.Space);
 
 		Assert.DoesNotContain(entity, Game.EntitySystem.Objects);
 		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[x, z]);
+		Assert.DoesNotContain(entity, Player.CollidingEntities);
 	}
 
 	[Fact]
@@ -283,9 +300,12 @@ public class ActionTests : GameTest
 		Assert.Equal(1, farm.CurrentAmount);
 		Assert.True(tree.ActiveQuest.ObjectiveComplete);
 
-		// The rake ploughs the free plot next to the player, who came from the moose's side, and the
-		// bar offers the seeds again at their price.
+		// The rake ploughs the free plot next to the player, who came from the moose's side, from
+		// where he stands; tapped, the plot shows the bar's floater, which offers the seeds again at
+		// their price.
 		Press(KeyCode.Space);
+		Tap(66f, 41f);
+		RunUntilIdle();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
 		int paid = gems.Amount;
 		Player.AreaIndicators.DropIndicator.Floater.Interact();
