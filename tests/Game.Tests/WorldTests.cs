@@ -107,7 +107,7 @@ public class WorldTests : GameTest
 		Host.Step();
 		Tap(new Vector3(74f, Player.CachedTransform.position.y, 34f));
 		Assert.Equal(Character.Modes.Idle, Player.Mode);
-		Assert.DoesNotContain(Player.CollidingEntities, e => e.ID == "NOTE_SIGN_RED");
+		Assert.DoesNotContain(Player.CollidingEntities, e => e.ID == "NOTE_SIGN_MUSEUM");
 		Assert.False(Player.AreaIndicators.InteractionIndicator.Floaters.ContainsKey("READ"));
 
 		Item shell = Game.ItemSystem.Objects.Find(i => i.ID == "SHELL");
