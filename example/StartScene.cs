@@ -738,7 +738,8 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The feedback message's panel: its title, text and continue button.
+	/// The feedback message's panel: its title, text and continue button. The scene holds it
+	/// hidden until it is shown.
 	/// </summary>
 	private static GameObject FeedbackMessage(GameObject message)
 	{
@@ -746,6 +747,7 @@ public static class StartScene
 		{
 			Add<UILabel>(message, "Anchor_Top/PopupPanel/" + path).gameObject.AddComponent<LocalizedObject>();
 		}
+		message.SetActive(false);
 		return message;
 	}
 

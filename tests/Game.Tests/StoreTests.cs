@@ -36,6 +36,7 @@ public class StoreTests : EconomyTest
 		Assert.Equal("Miscellaneous", tab.SelectedCategory.ID);
 		Assert.Equal(2, Gems.Amount);
 		Assert.Equal(1, Pillows);
+		Assert.Equal("ItemBought", ShownMessage);
 		tab.GetBadge(Pillow).ItemBadge.HandleItemPurchase();
 
 		Assert.Equal(2, Gems.Amount);
