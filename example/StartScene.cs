@@ -987,6 +987,8 @@ public static class StartScene
 		Add<UILabel>(storeFront, "CategoryTitleBanner/Title");
 		Add<MeshFilter>(storeFront, "CategoryTitleBanner/Object");
 		Add<UISprite>(storeFront, "InnerBackground/Background");
+		Child(storeFront, "PrefabHolder");
+		Child(storeFront, "VIP");
 		storeFront.AddComponent<CatalogueStoreFrontBadge>();
 
 		return badge.AddComponent<CatalogueBadge>().gameObject;

@@ -182,6 +182,13 @@ public class EconomyTests : EconomyTest
 		ThemeUnlockedPopup unlocked = Assert.IsType<ThemeUnlockedPopup>(CurrentPopup);
 		Assert.True(Manager<ThemeEventManager>.Instance.GetEvent(ItemInformationData.Themes.Japanese).IsActive);
 		Assert.Single(unlocked.GetComponentsInChildren<RewardBadge>());
+		unlocked.Close();
+		CatalogueTab tab = (CatalogueTab)OpenTab(InventoryPopup.TabPaths.CatalogueTab).SelectedTab;
+		Host.Run(3);
+		tab.CatalogueTabButtons.Find(b => b.Category != null && b.Category.ID == "ThemeStorefront").SelectTab();
+		Host.Run(3);
+		CatalogueStoreFrontBadge badge = Assert.Single(tab.GetComponentsInChildren<CatalogueStoreFrontBadge>());
+		Assert.Same(badge.transform.Find("PrefabHolder"), Manager<ThemeEventManager>.Instance.GetEvent(ItemInformationData.Themes.Japanese).ThemePackChild.parent);
 	}
 
 	[Fact]
