@@ -13,6 +13,7 @@ public class PurchaseTests : GameTest
 
 	public override void Dispose()
 	{
+		Host.FrameTime = 1f / 30f;
 		this.server.Dispose();
 		base.Dispose();
 	}
@@ -44,8 +45,11 @@ public class PurchaseTests : GameTest
 		Assert.Equal(0, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
 	}
 
-	[Fact]
-	public void StarterPackShownAtTheNextLevelUpIsOfferedOnTheHudRefusedUnpaidAndReceivedOncePaid()
+	/// <summary>
+	/// Plays the intro, whose end schedules the starter pack, and pulls a weed for the next level:
+	/// the level-up shows the pack's popup, which is left open.
+	/// </summary>
+	private static StarterPack ShowStarterPack()
 	{
 		StartOwned();
 		Play();
@@ -59,6 +63,13 @@ public class PurchaseTests : GameTest
 		RunUntil(() => Menus.Popups.Current is LevelUpPopup);
 		Menus.Popups.Current.Close();
 		Assert.IsType<StarterPackPopup>(Menus.Popups.Current);
+		return pack;
+	}
+
+	[Fact]
+	public void StarterPackShownAtTheNextLevelUpIsOfferedOnTheHudRefusedUnpaidAndReceivedOncePaid()
+	{
+		StarterPack pack = ShowStarterPack();
 		Menus.Popups.Current.Close();
 		StarterPackButton button = Menus.InGameMenu.StarterPackButtons[0];
 		RunUntil(() => button.Enabled);
@@ -83,5 +94,23 @@ public class PurchaseTests : GameTest
 		RunUntil(() => Menus.Popups.Current is StarterPackReceivedPopup);
 		Assert.True(pack.Purchased);
 		Assert.Equal(22, Gems);
+	}
+
+	[Fact]
+	public void StarterPackOfferCountsDownItsHourAndIsWithdrawnAtItsEnd()
+	{
+		StarterPack pack = ShowStarterPack();
+		UILabel time = Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/TimeContent/TimeLabel").GetComponent<UILabel>();
+		Assert.Equal("1:00:00", time.text);
+
+		Host.FrameTime = 60f;
+		Host.RunSeconds(1200f);
+		Assert.Equal("40:00", time.text);
+		Host.RunSeconds(2460f);
+
+		Assert.False(pack.IsActive);
+		Assert.Empty(Manager<StarterPackManager>.Instance.ActiveStarterPacks);
+		Assert.Null(Menus.Popups.Current);
+		Assert.False(Menus.InGameMenu.StarterPackButtons[0].Enabled);
 	}
 }
