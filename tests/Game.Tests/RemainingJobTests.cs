@@ -389,6 +389,7 @@ public class RemainingJobTests : GameTest
 		((CatalogueBadge)Assert.Single(tab.GetBadges("CACTUS_IN_POT"))).ItemBadge.HandleItemPurchase();
 		Assert.Equal(earned, pearls.Amount);
 		Assert.Contains(Game.ItemSystem.Inventory.Objects, i => i.ID == "CACTUS_IN_POT");
+		Assert.IsType<FeedbackMessage>(Menus.Messages.Current).Continue();
 		tab.GetBadge("PALM_IN_POT").ItemBadge.HandleItemPurchase();
 		Assert.Equal(InventoryPopup.TabPaths.SubscriptionTab, popup.SelectedPath);
 		Assert.Equal(paid - 4, gems.Amount);
