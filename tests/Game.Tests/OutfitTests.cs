@@ -2,8 +2,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 34: a hat of the outfit tab tried on in the preview, bought, worn and taken off; the tab
-/// opened again lists the clothing.
+/// Job 34: a girl, dressed in her starter clothes and hair at the intro, tries a hat of the outfit
+/// tab on the preview, buys, wears and takes it off; the tab opened again lists the clothing, and
+/// her clothes taken off leave her base clothing.
 /// </summary>
 public class OutfitTests : GameTest
 {
@@ -15,6 +16,9 @@ public class OutfitTests : GameTest
 		PlayIntro();
 		InventoryPopup inventory = Manager<MenuManager>.Instance.Get<InventoryPopup>("InventoryPopup");
 		PlayerData player = Manager<DataManager>.Instance.PlayerData;
+		Assert.Equal(PlayerData.Genders.Female, player.Gender);
+		Assert.Equal("HAT_PONYTAIL", player.Outfit.OutfitData[0].ID);
+		Assert.Equal("CLOTHING_F_CRUSOE", player.Outfit.OutfitData[3].ID);
 		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
 		inventory.TabButtons[InventoryPopup.TabPaths.OutfitTab].SelectTab();
 		OutfitTab tab = (OutfitTab)inventory.SelectedTab;
@@ -23,10 +27,10 @@ public class OutfitTests : GameTest
 
 		hat.TogglePreview();
 		Assert.Same(hat.Item, player.PlayerPreview.PreviewOutfitData[0]);
-		Assert.Null(player.Outfit.OutfitData[0]);
+		Assert.Equal("HAT_PONYTAIL", player.Outfit.OutfitData[0].ID);
 
 		hat.HandleItemPurchase();
-		Item owned = Assert.Single(Manager<GameManager>.Instance.ItemSystem.Outfits.Objects);
+		Item owned = Manager<GameManager>.Instance.ItemSystem.Outfits.Objects.Find(o => o.ID == "HAT_STRAW");
 		Assert.Equal(2, player.Currency.Gems.Amount);
 		Assert.Same(owned, player.Outfit.OutfitData[0]);
 		Assert.Same(owned, player.GetEquipedOutfitByType(ItemOutfitData.OutfitTypes.Headgear));
@@ -40,6 +44,7 @@ public class OutfitTests : GameTest
 		inventory.TabButtons[InventoryPopup.TabPaths.OutfitTab].SelectTab();
 		tab.CatalogueTabButtons.Find(b => b.Category != null && b.Category.ID == "Clothing").SelectTab();
 		Host.Run(3);
-		Assert.NotNull(tab.GetBadge(player.Gender == PlayerData.Genders.Male ? "CLOTHING_M_CRUSOE" : "CLOTHING_F_CRUSOE"));
+		tab.GetBadge("CLOTHING_F_CRUSOE").ItemBadge.Use();
+		Assert.Equal("CLOTHING_F_UNDERWEARHEARTS", player.Outfit.OutfitData[3].ID);
 	}
 }
