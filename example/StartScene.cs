@@ -740,7 +740,8 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The feedback message's panel: its title, text and continue button.
+	/// The feedback message's panel: its title, text and continue button. The scene holds it
+	/// hidden until it is shown.
 	/// </summary>
 	private static GameObject FeedbackMessage(GameObject message)
 	{
@@ -748,6 +749,7 @@ public static class StartScene
 		{
 			Add<UILabel>(message, "Anchor_Top/PopupPanel/" + path).gameObject.AddComponent<LocalizedObject>();
 		}
+		message.SetActive(false);
 		return message;
 	}
 
@@ -987,6 +989,8 @@ public static class StartScene
 		Add<UILabel>(storeFront, "CategoryTitleBanner/Title");
 		Add<MeshFilter>(storeFront, "CategoryTitleBanner/Object");
 		Add<UISprite>(storeFront, "InnerBackground/Background");
+		Child(storeFront, "PrefabHolder");
+		Child(storeFront, "VIP");
 		storeFront.AddComponent<CatalogueStoreFrontBadge>();
 
 		return badge.AddComponent<CatalogueBadge>().gameObject;
