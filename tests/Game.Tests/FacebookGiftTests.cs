@@ -8,12 +8,6 @@ using Xunit;
 /// </summary>
 public class FacebookGiftTests : EconomyTest
 {
-	public override void Dispose()
-	{
-		FacebookTestHooks.Reset();
-		base.Dispose();
-	}
-
 	private static int AppRequestFetches
 	{
 		get { return FB.Requests.Count(r => r.EndsWith("/me/apprequests")); }

@@ -15,7 +15,6 @@ public abstract class FacebookTest : GameTest
 
 	public override void Dispose()
 	{
-		FacebookTestHooks.Reset();
 		this.server.Dispose();
 		base.Dispose();
 	}

@@ -11,7 +11,7 @@ using Xunit;
 
 /// <summary>
 /// Base of the tests: each test starts on an empty scene, a fresh data folder, the game's clock not
-/// synced with the server, Steam not running and nothing owned.
+/// synced with the server, Steam not running, nothing owned and no Facebook account.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -221,6 +221,7 @@ public abstract class GameTest : IDisposable
 	{
 		Host.Reset();
 		SteamTestHooks.Reset();
+		FacebookTestHooks.Reset();
 	}
 
 	/// <summary>

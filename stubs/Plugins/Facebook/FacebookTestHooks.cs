@@ -42,5 +42,6 @@ public static class FacebookTestHooks
 		FB.granted.Clear();
 		FB.friends.Clear();
 		FB.appRequests.Clear();
+		FB.lastRequestId = 0;
 	}
 }
