@@ -1146,7 +1146,10 @@ public static class StartScene
 		Add<UILabel>(levelUp, "Content/XPBar/FillBar/LevelText").gameObject.AddComponent<LocalizedObject>();
 		DailyRewardPopup(Add<DailyRewardPopup>(ui, "Popups/DailyRewardPopup"));
 		FacebookGiftPopup(Add<FacebookSendGiftsPopup>(ui, "Popups/FacebookSendGiftsPopup"));
-		FacebookGiftPopup(Add<FacebookInviteFriendsPopup>(ui, "Popups/FacebookInviteFriendsPopup"));
+		FacebookInviteFriendsPopup invite = Add<FacebookInviteFriendsPopup>(ui, "Popups/FacebookInviteFriendsPopup");
+		FacebookGiftPopup(invite);
+		// Its friends are those without the game, whom the tick-all box ticks too.
+		Set(invite, "toggelAllInstalledOnly", false);
 		StartOfGameMessagePopup(RewardPopup<StartOfGameMessagePopup>(ui, rewardBadge, "Content/Objects/RewardPanel"));
 		RewardPopup<SubscriptionWeeklyRewardPopup>(ui, rewardBadge, "Content/InformationPanel/RewardPanel");
 		RewardPopup<VoucherRedeemedPopup>(ui, rewardBadge, "Content/InformationPanel/RewardPanel");
@@ -1257,21 +1260,27 @@ public static class StartScene
 		TextLabel(content, "Amount");
 		Add<UILabel>(content, "ConnectWithFacebook/Reward/Reward").gameObject.AddComponent<LocalizedObject>();
 		Child(content, "UserFields/ScrollCollider");
-		Add<UIToggle>(content, "ToggleField/ToggleBox");
+		Add<UIToggle>(content, "ToggleField/ToggleBox").onChange.Add(new EventDelegate(popup, "UpdateToggle"));
 		Child(content, "ToggleField/ToggleBox/Check");
 		Child(content, "ToggleField/InactiveToggleBox");
 		TextLabel(content, "ToggleField/Title");
 		Button<Button>(content, "SendButton");
 
+		// The gift popups share one row prefab, built with the first of them.
 		GameObject field = Prefab("FacebookToggleUserField");
-		Add<UILabel>(field, "DisplayName");
-		Add<UITexture>(field, "ProfilePicture");
-		Add<UIToggle>(field, "ToggleBox");
-		foreach (string part in new[] { "ToggleBox/Check", "GiftActive", "GiftInactive", "Installed" })
+		if (field.GetComponent<FacebookToggleUserField>() == null)
 		{
-			Child(field, part);
+			Add<UILabel>(field, "DisplayName");
+			Add<UITexture>(field, "ProfilePicture");
+			UIToggle toggle = Add<UIToggle>(field, "ToggleBox");
+			foreach (string part in new[] { "ToggleBox/Check", "GiftActive", "GiftInactive", "Installed" })
+			{
+				Child(field, part);
+			}
+			FacebookToggleUserField user = field.AddComponent<FacebookToggleUserField>();
+			Set(user, "widgetToCheck", Add<UISprite>(field, "Background"));
+			toggle.onChange.Add(new EventDelegate(user, "UpdateToggle"));
 		}
-		Set(field.AddComponent<FacebookToggleUserField>(), "widgetToCheck", Add<UISprite>(field, "Background"));
 
 		ScrollViewSettings settings = new ScrollViewSettings();
 		Set(settings, "scrollView", Add<UIScrollView>(content, "UserFields/ScrollView"));

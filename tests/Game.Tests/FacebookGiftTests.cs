@@ -56,9 +56,12 @@ public class FacebookGiftTests : EconomyTest
 		Assert.IsType<InventoryPopup>(CurrentPopup);
 		Assert.Equal(12, Gems.Amount);
 
-		// An account whose friend has the game and has sent the player five gems.
-		FacebookTestHooks.SetUser("1", "Ann Example", "ann@example.com");
+		// An account of its own (no other test's cloud save is found for it) whose friend has the
+		// game and has sent the player five gems, and two friends without it.
+		FacebookTestHooks.SetUser(System.Guid.NewGuid().ToString("N"), "Ann Example", "ann@example.com");
 		FacebookTestHooks.AddFriend("2", "Bob Example", true);
+		FacebookTestHooks.AddFriend("3", "Cy Example", false);
+		FacebookTestHooks.AddFriend("4", "Dee Example", false);
 		FacebookTestHooks.AddRequest("2", "{\"requestType\":\"1\",\"requestObjectType\":\"4\",\"amount\":\"5\"}");
 		int pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Amount;
 		giftButton.HandleRequest();
@@ -81,5 +84,17 @@ public class FacebookGiftTests : EconomyTest
 		GameObject.Find("UI").GetComponentInChildren<SpeedUpsButton>().GetSpeedUps();
 		((FacebookAskForSpeedUpsPopup)CurrentPopup).HandleRequest();
 		RunUntil(() => FB.Requests.Last().StartsWith("AppRequest Help me out by sending me a speed up to=2 "));
+
+		// Each friend to invite in one row; the tick-all box clears them and one is ticked.
+		InterfaceTests.OpenSettings().GetComponentInChildren<SettingsContent>().InviteFriends();
+		FacebookInviteFriendsPopup invite = (FacebookInviteFriendsPopup)CurrentPopup;
+		Host.Step();
+		FacebookToggleUserField[] rows = invite.GetComponentsInChildren<FacebookToggleUserField>();
+		Assert.Equal(new[] { "Cy Example", "Dee Example" }, rows.Select(r => r.transform.Find("DisplayName").GetComponent<UILabel>().text));
+		invite.transform.Find("Anchor_Top/PopupPanel/Content/ToggleField/ToggleBox").SendMessage("OnClick");
+		rows[1].transform.Find("ToggleBox").SendMessage("OnClick");
+		invite.HandleRequest();
+		RunUntil(() => FB.Requests.Any(r => r.StartsWith("AppRequest Like ")));
+		Assert.Contains(" to=4 ", FB.Requests.Single(r => r.StartsWith("AppRequest Like ")));
 	}
 }

@@ -10,7 +10,7 @@ public class InterfaceTests : GameTest
 	/// <summary>
 	/// Opens the inventory from the HUD and picks the settings tab.
 	/// </summary>
-	private static SettingsTab OpenSettings()
+	internal static SettingsTab OpenSettings()
 	{
 		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
 		InventoryPopup popup = (InventoryPopup)Manager<MenuManager>.Instance.Popups.Current;

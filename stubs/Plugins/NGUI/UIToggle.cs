@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A check box. Before Start a value only sets the state it starts in; from Start on, a change
-/// runs onChange.
+/// A check box that a click turns on or off. Before Start a value only sets the state it starts
+/// in; from Start on, a change runs onChange.
 /// </summary>
 public class UIToggle : MonoBehaviour
 {
@@ -37,6 +37,14 @@ public class UIToggle : MonoBehaviour
 			{
 				this.Set(value);
 			}
+		}
+	}
+
+	private void OnClick()
+	{
+		if (this.enabled)
+		{
+			this.value = !this.value;
 		}
 	}
 
