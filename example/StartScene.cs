@@ -185,15 +185,16 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The Open Graph objects the share buttons post, by the id each computes: the bugs, the fish
-	/// and the shell caught or found, the second level reached and the Japanese pack unlocked; and
-	/// the past tense of those actions.
+	/// The Open Graph objects the share buttons post, by the id each computes: the bugs, the two
+	/// fish and the shell caught or found, the second level reached and the Japanese pack unlocked;
+	/// and the past tense of those actions.
 	/// </summary>
 	private static void ShareStories(OpenGraph graph)
 	{
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Bug, "Butterfly", "BUTTERFLY", "A butterfly caught with the net", "butterfly.png", "2"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Bug, "Ladybug", "LADYBUG", "A ladybug caught with the net", "ladybug.png", "3"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Fish, "Fish", "FISH", "A fish caught with the rod", "fish.png", "4"));
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Fish, "Stripe snapper", "STRIPE_SNAPPER", "A stripe snapper caught with bait", "stripe_snapper.png", "8"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Shell, "Shell", "SHELL", "A shell found on the beach", "shell.png", "5"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Level, "Level 2", "2", "The island's second level", "level2.png", "6"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Pack, "Japanese pack", "JAPANESE", "The Japanese things unlocked", "japanese.png", "7"));

@@ -186,6 +186,9 @@ public class RemainingJobTests : GameTest
 		Assert.Equal(xp + 8, Manager<LevelManager>.Instance.XP);
 		string record = Manager<LeaderboardManager>.Instance.GetLocalRecord("Fish_STRIPE_SNAPPER").ToString("F");
 		Assert.Equal(record, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/Information/Length/Label").GetComponent<UILabel>().text);
+		((FishCaughtPopup)Menus.Popups.Current).Share();
+		RunUntil(() => Menus.Popups.Current is ShareMessagePopup);
+		Assert.Equal("I caught a Stripe snapper", Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/MessageContent/Title").GetComponent<UILabel>().text);
 		Menus.Popups.Current.Close();
 		Player.InteractWithEntity(Game.EntitySystem.Objects.Find(e => e.ID == "STRIPE_SNAPPER"));
 		RunUntil(() => Menus.Popups.Current is FishCaughtPopup);
