@@ -101,11 +101,12 @@ public class OpenGraph
         if (resultDictionary != null)
         {
             object _screenshotId, _postId;
-            // The photo id is stored for the later image lookup; a missing key leaves it null.
+            // The photo's image url is looked up by its id; a missing key leaves it null.
             this.screenshotId = resultDictionary.TryGetValue("id", out _screenshotId) ? _screenshotId as string : null;
             this.postId = resultDictionary.TryGetValue("post_id", out _postId) ? _postId as string : null;
 
             Debug.Log(string.Format("[PostStoryScreenShot] Posted. Object:{0}", this.objectId));
+            Get(this.screenshotId, ImageInformationAcquired, "images");
         }
         else
             Debug.LogError(string.Format("[PostStoryScreenShot] Failed to deserialize a json response. Object:{0}", this.objectId));

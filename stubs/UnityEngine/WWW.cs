@@ -31,6 +31,20 @@ namespace UnityEngine
 			this.files.Add(Tuple.Create(fieldName, contents, fileName));
 		}
 
+		/// <summary>
+		/// The fields added by name and value, then the files by field name and file name (read by
+		/// the Facebook stand-in, which records what is posted).
+		/// </summary>
+		internal List<KeyValuePair<string, string>> Posted
+		{
+			get
+			{
+				List<KeyValuePair<string, string>> posted = new List<KeyValuePair<string, string>>(this.fields);
+				posted.AddRange(this.files.ConvertAll(f => new KeyValuePair<string, string>(f.Item1, f.Item3)));
+				return posted;
+			}
+		}
+
 		internal HttpContent ToContent()
 		{
 			MultipartFormDataContent content = new MultipartFormDataContent();

@@ -102,6 +102,12 @@ public class RemainingJobTests : GameTest
 	{
 		StartPlaying();
 		Equip(KeyCode.Alpha6);
+		// Logged in to Facebook from the settings, with an account no other test has saved for.
+		FacebookTestHooks.SetUser(System.Guid.NewGuid().ToString("N"), "Ann Example", "ann@example.com");
+		InterfaceTests.OpenSettings().GetComponentInChildren<SettingsContent>().ConnectWithFacebook();
+		((FacebookConnectPopup)Menus.Popups.Current).Connect();
+		RunUntil(() => Menus.Popups.Current is VoucherRedeemedPopup);
+		RunThrough(() => Menus.Popups.Current == null);
 		Manager<DataManager>.Instance.PlayerData.Currency.Pearls.Add(1);
 		Menus.InGameMenu.EquipmentButton.Refill();
 		Insect bug = Manager<GameManager>.Instance.InsectSystem.ActiveInsects.Where(i => !i.Frozen).OrderBy(i => (i.CachedTransform.position - Player.CachedTransform.position).sqrMagnitude).First();
@@ -135,7 +141,12 @@ public class RemainingJobTests : GameTest
 		Assert.InRange(Manager<LeaderboardManager>.Instance.GetLocalRecord("Bug_" + bug.InsectName), 0.1f, 9f);
 		BugCaughtPopup().Share();
 		RunUntil(() => Menus.Popups.Current is ShareMessagePopup);
-		Assert.Equal("I caught a " + Manager<FacebookManager>.Instance.OpenGraph.FindGraphDataById(bug.InsectName).Title, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/MessageContent/Title").GetComponent<UILabel>().text);
+		OpenGraphData graph = Manager<FacebookManager>.Instance.OpenGraph.FindGraphDataById(bug.InsectName);
+		Assert.Equal("I caught a " + graph.Title, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/MessageContent/Title").GetComponent<UILabel>().text);
+		((ShareMessagePopup)Menus.Popups.Current).Publish();
+		// The screenshot goes to the account's photos, then the story of the bug's object with it.
+		RunUntil(() => FB.Requests.Last().StartsWith("API POST me/castawayparadise:catch "));
+		Assert.Contains(" bug=" + graph.NodeId + " ", FB.Requests.Last());
 	}
 
 	/// <summary>

@@ -4,11 +4,12 @@
 // gives an account that logs in; the Graph API then answers "me" with it, "me/permissions" with
 // the scopes granted at login, "me/friends" and "me/invitable_friends" with the account's friends
 // who have and have not installed the game, and "me/apprequests" with the requests sent to the
-// player, which a DELETE of their id removes. App requests then get an id. Every request is
-// recorded in Requests.
+// player, which a DELETE of their id removes. App requests and POSTs then get an id, and a GET of a
+// posted photo's id answers with its image. Every request is recorded in Requests.
 using System.Collections.Generic;
 using Facebook;
 using Facebook.MiniJSON;
+using UnityEngine;
 
 /// <summary>
 /// The Facebook SDK's entry point. Answers are given at once, to the callback passed in.
@@ -24,6 +25,7 @@ public static class FB
 	internal static readonly List<string> granted = new List<string>();
 	internal static readonly List<Dictionary<string, object>> friends = new List<Dictionary<string, object>>();
 	internal static readonly List<Dictionary<string, object>> appRequests = new List<Dictionary<string, object>>();
+	internal static readonly List<string> photos = new List<string>();
 	internal static int lastRequestId;
 
 	/// <summary>
@@ -44,8 +46,10 @@ public static class FB
 
 	/// <summary>
 	/// Every request made, in order, one line each: "Init", "Login &lt;scope&gt;", "Logout",
-	/// "API &lt;method&gt; &lt;query&gt;", "AppRequest &lt;message&gt; to=&lt;ids&gt; data=&lt;data&gt; title=&lt;title&gt;"
-	/// (followed by " request=&lt;id&gt;" when the request was sent).
+	/// "API &lt;method&gt; &lt;query&gt;" (a POST followed by " &lt;field&gt;=&lt;value&gt;" for each field posted,
+	/// a file as its file name, and " id=&lt;id&gt;" when it was posted),
+	/// "AppRequest &lt;message&gt; to=&lt;ids&gt; data=&lt;data&gt; title=&lt;title&gt;" (followed by
+	/// " request=&lt;id&gt;" when the request was sent).
 	/// </summary>
 	public static IList<string> Requests
 	{
@@ -91,14 +95,41 @@ public static class FB
 	/// </summary>
 	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, object formData = null)
 	{
-		requests.Add("API " + method + " " + query);
+		string line = "API " + method + " " + query;
 		string path = query.TrimStart('/').Replace("v2.4/", string.Empty).Split('?')[0].TrimEnd('/');
+		string posted = null;
+		if (method == HttpMethod.POST)
+		{
+			IEnumerable<KeyValuePair<string, string>> fields = formData is WWWForm ? ((WWWForm)formData).Posted : formData as Dictionary<string, string>;
+			foreach (KeyValuePair<string, string> field in fields ?? new Dictionary<string, string>())
+			{
+				line += " " + field.Key + "=" + field.Value;
+			}
+			if (IsLoggedIn)
+			{
+				posted = (++lastRequestId).ToString();
+				line += " id=" + posted;
+				if (path == "me/photos")
+				{
+					photos.Add(posted);
+				}
+			}
+		}
+		requests.Add(line);
 		bool deleted = IsLoggedIn && method == HttpMethod.DELETE && appRequests.RemoveAll(r => (string)r["id"] == path) > 0;
 		if (callback == null)
 		{
 			return;
 		}
-		if (IsLoggedIn && method == HttpMethod.GET && path == "me")
+		if (posted != null)
+		{
+			callback(new FBResult(Json.Serialize(new Dictionary<string, object> { { "id", posted } })));
+		}
+		else if (IsLoggedIn && method == HttpMethod.GET && photos.Contains(path))
+		{
+			callback(new FBResult(Json.Serialize(new Dictionary<string, object> { { "id", path }, { "images", new List<object> { new Dictionary<string, object> { { "source", "https://graph.facebook.com/" + path + "/picture" } } } } })));
+		}
+		else if (IsLoggedIn && method == HttpMethod.GET && path == "me")
 		{
 			callback(new FBResult(user));
 		}

@@ -42,6 +42,7 @@ public static class FacebookTestHooks
 		FB.granted.Clear();
 		FB.friends.Clear();
 		FB.appRequests.Clear();
+		FB.photos.Clear();
 		FB.lastRequestId = 0;
 	}
 }
