@@ -186,15 +186,16 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The Open Graph objects the share buttons post, by the id each computes: the bugs, the fish
-	/// and the shell caught or found, the second level reached and the Japanese pack unlocked; and
-	/// the past tense of those actions.
+	/// The Open Graph objects the share buttons post, by the id each computes: the bugs, the two
+	/// fish and the shell caught or found, the second level reached and the Japanese pack unlocked;
+	/// and the past tense of those actions.
 	/// </summary>
 	private static void ShareStories(OpenGraph graph)
 	{
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Bug, "Butterfly", "BUTTERFLY", "A butterfly caught with the net", "butterfly.png", "2"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Bug, "Ladybug", "LADYBUG", "A ladybug caught with the net", "ladybug.png", "3"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Fish, "Fish", "FISH", "A fish caught with the rod", "fish.png", "4"));
+		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Fish, "Stripe snapper", "STRIPE_SNAPPER", "A stripe snapper caught with bait", "stripe_snapper.png", "8"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Shell, "Shell", "SHELL", "A shell found on the beach", "shell.png", "5"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Level, "Level 2", "2", "The island's second level", "level2.png", "6"));
 		graph.Data.Add(new OpenGraphData(OpenGraph.GraphObject.Pack, "Japanese pack", "JAPANESE", "The Japanese things unlocked", "japanese.png", "7"));
@@ -1152,7 +1153,10 @@ public static class StartScene
 		Add<UILabel>(levelUp, "Content/XPBar/FillBar/LevelText").gameObject.AddComponent<LocalizedObject>();
 		DailyRewardPopup(Add<DailyRewardPopup>(ui, "Popups/DailyRewardPopup"));
 		FacebookGiftPopup(Add<FacebookSendGiftsPopup>(ui, "Popups/FacebookSendGiftsPopup"));
-		FacebookGiftPopup(Add<FacebookInviteFriendsPopup>(ui, "Popups/FacebookInviteFriendsPopup"));
+		FacebookInviteFriendsPopup invite = Add<FacebookInviteFriendsPopup>(ui, "Popups/FacebookInviteFriendsPopup");
+		FacebookGiftPopup(invite);
+		// Its friends are those without the game, whom the tick-all box ticks too.
+		Set(invite, "toggelAllInstalledOnly", false);
 		StartOfGameMessagePopup(RewardPopup<StartOfGameMessagePopup>(ui, rewardBadge, "Content/Objects/RewardPanel"));
 		RewardPopup<SubscriptionWeeklyRewardPopup>(ui, rewardBadge, "Content/InformationPanel/RewardPanel");
 		RewardPopup<VoucherRedeemedPopup>(ui, rewardBadge, "Content/InformationPanel/RewardPanel");
@@ -1263,21 +1267,27 @@ public static class StartScene
 		TextLabel(content, "Amount");
 		Add<UILabel>(content, "ConnectWithFacebook/Reward/Reward").gameObject.AddComponent<LocalizedObject>();
 		Child(content, "UserFields/ScrollCollider");
-		Add<UIToggle>(content, "ToggleField/ToggleBox");
+		Add<UIToggle>(content, "ToggleField/ToggleBox").onChange.Add(new EventDelegate(popup, "UpdateToggle"));
 		Child(content, "ToggleField/ToggleBox/Check");
 		Child(content, "ToggleField/InactiveToggleBox");
 		TextLabel(content, "ToggleField/Title");
 		Button<Button>(content, "SendButton");
 
+		// The gift popups share one row prefab, built with the first of them.
 		GameObject field = Prefab("FacebookToggleUserField");
-		Add<UILabel>(field, "DisplayName");
-		Add<UITexture>(field, "ProfilePicture");
-		Add<UIToggle>(field, "ToggleBox");
-		foreach (string part in new[] { "ToggleBox/Check", "GiftActive", "GiftInactive", "Installed" })
+		if (field.GetComponent<FacebookToggleUserField>() == null)
 		{
-			Child(field, part);
+			Add<UILabel>(field, "DisplayName");
+			Add<UITexture>(field, "ProfilePicture");
+			UIToggle toggle = Add<UIToggle>(field, "ToggleBox");
+			foreach (string part in new[] { "ToggleBox/Check", "GiftActive", "GiftInactive", "Installed" })
+			{
+				Child(field, part);
+			}
+			FacebookToggleUserField user = field.AddComponent<FacebookToggleUserField>();
+			Set(user, "widgetToCheck", Add<UISprite>(field, "Background"));
+			toggle.onChange.Add(new EventDelegate(user, "UpdateToggle"));
 		}
-		Set(field.AddComponent<FacebookToggleUserField>(), "widgetToCheck", Add<UISprite>(field, "Background"));
 
 		ScrollViewSettings settings = new ScrollViewSettings();
 		Set(settings, "scrollView", Add<UIScrollView>(content, "UserFields/ScrollView"));
