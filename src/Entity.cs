@@ -471,12 +471,7 @@ public class Entity : MonoBehaviour
 	/// </summary>
 	protected virtual void OnTriggerExit(Collider otherCollider)
 	{
-		Player player = Manager<GameManager>.Instance.Player;
-		if (player != null && otherCollider.gameObject == player.gameObject)
-		{
-			player.CollidingEntities.SafelyRemove(this);
-			player.UpdateTargetEntities();
-		}
+		LeavePlayer(otherCollider.gameObject);
 	}
 
 	/// <summary>
@@ -484,6 +479,15 @@ public class Entity : MonoBehaviour
 	/// transition itself.
 	/// </summary>
 	protected virtual void EnterBuilding(GameObject origin = null)
+	{
+		LeavePlayer(origin);
+	}
+
+	/// <summary>
+	/// Takes the entity out of the player's colliding entities and floaters when the player (or no
+	/// one in particular) is the origin.
+	/// </summary>
+	private void LeavePlayer(GameObject origin)
 	{
 		Player player = Manager<GameManager>.Instance.Player;
 		if (player != null && (origin == null || origin == player.gameObject))

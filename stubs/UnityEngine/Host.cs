@@ -36,7 +36,7 @@ namespace UnityEngine
 		public static float FrameTime = 1f / 30f;
 
 		/// <summary>
-		/// Runs one frame: time advances, then Start, FixedUpdate, trigger enters, Update, invokes,
+		/// Runs one frame: time advances, then Start, FixedUpdate, trigger enters and exits, Update, invokes,
 		/// coroutines, LateUpdate, OnGUI, end-of-frame coroutines and the destroys that are due.
 		/// </summary>
 		public static void Step()
@@ -52,7 +52,7 @@ namespace UnityEngine
 				}
 			}
 			SendToStarted("FixedUpdate");
-			Physics.SendTriggerEnters();
+			Physics.SendTriggerEvents();
 			RunCoroutines(false, true);
 			SendToStarted("Update");
 			RunInvokes();

@@ -308,7 +308,7 @@ namespace UnityEngine
 		/// OnTriggerExit to both of each such pair whose bounds no longer overlap. As in Unity, a
 		/// collider destroyed, disabled or deactivated while it overlaps sends no OnTriggerExit.
 		/// </summary>
-		internal static void SendTriggerEnters()
+		internal static void SendTriggerEvents()
 		{
 			made.RemoveAll(c => c.destroyed || c.gameObject.isTemplate);
 			List<Collider> colliders = made.FindAll(c => c.enabled && c.gameObject.activeInHierarchy);
