@@ -94,6 +94,17 @@ public class PurchaseTests : GameTest
 		RunUntil(() => Menus.Popups.Current is StarterPackReceivedPopup);
 		Assert.True(pack.Purchased);
 		Assert.Equal(22, Gems);
+
+		// After a page in the Steam overlay (Settings → Feedback) a paid gem pack still arrives.
+		Menus.Popups.Current.Close();
+		InterfaceTests.OpenSettings().GetComponentInChildren<SettingsContent>().Feedback();
+		Object.FindObjectOfType<CreditsButton>().BuyCredits();
+		CatalogueCurrencyBadge gems = null;
+		RunUntil(() => (gems = Menus.Get<InventoryPopup>("InventoryPopup").GetComponentInChildren<CatalogueCurrencyBadge>()) != null && gems.transform.Find("Price").GetComponent<UILabel>().text == "$ 0.99");
+		gems.HandleInAppPurchase();
+		RunUntil(() => this.server.Requests.Count(r => r == "steam_purchase") == 3);
+		Steamworks.SteamTestHooks.Post(new Steamworks.MicroTxnAuthorizationResponse_t { m_bAuthorized = 1 });
+		RunUntil(() => Gems == 122);
 	}
 
 	[Fact]

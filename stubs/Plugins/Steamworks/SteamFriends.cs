@@ -5,7 +5,8 @@ namespace Steamworks
 {
 	/// <summary>
 	/// Users' names, and the Steam overlay. Every overlay request is recorded; the overlay only
-	/// opens (and GameOverlayActivated_t follows) while Steam runs.
+	/// opens (and GameOverlayActivated_t follows) while Steam runs, and its user closes it once
+	/// the page or dialog is shown (a second GameOverlayActivated_t, after the first).
 	/// </summary>
 	public static class SteamFriends
 	{
@@ -49,6 +50,7 @@ namespace Steamworks
 		{
 			overlayRequests.Add(request);
 			SteamAPI.Post(new GameOverlayActivated_t { m_bActive = 1 });
+			SteamAPI.Post(new GameOverlayActivated_t { m_bActive = 0 });
 		}
 	}
 }
