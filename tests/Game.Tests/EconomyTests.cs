@@ -182,7 +182,11 @@ public class EconomyTests : EconomyTest
 		ThemeUnlockedPopup unlocked = Assert.IsType<ThemeUnlockedPopup>(CurrentPopup);
 		Assert.True(Manager<ThemeEventManager>.Instance.GetEvent(ItemInformationData.Themes.Japanese).IsActive);
 		Assert.Single(unlocked.GetComponentsInChildren<RewardBadge>());
-		unlocked.Close();
+		// Shared logged out: the pack's Graph API picture needs no login.
+		unlocked.Share();
+		RunUntil(() => CurrentPopup is ShareMessagePopup);
+		Assert.NotNull(CurrentPopup.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/MessageContent/Texture").GetComponent<UITexture>().mainTexture);
+		((ShareMessagePopup)CurrentPopup).Publish();
 		CatalogueTab tab = (CatalogueTab)OpenTab(InventoryPopup.TabPaths.CatalogueTab).SelectedTab;
 		Host.Run(3);
 		tab.CatalogueTabButtons.Find(b => b.Category != null && b.Category.ID == "ThemeStorefront").SelectTab();

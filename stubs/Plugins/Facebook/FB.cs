@@ -5,7 +5,8 @@
 // the scopes granted at login, "me/friends" and "me/invitable_friends" with the account's friends
 // who have and have not installed the game, and "me/apprequests" with the requests sent to the
 // player, which a DELETE of their id removes. App requests and POSTs then get an id, and a GET of a
-// posted photo's id answers with its image. Every request is recorded in Requests.
+// posted photo's id answers with its image. A GET of an object's picture, which needs no login,
+// answers with a blank placeholder image. Every request is recorded in Requests.
 using System.Collections.Generic;
 using Facebook;
 using Facebook.MiniJSON;
@@ -128,6 +129,10 @@ public static class FB
 		else if (IsLoggedIn && method == HttpMethod.GET && photos.Contains(path))
 		{
 			callback(new FBResult(Json.Serialize(new Dictionary<string, object> { { "id", path }, { "images", new List<object> { new Dictionary<string, object> { { "source", "https://graph.facebook.com/" + path + "/picture" } } } } })));
+		}
+		else if (method == HttpMethod.GET && path.EndsWith("/picture"))
+		{
+			callback(new FBResult(string.Empty, null, new Texture2D(8, 8) { name = "https://graph.facebook.com/" + path }));
 		}
 		else if (IsLoggedIn && method == HttpMethod.GET && path == "me")
 		{

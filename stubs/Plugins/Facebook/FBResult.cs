@@ -9,11 +9,13 @@ public class FBResult
 {
 	private readonly string text;
 	private readonly string error;
+	private readonly Texture2D texture;
 
-	public FBResult(string text, string error = null)
+	public FBResult(string text, string error = null, Texture2D texture = null)
 	{
 		this.text = text;
 		this.error = error;
+		this.texture = texture;
 	}
 
 	/// <summary>
@@ -37,6 +39,6 @@ public class FBResult
 	/// </summary>
 	public Texture2D Texture
 	{
-		get { return null; }
+		get { return this.texture; }
 	}
 }
