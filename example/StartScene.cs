@@ -497,13 +497,18 @@ public static class StartScene
 		Add<UIPanel>(content, "FriendRankings/RankPanel").gameObject.AddComponent<UIScrollView>();
 		Add<UIGrid>(content, "FriendRankings/RankPanel/RankGrid");
 
+		// The collectable popups share one row prefab, built with the first of them.
 		GameObject score = Prefab("LeaderboardScoreField");
-		Child(score, "PlayerHighlight");
-		foreach (string label in new[] { "Rank", "Name", "Score" })
+		if (score.GetComponent<LeaderboardScoreField>() == null)
 		{
-			Add<UILabel>(score, label);
+			Child(score, "PlayerHighlight");
+			foreach (string label in new[] { "Rank", "Name", "Score" })
+			{
+				Add<UILabel>(score, label);
+			}
+			score.AddComponent<LeaderboardScoreField>();
 		}
-		Set(popup, "collectableScorePrefab", score.AddComponent<LeaderboardScoreField>().gameObject);
+		Set(popup, "collectableScorePrefab", score);
 	}
 
 	/// <summary>

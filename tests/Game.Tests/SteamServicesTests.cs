@@ -58,7 +58,8 @@ public class SteamServicesTests : GameTest
 		RunUntil(() => menus.Popups.Current.GetComponentInChildren<LeaderboardScoreField>() != null, 30);
 		int score = SteamTestHooks.LeaderboardScores[board];
 		Assert.Equal((int)Math.Round(Manager<LeaderboardManager>.Instance.GetLocalRecord(board) * 100), score);
-		Transform top = menus.Popups.Current.GetComponentInChildren<LeaderboardScoreField>().transform;
+		// One downloaded entry, one row shown.
+		Transform top = Assert.Single(menus.Popups.Current.GetComponentsInChildren<LeaderboardScoreField>()).transform;
 		Assert.Equal("1", top.Find("Rank").GetComponent<UILabel>().text);
 		Assert.Equal((score / 100f).ToString("F"), top.Find("Score").GetComponent<UILabel>().text);
 		Assert.True(top.Find("PlayerHighlight").gameObject.activeSelf);
