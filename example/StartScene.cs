@@ -1762,6 +1762,13 @@ public static class StartScene
 
 		AudioManager audio = managerRoot.GetComponentInChildren<AudioManager>();
 		audio.AudioLoadList.Add(new AudioLoadInfo("button") { AudioPath = "Sounds/UI/button" });
+		foreach (string sound in new[] { "aftrekken-gems", "aftrekken-pearls", "beet-hebben-vis", "binnen-gaan-huis", "binnen-gaan-store", "binnen-gaan-tent", "crop-harvest", "crop-seed",
+			"destroy-weed", "dobber-plons", "draaien-van-object", "duster-stage-1", "duster-stage-2", "hengel-zwaaien", "levelup", "optellen-gems", "optellen-pearls", "purchase",
+			"quest-complete", "quest-new", "quest-update", "quick-menu-inschuiven", "quick-menu-uitschuiven", "shovel-gat-dicht", "shovel-gat-maken", "shovel-gat-stump",
+			"timer-bijna-afgelopen", "tutorial-message-in", "upgrade-structure-stage-1", "upgrade-structure-stage-2", "vis-falen", "xp", "xp-item-purchase-burst" })
+		{
+			audio.AudioLoadList.Add(new AudioLoadInfo(sound) { AudioPath = "Sounds/" + sound });
+		}
 
 		ThemeEvent christmas = new ThemeEvent(ItemInformationData.Themes.Christmas) { Type = ThemeEvent.Types.Holiday };
 		christmas.StartDate.SetDate(Date.Months.December, 20, 2014);
