@@ -935,7 +935,7 @@ public static class StartScene
 		GameObject content = Child(tab.gameObject, "Content");
 		Add<UIGrid>(content, "TabPanel/Grid");
 		Add<MeshRenderer>(content, "Previous/PreviousButton/Active/ObjectHolder/Object").gameObject.AddComponent<MeshFilter>();
-		Add<CataloguePreviousButton>(content, "Previous/PreviousButton");
+		Set(Add<CataloguePreviousButton>(content, "Previous/PreviousButton"), "linkedStoreTab", tab);
 		Button<GiftButton>(content, "Anchor_TopRight/GiftButton");
 		Set(tab, "dragCamera", Add<Camera>(tab.gameObject, "DragCamera").gameObject.AddComponent<UICamera>());
 

@@ -282,8 +282,6 @@ public class Item : Entity
 		{
 			inventoryPopup.FocusInCatalogueTab(this);
 		}
-
-		Manager<MenuManager>.Instance.Set<Popup>("InventoryPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
 	}
 
 	/// <summary>

@@ -320,6 +320,20 @@ public class ActionTests : GameTest
 		Assert.Equal("WATERINGCAN", Player.EquipedItem.ID);
 		Assert.Equal(1, crop.GrowthIndex);
 		RunUntil(() => crop.CachedTransform.parent == holder);
+
+		// The bar is still on the seeds for sale, so the HUD's inventory button opens the catalogue
+		// on them; Escape goes back to its first category, then closes it, as its close button
+		// does, and a tap walks the player again.
+		InventoryPopup inventory = Menus.Get<InventoryPopup>("InventoryPopup");
+		Menus.InGameMenu.InventoryButton.OpenInventory();
+		Assert.Equal("Seedbox", ((CatalogueTab)inventory.SelectedTab).SelectedCategory.ID);
+		Press(KeyCode.Escape, false);
+		Press(KeyCode.Escape, false);
+		Assert.Null(Menus.Popups.Current);
+		Menus.InGameMenu.InventoryButton.OpenInventory();
+		inventory.CloseInventory();
+		Assert.Null(Menus.Popups.Current);
+		WalkTo(62f, 41f);
 	}
 
 	/// <summary>

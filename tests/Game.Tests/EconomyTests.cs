@@ -189,6 +189,12 @@ public class EconomyTests : EconomyTest
 		Host.Run(3);
 		CatalogueStoreFrontBadge badge = Assert.Single(tab.GetComponentsInChildren<CatalogueStoreFrontBadge>());
 		Assert.Same(badge.transform.Find("PrefabHolder"), Manager<ThemeEventManager>.Instance.GetEvent(ItemInformationData.Themes.Japanese).ThemePackChild.parent);
+
+		// Escape in the store front goes back to the first category, and then closes the inventory.
+		PressEscape();
+		Assert.Equal("Miscellaneous", tab.SelectedCategory.ID);
+		PressEscape();
+		Assert.Null(CurrentPopup);
 	}
 
 	[Fact]

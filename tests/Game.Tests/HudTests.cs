@@ -8,14 +8,6 @@ using Xunit;
 /// </summary>
 public class HudTests : GameTest
 {
-	private static void PressEscape()
-	{
-		Input.SetKey(KeyCode.Escape, true);
-		Host.Step();
-		Input.SetKey(KeyCode.Escape, false);
-		Host.Step();
-	}
-
 	[Fact]
 	public void InventoryButtonOpensThePopupTabButtonsSwitchTabsAndEscapeClosesAndReopensIt()
 	{
