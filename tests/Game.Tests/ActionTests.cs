@@ -255,7 +255,7 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void ToolModeRotate_TheDoubleTappedChairTurnsAQuarter()
+	public void ToolMode_TheDoubleTappedChairTurnsAQuarterAndItsMoveFloaterDragsItToAnotherTile()
 	{
 		StartPlaying();
 		Item chair = Find(Game.ItemSystem.Objects, "BASIC_CHAIR_DARK");
@@ -270,6 +270,26 @@ public class ActionTests : GameTest
 
 		Assert.Equal(1, chair.Rotation);
 		Assert.Equal((yaw + 90f) % 360f, chair.CachedTransform.eulerAngles.y, 1);
+
+		ButtonFloater move = Player.AreaIndicators.MoveIndicator.Floaters["MOVE"];
+		Vector3 from = Game.CameraSystem.GameCamera.WorldToScreenPoint(move.WorldPosition);
+		Vector3 to = Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(67f, Player.CachedTransform.position.y, 43f));
+		UICamera.hoveredObject = move.gameObject;
+		Input.SetMousePosition(from);
+		Input.SetMouseButton(0, true);
+		move.SendMessage("OnPress", true);
+		for (int i = 1; i <= 20; i++)
+		{
+			Input.SetMousePosition(Vector3.Lerp(from, to, i / 20f));
+			Host.Step();
+		}
+		Input.SetMouseButton(0, false);
+		move.SendMessage("OnPress", false);
+		UICamera.hoveredObject = null;
+		Host.RunSeconds(1f);
+
+		Assert.Same(chair, Game.ExteriorWorldData.ObjectTileDataLayer[67, 43].EntityObject);
+		Assert.Null(Game.ExteriorWorldData.ObjectTileDataLayer[65, 45]);
 	}
 
 	[Fact]

@@ -2,8 +2,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Sits on a camera that draws UI. Nothing is rendered here, so what lies under the pointer is
-/// state the host sets: the position of the last touch and the UI object it is over.
+/// Sits on a camera that draws UI. Nothing is rendered here, so the UI object under the pointer is
+/// state the host sets; the position of the last touch is read from the host's input each frame.
 /// </summary>
 [RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour
@@ -38,6 +38,15 @@ public class UICamera : MonoBehaviour
 			}
 			return this.mCam;
 		}
+	}
+
+	/// <summary>
+	/// Handles the pointer as NGUI's camera does each frame: the last touch position follows the
+	/// first touch the host sets, or else the mouse.
+	/// </summary>
+	private void Update()
+	{
+		lastTouchPosition = Input.touchCount > 0 ? Input.GetTouch(0).position : (Vector2)Input.mousePosition;
 	}
 
 	/// <summary>
