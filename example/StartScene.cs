@@ -372,13 +372,17 @@ public static class StartScene
 	}
 
 	/// <summary>
-	/// The tulip the catalogue's bulb grows, the outfits' clothing, the popup a paid starter pack is
-	/// received in, and the part of the store's badges that tells whether a badge is in view.
+	/// The tulip the catalogue's bulb grows and the other flowers, the outfits' clothing, the popup a
+	/// paid starter pack is received in, and the part of the store's badges that tells whether a
+	/// badge is in view.
 	/// </summary>
 	private static void ShopOffers(GameObject managerRoot, GameObject ui)
 	{
 		StoreManager store = managerRoot.GetComponentInChildren<StoreManager>();
-		AddResourcePath(managerRoot, "Plants", "Prefabs/Objects/Plants/TULIP");
+		foreach (string flower in new[] { "TULIP", "BUTTERBUR", "DAISY", "ROSE", "LILY", "POPPY", "SUNFLOWER", "ORCHID", "DAFFODIL" })
+		{
+			AddResourcePath(managerRoot, "Plants", "Prefabs/Objects/Plants/" + flower);
+		}
 		CatalogueContent clothing = new CatalogueContent { Id = "Clothing", ContentType = CatalogueContent.ContentTypes.Category };
 		clothing.Categories.Add(new ItemCategoryData("Outfit,Clothing"));
 		store.Outfits.Content.Insert(1, clothing);
@@ -677,7 +681,7 @@ public static class StartScene
 	private static void FarmObjects(GameObject managers)
 	{
 		ResourceManager resources = managers.GetComponentInChildren<ResourceManager>();
-		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Plants", ResourcesPaths = new[] { "Prefabs/Objects/Plants/MAPLETREE", "Prefabs/Objects/Plants/MAPLETREESTUMP", "Prefabs/Objects/Plants/ARTICHOKE" } });
+		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Plants", ResourcesPaths = new[] { "Prefabs/Objects/Plants/MAPLETREE", "Prefabs/Objects/Plants/MAPLETREESTUMP", "Prefabs/Objects/Plants/ARTICHOKE", "Prefabs/Objects/Plants/CARROT" } });
 		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Entities", ResourcesPaths = new[] { "Prefabs/Objects/Entities/ROCK", "Prefabs/Objects/Entities/COBWEB" } });
 		resources.ResourcesPathEntries.Add(new ResourcePathEntry { Path = "Holes", ResourcesPaths = new[] { "Prefabs/Objects/Holes/BASIC_HOLE" } });
 		StoreManager stores = managers.GetComponentInChildren<StoreManager>();

@@ -190,7 +190,8 @@ public class Plant : Entity
 	}
 
 	/// <summary>
-	/// Grows the plant one stage; the water of the old stage is used up.
+	/// Grows the plant one stage; the water of the old stage is used up. A crop or flower grown to
+	/// its last stage counts its type for the achievement.
 	/// </summary>
 	public void Evolve()
 	{
@@ -210,6 +211,15 @@ public class Plant : Entity
 
 		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Evolve, Objective.UpdateTypes.Add, this);
 		Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.EvolvePlant, this);
+
+		if (FullGrown && data.Category == PlantData.Categories.Crop)
+		{
+			Manager<AchievementsManager>.Instance.HandleCropGrown(data.ID, false);
+		}
+		else if (FullGrown && data.Category == PlantData.Categories.Flower)
+		{
+			Manager<AchievementsManager>.Instance.HandleFlowerGrown(data.ID, false);
+		}
 	}
 
 	/// <summary>

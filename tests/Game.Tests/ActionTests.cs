@@ -21,7 +21,7 @@ public class ActionTests : GameTest
 	/// <summary>
 	/// Frames until the player has stood idle for a while, with nothing being equipped.
 	/// </summary>
-	private static void RunUntilIdle()
+	internal static void RunUntilIdle()
 	{
 		int idle = 0;
 		RunUntil(() => (idle = Player.Mode == Character.Modes.Idle && Player.CharacterState == Character.CharacterStates.Idle && !Menus.InGameMenu.EquipmentButton.Updating ? idle + 1 : 0) > 10);
@@ -42,7 +42,7 @@ public class ActionTests : GameTest
 	/// <summary>
 	/// A tap on the ground at x, z; the player walks there.
 	/// </summary>
-	private static void WalkTo(float x, float z)
+	internal static void WalkTo(float x, float z)
 	{
 		Tap(x, z);
 		RunUntil(() => Player.Mode == Character.Modes.Navigating);
@@ -52,7 +52,7 @@ public class ActionTests : GameTest
 	/// <summary>
 	/// Presses and releases the key; unless told not to wait, the player does what it asks.
 	/// </summary>
-	private static void Press(KeyCode key, bool wait = true)
+	internal static void Press(KeyCode key, bool wait = true)
 	{
 		Input.SetKey(key, true);
 		Host.Step();
@@ -67,7 +67,7 @@ public class ActionTests : GameTest
 	/// <summary>
 	/// Interacts with the entity, as its floater does, and waits until the player has done it.
 	/// </summary>
-	private static void Interact(Entity entity)
+	internal static void Interact(Entity entity)
 	{
 		Player.InteractWithEntity(entity);
 		RunUntilIdle();
@@ -415,5 +415,13 @@ public class ActionTests : GameTest
 		silo.Sell();
 		Assert.Equal(paid + 2 * limit, gems.Amount);
 		Assert.Equal(0, Game.ItemSystem.Silo.TotalStacks());
+
+		// With room in the silo the artichoke is harvested, for its XP.
+		silo.Close();
+		int xp = Manager<LevelManager>.Instance.XP;
+		RunUntil(() => !Player.IsInactive);
+		Player.InteractWithEntity(crop);
+		RunUntil(() => Game.ItemSystem.Silo.TotalStacks() == 1);
+		Assert.Equal(xp + 3, Manager<LevelManager>.Instance.XP);
 	}
 }

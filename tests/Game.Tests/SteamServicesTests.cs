@@ -21,6 +21,25 @@ public class SteamServicesTests : GameTest
 
 		Assert.Equal(1, SteamTestHooks.Stats["QUESTS_COMPLETED"]);
 		Assert.Equal(40, SteamTestHooks.Stats["WEEDS_REMOVED"]);
+
+		// A continued game has grown no crop nor flower. Out of the house, the seeds picked up and
+		// sown (the farm is two taps from the door) and watered grow the first crop type, all the
+		// crop achievement asks for (every type but two).
+		SaveDataTests.Continue();
+		Assert.DoesNotContain("GROW_EVERY_TYPE_OF_CROP", SteamTestHooks.Achievements);
+		Assert.DoesNotContain("GROW_EVERY_TYPE_OF_FLOWER", SteamTestHooks.Achievements);
+		RunThrough(() => Menus.Transitions.Current == null);
+		Tap(Array.Find(UnityEngine.Object.FindObjectsOfType<Door>(), d => d.LinkedWorld == World3D.Worlds.World).CachedTransform.position);
+		RunThrough(() => Player.World3D.World == World3D.Worlds.World && !Player.IsInactive && Menus.Transitions.Current == null);
+		ActionTests.Interact(Game.ItemSystem.Objects.Find(i => i.ID == "ARTICHOKE_SEEDBOX"));
+		ActionTests.WalkTo(65f, 41f);
+		ActionTests.WalkTo(65f, 41f);
+		ActionTests.Press(KeyCode.E);
+		RunUntil(() => Menus.QuickInventory.SelectedItem != null);
+		Player.AreaIndicators.DropIndicator.Floater.Interact();
+		ActionTests.RunUntilIdle();
+		ActionTests.Press(KeyCode.E);
+		RunUntil(() => SteamTestHooks.Achievements.Contains("GROW_EVERY_TYPE_OF_CROP"));
 	}
 
 	[Fact]
