@@ -195,9 +195,9 @@ public class EconomyTests : EconomyTest
 		Assert.Same(badge.transform.Find("PrefabHolder"), Manager<ThemeEventManager>.Instance.GetEvent(ItemInformationData.Themes.Japanese).ThemePackChild.parent);
 
 		// Escape in the store front goes back to the first category, and then closes the inventory.
-		PressEscape();
+		ActionTests.Press(KeyCode.Escape, false);
 		Assert.Equal("Miscellaneous", tab.SelectedCategory.ID);
-		PressEscape();
+		ActionTests.Press(KeyCode.Escape, false);
 		Assert.Null(CurrentPopup);
 	}
 

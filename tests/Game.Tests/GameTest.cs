@@ -123,17 +123,6 @@ public abstract class GameTest : IDisposable
 		RunUntil(() => !Player.IsMoving);
 	}
 
-	/// <summary>
-	/// Presses and releases Escape.
-	/// </summary>
-	protected static void PressEscape()
-	{
-		Input.SetKey(KeyCode.Escape, true);
-		Host.Step();
-		Input.SetKey(KeyCode.Escape, false);
-		Host.Step();
-	}
-
 	protected static GameManager Game
 	{
 		get { return Manager<GameManager>.Instance; }

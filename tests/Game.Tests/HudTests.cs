@@ -26,10 +26,10 @@ public class HudTests : GameTest
 		Assert.False(popup.Tabs[InventoryPopup.TabPaths.InventoryTab].Enabled);
 		Assert.True(popup.TabButtons[InventoryPopup.TabPaths.VouchersTab].CachedTransforms["Selected"].gameObject.activeSelf);
 
-		PressEscape();
+		ActionTests.Press(KeyCode.Escape, false);
 		Assert.Null(Menus.Popups.Current);
 		Assert.False(popup.Tabs[InventoryPopup.TabPaths.VouchersTab].Enabled);
-		PressEscape();
+		ActionTests.Press(KeyCode.Escape, false);
 		Assert.Same(popup, Menus.Popups.Current);
 		Assert.Equal(InventoryPopup.TabPaths.InventoryTab, popup.SelectedPath);
 	}
