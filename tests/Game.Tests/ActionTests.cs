@@ -376,7 +376,7 @@ public class ActionTests : GameTest
 	}
 
 	[Fact]
-	public void Burying_TheAppleGrowsATreeBearingApples()
+	public void Burying_TheAppleGrowsATreeBearingApplesAndABoughtTulipBulbATulip()
 	{
 		StartPlaying();
 
@@ -386,6 +386,25 @@ public class ActionTests : GameTest
 		Assert.Equal("MAPLETREE", tree.ID);
 		Assert.Equal("APPLE", tree.FruitTree.FruitType);
 		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+
+		// A tulip bulb bought in the catalogue is listed in the burying bar and, buried, grows a tulip.
+		InventoryPopup inventory = EconomyTest.OpenTab(InventoryPopup.TabPaths.CatalogueTab);
+		CatalogueTab tab = (CatalogueTab)inventory.SelectedTab;
+		tab.CatalogueTabButtons.Find(b => b.Category != null && b.Category.ID == "FlowerBulb").SelectTab();
+		Host.Run(3);
+		tab.GetBadge("TULIP_BULB").ItemBadge.HandleItemPurchase();
+		Host.Run(100);
+		Menus.Messages.Current.Continue();
+		inventory.CloseInventory();
+		// The player skips the first frame after a popup closes.
+		Host.Step();
+		WalkTo(61f, 44f);
+		Press(KeyCode.Space);
+		RunUntil(() => Menus.QuickInventory.FilterType == QuickInventory.FilterTypes.Burying);
+		Assert.Equal("TULIP_BULB", Menus.QuickInventory.SelectedItem.ID);
+		Player.AreaIndicators.DropIndicator.Floater.Interact();
+		RunUntilIdle();
+		Assert.Equal("TULIP", Assert.IsType<Plant>(Game.ExteriorWorldData.ObjectTileDataLayer[61, 44].EntityObject).ID);
 	}
 
 	[Fact]

@@ -32,7 +32,7 @@ public abstract class EconomyTest : GameTest
 	/// <summary>
 	/// Opens the inventory with its HUD button and presses the tab's button.
 	/// </summary>
-	protected static InventoryPopup OpenTab(InventoryPopup.TabPaths tab)
+	internal static InventoryPopup OpenTab(InventoryPopup.TabPaths tab)
 	{
 		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
 		InventoryPopup popup = Manager<MenuManager>.Instance.Get<InventoryPopup>("InventoryPopup");
