@@ -94,7 +94,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Destroys every object and resets Time, Input, Random, GUI, Screen and Application so a run starts fresh.
+		/// Destroys every object and resets the frame time, Time, Input, Random, GUI, Screen and Application so a run starts fresh.
 		/// </summary>
 		public static void Reset()
 		{
@@ -110,6 +110,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			pendingDestroys.Clear();
+			FrameTime = 1f / 30f;
 			Time.Reset();
 			Input.Reset();
 			Random.InitState(0);

@@ -78,12 +78,6 @@ public abstract class EconomyTest : GameTest
 		RunUntil(() => Manager<GameManager>.Instance.CurrentGameState == GameManager.GameState.INGAME && LoadingBar.text != "Loading", 3000);
 		Manager<MenuManager>.Instance.Get<Transition>("StartGameTransition").GetComponentInChildren<LoadingBarButton>(true).StartGame();
 	}
-
-	public override void Dispose()
-	{
-		Host.FrameTime = 1f / 30f;
-		base.Dispose();
-	}
 }
 
 /// <summary>

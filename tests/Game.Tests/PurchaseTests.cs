@@ -13,7 +13,6 @@ public class PurchaseTests : GameTest
 
 	public override void Dispose()
 	{
-		Host.FrameTime = 1f / 30f;
 		this.server.Dispose();
 		base.Dispose();
 	}
