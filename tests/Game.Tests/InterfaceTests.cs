@@ -12,10 +12,7 @@ public class InterfaceTests : GameTest
 	/// </summary>
 	internal static SettingsTab OpenSettings()
 	{
-		Manager<MenuManager>.Instance.InGameMenu.InventoryButton.OpenInventory();
-		InventoryPopup popup = (InventoryPopup)Manager<MenuManager>.Instance.Popups.Current;
-		popup.TabButtons[InventoryPopup.TabPaths.SettingsTab].SelectTab();
-		return (SettingsTab)popup.SelectedTab;
+		return (SettingsTab)EconomyTest.OpenTab(InventoryPopup.TabPaths.SettingsTab).SelectedTab;
 	}
 
 	[Fact]

@@ -436,9 +436,7 @@ public class RemainingJobTests : GameTest
 		StartPlaying();
 		Currency gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems;
 		int paid = gems.Amount;
-		Menus.InGameMenu.InventoryButton.OpenInventory();
-		InventoryPopup popup = (InventoryPopup)Menus.Popups.Current;
-		popup.TabButtons[InventoryPopup.TabPaths.CatalogueTab].SelectTab();
+		InventoryPopup popup = EconomyTest.OpenTab(InventoryPopup.TabPaths.CatalogueTab);
 		CatalogueTab tab = (CatalogueTab)popup.SelectedTab;
 		tab.CatalogueTabButtons.Find(b => b.Category != null && b.Category.ID == "Plants").SelectTab();
 		Host.Run(3);
