@@ -47,14 +47,13 @@ public class ActionHarvesting : CharacterAction
 			Manager<AudioManager>.Instance.Play("crop-harvest", false, 0f, false);
 			Manager<AchievementsManager>.Instance.HandleCropHarvested(false);
 		}
-		// The tutorial check runs even without a target, but reading the target's ID then needs an
-		// entity.
+		// The tutorial check runs even without a target, and then passes no ID.
 		Manager<TutorialManager>.Instance.CheckConditions(new object[]
 		{
 			TutorialStep.Condition.Action,
 			TutorialStepCompleteConditionAction.ActionTypes.Harvesting,
 			null,
-			this.targetEntity.ID
+			(this.targetEntity != null) ? (object)this.targetEntity.ID : null
 		});
 		base.Handle();
 	}
