@@ -257,7 +257,9 @@ public class AreaIndicator {
         if (clear) {
             // The skipFloaters flag keeps floaters whose keys are still in the targets, so they
             // persist instead of being rebuilt each frame.
-            Clear(true, true);
+            if (hasFloaters && !Manager<GameManager>.Instance.Player.HandlePath.IsCurrentSettingsTarget(this)) {
+                ClearFloaters(true);
+            }
         }
 
         // Iterate through each part target of the indicator.
