@@ -103,7 +103,7 @@ public class AreaIndicators {
     /// <summary>
     /// Gets a value indicating whether the character's angles are different than the last time this was checked.
     /// </summary>
-    public bool DifferentAngles { get { return (currentAngles - previousAngles).y > 5f; } }
+    public bool DifferentAngles { get { return Mathf.Abs(Mathf.DeltaAngle(previousAngles.y, currentAngles.y)) > 5f; } }
 
     /// <summary>
     /// Gets a value indicating whether the current position, rotation or scale is different than the last time this was checked.
