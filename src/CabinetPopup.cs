@@ -170,7 +170,7 @@ public class CabinetPopup : CollectionPopup
 		{
 			// 31 cabinet objects give ceil(31 / 15) = 3 pages. An empty cabinet gives 0 pages.
 			cabinetPageCount = Mathf.CeilToInt(Manager<GameManager>.Instance.ItemSystem.Cabinet.Objects.Count / 15f);
-			// Pulls an out-of-range page back; with zero pages the Min gives -1.
+			// Pulls an out-of-range page back to the last page; with zero pages Min keeps it at 0.
 			cabinetPage = cabinetPage >= cabinetPageCount ? IntExtensions.Min(cabinetPageCount - 1, 0) : cabinetPage;
 		}
 		
