@@ -74,6 +74,9 @@ public class CataloguePreviousButton : UIObject
 
 	public void UpdateButton(string targetCategory, bool resetStatic = false)
 	{
+		if(resetStatic)
+			ResetPrevious();
+
 		bool active = IsActive(targetCategory);
 
 		//Update
