@@ -12,6 +12,8 @@ public class CharacterAnimation : UnityEngine.MonoBehaviour
 
 	private float blending = 0.2f;
 
+	private int overrideCount;
+
 	private System.Collections.Generic.List<string> mixingTransforms = new System.Collections.Generic.List<string>();
 
 	public string Previous
@@ -138,11 +140,13 @@ public class CharacterAnimation : UnityEngine.MonoBehaviour
 	{
 		// Starting a new override replaces the stored handle but does not stop an earlier
 		// coroutine.
+		overrideCount++;
 		coroutine = StartCoroutine(AnimationOverride(_animation, _transform, _layer, time, resetAsCurrent));
 	}
 
 	private System.Collections.IEnumerator AnimationOverride(string _animation, UnityEngine.Transform _transform, int _layer = 0, float time = 0f, bool resetAsCurrent = false)
 	{
+		int overrideId = overrideCount;
 		// A time of 0 means use the clip's own play length.
 		float length = ((!(time == 0f)) ? time : Length(_animation));
 		float elapsed = 0f;
@@ -176,8 +180,11 @@ public class CharacterAnimation : UnityEngine.MonoBehaviour
 			current = _animation;
 			SetTime(current, Length(current));
 		}
-		path.GetComponent<UnityEngine.Animation>().Play(current);
-		coroutine = null;
+		if (overrideId == overrideCount)
+		{
+			path.GetComponent<UnityEngine.Animation>().Play(current);
+			coroutine = null;
+		}
 	}
 
 	private void Update()
