@@ -95,7 +95,7 @@ public class ChatRoomContent : UIObject
 	{
 		// Sending needs non-empty valid text and more than TimeBetweenMessages seconds since the
 		// last send.
-		bool flag = !string.IsNullOrEmpty(messageInput.label.text) && messageInput.label.text.IsValidMessage() && Time.realtimeSinceStartup - lastMessageTime > Manager<ChatManager>.Instance.TimeBetweenMessages;
+		bool flag = !string.IsNullOrEmpty(messageInput.value) && messageInput.value.IsValidMessage() && Time.realtimeSinceStartup - lastMessageTime > Manager<ChatManager>.Instance.TimeBetweenMessages;
 		submitButton.UpdateState((!flag) ? Button.States.Inactive : Button.States.Active);
 	}
 
