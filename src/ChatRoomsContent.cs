@@ -3,17 +3,21 @@ using UnityEngine;
 
 public class ChatRoomsContent : ScrollViewUIObject<ChatRoomField>
 {
+    private Coroutine updateContentRoutine;
+
     public override void Enable()
     {
         base.Enable();
         // Connects if needed, waits for the channel list and fills the list only with rooms whose
         // channel info has arrived.
-        StartCoroutine(UpdateContent());
+        updateContentRoutine = StartCoroutine(UpdateContent());
     }
 
     public override void Disable()
     {
-        StopCoroutine(UpdateContent());
+        if(updateContentRoutine != null)
+            StopCoroutine(updateContentRoutine);
+        updateContentRoutine = null;
         base.Disable();
     }
 
