@@ -122,7 +122,7 @@ public class ConnectionManager : Manager<ConnectionManager>
 						checkServerTime = false;
 						Manager<MenuManager>.Instance.Set<Message>(string.Empty, MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable);
 						// Clearing this lets the next resume start another server-time check; it
-						// is cleared only on success.
+						// is cleared on success and on failure.
 						onPauseCoroutine = null;
 						yield break;
 					}
@@ -131,6 +131,7 @@ public class ConnectionManager : Manager<ConnectionManager>
 
 			// A failed or invalid time still sets Connected, leaving ServerTime as it was.
 			connectionType = ConnectionTypes.Connected;
+			onPauseCoroutine = null;
 
 			break;
 		}
