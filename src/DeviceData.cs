@@ -21,8 +21,7 @@ public class DeviceData
 	}
 
 	/// <summary>
-	/// Defaults to Editor, which also stays in effect for iPhone and Android players because
-	/// Initialize sets nothing for them.
+	/// Defaults to Editor until Initialize sets the running platform.
 	/// </summary>
 	private static Devices device = Devices.Editor;
 
@@ -92,8 +91,10 @@ public class DeviceData
 			device = Devices.OSX;
 			break;
 		case RuntimePlatform.IPhonePlayer:
+			device = SystemInfo.deviceModel.StartsWith("iPad") ? Devices.iPad : Devices.iPhone;
 			break;
 		case RuntimePlatform.Android:
+			device = Devices.AndroidPhone;
 			break;
 		case RuntimePlatform.OSXWebPlayer:
 		case RuntimePlatform.WindowsWebPlayer:
