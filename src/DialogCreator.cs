@@ -345,7 +345,7 @@ public class DialogCreator: MonoBehaviour
 				// j goes up and down in the same step, so it stays at index while i drops by one
 				// per pass. This removes (returned value - index) entries, all at index. For
 				// example, index 2 and a returned 5 remove three entries from position 2.
-				for(int i = entry.NumberOfQuestionLines(index), j = index; j < i; i--, j--, j++)
+				for(int i = Mathf.Max(entry.NumberOfQuestionLines(index), index + 1), j = index; j < i; i--, j--, j++)
 				{
 					entry.RemoveEntry(j);
 				}
@@ -353,7 +353,7 @@ public class DialogCreator: MonoBehaviour
 			case DialogEntry.EntryType.ANSWER:
 				// Same scheme as for a question: the answer and its following lines are removed at
 				// index until the count returned by NumberOfAnswerLines is used up.
-				for(int i = entry.NumberOfAnswerLines(index), j = index; j < i; i--, j--, j++)
+				for(int i = Mathf.Max(entry.NumberOfAnswerLines(index), index + 1), j = index; j < i; i--, j--, j++)
 				{
 					entry.RemoveEntry(j);
 				}
@@ -884,6 +884,17 @@ public class DialogCreator: MonoBehaviour
 				{
 					int index = entry.DialogTypes.Count;
 					DialogEntry.EntryType type = (DialogEntry.EntryType)HandleData.StringToInt(0, lineSettings[0]);
+					// The text may itself hold "/", so every part between the type and the trailing
+					// value fields is joined back into the text.
+					int valueCount = type != DialogEntry.EntryType.ANSWER ? 2 : 1;
+					if(lineSettings.Length > 2 + valueCount)
+					{
+						int textCount = lineSettings.Length - 1 - valueCount;
+						List<string> parts = new List<string>(lineSettings);
+						parts[1] = string.Join("/", lineSettings, 1, textCount);
+						parts.RemoveRange(2, textCount - 1);
+						lineSettings = parts.ToArray();
+					}
 					entry.AddEntry(type, index, true);
 					entry.DialogLines[index] = ConvertString(lineSettings[1], false);
 					if(lineSettings.Length > 2)
@@ -894,7 +905,7 @@ public class DialogCreator: MonoBehaviour
 							// Dialog.Emotions. The file stores Index - 1, and -1 means none. For
 							// example, a stored 0 gives combo index 1, the first enum name.
 							entry.PlayerEmotion[index].Index = HandleData.StringToInt(-1, lineSettings[2]) + 1;
-							entry.NPCEmotion[index].Index = HandleData.StringToInt(-1, lineSettings[3]) + 1;
+							entry.NPCEmotion[index].Index = lineSettings.Length > 3 ? HandleData.StringToInt(-1, lineSettings[3]) + 1 : 0;
 						}
 						else 
 						{
