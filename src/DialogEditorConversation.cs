@@ -81,8 +81,8 @@ public class DialogEditorConversation : SavableArrayList
 	{
 		if (lineData.IsFilled())
 		{
-			// Max on the insert index keeps it at or above Count, so loaded lines are in effect
-			// always appended in saved order.
+			// Max caps the insert index at Count, so loaded lines are in effect always appended
+			// in saved order.
 			lines.Insert(index.Max(lines.Count), new DialogEditorLine(lineData));
 		}
 	}
@@ -98,11 +98,11 @@ public class DialogEditorConversation : SavableArrayList
 		switch(line.Type)
 		{
 			case DialogEditorLine.Types.Question:
-				RemoveLines(index, NumberOfQuestionLines(index));
+				RemoveLines(index, Math.Max(NumberOfQuestionLines(index), index + 1));
 				break;
 				
 			case DialogEditorLine.Types.Answer:
-				RemoveLines(index, NumberOfAnswerLines(index));
+				RemoveLines(index, Math.Max(NumberOfAnswerLines(index), index + 1));
 				break;
 				
 			default:
