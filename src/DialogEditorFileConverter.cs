@@ -83,6 +83,17 @@ public class DialogEditorFileConverter
 				}
 				
 				var lineType = (DialogEditorLine.Types)HandleData.StringToInt(0, lineSettings[0]);				
+				// The text may itself hold "/", so every part between the type and the trailing
+				// value fields is joined back into the text.
+				var valueCount = lineType != DialogEditorLine.Types.Answer ? 2 : 1;
+				if (lineSettings.Length > 2 + valueCount)
+				{
+					var textCount = lineSettings.Length - 1 - valueCount;
+					var parts = new List<string>(lineSettings);
+					parts[1] = string.Join("/", lineSettings, 1, textCount);
+					parts.RemoveRange(2, textCount - 1);
+					lineSettings = parts.ToArray();
+				}
 				conversation.InsertLine(conversation.Lines.Count, lineType, true);
 				
 				// Last is taken after the insert because the new line was appended at Count.
@@ -104,7 +115,7 @@ public class DialogEditorFileConverter
 							line.PlayerEmotion = (Dialog.Emotions)(playerEmotion - 1);	
 						}
 						
-						var npcEmotion = HandleData.StringToInt(-1, lineSettings[3]) + 1;
+						var npcEmotion = lineSettings.Length > 3 ? HandleData.StringToInt(-1, lineSettings[3]) + 1 : 0;
 						line.HasNPCEmotion = npcEmotion.IsPositive();
 						
 						if (line.HasNPCEmotion)
