@@ -252,7 +252,8 @@ public class DynamicObjective : SavableScriptableObject
     {
         // With categories configured, the random path is matched against them and may yield null;
         // without them a new category is built from the random path.
-        return categories.IsFilled() ? categories.Find(c => c.Path == dynamicQuestCategories.RandomEntry().Path) : new ItemCategoryData(dynamicQuestCategories.RandomEntry().Path);
+        var path = dynamicQuestCategories.RandomEntry().Path;
+        return categories.IsFilled() ? categories.Find(c => c.Path == path) : new ItemCategoryData(path);
     }
 
     /// <summary>
