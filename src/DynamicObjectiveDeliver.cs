@@ -36,7 +36,7 @@ public class DynamicObjectiveDeliver : DynamicObjective
 		// saved item still available.
 		availableNPCs = new List<NPC>(Manager<GameManager>.Instance.NPCs.Values).FindAll(n => n.IsReachable);
 		availableItems = GetAvailableItemIDs(null,categories);
-		return availableItems.IsFilled() && availableItems.Find(i => i.ID == data.Get("ItemID")) != null && availableNPCs.IsFilled() && availableNPCs.Find(n => (int)n.npcType == HandleData.StringToInt(0,data.Get("Target"))) != null;
+		return availableItems.IsFilled() && availableItems.Find(i => i.ID == data.Get("DeliverID")) != null && availableNPCs.IsFilled() && availableNPCs.Find(n => (int)n.npcType == HandleData.StringToInt(0,data.Get("Target"))) != null;
 	}
 
 	public override Objective CreateObjective(Hashtable data = null) {
