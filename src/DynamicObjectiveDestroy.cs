@@ -22,6 +22,7 @@ public class DynamicObjectiveDestroy : DynamicObjective
 	/// </summary>
 	private Dictionary<string, int> availablePlants = new Dictionary<string, int>();
 	private Dictionary<PlantData.Categories, int> availablePlantCategories;
+	private List<Entity.Types> availableTypes = new List<Entity.Types>();
 
 	#endregion
 
@@ -71,26 +72,28 @@ public class DynamicObjectiveDestroy : DynamicObjective
 
 	/// <summary>
 	/// For Category, an empty possibleTypes means all types: each type with available categories is
-	/// added, and any type without them is removed. Specific needs Plant allowed and at least one
+	/// added to availableTypes, and any type without them is removed from it. Specific needs Plant allowed and at least one
 	/// plant.
 	/// </summary>
 	protected override bool FilterTypeHandled(Objective.FilterTypes _filterType) {
 		switch(filterType) {
 		case Objective.FilterTypes.Category:
-			if(possibleTypes.IsEmpty() || possibleTypes.Contains(Entity.Types.Entity)) {
+			bool allTypes = possibleTypes.IsEmpty();
+			availableTypes = new List<Entity.Types>(possibleTypes);
+			if(allTypes || possibleTypes.Contains(Entity.Types.Entity)) {
 				availableEntityCategories = Manager<GameManager>.Instance.EntitySystem.GetCategories(entityCategories); 
-				if(possibleTypes.IsEmpty() && availableEntityCategories.IsFilled()) possibleTypes.Add(Entity.Types.Entity);
+				if(allTypes && availableEntityCategories.IsFilled()) availableTypes.Add(Entity.Types.Entity);
 			} 
 
-			if(possibleTypes.IsEmpty() || possibleTypes.Contains(Entity.Types.Plant)) {
+			if(allTypes || possibleTypes.Contains(Entity.Types.Plant)) {
 				availablePlantCategories = Manager<GameManager>.Instance.PlantSystem.GetCategories(plantCategories); 
-				if(possibleTypes.IsEmpty() && availablePlantCategories.IsFilled()) possibleTypes.Add(Entity.Types.Plant);
+				if(allTypes && availablePlantCategories.IsFilled()) availableTypes.Add(Entity.Types.Plant);
 			} 
 
-			// Removing types with nothing available keeps possibleTypes.RandomEntry in
+			// Removing types with nothing available keeps availableTypes.RandomEntry in
 			// CreateObjective from picking an empty type.
-			if(availableEntityCategories.IsEmpty()) possibleTypes.SafelyRemove(Entity.Types.Entity);
-			if(availablePlantCategories.IsEmpty()) possibleTypes.SafelyRemove(Entity.Types.Plant);
+			if(availableEntityCategories.IsEmpty()) availableTypes.SafelyRemove(Entity.Types.Entity);
+			if(availablePlantCategories.IsEmpty()) availableTypes.SafelyRemove(Entity.Types.Plant);
 
 			return availableEntityCategories.IsFilled() || availablePlantCategories.IsFilled();
 
@@ -104,7 +107,7 @@ public class DynamicObjectiveDestroy : DynamicObjective
 	public override Objective CreateObjective(Hashtable data = null) {
 		objective = base.CreateObjective(data);
 		objective.FilterType = data != null ? (Objective.FilterTypes)HandleData.StringToInt(0,data.Get("FilterType")) : filterType;
-		((ObjectiveDestroy)objective).Type = data != null ? (Entity.Types)HandleData.StringToInt(0,data.Get("Type")) : filterType == Objective.FilterTypes.Specific ? Entity.Types.Plant : possibleTypes.RandomEntry();
+		((ObjectiveDestroy)objective).Type = data != null ? (Entity.Types)HandleData.StringToInt(0,data.Get("Type")) : filterType == Objective.FilterTypes.Specific ? Entity.Types.Plant : availableTypes.RandomEntry();
 		objective.Amount = data != null ? HandleData.StringToInt(0,data.Get("Amount")) : Amount;
 
 		switch(objective.FilterType) {
