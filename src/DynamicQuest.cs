@@ -432,8 +432,11 @@ public class DynamicQuest : SavableHashtable
     public void Clear()
     {
         reward.Clear();
-        // This throws when no quest has been created or after HandleAvailable has cleared it.
-        quest.Clear();
+        // The quest is skipped when none has been created or after HandleAvailable has cleared it.
+        if (quest != null)
+        {
+            quest.Clear();
+        }
         quest = null;
     }
 
