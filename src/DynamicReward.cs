@@ -195,6 +195,7 @@ public class DynamicReward : SavableHashtable
 	}
 	public override Hashtable GetData()
 	{
+		if(reward == null) CreateReward();
 		// Zero amounts are left out of the saved table, to keep it small.
 		saveData.SetIf("XPReward", reward.XPReward, reward.XPReward > 0);
 		saveData.SetIf("GemReward", reward.GemReward, reward.GemReward > 0);
@@ -216,7 +217,7 @@ public class DynamicReward : SavableHashtable
 	
 	public void Clear()
 	{
-		reward.Clear();
+		if(reward != null) reward.Clear();
 		// After this, the next read of Reward rolls a new random reward.
 		reward = null;
 	}
