@@ -195,12 +195,11 @@ public class FBUser {
 	}
 	
 	/// <summary>
-	/// Only Ignore-typed requests count here, while GetPendingReceivedRequests returns Ask-typed
-	/// ones.
+	/// Only Ask-typed requests count here, matching GetPendingReceivedRequests.
 	/// </summary>
 	public bool HasRequest() {
 		foreach(FBRequest request in pendingRequests) {
-			if(request.RequestType == FBRequest.RequestTypes.Ignore)
+			if(request.RequestType == FBRequest.RequestTypes.Ask)
 				return true;
 		}
 		
