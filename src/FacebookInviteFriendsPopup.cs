@@ -66,8 +66,8 @@ public class FacebookInviteFriendsPopup : FacebookToggleUserPopup
 		_transform.SetLocal(item.CurrentStage.InventoryData.TransformData.TransformData);
 		item.UpdateMesh(cachedTransforms["PopupPanel"].FindChild("Content/Item/ObjectHolder/Object").GetComponent<MeshFilter>());
 		item.UpdateMaterials(cachedTransforms["PopupPanel"].FindChild("Content/Item/ObjectHolder/Object").GetComponent<Renderer>(), false);
-		// This uses SendGifts.TargetAmount, not InviteGifts, for the count and the plural form.
-		string message = Manager<FacebookManager>.Instance.SendGifts.TargetAmount.ToWord() + " " + (Manager<FacebookManager>.Instance.SendGifts.TargetAmount == 1 ? item.LocalizedDisplayName : item.LocalizedDisplayNamePlural);
+		// This uses InviteGifts.TargetAmount for the count and the plural form.
+		string message = Manager<FacebookManager>.Instance.InviteGifts.TargetAmount.ToWord() + " " + (Manager<FacebookManager>.Instance.InviteGifts.TargetAmount == 1 ? item.LocalizedDisplayName : item.LocalizedDisplayNamePlural);
 		cachedTransforms["PopupPanel"].FindChild("Content/Message").GetComponent<LocalizedObject>().UpdateLabel("MESSAGE", message);
 	}
 
@@ -105,8 +105,11 @@ public class FacebookInviteFriendsPopup : FacebookToggleUserPopup
 		}
 		
 		int maxFriends = 50;
-		cachedTransforms["Check"].gameObject.SetActive(true);
-		cachedTransforms["ToggleBox"].GetComponent<UIToggle>().value = true;
+		if (cachedTransforms.ContainsKey("ToggleBox"))
+		{
+			cachedTransforms["Check"].gameObject.SetActive(true);
+			cachedTransforms["ToggleBox"].GetComponent<UIToggle>().value = true;
+		}
 		// At most 50 friends are read from the response, regardless of numberOfSelectedUsers.
 		List<FBUser> fbUsers = result.ReadFriends(maxFriends);
 		string[] invitedIds = new string[fbUsers.Count];
