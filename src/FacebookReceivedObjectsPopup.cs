@@ -57,15 +57,18 @@ public class FacebookReceivedObjectsPopup : RewardPopup
 			return false;
 		}
 
-		// Only the first sender's picture is shown, so fbUsers must be non-empty to reach this
-		// line.
-		Manager<FacebookManager>.Instance.StartCoroutine(fbUsers.First().SetProfilePicture(profileImage, FBUser.PictureTypes.Popup));
+		// Only the first sender's picture is shown, and only when there is a sender; refunds alone
+		// can reach this line with no users.
+		if (fbUsers.Count > 0)
+		{
+			Manager<FacebookManager>.Instance.StartCoroutine(fbUsers.First().SetProfilePicture(profileImage, FBUser.PictureTypes.Popup));
+		}
 
 		if (fbUsers.Count == 1)
 		{
 			messageLocalizedObject.UpdateLabel("MESSAGE_SINGLE", fbUsers.First().DisplayName);
 		}
-		else if (fbUsers.Count <= Manager<FacebookManager>.Instance.NumberOfNamesShown)
+		else if (fbUsers.Count > 1 && fbUsers.Count <= Manager<FacebookManager>.Instance.NumberOfNamesShown)
 		{
 			string[] displayNames = GetDisplayNames(fbUsers, fbUsers.Count - 1);
 			messageLocalizedObject.UpdateLabel("MESSAGE_MULTIPLE", string.Join(", ", displayNames), fbUsers.Last().DisplayName);
