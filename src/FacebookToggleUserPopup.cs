@@ -21,8 +21,8 @@ public class FacebookToggleUserPopup : FacebookListPopup<FacebookToggleUserField
 	{
 		base.InitializeBase();
 
-		// These transforms exist only with the toggle-all box; UpdateInformation and UpdateToggle
-		// read them without checking, so those need this flag on.
+		// These transforms exist only with the toggle-all box; UpdateToggle reads them without
+		// checking, so it needs this flag on.
 		if(toggleAllFriendsButton)
 		{
 			cachedTransforms.Add("ToggleBox", cachedTransforms["PopupPanel"].FindChild("Content/ToggleField/ToggleBox"));
@@ -47,6 +47,9 @@ public class FacebookToggleUserPopup : FacebookListPopup<FacebookToggleUserField
 	protected override void UpdateInformation(bool handleLogin)
 	{
 		base.UpdateInformation(handleLogin);
+
+		if(!toggleAllFriendsButton)
+			return;
 
 		cachedTransforms["ToggleBox"].gameObject.SetActive(!handleLogin);
 		cachedTransforms["InactiveToggleBox"].gameObject.SetActive(handleLogin);
