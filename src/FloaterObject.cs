@@ -212,6 +212,7 @@ public class FloaterObject : UIObject
     public void SetBaseHeight(float y)
     {
         baseOffset.y = y;
+        basePosition.y = y;
         // Sides cache their offsets from baseOffset at creation, so they must be rebuilt after a
         // height change.
         InitializeSides();
