@@ -33,9 +33,9 @@ public class GameResources
     public static bool HasObject(string id) { return objectPaths.ContainsKey(id) || objects.ContainsKey(id); }
     public static Object GetObject(string id) 
     { 
-        // Lazy load: the first request for an id loads it from its path and moves it into the
-        // objects cache, so each asset loads once and later calls skip the path lookup.
-        if (!objects.ContainsKey(id) && objectPaths.ContainsKey(id)) { objects.Add(id, Resources.Load(objectPaths[id])); objectPaths.Remove(id); }
+        // Lazy load: the first request for an id loads it from its path into the objects cache,
+        // so each asset loads once and later calls skip the path lookup.
+        if (!objects.ContainsKey(id) && objectPaths.ContainsKey(id)) { objects.Add(id, Resources.Load(objectPaths[id])); }
         // Returns null for an id in neither dictionary, and also when Resources.Load found nothing
         // at the stored path.
         return objects.ContainsKey(id) ? objects[id] : null; 
@@ -213,8 +213,8 @@ public class GameResources
         if (removeFromDictionary)
         {
             // Marked ids are dropped from the cache by Clear, so the next GetObject reloads them
-            // only if a path is still registered. Ids that came from objectPaths lost their path
-            // on first load, so after Clear HasObject returns false for them.
+            // only if a path is still registered. Ids that came from objectPaths keep their path,
+            // so after Clear they load again on the next request.
             objectsToRemove.SafelyAdd(id);
         }
         // Position
