@@ -47,7 +47,7 @@ public class GridData
     {
         Vector3 tile = GetForwardGridPosition(layer, transform, sanitizeForData);
 
-        if (CheckLocation(action, layer, Mathf.RoundToInt(tile.x), Mathf.RoundToInt(tile.z)))
+        if (CheckLocation(action, layer, Mathf.RoundToInt(tile.x), Mathf.RoundToInt(tile.z), !sanitizeForData))
             return tile;
         else
             return Vector3.zero;
