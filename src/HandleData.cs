@@ -369,13 +369,26 @@ public static class HandleData
 			
 			// Find end of occurance
 			int i = indexOfFirstOccurance;
-			// Cuts from the key up to the first comma or closing bracket. A trailing comma is
-			// removed too, so the JSON list stays well formed.
-			while (data[i] != ',' && data[i] != ']')
+			// Cuts from the key up to the matching closing brace. A trailing comma, or else a
+			// leading one, is removed too, so the JSON stays well formed.
+			i = data.IndexOf('{', indexOfFirstOccurance);
+			int depth = 0;
+			do
+				{
+				if (data[i] == '{')
+					depth++;
+				else if (data[i] == '}')
+					depth--;
 				i++;
+				}
+			while (depth > 0);
 
 			// Remove occurance
-			data = data.Replace(data.Substring(indexOfFirstOccurance, i - indexOfFirstOccurance + (data[i] == ',' ? 1 : 0)), string.Empty);
+			if (i < data.Length && data[i] == ',')
+				i++;
+			else if (indexOfFirstOccurance > 0 && data[indexOfFirstOccurance - 1] == ',')
+				indexOfFirstOccurance--;
+			data = data.Remove(indexOfFirstOccurance, i - indexOfFirstOccurance);
 			}
 
 		// Return fixed data
@@ -767,5 +780,8 @@ public static class HandleData
 		{
 		// Perform operation
 		PlayerPrefs.DeleteAll();
+		DeleteKey(SAVE_ID);
+		DeleteKey(SAVE_ID_2);
+		DeleteKey(SAVE_ID_3);
 		}
 	}

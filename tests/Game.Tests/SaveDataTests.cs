@@ -77,6 +77,26 @@ public class SaveDataTests : GameTest
 	}
 
 	[Fact]
+	public void ASaveHoldingTheOldQuestActionsFormatStillLoads()
+	{
+		StartOwned();
+		Play();
+		PlayIntro();
+		string record = PlayerPrefs.GetString(HandleData.SAVE_ID);
+		string legacy = "{\"QuestActions\":{\"1\":1,\"2\":1}," + record.Substring(1, record.Length - 2) + ",\"QuestActions\":{\"3\":{\"4\":1}}}";
+		PlayerPrefs.SetString(HandleData.SAVE_ID, legacy);
+		byte[] bytes = Encoding.Default.GetBytes(legacy);
+		SteamRemoteStorage.FileWrite("savedata.dat", bytes, bytes.Length);
+
+		Restart();
+		Pick(0);
+
+		Assert.False(HandleData.BrokenSaveGame);
+		Assert.Equal("Continue", LoadingBar.text);
+		Assert.Equal(2, Manager<LevelManager>.Instance.Level);
+	}
+
+	[Fact]
 	public void AnEmptySlotStartsANewGameSavedInThatSlot()
 	{
 		StartOwned();
