@@ -77,7 +77,9 @@ public class HandlePath : MonoBehaviour
 
 	// Callbacks
 	private ItemReachableCheckSuccesCallback itemReachableCheckSuccesCallback;
+	private ItemReachableCheckFailedCallback itemReachableCheckFailedCallback;
 	private IsReachableCheckSuccesCallback isReachableCheckSuccesCallback;
+	private IsReachableCheckFailedCallback isReachableCheckFailedCallback;
 
 	// Item we're checking for reachability.
 	private Item itemToCheck;
@@ -180,12 +182,12 @@ public class HandlePath : MonoBehaviour
 	public void IsItemReachable(Item item, 
 		ItemReachableCheckSuccesCallback succesCallBack, ItemReachableCheckFailedCallback failedCallback = null)
 	{
-		// Cleared only in OnItemReachableCheckComplete, so it stays true until the seeker answers;
-		// the failed callback is not stored and never called.
+		// Cleared only in OnItemReachableCheckComplete, so it stays true until the seeker answers.
 		isItemReachableChecking = true;
 
 		itemToCheck = item;
 		itemReachableCheckSuccesCallback = succesCallBack;
+		itemReachableCheckFailedCallback = failedCallback;
 
 		// Start our path for position and attach our callback.
 		seeker.StartPath(character.CenterPosition, item.CenterPosition, OnItemReachableCheckComplete);
@@ -198,6 +200,7 @@ public class HandlePath : MonoBehaviour
 		IsReachableCheckSuccesCallback succesCallBack, IsReachableCheckFailedCallback failedCallback = null)
 	{
 		isReachableCheckSuccesCallback = succesCallBack;
+		isReachableCheckFailedCallback = failedCallback;
 
 		// Start our path for position and attach our callback.
 		seeker.StartPath(character.CenterPosition, position, OnReachableCheckComplete);
@@ -208,15 +211,18 @@ public class HandlePath : MonoBehaviour
 	 */
 	void OnItemReachableCheckComplete(Path path) 
 	{
-		// call success callback
-		if (itemReachableCheckSuccesCallback != null) {
-			// Runs whatever the path result is, even on error, so callers get success for an
-			// unreachable item too.
-			itemReachableCheckSuccesCallback(itemToCheck);
-			itemReachableCheckSuccesCallback = null;
-		}
-
+		ItemReachableCheckSuccesCallback _succes = itemReachableCheckSuccesCallback;
+		ItemReachableCheckFailedCallback _failed = itemReachableCheckFailedCallback;
+		itemReachableCheckSuccesCallback = null;
+		itemReachableCheckFailedCallback = null;
 		isItemReachableChecking = false;
+
+		// call success or failed callback
+		if (!path.error && _succes != null) {
+			_succes(itemToCheck);
+		} else if (path.error && _failed != null) {
+			_failed(itemToCheck);
+		}
 	}
 	
 	/* @description
@@ -224,11 +230,16 @@ public class HandlePath : MonoBehaviour
 	 */
 	void OnReachableCheckComplete(Path path) 
 	{
-		// Call success callback
-		if (isReachableCheckSuccesCallback != null) {
-			// Like the item check, this fires for any completed path regardless of path.error.
-			isReachableCheckSuccesCallback();
-			isReachableCheckSuccesCallback = null;
+		IsReachableCheckSuccesCallback _succes = isReachableCheckSuccesCallback;
+		IsReachableCheckFailedCallback _failed = isReachableCheckFailedCallback;
+		isReachableCheckSuccesCallback = null;
+		isReachableCheckFailedCallback = null;
+
+		// Call success or failed callback
+		if (!path.error && _succes != null) {
+			_succes();
+		} else if (path.error && _failed != null) {
+			_failed();
 		}
 	}
 
