@@ -180,11 +180,17 @@ public class HeyzapProvider : AdvertisementProvider {
 					if(HasCached(type) || HZVideoAd.isAvailable("default")) {
 						HZVideoAd.show("default");
 					}
+					else {
+						IsShowing = false;
+					}
 					break;
 					
 					case AdvertisementType.RewardedVideo:
 					if(HasCached(type) || HZIncentivizedAd.isAvailable("default")) {
 						HZIncentivizedAd.show("default");						
+					}
+					else {
+						IsShowing = false;
 					}
 					break;
 				}
