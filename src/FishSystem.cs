@@ -168,13 +168,15 @@ public class FishSystem : SavableHashtableSystem {
     * Get an available spawning position
     */
   public Vector3 GetSpawnPosition() {
-    // Keeps drawing until a tile is off screen, so the loop never ends if every spawn tile is
-    // visible.
+    // Keeps drawing until a tile is off screen, at most once per spawn tile, so a view that
+    // covers every spawn tile gives a tile on screen.
     Vector2 pos = spawnTiles.RandomEntry();
     
     // The small lift above the water level matches the height used for the returned position.
-    while(!OutOfScreen(new Vector3(pos.x, Constants.WORLD_SEA_LEVEL + 0.025f, pos.y))) {
+    int attempts = 0;
+    while(attempts < spawnTiles.Count && !OutOfScreen(new Vector3(pos.x, Constants.WORLD_SEA_LEVEL + 0.025f, pos.y))) {
         pos = spawnTiles.RandomEntry();
+        attempts++;
     }
     
     return new Vector3(pos.x, Constants.WORLD_SEA_LEVEL + 0.025f, pos.y);

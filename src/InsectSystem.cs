@@ -147,7 +147,7 @@ public class InsectSystem : SavableHashtableSystem
 		if (targetInsectCount > 0)
 		{
 			// Refills every frame to the target; at 99 catch attempts for the day spawning stops.
-			// With no free tile off screen GetSpawnPosition loops forever.
+			// With no free tile off screen GetSpawnPosition may return a tile on screen.
 			while(activeInsects.Count < targetInsectCount && catchAttemptsToday < 99)
 			{
 				SpawnNewInsect();
@@ -346,7 +346,7 @@ public class InsectSystem : SavableHashtableSystem
 	/// <summary>
 	/// A zero position means pick a random spawn tile. The result is a grid Vector2 whose y holds
 	/// world z. Unless overridden, the point is rerolled until it lies outside the viewport,
-	/// discarding the given position.
+	/// discarding the given position, trying at most once per spawn tile.
 	/// </summary>
 	public Vector3 GetSpawnPosition(bool flying, Vector3 spawnPosition = new Vector3(), bool overrideOutOfScreen = false)
 	{
@@ -361,9 +361,11 @@ public class InsectSystem : SavableHashtableSystem
 		}
 			
 		// Make sure value is off screen
-		while(!overrideOutOfScreen && !OutOfScreen(new Vector3(spawnPosition.x, 0.025f, spawnPosition.y)))
+		int attempts = 0;
+		while(!overrideOutOfScreen && attempts < spawnTiles.Count && !OutOfScreen(new Vector3(spawnPosition.x, 0.025f, spawnPosition.y)))
 		{
 			spawnPosition = spawnTiles.RandomEntry();	
+			attempts++;
 		}
 		
 		// Flying insects sit 0.02 higher than crawling ones above the 0.5 ground height.
