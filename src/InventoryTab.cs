@@ -206,10 +206,14 @@ public class InventoryTab : Tab
 
                 UpdateInventory();
 
-                // UpdateInventory kept the same badge selected, so only its details need
-                // refreshing.
+                // UpdateInventory kept the same badge selected, so only its details and the
+                // panel badge need refreshing.
                 if(newSelectedBadge == selectedBadge)
+                {
+                    selectionBadge.UpdateBadge(selectedBadge.Item);
+
                     UpdateInformation();
+                }
 
                 else
                 {
