@@ -219,8 +219,8 @@ public class IrcConnection : BaseClass
 				OnChannelJoinedAsClient(chatRoom);
 				break;
 			case UserTypes.Server:
-				// Server joins do nothing here; OnChannelJoinedAsServer is not called from this
-				// switch.
+				// Server joins register the channel and set its key, limit and guard.
+				OnChannelJoinedAsServer(chatRoom);
 				break;
 			}
 		}
