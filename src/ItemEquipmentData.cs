@@ -157,7 +157,7 @@ public class ItemEquipmentData : ItemBaseData
 	}
 
 	/// <summary>
-	/// Copies the serialized settings only; runtime state, soundDelay and the cached
+	/// Copies the serialized settings only; runtime state and the cached
 	/// CharacterAction are not carried over.
 	/// </summary>
 	public ItemEquipmentData(ItemEquipmentData originalData)
@@ -177,6 +177,7 @@ public class ItemEquipmentData : ItemBaseData
 		this.producesSound = originalData.ProducesSound;
 		this.soundId = originalData.SoundId;
 		this.soundTiming = originalData.SoundTiming;
+		this.soundDelay = originalData.SoundDelay;
 		this.useIfSuggested = originalData.UseIfSuggested;
 		this.pathfindingOffset = originalData.PathfindingOffset;
 
