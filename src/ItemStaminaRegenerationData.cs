@@ -17,7 +17,7 @@ public class ItemStaminaRegenerationData : ItemBaseData
 	public ItemStaminaRegenerationData(ItemStaminaRegenerationData originalData) 
 	{ 
 		count = originalData.Count; 
-		interval = originalData.Interval; 
+		interval = originalData.interval; 
 		messageType = originalData.MessageType;
 	}
 
