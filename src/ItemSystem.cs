@@ -261,11 +261,12 @@ public class ItemSystem : ObjectSystem<Item> {
         collection = resources.Objects[id].Component.Data.Collection;
         if ((object)collection == (object)Inventory && collection.ReachedMax(id, stacks)) {
             Item item;
-            // Find returns null if every inventory entry is quest-reserved, and the following line
-            // dereferences the result.
+            // Find returns null if every inventory entry is quest-reserved, and then nothing is
+            // moved.
             item = Inventory.Objects.Find(new System.Predicate<Item>((Item o) => {
                         return !IntExtensions.IsPositive(o.CurrentStage.InventoryData.QuestStacks);
                     }));
+            if ((UnityEngine.Object)item == (UnityEngine.Object)null) return;
             TransferObject(Inventory, Cabinet, item, item.CurrentStage.InventoryData.Stacks, true, true);
             ((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage(transferMessage, new object[0]);
             Manager<MenuManager>.Instance.Set<Message>("FeedbackMessage", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
@@ -279,6 +280,7 @@ public class ItemSystem : ObjectSystem<Item> {
     public Item CreateQuestItem(string id, int stacks = 1, Character.Actions allowedAction = Character.Actions.None) {
         Item item;
         item = CreateStoredItem(id, stacks, false, true, true, FeedbackMessage.MessageTypes.ItemTransferredForQuest);
+        if ((UnityEngine.Object)item == (UnityEngine.Object)null) return null;
         // The count adds to the existing reservation, so repeated calls accumulate.
         item.CurrentStage.InventoryData.QuestStacks += stacks;
         if (allowedAction != Character.Actions.None) item.CurrentStage.InventoryData.AddQuestAction(allowedAction, stacks);
