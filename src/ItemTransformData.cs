@@ -23,17 +23,17 @@ public class ItemTransformData : ItemBaseData
 
 	public Mesh CustomObject { get { return customObject; } set { customObject = value; } }
 
-	public TransformData TransformData { get { return transformData; } }
+	public TransformData TransformData { get { if (transformData == null) transformData = new TransformData(); return transformData; } }
 
 	/// <summary>
 	/// Without an override the identity transform is returned: zero position and rotation, unit
 	/// scale.
 	/// </summary>
-	public Vector3 Position { get { return overrideTransform ? transformData.Position : Vector3.zero; } set { transformData.Position = value; } }
+	public Vector3 Position { get { return overrideTransform ? TransformData.Position : Vector3.zero; } set { TransformData.Position = value; } }
 
-	public Vector3 EulerAngles { get { return overrideTransform ? transformData.EulerAngles : Vector3.zero; } set { transformData.EulerAngles = value; } }
+	public Vector3 EulerAngles { get { return overrideTransform ? TransformData.EulerAngles : Vector3.zero; } set { TransformData.EulerAngles = value; } }
 
-	public Vector3 Scale { get { return overrideTransform ? transformData.Scale : Vector3.one; } set { transformData.Scale = value; } }
+	public Vector3 Scale { get { return overrideTransform ? TransformData.Scale : Vector3.one; } set { TransformData.Scale = value; } }
 	
 	public override void Optimize()
 	{
