@@ -144,7 +144,8 @@ public class LocalizedObject : MonoBehaviour
 		fileName = _fileName;
 
 		UpdateLocalizationFile();
-		UpdateLocalizedStrings();
+		if (localizationFile != null)
+			UpdateLocalizedStrings();
 	}
 
 	/// <summary>
