@@ -84,9 +84,14 @@ public class MuseumSystem : SavableArrayListSystem
     protected override void SetList()
     {
         // Entry i of the save list is read as the enum value i, so the list order must match the
-        // enum order; a missing bucket throws here.
+        // enum order; a missing bucket is created here.
         for(int i = 0; i < saveData.Count; i++)
-            collectables[(ItemCollectableData.CollectableTypes)i].SetList(saveData.GetArrayList(i));
+        {
+            ItemCollectableData.CollectableTypes type = (ItemCollectableData.CollectableTypes)i;
+            if(!collectables.ContainsKey(type))
+                collectables.Add(type, new CollectableData());
+            collectables[type].SetList(saveData.GetArrayList(i));
+        }
     }
     #endregion
 
@@ -100,10 +105,20 @@ public class MuseumSystem : SavableArrayListSystem
     public override void GetList(Hashtable data)
     {
         saveData.Clear();
-        // Assumes the keys are exactly enum values 0..Count-1; if a type in the middle is missing,
-        // the lookup throws.
-        for(int i = 0; i < collectables.Count; i++)
-            saveData.Add(collectables[(ItemCollectableData.CollectableTypes)i].GetList());
+        // Entry i is written for enum value i; a type in the middle that is missing gets an
+        // empty entry.
+        int found = 0;
+        for(int i = 0; found < collectables.Count; i++)
+        {
+            CollectableData bucket;
+            if(collectables.TryGetValue((ItemCollectableData.CollectableTypes)i, out bucket))
+            {
+                saveData.Add(bucket.GetList());
+                found++;
+            }
+            else
+                saveData.Add(new CollectableData().GetList());
+        }
         
         base.GetList(data);
     }
