@@ -76,7 +76,7 @@ public class NativeSocialManager : Manager<NativeSocialManager>
             nu += 1;
         }
 
-        ScreenshotHandle handle = SteamScreenshots.WriteScreenshot(data, (uint)data.Length, Screen.width, Screen.height);
+        ScreenshotHandle handle = SteamScreenshots.WriteScreenshot(data, (uint)data.Length, image.width, image.height);
         SteamScreenshots.TagUser(handle, SteamUser.GetSteamID());
     }
 }
