@@ -235,7 +235,7 @@ public class ObjectMapDataObject
                 {
                     if (type == Types.Specific)
                         Manager<GameManager>.Instance.PlantSystem.CreatePlant(id, data.Coordinates[0], data.Coordinates[1], _layer, false, data.StageIndex);
-                    else Manager<GameManager>.Instance.PlantSystem.CreatePlant(plantList.RandomEntry().ID, data.Coordinates[0], data.Coordinates[1], 0, false, 0);
+                    else Manager<GameManager>.Instance.PlantSystem.CreatePlant(plantList.RandomEntry().ID, data.Coordinates[0], data.Coordinates[1], _layer, false, 0);
                 }
                 break;
                 case (ObjectMapData.Types.Structure):
