@@ -193,8 +193,10 @@ public class ObjectSystem<T> : SavableHashtableSystem where T : Entity
         }
 
         // The new object is appended, so Last() below refers to it; if CreateObject returns null,
-        // null is added to the list.
-        objects.Add(CreateObject(id, fromData));
+        // nothing is added and null is returned.
+        T created = CreateObject(id, fromData);
+        if(created == null) return null;
+        objects.Add(created);
         objects.Last().CachedTransform.ResetLocal();
         // Each layer is shifted by WORLD_OFFSET_VECTOR times its index, for example layer 2 by
         // twice the offset.
