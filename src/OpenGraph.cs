@@ -48,7 +48,7 @@ public class OpenGraph
         }
     }
 
-    public void Get(GraphAction action, Facebook.FacebookDelegate callback, params string[] fields) { Get("me/" + Manager<FacebookManager>.Instance.NamespaceId + ":" + action, callback, fields); }
+    public void Get(GraphAction action, Facebook.FacebookDelegate callback, params string[] fields) { Get("me/" + Manager<FacebookManager>.Instance.NamespaceId + ":" + action.ToString().ToLower(), callback, fields); }
     public void Get(GraphObject obj, Facebook.FacebookDelegate callback, params string[] fields) { Get("me/" + Manager<FacebookManager>.Instance.NamespaceId + ":" + obj, callback, fields); }
 
     public void Delete(string id, Facebook.FacebookDelegate callback = null)
