@@ -89,7 +89,7 @@ public class ParseManager : Manager<ParseManager>
 		// logged-in user, and later saves use me.
 		me = Manager<FacebookManager>.Instance.LoggedInUser;
 		string objectName = "Player";
-		ParseQuery<ParseObject> objectToUpdate = new ParseQuery<ParseObject>(objectName).WhereContains("profileId", user.ProfileID);
+		ParseQuery<ParseObject> objectToUpdate = new ParseQuery<ParseObject>(objectName).WhereEqualTo("profileId", user.ProfileID);
 		Dictionary<string, object> newInfo = new Dictionary<string, object>();
 		newInfo.Add ("profileId", user.ProfileID);
 		newInfo.Add("name", user.DisplayName);
@@ -208,7 +208,7 @@ public class ParseManager : Manager<ParseManager>
 	
 	public void DownloadCloudSave(){
 		Log("DownloadCloudSave");
-		var query = new ParseQuery<ParseObject>(HandleData.ActiveSaveId).WhereContains("profileId", me.ProfileID);
+		var query = new ParseQuery<ParseObject>(HandleData.ActiveSaveId).WhereEqualTo("profileId", me.ProfileID);
 		FindAsync(query, (result)=>{
 			isCloudDataDownloaded = true;
 			cloudData = result;
@@ -283,7 +283,7 @@ public class ParseManager : Manager<ParseManager>
 			return;
 		}
 		if(compareToLocal){
-			var query = new ParseQuery<ParseObject>(HandleData.ActiveSaveId).WhereContains("profileId", me.ProfileID);
+			var query = new ParseQuery<ParseObject>(HandleData.ActiveSaveId).WhereEqualTo("profileId", me.ProfileID);
 			FindAsync(query, (result)=>{
 				CompareFile(result, MyInfo());
 				if(callBack != null){
@@ -293,7 +293,7 @@ public class ParseManager : Manager<ParseManager>
 		}
 		else{
 			//overwrite cloud save
-			FindAndUpdate(HandleData.ActiveSaveId, new ParseQuery<ParseObject>(HandleData.ActiveSaveId).WhereContains("profileId", me.ProfileID), MyInfo(), null, callBack);
+			FindAndUpdate(HandleData.ActiveSaveId, new ParseQuery<ParseObject>(HandleData.ActiveSaveId).WhereEqualTo("profileId", me.ProfileID), MyInfo(), null, callBack);
 		}
 		
 	}

@@ -9,11 +9,11 @@ using Xunit;
 /// </summary>
 public class CloudSaveTests : FacebookTest
 {
-	private ParseObject Find(string className)
+	private ParseObject Find(string className, string profileId = null)
 	{
 		try
 		{
-			return new ParseQuery<ParseObject>(className).WhereContains("profileId", this.profileId).FirstAsync().Result;
+			return new ParseQuery<ParseObject>(className).WhereEqualTo("profileId", profileId ?? this.profileId).FirstAsync().Result;
 		}
 		catch (AggregateException)
 		{
@@ -24,6 +24,11 @@ public class CloudSaveTests : FacebookTest
 	[Fact]
 	public void TheFirstLoginRegistersThePlayerAndPausingUploadsTheSave()
 	{
+		// Another player, whose id holds this one's, has a cloud save of their own.
+		ParseObject other = new ParseObject(HandleData.SAVE_ID);
+		other.Add("profileId", "9" + this.profileId);
+		other.Add("data", "other");
+		other.SaveAsync();
 		StartAndLogIn();
 		PlayIntro();
 
@@ -32,6 +37,7 @@ public class CloudSaveTests : FacebookTest
 		Host.SetApplicationPause(true);
 		RunUntil(() => Find(HandleData.SAVE_ID) != null && !Manager<ParseManager>.Instance.DataChanged);
 		Assert.Equal(PlayerPrefs.GetString(HandleData.SAVE_ID), Find(HandleData.SAVE_ID)["data"]);
+		Assert.Equal("other", Find(HandleData.SAVE_ID, "9" + this.profileId)["data"]);
 	}
 
 	[Fact]

@@ -26,16 +26,12 @@ namespace Parse
 		}
 
 		/// <summary>
-		/// Rows whose string field key contains substring.
+		/// Rows whose field key equals value.
 		/// </summary>
-		public ParseQuery<T> WhereContains(string key, string substring)
+		public ParseQuery<T> WhereEqualTo(string key, object value)
 		{
 			List<Func<ParseObject, bool>> more = new List<Func<ParseObject, bool>>(this.constraints);
-			more.Add(row =>
-			{
-				string value = row.ContainsKey(key) ? row[key] as string : null;
-				return value != null && substring != null && value.Contains(substring);
-			});
+			more.Add(row => row.ContainsKey(key) && Equals(row[key], value));
 			return new ParseQuery<T>(this.className, more);
 		}
 
