@@ -365,9 +365,8 @@ public class Player : Character
                 this.targetEntities.Remove(key);
                 continue;
             }
-            // This stores true distance, while UpdateTargetEntity compares squared distances from
-            // GetDistanceFromPlayer, so a kept entry can be replaced by a farther entity.
-            this.targetEntities[key].DistanceToPlayer = Vector3.Distance(this.cachedTransform.position, this.targetEntities[key].CachedTransform.position);
+            // This stores the same squared distance from GetDistanceFromPlayer that UpdateTargetEntity compares.
+            this.targetEntities[key].DistanceToPlayer = this.GetDistanceFromPlayer(this.targetEntities[key].CachedTransform.position);
         }
     }
 
