@@ -64,8 +64,6 @@ public class PlayerHouse : SavableArrayList {
                         return;
                     }
                 }
-
-                cobwebsToAdd -= spawnAmount;
             }
         }
     }
