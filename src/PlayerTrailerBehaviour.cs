@@ -112,20 +112,20 @@ public class PlayerTrailerBehaviour : MonoBehaviour
 		float initTime = Time.time;
 		yield return new WaitForSeconds(timeToStartWalking);
 		
-		// Measured once after the initial wait and never updated, so it stays about
-		// timeToStartWalking and the loop never ends on its own; TimeToPlay values above that are
-		// never reached.
+		// Measured after the initial wait and refreshed on each pass of the loop.
 		elapsed = Time.time - initTime;
 		
 		// Loop while the start time has been reached
 		while (elapsed >= timeToStartWalking)
 		{
-			// Get First Animation In List
-			tAni = animationList.First();
+			elapsed = Time.time - initTime;
 			
-			// Check if it is time to start the animation
-			if (elapsed >= tAni.TimeToPlay)
+			// Check if it is time to start the first animation in the list
+			if (animationList.Count > 0 && elapsed >= animationList.First().TimeToPlay)
 			{
+				// Get First Animation In List
+				tAni = animationList.First();
+				
 				beginRoutine = false;
 				
 				// Lookat and play animation
