@@ -38,8 +38,13 @@ public class PurchaseAnimation : ItemAnimation
 
     public override IEnumerator HandleAnimation()
     {
-        // Needs a non-null targetHolder; the item-only path leaves it null. The holder is hidden
-        // and then scaled back to its saved size.
+        // The item-only path leaves targetHolder null and runs only the base animation. The holder
+        // is hidden and then scaled back to its saved size.
+        if (this.targetHolder == null)
+        {
+            yield return StartCoroutine(this.BaseAnimation());
+            yield break;
+        }
         Vector3 targetScale = this.targetHolder.localScale;
         this.targetHolder.localScale = Vector3.zero;
         StartCoroutine(this.animatedMesh.Scale(targetScale, this.scaleLerpTime, UIObject.LerpTypes.Berp, this.targetHolder));
