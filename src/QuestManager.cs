@@ -516,6 +516,7 @@ public class QuestManager : Manager<QuestManager>
 		// CancelQuest clears the last requested tree and quest, so they are set again afterwards.
 		if (tree.ActiveQuest != null)
 		{
+			lastRequestedTree = tree;
 			lastRequestedQuest = tree.ActiveQuest;
 			CancelQuest();
 		}
@@ -549,7 +550,10 @@ public class QuestManager : Manager<QuestManager>
 		}
 
 		lastRequestedTree.ActiveQuest = lastRequestedQuest;
-		activeQuestTrees.Add(lastRequestedTree);
+		if (!activeQuestTrees.Contains(lastRequestedTree))
+		{
+			activeQuestTrees.Add(lastRequestedTree);
+		}
 
 		lastRequestedQuest.ActivateQuest(false);
 		lastRequestedQuest.SetQuestState(Quest.QuestStates.Start, startSilently);
