@@ -207,7 +207,7 @@ public class QuestTree : SavableHashtable
 
 			// Trim the history so it is one shorter than the cap, leaving room for the pick made
 			// below.
-			while(lastUniqueDynamicQuests.Count >= UniqueDynamicQuestsOnARow)
+			while(lastUniqueDynamicQuests.Count > 0 && lastUniqueDynamicQuests.Count >= UniqueDynamicQuestsOnARow)
 			{
 				lastUniqueDynamicQuests.RemoveAt(0);
 			}
