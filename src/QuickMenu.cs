@@ -125,7 +125,7 @@ public class QuickMenu<T> : UIObject where T : QuickButton
 	{
 		itemPanel.baseClipRegion = new Vector4(baseClipRegion.x, baseClipRegion.y, objectPanelSize * buttonsVisible, baseClipRegion.w);
 				
-		objectCameraSize = cameraRect.width;
+		objectCameraSize = cameraRect.width / buttonsVisible;
 		// The camera width per button is divided by the resolution factor, which stays in step
 		// with the clip region sized in panel units.
 		objectCameraSize /= Manager<MenuManager>.Instance.ResolutionFactor;
