@@ -214,6 +214,7 @@ public class Reward
 		pearlReward = 0;
 		speedUpReward = 0;
 		xpReward = 0;
+		badgeCount = 0;
 
 		rewardedItems.Clear(r => r.Clear());
 
