@@ -40,8 +40,8 @@ public class RotateObject : MonoBehaviour
         holder = GameResources.GetHolderObject("RotateObject");
         _holderTransform = holder.transform;
 
-        // The holder sits at the item's position minus the stage's world offset.
-        _holderTransform.position = _transform.position - item.CurrentStage.WorldData.TransformData.Position;
+        // The holder sits at the item's position so the item spins in place.
+        _holderTransform.position = _transform.position;
         _transform.parent = _holderTransform;
         _transform.position = _transform.position;
 
