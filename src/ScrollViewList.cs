@@ -214,6 +214,7 @@ public class ScrollViewList<T> where T : UIObject
 	public void UpdateContent (int newIndex = 0)
 	{
 		startIndex = newIndex;
+		currentObjects.Clear();
 
 		int targetIndex = scrollViewSettings.GetTargetIndex(startIndex);
 		// Fills the pool slots in order from startIndex; slot i - startIndex holds entry i.
