@@ -69,6 +69,7 @@ public class StartOfGameMessagePopup : RewardPopup
 	{
 		base.Enable();
 		
+		this.currentPage = 0;
 		this.UpdateInformation(Manager<StartOfGameMessageManager>.Instance.ActiveStartOfGameMessages.First());
 	}
 	
