@@ -241,9 +241,9 @@ public class StockGraphVisual : Entity
                 float maxHeight = 0.9f;
                 valuesF[i] = maxHeight / (stockGraph.StockMarket.MaxValue - stockGraph.StockMarket.MinValue) * (values[i] - stockGraph.StockMarket.MinValue);
             } else {
-                // Missing entries use the raw current value, not scaled into the 0..0.9 range like
-                // the others.
-                valuesF[i] = stockGraph.StockMarket.CurrentValue;
+                // Missing entries use the current value, scaled into the 0..0.9 range like the
+                // others.
+                valuesF[i] = 0.9f / (stockGraph.StockMarket.MaxValue - stockGraph.StockMarket.MinValue) * (stockGraph.StockMarket.CurrentValue - stockGraph.StockMarket.MinValue);
             }
         }
 
@@ -252,8 +252,9 @@ public class StockGraphVisual : Entity
         else if (this.values.Length != valuesF.Length)
         {
             graphLength = valuesF.Length;
-            // When the length changes the mesh is rebuilt before the new values are stored, so the
-            // refresh inside GenerateMesh still uses the old values.
+            // When the length changes the new values are stored before the mesh is rebuilt, so the
+            // refresh inside GenerateMesh uses the new values.
+            this.values = valuesF;
             GenerateMesh();
         }
 
