@@ -170,7 +170,7 @@ public class StockManager : Manager<StockManager>
 		foreach ( StockMarket stockMarket in stockMarkets ) {
 
 			//Calculate.
-			int elapsedMarketUpdates = Mathf.FloorToInt( stockMarket.LastValues.Length * stockMarket.UpdateInterval - minutes );
+			int elapsedMarketUpdates = Mathf.FloorToInt( ( stockMarket.LastValues.Length * stockMarket.UpdateInterval - minutes * 60f ) / stockMarket.UpdateInterval );
 
 			//Randomize.
 			stockMarket.RandomizeValues( elapsedMarketUpdates );
