@@ -183,16 +183,17 @@ public class StockMarket : SavableHashtable
         if (goalTime > 0)
         {
             // Goal time is in seconds and each tick takes one interval off it. The climb is
-            // computed after the decrement, so the last step divides by what is left.
-            goalTime -= updateInterval;
+            // computed before the decrement, so the last step divides by what was left.
             realValue += GetClimbNumber();
+            goalTime -= updateInterval;
         }
         else
         {
             int tempGoalValue = goalValue;
             // Redraws until the goal differs from the old one. With an int Random.Range the max is
             // excluded, so min and max must differ by at least 1, which Initialize guarantees.
-            while (goalValue == tempGoalValue)
+            // When only one value can be drawn, the goal is kept after a single draw.
+            while (goalValue == tempGoalValue && (goalTime <= 0 || maxValue - minValue > 1))
             {
                 SetNewGoal(Random.Range(minValue, maxValue), Random.Range(minGoalTime, maxGoalTime));
             }
@@ -282,6 +283,7 @@ public class StockMarket : SavableHashtable
     protected override void SetData()
     {
         currentValue = HandleData.StringToInt(currentValue, saveData.Get("CurrentValue"));
+        realValue = currentValue;
         ArrayList values = saveData.GetArrayList("LastValues");
         if (values != null && values.Count > 0)
         {
