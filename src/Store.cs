@@ -203,6 +203,7 @@ public class Store : SavableHashtable
     {
         Transform holder = storeCounters[counter].Counter.FindChild("objectholder" + (location + 1));
         Item item = CreateStoreItem(itemID, holder.position);
+        if (item == null) { return null; }
         item.CurrentStage.StoreData.CounterIndex = counter;
         item.CurrentStage.StoreData.LocationIndex = location;
         item.CurrentStage.StoreData.TimesBought = timesBought;
@@ -236,9 +237,9 @@ public class Store : SavableHashtable
             if (item.CurrentStage.StoreData.AlternateObject != null)
             {
                 // First, remove the current renderer.
-                foreach (Transform identity in item.CachedTransform)
+                for (int c = item.CachedTransform.childCount - 1; c >= 0; c--)
                 {
-                    GameObject.DestroyImmediate(identity.gameObject);
+                    GameObject.DestroyImmediate(item.CachedTransform.GetChild(c).gameObject);
                 }
 
                 // Now, create the new renderer.
