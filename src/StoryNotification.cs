@@ -53,6 +53,6 @@ public class StoryNotification : SavableHashtable
 	public string LocalizedMessage
 	{
 		// Braces in the translated text require matching Parameters or string.Format throws.
-		get { return string.Format(Manager<LocalizationManager>.Instance.FindLocalizedObject("Managers/NotificationManager/Story", ID, "MESSAGE", message), parameters); }
+		get { return string.Format(Manager<LocalizationManager>.Instance.FindLocalizedObject("Managers/NotificationManager/Story", ID, "MESSAGE", message), parameters ?? new object[0]); }
 	}
 }
