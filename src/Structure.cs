@@ -260,7 +260,7 @@ public class Structure : Entity
 		// with the animation already set and begins the timed upgrade.
 		if (CurrentStage.StructureInProgressChild != null && objectAnimation == null)
 		{
-			if (CurrentStage.StructureInProgressChild.FindChild ("Door") != null)
+			if (CurrentStage.StructureInProgressChild.FindChild ("Door") != null && CurrentStage.StructureChild != null && CurrentStage.StructureChild.FindChild ("Door") != null)
 			{
 				Manager<GameManager>.Instance.Player.CollidingEntities.SafelyRemove (CurrentStage.StructureChild.FindChild ("Door").GetComponent<Door> ());
 			}
