@@ -444,7 +444,7 @@ public class TransformData
     {
         this.position = Vector3.zero;
         this.eulerAngles = Vector3.zero;
-        // Scale clears to zero, not the default of one, leaving the object invisible if applied.
-        this.scale = Vector3.zero;
+        // Scale clears to the default of one.
+        this.scale = Vector3.one;
     }
 }
