@@ -193,7 +193,7 @@ public class SubscriptionManager : Manager<SubscriptionManager>
 			if ( playerHouse.CurrentStage.StructureInProgressChild != null ) playerHouse.CurrentStage.StructureInProgressChild.gameObject.SetActive( false );
 
 			//Remove door if needed.
-			if ( playerHouse.CurrentStage.StructureInProgressChild != null && playerHouse.CurrentStage.StructureInProgressChild.FindChild( "Door" ) != null ) Manager<GameManager>.Instance.Player.CollidingEntities.SafelyRemove( playerHouse.CurrentStage.StructureChild.FindChild( "Door" ).GetComponent<Door>() );
+			if ( playerHouse.CurrentStage.StructureInProgressChild != null && playerHouse.CurrentStage.StructureInProgressChild.FindChild( "Door" ) != null && playerHouse.CurrentStage.StructureChild != null && playerHouse.CurrentStage.StructureChild.FindChild( "Door" ) != null ) Manager<GameManager>.Instance.Player.CollidingEntities.SafelyRemove( playerHouse.CurrentStage.StructureChild.FindChild( "Door" ).GetComponent<Door>() );
 			
 			//Skip to last stage.
 			playerHouse.StageIndex = playerHouse.Data.Stages.Count - 2;
