@@ -11,7 +11,7 @@ public class ThemeUnlockedPopup : RewardPopup
     set
     {
       // Skipping an unchanged theme avoids rebuilding the item list on every open.
-      if (theme == value)
+      if (theme == value && themeEventItems.Count > 0)
         return;
       theme = value;
       themeEventItems = new List<string>(((ItemResources) Manager<GameManager>.Instance.ItemSystem.Resources).GetThemeEventItems(theme, true));
