@@ -53,7 +53,7 @@ public class TimeEvent : GameEvent
 	public void UpdateBaseElapsed()
 	{
 		// Without a date, elapsed time is kept from the last value rather than recomputed.
-		if (!string.IsNullOrEmpty(date) || !isActive)
+		if (!string.IsNullOrEmpty(date) && isActive)
 		{
 			baseElapsed = TimeData.GetSecondsElapsed(date, TimeData.DateAndTime);
 		}
