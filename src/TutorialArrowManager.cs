@@ -47,9 +47,7 @@ public class TutorialArrowManager : Manager<TutorialArrowManager>
 	/// </summary>
 	public void QuestCompleted()
 	{
-		// RemoveWatcher is given the target entity, so watchers placed on a position, whose entity
-		// is not set, are not removed here.
-		FloaterArrowWatchers.ForEach(F => RemoveWatcher(F.TargetEntity));
+		new List<TutorialFloaterArrowWatcher>(FloaterArrowWatchers).ForEach(F => RemoveWatcher(F.TargetEntity));
 		PauseInterfaceArrow();
 
 		interfaceArrow.QuestCompleted();
@@ -160,9 +158,9 @@ public class TutorialArrowManager : Manager<TutorialArrowManager>
 		switch (step.TutorialArrowTargetType)
 		{
 			case TutorialStepPartArrow.TutorialArrowType.TargetEntityFloater:
-				// These checks only log. Execution still goes on to use the floater and child that
-				// were looked up.
-				if (Manager<TutorialManager>.Instance.TutorialInfo.CurrentTargetEntity.FloaterData.Floaters[step.FloaterName] == null) Debug.Log("Floater not found");
+				// A missing floater is logged and the step stops there. A missing child is only
+				// logged, and execution still goes on to use the child that was looked up.
+				if (!Manager<TutorialManager>.Instance.TutorialInfo.CurrentTargetEntity.FloaterData.Floaters.ContainsKey(step.FloaterName) || Manager<TutorialManager>.Instance.TutorialInfo.CurrentTargetEntity.FloaterData.Floaters[step.FloaterName] == null) { Debug.Log("Floater not found"); break; }
 				if (Manager<TutorialManager>.Instance.TutorialInfo.CurrentTargetEntity.FloaterData.Floaters[step.FloaterName].CachedTransform.FindChild(step.FloaterChildPath) == null) Debug.Log("Child path not found");
 
 				// Floater arrows use a fixed offset of 250 and point Up on the Floater layer,
@@ -311,7 +309,9 @@ public class TutorialArrowManager : Manager<TutorialArrowManager>
 				AddWatcher(step.ArrowPosition, step.TutorialArrowTargetType);
 				break;
 			case TutorialStepPartArrow.TutorialArrowType.Path:
-				interfaceArrow.UpdateInterfacePosition(GameObject.Find(step.ArrowPath).transform, true, step.ArrowTransformOffset, step.ArrowTransformOrientation, step.ArrowLayer);
+				GameObject pathGO = GameObject.Find(step.ArrowPath);
+				if (pathGO != null) interfaceArrow.UpdateInterfacePosition(pathGO.transform, true, step.ArrowTransformOffset, step.ArrowTransformOrientation, step.ArrowLayer);
+				else Debug.Log("Couldn't find path: " + step.ArrowPath);
 				break;
 		}
 	}

@@ -646,7 +646,7 @@ public class TutorialManager : Manager<TutorialManager>
     {
         if (isTutorialActive && currentTutorialQuest != null)
         {
-            Manager<TutorialArrowManager>.Instance.FloaterArrowWatchers.ForEach(delegate(TutorialFloaterArrowWatcher f) { Manager<TutorialArrowManager>.Instance.RemoveWatcher(f.TargetEntity); });
+            new List<TutorialFloaterArrowWatcher>(Manager<TutorialArrowManager>.Instance.FloaterArrowWatchers).ForEach(delegate(TutorialFloaterArrowWatcher f) { Manager<TutorialArrowManager>.Instance.RemoveWatcher(f.TargetEntity); });
             Manager<TutorialArrowManager>.Instance.PauseInterfaceArrow();
         }
     }
