@@ -7,8 +7,9 @@ public class TutorialStepCompleteConditionPurchasedItem : TutorialStepCompleteCo
 {
 
 	/// <summary>
-	/// This field has no SerializeField attribute, so it is set only through ItemID.
+	/// This field is serialized with the asset and can also be set through ItemID.
 	/// </summary>
+	[SerializeField]
 	private string itemID;
 
 	public string ItemID
