@@ -44,12 +44,12 @@ public class TutorialStepCompleteConditionSelectItem : TutorialStepCompleteCondi
     #region methods
 
     /// <summary>
-    /// Counts as done when the quick inventory already has this item selected, whatever
-    /// selectionType says.
+    /// Counts as done when selectionType is Select and the quick inventory already has
+    /// this item selected.
     /// </summary>
     public override bool AlreadyCompleted()
     {
-        return Manager<MenuManager>.Instance.QuickInventory.SelectedItem != null && Manager<MenuManager>.Instance.QuickInventory.SelectedItem.Data.ID == ItemID;
+        return selectionType == SelectionTypes.Select && Manager<MenuManager>.Instance.QuickInventory.SelectedItem != null && Manager<MenuManager>.Instance.QuickInventory.SelectedItem.Data.ID == ItemID;
     }
 
     public override void CheckCompletion(params object[] objects)
