@@ -45,12 +45,12 @@ public class TutorialStepCompleteConditionSelectTile : TutorialStepCompleteCondi
 			case SelectTypes.Target:
 				if (Manager<TutorialManager>.Instance.TutorialInfo.CurrentTarget == GridData.GetGridPosition(Manager<GameManager>.Instance.Player.WorldLayer, Manager<GameManager>.Instance.Player.Controls.LastClickedTile))
 				{
-					// With useAction set, this returns false when the action location equals the
+					// With useAction set, this returns false when the action location differs from the
 					// target.
-					if (useAction && Manager<TutorialManager>.Instance.TutorialInfo.CurrentTarget == GridData.GetGridLocation(Manager<GameManager>.Instance.Player.WorldLayer, Manager<GameManager>.Instance.Player.CachedTransform, action.ToString()))
+					if (useAction && Manager<TutorialManager>.Instance.TutorialInfo.CurrentTarget != GridData.GetGridLocation(Manager<GameManager>.Instance.Player.WorldLayer, Manager<GameManager>.Instance.Player.CachedTransform, action.ToString()))
 					{
-						// CheckCompletion instead refuses when the two are unequal, so the same
-						// placement gives opposite results in the two methods.
+						// CheckCompletion also refuses when the two are unequal, so the same
+						// placement gives the same result in the two methods.
 						return false;
 					}
 
