@@ -48,6 +48,8 @@ public class TutorialStepPartArrow : TutorialStepExecutePart
     /// </summary>
     [SerializeField] private float             delay = 0f;
 
+    private Coroutine delayedExecuteRoutine;
+
     public bool HidePearlCount
     {
         get { return hidePearlCount; }
@@ -221,7 +223,7 @@ public class TutorialStepPartArrow : TutorialStepExecutePart
         // StopCoroutine by name only stops coroutines started by name, and this one is started by
         // IEnumerator, so a pending delayed arrow is not cancelled by it.
         Manager<TutorialArrowManager>.Instance.StopCoroutine("DelayedExecute");
-        Manager<TutorialArrowManager>.Instance.StartCoroutine(DelayedExecute(priority));
+        delayedExecuteRoutine = Manager<TutorialArrowManager>.Instance.StartCoroutine(DelayedExecute(priority));
         base.Execute(priority);
     }
 
@@ -239,11 +241,15 @@ public class TutorialStepPartArrow : TutorialStepExecutePart
     }
 
     /// <summary>
-    /// Removes this part's arrow. A delayed execute that is still pending can still show it
-    /// afterwards.
+    /// Removes this part's arrow. A delayed execute that is still pending is stopped as well.
     /// </summary>
     public override void CleanupPart()
     {
+        if (delayedExecuteRoutine != null)
+        {
+            Manager<TutorialArrowManager>.Instance.StopCoroutine(delayedExecuteRoutine);
+            delayedExecuteRoutine = null;
+        }
         Manager<TutorialArrowManager>.Instance.CleanUpStep(this);
         base.CleanupPart();
     }
