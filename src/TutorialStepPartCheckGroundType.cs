@@ -84,7 +84,7 @@ public class TutorialStepPartCheckGroundType : TutorialStepCheckPart
 
         // Indexed by the outcome's enum value. Vector2.zero means "no tile yet", so a candidate at
         // (0,0) is never recorded.
-        Vector2[] resultValues = new Vector2[4];
+        Vector2[] resultValues = new Vector2[Enum.GetValues(typeof(PossibleOutcomes)).Length];
 
         // Tiles are visited in the order FindTilesOfGroundType returns them.
         foreach(Vector2 tile in validTiles)
@@ -144,7 +144,7 @@ public class TutorialStepPartCheckGroundType : TutorialStepCheckPart
         // step and stops the loop, so later outcomes are ignored.
         for (int i = 0; i < PossibleOutcomeNames.Count; i++)
         {
-            if (resultValues[(int)PossibleOutcomeNames[i]] != Vector2.zero)
+            if (resultValues[(int)PossibleOutcomeNames[i]] != Vector2.zero || (PossibleOutcomes)PossibleOutcomeNames[i] == PossibleOutcomes.TileNotFound)
             {
                 switch((PossibleOutcomes)PossibleOutcomeNames[i])
                 {
