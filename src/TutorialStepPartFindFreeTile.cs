@@ -98,6 +98,9 @@ public class TutorialStepPartFindFreeTile : TutorialStepCheckPart
 
     public override void Execute(bool priority)
     {
+        freePredefinedTilesFound = false;
+        randomTilesFound = false;
+
         // check if any of the tiles are free to use
         Vector2[] freeTiles = CheckTiles(this.tilesToCheck);
 
@@ -278,7 +281,7 @@ public class TutorialStepPartFindFreeTile : TutorialStepCheckPart
     }
 
     /// <summary>
-    /// Each outcome is tested on its own, so both found outcomes can fire when both flags are set.
+    /// Each outcome is tested on its own; at most one of the found flags is set per run.
     /// </summary>
     private void ExecuteOutcome(Vector2[] tiles)
     {
