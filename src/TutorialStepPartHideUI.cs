@@ -117,9 +117,9 @@ public class TutorialStepPartHideUI : TutorialStepExecutePart
 					Manager<MenuManager>.Instance.QuickInventory.UpdateItemButtons(false);
 					break;
 				case TutorialStepExecutePart.UIObjectTypes.DropButton:
-					// The configured bool is stored into HideDropButton unchanged, so true here
-					// means the button is hidden.
-					Manager<TutorialManager>.Instance.HideDropButton = this.showObjects[i];
+					// The configured bool is inverted into HideDropButton, so true here
+					// means the button is shown.
+					Manager<TutorialManager>.Instance.HideDropButton = !this.showObjects[i];
 					break;
 				case TutorialStepExecutePart.UIObjectTypes.QuestPopup:
 					Manager<TutorialManager>.Instance.ShowQuestPopup = this.showObjects[i];
