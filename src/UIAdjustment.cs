@@ -491,7 +491,7 @@ public class UIAdjustment
 		// recorded position by the change scaled by the parent's scale.
 		Transform transform = AlternateCenterTransform ? AlternateCenterTransform : cachedTransform;
 
-		targetX = AlternateCenterTransform ? alternatePosition.x + ((targetX - originalScale.x) * cachedTransform.parent.localScale.x) : targetX;
+		targetX = AlternateCenterTransform ? alternatePosition.x + ((targetX - originalPosition.x) * cachedTransform.parent.localScale.x) : targetX;
 
 		transform.localPosition = new Vector3(targetX, transform.localPosition.y, transform.localPosition.z);
 	}
