@@ -233,8 +233,10 @@ public class WorldMapMenu : Menu {
 
 			Manager<MenuManager>.Instance.FloaterObjects.Remove(readFloater);
 
-			// The name banner is hidden only when a read button was actually removed.
-			HideNameBanner(structure);
+			// As in AddStructure, the name banner comes back only while no upgrade event runs.
+			if (structure.GameEvent == null) {
+				ShowNameBanner(structure);
+			}
 		}
 	}
 
