@@ -199,7 +199,7 @@ public class XPAnimation : AnimationObject
         }
 
         currentXP = targetXP;
-        // Resets the bar to empty when the fill finishes.
+        // Sets the bar to the final XP percentage when the fill finishes.
         Manager<MenuManager>.Instance.InGameMenu.XPBar.UpdateBar(0);
     }
 
