@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player's actions on the farm corner of a new game (jobs 16, 19-23 and 25-30, and harvesting
-/// into a full silo): after the intro the player walks there, equips a tool or picks an item up and
+/// The player's actions on the farm corner of a new game (and harvesting into a
+/// full silo): after the intro the player walks there, equips a tool or picks an item up and
 /// uses it as the keys, buttons and floaters do, on the objects the object map placed.
 /// </summary>
 public class ActionTests : GameTest
@@ -200,7 +200,7 @@ public class ActionTests : GameTest
 		Assert.False(tree.ReceivedWater);
 		Assert.True(tree.Inactive);
 		// A later timer still runs out: the bakery's build.
-		TimeEvent build = (TimeEvent)RemainingJobTests.BuildBakery().GameEvent;
+		TimeEvent build = (TimeEvent)ExteriorTests.BuildBakery().GameEvent;
 		Host.RunSeconds(60f);
 		RunUntil(() => build.Complete);
 	}

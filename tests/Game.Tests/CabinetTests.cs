@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 33: the cabinet popup stores inventory items in the cabinet and takes them back, showing
+/// The cabinet popup stores inventory items in the cabinet and takes them back, showing
 /// the cabinet 15 items a page.
 /// </summary>
 public class CabinetTests : GameTest

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The IRC chat (job 51) against a small IRC server on 127.0.0.1 run by the test.
+/// The IRC chat against a small IRC server on 127.0.0.1 run by the test.
 /// </summary>
 public class ChatTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 5: the save kept on Parse for a player logged in with Facebook.
+/// The save kept on Parse for a player logged in with Facebook.
 /// </summary>
 public class CloudSaveTests : FacebookTest
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 8: pausing and resuming the game while in game, against the game's server stand-in.
+/// Pausing and resuming the game while in game, against the game's server stand-in.
 /// </summary>
 public class ConnectionUpkeepTests : GameTest
 {

@@ -81,8 +81,7 @@ public abstract class EconomyTest : GameTest
 }
 
 /// <summary>
-/// The bank (job 39), the stock market (job 40), daily rewards and the theme one unlocks (jobs 46,
-/// 63) and vouchers (job 61).
+/// The bank, the stock market, daily rewards and the theme one unlocks, and vouchers.
 /// </summary>
 public class EconomyTests : EconomyTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Facebook gifts and requests (job 53) and the first login's voucher (52), with nobody logged in to
+/// Facebook gifts and requests and the first login's voucher, with nobody logged in to
 /// Facebook or with an account of the test's own (the Facebook stand-in's hooks).
 /// </summary>
 public class FacebookGiftTests : EconomyTest

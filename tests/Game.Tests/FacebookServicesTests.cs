@@ -33,7 +33,7 @@ public abstract class FacebookTest : GameTest
 }
 
 /// <summary>
-/// Facebook login and sharing (jobs 52, 54).
+/// Facebook login and sharing.
 /// </summary>
 public class FacebookServicesTests : FacebookTest
 {

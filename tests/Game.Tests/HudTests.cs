@@ -3,8 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The in-game HUD: the inventory popup and its tabs (job 31) and XP with its level-up popup
-/// (job 47).
+/// The in-game HUD: the inventory popup and its tabs and XP with its level-up popup.
 /// </summary>
 public class HudTests : GameTest
 {

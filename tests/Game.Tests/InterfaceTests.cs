@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The settings tab (job 66), the language switch (65), and the start's sounds (67), each from
+/// The settings tab, the language switch, and the start's sounds, each from
 /// the program's start.
 /// </summary>
 public class InterfaceTests : GameTest

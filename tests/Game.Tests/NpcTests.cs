@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 44: talking to an NPC, from the interaction through its lines and a question to the end of
+/// Talking to an NPC, from the interaction through its lines and a question to the end of
 /// the dialog, back in the game; an NPC wandering once the player sees it.
 /// </summary>
 public class NpcTests : GameTest

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 34: a girl, dressed in her starter clothes and hair at the intro, tries a hat of the outfit
+/// A girl, dressed in her starter clothes and hair at the intro, tries a hat of the outfit
 /// tab on the preview, buys, wears and takes it off; the tab opened again lists the clothing, and
 /// her clothes taken off leave her base clothing.
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// In-app purchases (job 57) and starter packs (job 60) from the HUD, with Steam running and the
+/// In-app purchases and starter packs from the HUD, with Steam running and the
 /// game owned: the server stand-in refuses the Steam order, so nothing is paid, unless the test
 /// has the player pay.
 /// </summary>

@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 43 and 41: the museum's squirrel offers her quest once she has introduced herself; it is
+/// The museum's squirrel offers her quest once she has introduced herself; it is
 /// declined, offered again, taken and completed in her dialog, and the shell it rewards is donated
-/// to her museum. Job 42: the objective and time-event classes the code creates by name.
+/// to her museum. The objective and time-event classes the code creates by name.
 /// </summary>
 public class QuestTests : GameTest
 {

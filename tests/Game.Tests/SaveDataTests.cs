@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 2, 3, 4 and 7: the save slots, saving and loading, deleting a slot, quitting.
+/// The save slots, saving and loading, deleting a slot, quitting.
 /// </summary>
 public class SaveDataTests : GameTest
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Notifications, advertisements and analytics (jobs 56, 62, 71).
+/// Notifications, advertisements and analytics.
 /// </summary>
 public class ServicesTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Achievements, leaderboards, screenshots and DLC against the Steam stand-in (jobs 49, 50, 55, 58).
+/// Achievements, leaderboards, screenshots and DLC against the Steam stand-in.
 /// </summary>
 public class SteamServicesTests : GameTest
 {

@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Buying from the catalogue (job 35), the market stall the intro's end stocks and its buy menu
-/// (job 36) and selling to the goat who keeps it (job 37).
+/// Buying from the catalogue, the market stall the intro's end stocks and its buy menu and
+/// selling to the goat who keeps it.
 /// </summary>
 public class StoreTests : EconomyTest
 {

@@ -1,8 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// Subscriptions and their weekly rewards (job 59), and the start-of-game message that leads to
-/// them (job 64).
+/// Subscriptions and their weekly rewards, and the start-of-game message that leads to them.
 /// </summary>
 public class SubscriptionTests : EconomyTest
 {

@@ -2,7 +2,7 @@ using System;
 using Xunit;
 
 /// <summary>
-/// Theme events and seasons (job 63): the holiday and season running on the server's date.
+/// Theme events and seasons: the holiday and season running on the server's date.
 /// </summary>
 public class ThemeEventTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The dialog editor in its own scene (job 69), the deprecated dialog creator in its own (issue 26) and the trailer's frame capture in the game's (70).
+/// The dialog editor in its own scene, the deprecated dialog creator in its own and the trailer's frame capture in the game's.
 /// </summary>
 public class ToolTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 45: the intro's tutorial steps, started with the game, moved on by the guide's introduction
+/// The intro's tutorial steps, started with the game, moved on by the guide's introduction
 /// and ended with the intro; and the step parts and conditions the tutorial creates by name from
 /// its enums.
 /// </summary>

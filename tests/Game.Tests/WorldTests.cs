@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The field jobs after the intro: digging with the shovel and its daily finds, interacting with
+/// The field work after the intro: digging with the shovel and its daily finds, interacting with
 /// an item and a sign, walking (a tap along the A* path, the keyboard, the zoom) and the debug step
-/// of the start. Ploughing (job 15) is tested with farming in ActionTests.
+/// of the start. Ploughing is tested with farming in ActionTests.
 /// </summary>
 public class WorldTests : GameTest
 {

@@ -4,11 +4,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The branches the other files leave out: the splash's Facebook connect button (job 1), a VIP
-/// barrier sending the player to the subscription tab (job 48) and a museum exhibit showing its
-/// Steam leaderboard (jobs 41 and 50).
+/// The splash's Facebook connect button, a VIP barrier sending the player to the subscription tab
+/// and a museum exhibit showing its Steam leaderboard.
 /// </summary>
-public class LastGapTests : GameTest
+public class SplashBarrierAndExhibitTests : GameTest
 {
 	[Fact]
 	public void SplashConnectButtonAsksFacebookAndACancelledLoginLeavesTheGameToStart()

@@ -3,16 +3,16 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// From the program's start and the end of the intro, on the exterior's object map: the world map
-/// (job 12), the net's quick equipment and refill (13), catching a bug and sharing it (18, 54), fishing
-/// with bait and the caught fish's exhibit (17, 41), building and upgrading the bakery (48) and speeding
-/// it up (42), harvesting into the silo and building it from its popup (24, 38), the quick inventory
-/// (32), selling (37), the catalogue (35) and clearing a blockage through its puzzle (48).
+/// From the program's start and the end of the intro, on the exterior's object map: the world map,
+/// the net's quick equipment and refill, catching a bug and sharing it, fishing with bait and the
+/// caught fish's exhibit, building and upgrading the bakery and speeding it up, harvesting into the
+/// silo and building it from its popup, the quick inventory, selling, the catalogue and clearing a
+/// blockage through its puzzle.
 /// </summary>
-public class RemainingJobTests : GameTest
+public class ExteriorTests : GameTest
 {
 	/// <summary>
-	/// The scene's caught-bug popup (for the museum test, which reads an exhibit with it).
+	/// The scene's caught-bug popup.
 	/// </summary>
 	internal static BugCaughtPopup BugCaughtPopup()
 	{
