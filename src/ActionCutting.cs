@@ -27,16 +27,16 @@ public class ActionCutting : CharacterAction
 			this.targetEntity = this.objectTileData.EntityObject;
 			// Damage shown after this swing, capped at hit points so the label never overshoots: 8
 			// taken plus 5 per hit against 10 hit points shows "10 / 10", not "13 / 10".
-			int num = this.targetEntity.DamageTaken + this.character.EquipedItem.CurrentStage.EquipmentData.DamagePerHit;
-			if (num > this.targetEntity.HitPoints)
+			int damage = this.targetEntity.DamageTaken + this.character.EquipedItem.CurrentStage.EquipmentData.DamagePerHit;
+			if (damage > this.targetEntity.HitPoints)
 			{
-				num = this.targetEntity.HitPoints;
+				damage = this.targetEntity.HitPoints;
 			}
 			this.counterProgressBarFloater = (this.targetEntity.FloaterData.Add(FloaterObjects.FloaterTypes.CounterProgressBarFloater, "COUNTERPROGRESSBARFLOATER", ButtonFloater.ButtonFloaterTypes.Action, false, false) as CounterProgressBarFloater);
-			this.counterProgressBarFloater.UpdateLabels("CUTTING", num + " / " + this.targetEntity.HitPoints);
+			this.counterProgressBarFloater.UpdateLabels("CUTTING", damage + " / " + this.targetEntity.HitPoints);
 			// The bar runs from the current fraction to the post-hit fraction over the action's
 			// length, so with the numbers above it fills from 0.8 to 1.0.
-			this.counterProgressBarFloater.StartProgress((float)this.targetEntity.DamageTaken / (float)this.targetEntity.HitPoints, (float)num / (float)this.targetEntity.HitPoints, this.length);
+			this.counterProgressBarFloater.StartProgress((float)this.targetEntity.DamageTaken / (float)this.targetEntity.HitPoints, (float)damage / (float)this.targetEntity.HitPoints, this.length);
 		}
 		else
 		{

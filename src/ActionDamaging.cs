@@ -17,11 +17,11 @@ public class ActionDamaging : CharacterAction
 		base.Initialize(_character, _targetPosition, handleEquipment);
 		if (this.targetPosition != Vector3.zero)
 		{
-			int num = Mathf.RoundToInt(this.targetPosition.x);
-			int num2 = Mathf.RoundToInt(this.targetPosition.z);
+			int tileX = Mathf.RoundToInt(this.targetPosition.x);
+			int tileZ = Mathf.RoundToInt(this.targetPosition.z);
 			// Unlike cutting, the tile coordinates are bounds-checked before the layer is indexed,
 			// and out-of-range tiles cancel the action.
-			if (!Manager<GameManager>.Instance.ExteriorWorldData.IsValid(num, num2))
+			if (!Manager<GameManager>.Instance.ExteriorWorldData.IsValid(tileX, tileZ))
 			{
 				this.character.Cancel();
 				return;
@@ -29,18 +29,18 @@ public class ActionDamaging : CharacterAction
 			this.animation = "swingpickaxe";
 			// The hit lands at 47.5% of the swing animation.
 			this.length = this.character.AnimationComponent.Length(this.animation) * 0.475f;
-			this.objectTileData = Manager<GameManager>.Instance.ExteriorWorldData.ObjectTileDataLayer[num, num2];
+			this.objectTileData = Manager<GameManager>.Instance.ExteriorWorldData.ObjectTileDataLayer[tileX, tileZ];
 			this.targetEntity = this.objectTileData.EntityObject;
 			// Capped at hit points so the floater label never shows more damage than the rock can
 			// take.
-			int num3 = this.targetEntity.DamageTaken + this.character.EquipedItem.CurrentStage.EquipmentData.DamagePerHit;
-			if (num3 > this.targetEntity.HitPoints)
+			int damage = this.targetEntity.DamageTaken + this.character.EquipedItem.CurrentStage.EquipmentData.DamagePerHit;
+			if (damage > this.targetEntity.HitPoints)
 			{
-				num3 = this.targetEntity.HitPoints;
+				damage = this.targetEntity.HitPoints;
 			}
 			this.counterProgressBarFloater = (this.targetEntity.FloaterData.Add(FloaterObjects.FloaterTypes.CounterProgressBarFloater, "COUNTERPROGRESSBARFLOATER", ButtonFloater.ButtonFloaterTypes.Action, false, false) as CounterProgressBarFloater);
-			this.counterProgressBarFloater.UpdateLabels("DAMAGING", num3 + " / " + this.targetEntity.HitPoints);
-			this.counterProgressBarFloater.StartProgress((float)this.targetEntity.DamageTaken / (float)this.targetEntity.HitPoints, (float)num3 / (float)this.targetEntity.HitPoints, this.length);
+			this.counterProgressBarFloater.UpdateLabels("DAMAGING", damage + " / " + this.targetEntity.HitPoints);
+			this.counterProgressBarFloater.StartProgress((float)this.targetEntity.DamageTaken / (float)this.targetEntity.HitPoints, (float)damage / (float)this.targetEntity.HitPoints, this.length);
 		}
 		else
 		{

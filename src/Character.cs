@@ -610,8 +610,8 @@ public class Character : Entity
         Vector3 targetDirection = lookAt - this.cachedTransform.position;
         // The target angle is worked out once at the start, so the coroutine ends against that
         // angle even if the character moves during the turn.
-        float num = rotationOffset + Mathf.Atan2(targetDirection.x, targetDirection.z) * 57.29578f;
-        float deltaAngle = Mathf.DeltaAngle(this.cachedTransform.eulerAngles.y, num);
+        float targetAngle = rotationOffset + Mathf.Atan2(targetDirection.x, targetDirection.z) * 57.29578f;
+        float deltaAngle = Mathf.DeltaAngle(this.cachedTransform.eulerAngles.y, targetAngle);
         // The loop ends once within 1 degree, or as soon as a touch begins, so player input
         // interrupts the turn.
         while ((double)Mathf.Abs(deltaAngle) > 1.0)
@@ -619,7 +619,7 @@ public class Character : Entity
             if (Manager<GameManager>.Instance.InputSystem.TouchBegan())
                 break;
             this.RotateTowardsPoint(lookAt, rotationSpeed, 0.0f);
-            deltaAngle = Mathf.DeltaAngle(this.cachedTransform.eulerAngles.y, num);
+            deltaAngle = Mathf.DeltaAngle(this.cachedTransform.eulerAngles.y, targetAngle);
             yield return (object)new WaitForSeconds(Time.deltaTime);
         }
         this.isRotating = false;

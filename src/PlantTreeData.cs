@@ -102,10 +102,10 @@ public class PlantTreeData : PlantBaseData
 
                 foreach (Transform transform in this.treeChild.GetAllChildrenAndSubChildren())
                 {
-                    MeshFilter component2 = transform.GetComponent<MeshFilter>();
-                    if (component2 != null)
+                    MeshFilter childMeshFilter = transform.GetComponent<MeshFilter>();
+                    if (childMeshFilter != null)
                     {
-                        component2.sharedMesh = Manager<ThemeEventManager>.Instance.GetMesh(component2.sharedMesh);
+                        childMeshFilter.sharedMesh = Manager<ThemeEventManager>.Instance.GetMesh(childMeshFilter.sharedMesh);
                     }
                     // Descendants with a collider keep their materials; only renderers without one
                     // are themed.

@@ -129,7 +129,7 @@ public class SubscriptionTab : Tab
 
   /// <summary>
   /// Rescales each drag camera's viewport for the current ResolutionFactor. Example with
-  /// DefaultWidth 1000, factor 2, cached x 0.2 and width 0.8: x = 0.2 / 2 = 0.1; num1 = 1000 - 800
+  /// DefaultWidth 1000, factor 2, cached x 0.2 and width 0.8: x = 0.2 / 2 = 0.1; hiddenWidth = 1000 - 800
   /// = 200; width = (2000 - 200) / 2000 = 0.9.
   /// </summary>
   protected void UpdateDragCameras(params UICamera[] dragCameras)
@@ -144,12 +144,12 @@ public class SubscriptionTab : Tab
         cachedXs.Add(dragCamera.GetComponent<Camera>().rect.x);
         cachedWidths.Add(dragCamera.GetComponent<Camera>().rect.width);
       }
-      float x1 = cachedXs[index];
-      float width1 = cachedWidths[index];
-      float x2 = x1 / Manager<MenuManager>.Instance.ResolutionFactor;
-      float num1 = Manager<MenuManager>.Instance.Root.DefaultWidth - width1 * Manager<MenuManager>.Instance.Root.DefaultWidth;
-      float num2 = (Manager<MenuManager>.Instance.Root.DefaultWidth * Manager<MenuManager>.Instance.ResolutionFactor - num1) / (Manager<MenuManager>.Instance.Root.DefaultWidth * Manager<MenuManager>.Instance.ResolutionFactor);
-      dragCamera.GetComponent<Camera>().rect = new Rect(x2, dragCamera.GetComponent<Camera>().rect.y, num2, dragCamera.GetComponent<Camera>().rect.height);
+      float originalX = cachedXs[index];
+      float originalWidth = cachedWidths[index];
+      float x = originalX / Manager<MenuManager>.Instance.ResolutionFactor;
+      float hiddenWidth = Manager<MenuManager>.Instance.Root.DefaultWidth - originalWidth * Manager<MenuManager>.Instance.Root.DefaultWidth;
+      float width = (Manager<MenuManager>.Instance.Root.DefaultWidth * Manager<MenuManager>.Instance.ResolutionFactor - hiddenWidth) / (Manager<MenuManager>.Instance.Root.DefaultWidth * Manager<MenuManager>.Instance.ResolutionFactor);
+      dragCamera.GetComponent<Camera>().rect = new Rect(x, dragCamera.GetComponent<Camera>().rect.y, width, dragCamera.GetComponent<Camera>().rect.height);
     }
     isCached = true;
   }

@@ -36,8 +36,8 @@ public class ThemeUnlockedPopup : RewardPopup
   private void UpdateTheme()
   {
     Transform transform = Manager<ThemeEventManager>.Instance.GetEvent(theme).ThemePackChild;
-    foreach (Transform transform1 in cachedTransforms["Themepack"])
-      transform1.gameObject.SetActive(false);
+    foreach (Transform child in cachedTransforms["Themepack"])
+      child.gameObject.SetActive(false);
     // Takes the theme pack object out of its event owner and shows it here, after hiding whatever
     // earlier pack is under the holder.
     transform.parent = cachedTransforms["Themepack"];

@@ -69,15 +69,15 @@ public class TimeData
 		DateTime dateTime = new DateTime(year, 1, 1);
 		// Moves to the Thursday of the first week, because under FirstFourDayWeek the week holding
 		// 1 Jan's Thursday is week 1; for a Sunday 1 Jan that adds 4 days.
-		int num = 4 - (int)dateTime.DayOfWeek;
-		DateTime dateTime2 = dateTime.AddDays((double)num);
+		int daysToThursday = 4 - (int)dateTime.DayOfWeek;
+		DateTime firstThursday = dateTime.AddDays((double)daysToThursday);
 
-		int weekOfYear = CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(dateTime2, CalendarWeekRule.FirstFourDayWeek, firstDayOfWeek);
+		int weekOfYear = CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(firstThursday, CalendarWeekRule.FirstFourDayWeek, firstDayOfWeek);
 		// If that Thursday already falls in week 1, one week is taken off so that week 1 adds zero
 		// weeks.
 		if (weekOfYear <= 1)
 			week -= 1;
-		return dateTime2.AddDays((double)(week * 7 - (4 - (int)firstDayOfWeek)));
+		return firstThursday.AddDays((double)(week * 7 - (4 - (int)firstDayOfWeek)));
 	}
 	
 	public static int NumberOfWeeks(int year)
@@ -126,11 +126,11 @@ public class TimeData
 	public static int WeekOfYearISO8601(int year, int month, int day)
 	{
 		DateTime time = new DateTime(year, month, day);
-		var day1 = (int)CultureInfo.CurrentCulture.Calendar.GetDayOfWeek(time);
+		var dayOfWeek = (int)CultureInfo.CurrentCulture.Calendar.GetDayOfWeek(time);
 		
 		// Shifts to the Thursday of the same Monday-based week (Sunday is counted as 7), so the
 		// week number matches the ISO year holding that Thursday.
-		return CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(time.AddDays(4 - (day1 == 0 ? 7 : day1)), CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+		return CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(time.AddDays(4 - (dayOfWeek == 0 ? 7 : dayOfWeek)), CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
 	}
 	
 	public static int GetUnixTimestamp()

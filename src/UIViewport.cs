@@ -26,13 +26,13 @@ public class UIViewport : MonoBehaviour
 	{
 		if (topLeft != null && bottomRight != null)
 		{
-			Vector3 v0 = sourceCamera.WorldToScreenPoint(topLeft.position);
-			Vector3 v1 = sourceCamera.WorldToScreenPoint(bottomRight.position);
+			Vector3 topLeftScreen = sourceCamera.WorldToScreenPoint(topLeft.position);
+			Vector3 bottomRightScreen = sourceCamera.WorldToScreenPoint(bottomRight.position);
 
 			// Screen points become 0..1 viewport units. Y starts at bottomRight because screen y
 			// grows upward. With width 1000 and x from 200 to 600, x is 0.2 and width is 0.4.
-			Rect rect = new Rect(v0.x / Screen.width, v1.y / Screen.height,
-				(v1.x - v0.x) / Screen.width, (v0.y - v1.y) / Screen.height);
+			Rect rect = new Rect(topLeftScreen.x / Screen.width, bottomRightScreen.y / Screen.height,
+				(bottomRightScreen.x - topLeftScreen.x) / Screen.width, (topLeftScreen.y - bottomRightScreen.y) / Screen.height);
 			float height = fullSize * rect.height;
 
 			// Values are only assigned when they differ, so unchanged frames leave the camera

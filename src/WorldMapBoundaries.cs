@@ -22,30 +22,30 @@ public class WorldMapBoundaries
 	{
 		// Horizontal bounds shift by the world index times the world offset, so each world gets
 		// its own strip; index 2 adds twice the offset.
-		float num = horizontalBounds.x + Constants.WORLD_OFFSET_VECTOR.x * (int)targetWorld;
-		float num2 = horizontalBounds.y + Constants.WORLD_OFFSET_VECTOR.x * (int)targetWorld;
-		float x = verticalBounds.x;
-		float y = verticalBounds.y;
-		if (cameraPosition.x < num)
+		float minX = horizontalBounds.x + Constants.WORLD_OFFSET_VECTOR.x * (int)targetWorld;
+		float maxX = horizontalBounds.y + Constants.WORLD_OFFSET_VECTOR.x * (int)targetWorld;
+		float minZ = verticalBounds.x;
+		float maxZ = verticalBounds.y;
+		if (cameraPosition.x < minX)
 		{
-			cameraPosition.x = num;
+			cameraPosition.x = minX;
 			// The pivot goes back to its previous x so it stays in step with the clamped camera.
 			targetPosition.x = previousPosition.x;
 		}
-		if (cameraPosition.x > num2)
+		if (cameraPosition.x > maxX)
 		{
-			cameraPosition.x = num2;
+			cameraPosition.x = maxX;
 			targetPosition.x = previousPosition.x;
 		}
 		// The vertical bounds limit z and are not shifted per world.
-		if (cameraPosition.z < x)
+		if (cameraPosition.z < minZ)
 		{
-			cameraPosition.z = x;
+			cameraPosition.z = minZ;
 			targetPosition.z = previousPosition.z;
 		}
-		if (cameraPosition.z > y)
+		if (cameraPosition.z > maxZ)
 		{
-			cameraPosition.z = y;
+			cameraPosition.z = maxZ;
 			targetPosition.z = previousPosition.z;
 		}
 	}
