@@ -691,8 +691,9 @@ public class Character : Entity
             startedTalking.controllerComponent.SimpleMove(startedTalking.cachedTransform.forward * startedTalking.BaseSpeed);
             timePassed += Time.deltaTime;
             float oldDistance = (oldPos - startedTalking.cachedTransform.position).sqrMagnitude;
-            // Stepping toward the NPC stops after 2 seconds, or once the squared movement in one
-            // frame is no longer above 1.5.
+            // The coroutine runs on the NPC, so oldPos is the NPC's position and oldDistance is the
+            // player's squared distance to it. Stepping toward the NPC stops after 2 seconds, or
+            // once that squared distance is no longer above 1.5 (talkDistance's default).
             if ((double)timePassed <= 2.0 && (double)oldDistance > 1.5)
             {
                 oldPos = this.cachedTransform.position;
@@ -711,7 +712,7 @@ public class Character : Entity
             timePassed += Time.deltaTime;
             float oldDistance = (oldPos - startedTalking.cachedTransform.position).sqrMagnitude;
             // Stepping back has the opposite condition from stepping toward: it continues only
-            // while the squared movement in one frame stays at or below 1.5.
+            // while the player's squared distance to the NPC stays at or below 1.5.
             if ((double)timePassed <= 2.0 && (double)oldDistance <= 1.5)
             {
                 oldPos = this.cachedTransform.position;

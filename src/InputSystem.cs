@@ -198,8 +198,9 @@ public class InputSystem : MonoBehaviour
 	
 	private void Update()
 	{
-		// Only drag frames update positions; the press frame itself is left out so the delta does
-		// not span from the previous gesture.
+		// On each frame a press is held after its first, lastInputPosition takes the previous
+		// inputPosition and inputPosition the current mouse position; the press frame itself
+		// changes neither.
 		if (!TouchBegan() && TouchingScreen())
 		{
 			// Update last input position

@@ -223,7 +223,8 @@ public class ItemWorldData : ItemBaseData
                     {
                         item.CachedTransform.position += new Vector3(0f, this.linkedItem.CurrentStage.WorldData.SurfaceOffset, 0f);
                     }
-                    // The tile slot keeps whichever of the two items sits on top.
+                    // The tile slot keeps the flat surface, the lower of the two items, as when the
+                    // top item was placed on it.
                     this.linkedItem.World3D.WorldData.GetObjectTileDataLayer(this.linkedItem.CachedTransform.position, this.linkedItem.WorldLayer).GridObject = (this.isFlatSurface ? item.gameObject : this.linkedItem.gameObject);
                     return;
                 }
