@@ -12,7 +12,7 @@ public class ExitInterior2 : CameraTransition
 		{
 			// Cosine ease in and out: 0.5 - cos(p*pi)/2 gives 0 at p=0, 0.5 at p=0.5 and 1 at p=1,
 			// so the move starts and ends slowly.
-			base.lerpPosition = 0.5f - UnityEngine.Mathf.Cos(-base.percentageComplete * 3.14159274f) * 0.5f;
+			base.lerpPosition = 0.5f - UnityEngine.Mathf.Cos(-base.percentageComplete * UnityEngine.Mathf.PI) * 0.5f;
 		}
 		// The base only interpolates when this override left lerpPosition alone, so its flag is
 		// the inverse of handleLerp.

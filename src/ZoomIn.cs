@@ -11,7 +11,7 @@ public class ZoomIn : CameraTransition
 		{
 			// Cosine ease: p=0.25 gives about 0.146 and p=0.5 gives 0.5, easing both ends of the
 			// zoom.
-			base.lerpPosition = 0.5f - UnityEngine.Mathf.Cos(-base.percentageComplete * 3.14159274f) * 0.5f;
+			base.lerpPosition = 0.5f - UnityEngine.Mathf.Cos(-base.percentageComplete * UnityEngine.Mathf.PI) * 0.5f;
 		}
 		// Passes false once the eased value is set so the base does not overwrite it.
 		base.AdvanceTransition(camera, (!handleLerp) ? true : false);

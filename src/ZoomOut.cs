@@ -10,7 +10,7 @@ public class ZoomOut : CameraTransition
 		if (handleLerp)
 		{
 			// Cosine ease: p=0.75 gives about 0.854, slowing the end of the zoom out.
-			base.lerpPosition = 0.5f - UnityEngine.Mathf.Cos(-base.percentageComplete * 3.14159274f) * 0.5f;
+			base.lerpPosition = 0.5f - UnityEngine.Mathf.Cos(-base.percentageComplete * UnityEngine.Mathf.PI) * 0.5f;
 		}
 		// Passes false once the eased value is set so the base does not overwrite it.
 		base.AdvanceTransition(camera, (!handleLerp) ? true : false);
