@@ -163,7 +163,7 @@ public class EnterInterior : CameraTransition {
 		if(handleLerp)
 			this.lerpPosition = 0.5f - Mathf.Cos(-percentageComplete * (float)Math.PI) * 0.5f;
 
-		base.AdvanceTransition(camera, !handleLerp ? true : false);
+		base.AdvanceTransition(camera, !handleLerp);
 	}
 
 }
@@ -230,6 +230,6 @@ public class ExitInterior : CameraTransition {
 		if(handleLerp)
 			this.lerpPosition = 0.5f - Mathf.Cos(-percentageComplete * (float)Math.PI) * 0.5f;
 		
-		base.AdvanceTransition(camera, !handleLerp ? true : false);
+		base.AdvanceTransition(camera, !handleLerp);
 	}
 }

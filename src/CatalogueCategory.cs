@@ -71,7 +71,7 @@ public class CatalogueCategory
             if (!BuildProfile.Instance.PearlsActive && this.content.ContentType == CatalogueContent.ContentTypes.Currency) { return false; }
             // Category nodes are active only with at least one purchasable price; currency nodes
             // are hidden when pearls are off; other types are always active.
-            return this.content.ContentType != CatalogueContent.ContentTypes.Category ? true : this.PurchasableObjects.IsPositive();
+            return this.content.ContentType != CatalogueContent.ContentTypes.Category || this.PurchasableObjects.IsPositive();
         } 
     }
 

@@ -118,7 +118,7 @@ public class EquipmentButton : UIObject
 			if(_item.CurrentStage.EquipmentData.Equiped)
 			{
 				staminaLabel.text = _item.CurrentStage.EquipmentData.HasStamina ? _item.CurrentStage.StaminaData.Ratio : string.Empty;
-				cachedTransforms["RefillButton"].gameObject.SetActive(_item.CurrentStage.EquipmentData.HasStamina ? _item.CurrentStage.StaminaData.Stamina <= 1 : false);
+				cachedTransforms["RefillButton"].gameObject.SetActive(_item.CurrentStage.EquipmentData.HasStamina && _item.CurrentStage.StaminaData.Stamina <= 1);
 				refillCostLabel.text = _item.CurrentStage.EquipmentData.HasStamina ? _item.CurrentStage.StaminaData.RefillCostFormatted.ToString() : string.Empty;
 			}
 			else

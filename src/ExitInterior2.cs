@@ -16,6 +16,6 @@ public class ExitInterior2 : CameraTransition
 		}
 		// The base only interpolates when this override left lerpPosition alone, so its flag is
 		// the inverse of handleLerp.
-		base.AdvanceTransition(camera, (!handleLerp) ? true : false);
+		base.AdvanceTransition(camera, !handleLerp);
 	}
 }

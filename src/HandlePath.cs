@@ -570,7 +570,7 @@ public class HandlePath : MonoBehaviour
 	public void ResetNavigation()
 	{
 		// Must read ForcedNavigation before currentSettings is nulled below.
-		character.SetIdle(currentSettings != null ? currentSettings.ForcedNavigation : false);
+		character.SetIdle(currentSettings != null && currentSettings.ForcedNavigation);
 
 		currentPath = null;
 		totalDistance = 0;

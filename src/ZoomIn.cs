@@ -14,6 +14,6 @@ public class ZoomIn : CameraTransition
 			base.lerpPosition = 0.5f - UnityEngine.Mathf.Cos(-base.percentageComplete * UnityEngine.Mathf.PI) * 0.5f;
 		}
 		// Passes false once the eased value is set so the base does not overwrite it.
-		base.AdvanceTransition(camera, (!handleLerp) ? true : false);
+		base.AdvanceTransition(camera, !handleLerp);
 	}
 }
