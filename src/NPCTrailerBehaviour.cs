@@ -393,7 +393,6 @@ public class NPCTrailerBehaviour : MonoBehaviour
 	/// </summary>
 	int SortByPlayTime(TimedAnimation a, TimedAnimation b)
 	{
-		int s1 = a.TimeToPlay.CompareTo(b.TimeToPlay);
-		return s1;
+		return a.TimeToPlay.CompareTo(b.TimeToPlay);
 	}
 }

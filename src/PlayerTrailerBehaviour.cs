@@ -200,7 +200,6 @@ public class PlayerTrailerBehaviour : MonoBehaviour
 	
 	int SortByPlayTime(TimedAnimation a, TimedAnimation b)
 	{
-		int s1 = a.TimeToPlay.CompareTo(b.TimeToPlay);
-		return s1;
+		return a.TimeToPlay.CompareTo(b.TimeToPlay);
 	}
 }

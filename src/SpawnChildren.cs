@@ -93,13 +93,11 @@ public class SpawnChildren : MonoBehaviour
 	
 	int SortBySpawnTime(ChildObject a, ChildObject b)
 	{
-		int s1 = a.SpawnTime.CompareTo(b.SpawnTime);
-		return s1;
+		return a.SpawnTime.CompareTo(b.SpawnTime);
 	}
 	
 	int SortByDeleteTime(ChildObject a, ChildObject b)
 	{
-		int s1 = a.DeleteTime.CompareTo(b.DeleteTime);
-		return s1;
+		return a.DeleteTime.CompareTo(b.DeleteTime);
 	}
 }

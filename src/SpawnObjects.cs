@@ -87,14 +87,12 @@ public class SpawnObjects : MonoBehaviour
 
 	int SortBySpawnTime(TrailerObject a, TrailerObject b)
 	{
-		int s1 = a.SpawnTime.CompareTo(b.SpawnTime);
-		return s1;
+		return a.SpawnTime.CompareTo(b.SpawnTime);
 	}
 	
 	int SortByDeleteTime(TrailerObject a, TrailerObject b)
 	{
-		int s1 = a.DeleteTime.CompareTo(b.DeleteTime);
-		return s1;
+		return a.DeleteTime.CompareTo(b.DeleteTime);
 	}
 }
 /// <summary>
