@@ -412,13 +412,13 @@ public class Character : Entity
             this.equipedItem.EnableCollider();
             this.equipedItem.Disable();
             this.equipedItem = null;
-            Player player = (Player)(object)this;
+            Player player = (Player)this;
             player.UpdateInteraction();
         }
         Manager<MenuManager>.Instance.InGameMenu.EquipmentButton.UpdateEquipment(this.equipedItem);
-        ((Player)(object)this).CollidingEntities.ForEach((System.Action<Entity>)(c => c.OverrideProperty()));
-        ((Player)(object)this).UpdateTargetEntities();
-        ((Player)(object)this).AreaIndicators.UpdateIndicators(true);
+        ((Player)this).CollidingEntities.ForEach((System.Action<Entity>)(c => c.OverrideProperty()));
+        ((Player)this).UpdateTargetEntities();
+        ((Player)this).AreaIndicators.UpdateIndicators(true);
     }
 
     protected virtual void UpdateNavigation()
@@ -437,7 +437,7 @@ public class Character : Entity
         {
             this.Decelerate();
             // Stopping from above run speed shows the full-stop animation.
-            if ((double)this.speed > (double)this.runStart)
+            if (this.speed > this.runStart)
                 this.SetFullStop();
         }
         // The argument is not read by UpdateMovementState, which bases its state only on the
@@ -530,7 +530,7 @@ public class Character : Entity
     {
         // The animation timer starts only for a positive time, and a time of 0 leaves any running
         // timer in place.
-        if ((double)time > 0.0)
+        if (time > 0f)
         {
             this.animationTimer.Limit = time;
             this.animationTimer.Start(true);
@@ -560,12 +560,12 @@ public class Character : Entity
         // Zero or less means idle, anything below runStart means walking, and anything else means
         // running. SetRunning does nothing when equipment prevents running, so the state stays as
         // it was.
-        if ((double)this.speed <= 0.0)
+        if (this.speed <= 0f)
         {
             this.speed = 0.0f;
             this.SetIdle(false);
         }
-        else if ((double)this.speed < (double)this.runStart)
+        else if (this.speed < this.runStart)
             this.SetWalking();
         else
             this.SetRunning();
@@ -614,13 +614,13 @@ public class Character : Entity
         float deltaAngle = Mathf.DeltaAngle(this.cachedTransform.eulerAngles.y, targetAngle);
         // The loop ends once within 1 degree, or as soon as a touch begins, so player input
         // interrupts the turn.
-        while ((double)Mathf.Abs(deltaAngle) > 1.0)
+        while (Mathf.Abs(deltaAngle) > 1f)
         {
             if (Manager<GameManager>.Instance.InputSystem.TouchBegan())
                 break;
             this.RotateTowardsPoint(lookAt, rotationSpeed, 0.0f);
             deltaAngle = Mathf.DeltaAngle(this.cachedTransform.eulerAngles.y, targetAngle);
-            yield return (object)new WaitForSeconds(Time.deltaTime);
+            yield return new WaitForSeconds(Time.deltaTime);
         }
         this.isRotating = false;
         this.rotateCoroutine = null;
@@ -650,7 +650,7 @@ public class Character : Entity
 
     private void UpdateMovement()
     {
-        if ((double)this.speed <= 0.0)
+        if (this.speed <= 0f)
             return;
         this.controllerComponent.SimpleMove(this.cachedTransform.forward * this.speed);
         // A position that has not changed since the last physics step while a path is active
@@ -694,10 +694,10 @@ public class Character : Entity
             // The coroutine runs on the NPC, so oldPos is the NPC's position and oldDistance is the
             // player's squared distance to it. Stepping toward the NPC stops after 2 seconds, or
             // once that squared distance is no longer above 1.5 (talkDistance's default).
-            if ((double)timePassed <= 2.0 && (double)oldDistance > 1.5)
+            if (timePassed <= 2f && oldDistance > 1.5f)
             {
                 oldPos = this.cachedTransform.position;
-                yield return (object)null;
+                yield return null;
             }
             else
                 break;
@@ -713,10 +713,10 @@ public class Character : Entity
             float oldDistance = (oldPos - startedTalking.cachedTransform.position).sqrMagnitude;
             // Stepping back has the opposite condition from stepping toward: it continues only
             // while the player's squared distance to the NPC stays at or below 1.5.
-            if ((double)timePassed <= 2.0 && (double)oldDistance <= 1.5)
+            if (timePassed <= 2f && oldDistance <= 1.5f)
             {
                 oldPos = this.cachedTransform.position;
-                yield return (object)null;
+                yield return null;
             }
             else
                 break;
@@ -727,11 +727,11 @@ public class Character : Entity
 
     public void Accelerate(float _maxSpeed)
     {
-        if ((double)this.speed >= (double)_maxSpeed)
+        if (this.speed >= _maxSpeed)
             return;
         // Example: with accel 30 at 60 fps, speed rises 0.5 per frame and is capped at _maxSpeed.
         this.speed += this.accel * Time.deltaTime;
-        if ((double)this.speed <= (double)_maxSpeed)
+        if (this.speed <= _maxSpeed)
             return;
         this.speed = _maxSpeed;
     }
@@ -741,15 +741,15 @@ public class Character : Entity
         // hasDecelerated is cleared on each call and is true only if this call actually reduced
         // speed.
         this.hasDecelerated = false;
-        if ((double)this.speed <= 0.0)
+        if (this.speed <= 0f)
             return;
         this.hasDecelerated = true;
-        if ((double)this.speed > (double)this.runStart)
+        if (this.speed > this.runStart)
             this.SetFullStop();
         // Example: with decel 8.65 at 60 fps, speed falls about 0.144 per frame, so a full run at
         // 2.7 takes about 19 frames to stop.
         this.speed -= this.decel * Time.deltaTime;
-        if ((double)this.speed > 0.0)
+        if (this.speed > 0f)
             return;
         this.speed = 0.0f;
         // An inactive character keeps its inactive state and animation when it comes to rest.
@@ -773,7 +773,7 @@ public class Character : Entity
         Vector3 position = this.cachedTransform.position;
         this.UpdateMovement();
         this.linearWalkDistance += Vector3.Distance(position, this.cachedTransform.position);
-        if ((double)this.linearWalkDistance > (double)this.linearWalkMaxDistance)
+        if (this.linearWalkDistance > this.linearWalkMaxDistance)
         {
             // This moves by a negative amount to step back over the overshoot. It runs only when
             // the distance has gone past the maximum.

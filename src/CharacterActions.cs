@@ -57,7 +57,7 @@ public class CharacterActions
 	public void StartAction(Item item, bool instant = false)
 	{
 		// Casts to Player, so this overload only works when the character is a Player.
-		if (!((Player)(object)character).IsFishing)
+		if (!((Player)character).IsFishing)
 		{
 			character.SetIdle(true);
 			if (item.CurrentStage.EquipmentData.Action == ItemEquipmentData.Actions.Fishing && Manager<MenuManager>.Instance.QuickEquipment.Open)
@@ -67,7 +67,7 @@ public class CharacterActions
 		}
 		// A zero target means no valid spot, so the action is cancelled unless the player is
 		// already fishing.
-		if (targetPosition != UnityEngine.Vector3.zero || ((Player)(object)character).IsFishing)
+		if (targetPosition != UnityEngine.Vector3.zero || ((Player)character).IsFishing)
 		{
 			item.CurrentStage.EquipmentData.CharacterAction.Initialize(character, targetPosition, true);
 			// The cost is taken from the equipped item, not the item passed in.
@@ -114,7 +114,7 @@ public class CharacterActions
 		actionTimer.Start(false);
 		if (updateMixing)
 		{
-			((Player)(object)character).UpdateMixing();
+			((Player)character).UpdateMixing();
 		}
 	}
 
@@ -173,7 +173,7 @@ public class CharacterActions
 			Manager<MenuManager>.Instance.QuickInventory.UpdateQuickMenu(false);
 		}
 		// Saving waits while fishing, since the fishing action keeps running.
-		if (!((Player)(object)character).IsFishing)
+		if (!((Player)character).IsFishing)
 		{
 			HandleData.SaveGame();
 		}

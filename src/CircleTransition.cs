@@ -41,7 +41,7 @@ public class CircleTransition : Transition
     // Waits until the close animation is done, meaning the screen is covered, before the world is
     // rebuilt.
     while (cachedTransforms["CircleFade"].GetComponent<Animation>()["close"].normalizedTime <= 1.0)
-      yield return (object) new WaitForSeconds(Time.deltaTime);
+      yield return new WaitForSeconds(Time.deltaTime);
     // During the intro tutorial no world is loaded; the circle just closes and opens again.
     if (!Manager<TutorialManager>.Instance.IntroTutorial)
     {
@@ -59,11 +59,11 @@ public class CircleTransition : Transition
       Manager<StoreManager>.Instance.FillStores(targetWorld);
       Manager<GameManager>.Instance.FishSystem.Init();
       Manager<GameManager>.Instance.InsectSystem.Init();
-      yield return (object) null;
+      yield return null;
       Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.AdsAndVideoInterstitial, false, null);
       while (Manager<AdvertisementManager>.Instance.IsShowingAdvertisement)
-        yield return (object) null;
-      yield return (object) null;
+        yield return null;
+      yield return null;
       Manager<ParseManager>.Instance.SyncSaveGame();
       // After the world switch, unused assets are released, but waiting is capped at 1.5 seconds
       // so the fade is never held open longer than that.
@@ -73,16 +73,16 @@ public class CircleTransition : Transition
       while (!unusedAssets.isDone)
       {
         waitTime += Time.deltaTime;
-        if ((double) waitTime >= 1.5)
+        if (waitTime >= 1.5f)
           break;
-        yield return (object) null;
+        yield return null;
       }
     }
     // complete is set before the open animation, so anything watching it sees the switch as
     // finished while the circle is still opening.
     complete = true;
     cachedTransforms["CircleFade"].GetComponent<Animation>().Play("open");
-    yield return (object) new WaitForSeconds(cachedTransforms["CircleFade"].GetComponent<Animation>()["open"].length);
+    yield return new WaitForSeconds(cachedTransforms["CircleFade"].GetComponent<Animation>()["open"].length);
     Manager<StarterPackManager>.Instance.OpenNewStarterPack();
     HandleComplete();
   }

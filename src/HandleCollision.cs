@@ -49,7 +49,7 @@ public class HandleCollision
         // Navigation uses the pathfinder, so edge checks only apply to direct control.
         if (this.character.Mode == Character.Modes.Navigating)
             return true;
-        this.direction = (((Player)((object)this.character)).Controls.TargetPoint - this.transform.position).normalized * 0.75f;
+        this.direction = (((Player)this.character).Controls.TargetPoint - this.transform.position).normalized * 0.75f;
         // The right vector is perpendicular to direction and is doubled outside, so the side
         // probes reach twice as far there.
         this.right.x = this.direction.z * (this.character.Outside ? 2f : 1f);
@@ -98,7 +98,7 @@ public class HandleCollision
         this.angleDiff = Mathf.DeltaAngle(this.GetAngleFromDiff(this.tempDirection.x, this.tempDirection.z), this.GetAngleFromDiff(this.direction.x, this.direction.z));
         // A target more than 135 degrees from the facing direction turns the character quickly,
         // with Slide at 6×, instead of moving it.
-        if ((double)this.angleDiff <= 135.0 && (double)this.angleDiff >= -135.0)
+        if (this.angleDiff <= 135f && this.angleDiff >= -135f)
             return false;
         this.Slide(6f);
         return true;
@@ -109,7 +109,7 @@ public class HandleCollision
         this.angle = Mathf.Atan2(x, z) * 57.29578f;
         // Atan2 returns values from -180 to 180, and this maps them to 0 to 360. DeltaAngle
         // handles the wrap either way.
-        return (double)this.angle >= 0.0 ? this.angle : this.angle + 360f;
+        return this.angle >= 0f ? this.angle : this.angle + 360f;
     }
 
     public RaycastHit Raycast(Vector3 origin, Vector3 direction, int layer)

@@ -70,14 +70,14 @@ public class TimeData
 		// Moves to the Thursday of the first week, because under FirstFourDayWeek the week holding
 		// 1 Jan's Thursday is week 1; for a Sunday 1 Jan that adds 4 days.
 		int daysToThursday = 4 - (int)dateTime.DayOfWeek;
-		DateTime firstThursday = dateTime.AddDays((double)daysToThursday);
+		DateTime firstThursday = dateTime.AddDays(daysToThursday);
 
 		int weekOfYear = CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(firstThursday, CalendarWeekRule.FirstFourDayWeek, firstDayOfWeek);
 		// If that Thursday already falls in week 1, one week is taken off so that week 1 adds zero
 		// weeks.
 		if (weekOfYear <= 1)
 			week -= 1;
-		return firstThursday.AddDays((double)(week * 7 - (4 - (int)firstDayOfWeek)));
+		return firstThursday.AddDays(week * 7 - (4 - (int)firstDayOfWeek));
 	}
 	
 	public static int NumberOfWeeks(int year)
