@@ -34,53 +34,53 @@ public class CatalogueTab : StoreTab<CatalogueBadge>
 	{
 		if (!items.IsEmpty())
 		{
-			int num = 0;
-			bool flag = false;
+			int badgeCount = 0;
+			bool selected = false;
 			// Lists only items that can still be bought and upgraded and whose current upgrade is
 			// not already owned.
 			foreach (Item item in items.FindAll((Item i) => i.Data.IsPurchasable(false, false, false, isStoreFrontCollection) && !i.CurrentStage.OwnsUpgrade && i.CurrentStage.CanUpgrade))
 			{
-				bool flag2 = false;
-				bool flag3 = focusedItem != null && focusedItem.ID == item.ID;
+				bool hasGemBadge = false;
+				bool isFocused = focusedItem != null && focusedItem.ID == item.ID;
 				// An item priced in both gems and pearls gets two badges, gem first.
 				if (item.CurrentStage.StoreData.ProcessedCatalogueGemPrice > 0)
 				{
 					// The focused item's gem badge goes to the top of the list.
-					InsertPurchase((!flag3) ? num : 0, item, Currency.Types.Gems, item.CurrentStage.StoreData.ProcessedCatalogueGemPrice);
-					flag2 = true;
-					num++;
-					if (focusedItem == null || flag3)
+					InsertPurchase((!isFocused) ? badgeCount : 0, item, Currency.Types.Gems, item.CurrentStage.StoreData.ProcessedCatalogueGemPrice);
+					hasGemBadge = true;
+					badgeCount++;
+					if (focusedItem == null || isFocused)
 					{
 						// Only the first matching badge becomes the selection; with no focus that
 						// is the first listed item.
-						if (!flag)
+						if (!selected)
 						{
 							UpdateSelectedItem(item, null);
 							item.SelectedCurrency = Currency.Types.Gems;
-							flag = true;
+							selected = true;
 							giftButton.UpdateButtonWithItem(item);
 						}
 					}
 				}
 				// The pearl badge is skipped when the item has no pearl price, or when it also has
 				// a gem badge but is not purchasable, below the required level or locked.
-				if (item.CurrentStage.StoreData.ProcessedCataloguePearlPrice <= 0 || (flag2 && (!item.CurrentStage.Purchasable || !item.CurrentStage.InformationData.IsRequiredLevel || !item.CurrentStage.InformationData.IsUnlocked)))
+				if (item.CurrentStage.StoreData.ProcessedCataloguePearlPrice <= 0 || (hasGemBadge && (!item.CurrentStage.Purchasable || !item.CurrentStage.InformationData.IsRequiredLevel || !item.CurrentStage.InformationData.IsUnlocked)))
 				{
 					continue;
 				}
 				// The focused item's pearl badge goes right after its gem badge if one was
 				// selected, otherwise to the top.
-				InsertPurchase((!flag3) ? num : ((!flag) ? 0 : 1), item, Currency.Types.Pearls, item.CurrentStage.StoreData.ProcessedCataloguePearlPrice);
-				num++;
-				if (focusedItem != null && !flag3)
+				InsertPurchase((!isFocused) ? badgeCount : ((!selected) ? 0 : 1), item, Currency.Types.Pearls, item.CurrentStage.StoreData.ProcessedCataloguePearlPrice);
+				badgeCount++;
+				if (focusedItem != null && !isFocused)
 				{
 					continue;
 				}
-				if (!flag)
+				if (!selected)
 				{
 					UpdateSelectedItem(item, null);
 					item.SelectedCurrency = Currency.Types.Pearls;
-					flag = true;
+					selected = true;
 					giftButton.UpdateButtonWithItem(item);
 				}
 			}

@@ -161,7 +161,7 @@ public class ItemCollection : ObjectCollection<Item>
 	/// </summary>
 	public override Item CreateObject(string objectID, int stacks, bool fromData, bool updateObjective)
 	{
-		bool flag = false;
+		bool removedEquipped = false;
 		if (Manager<GameManager>.Instance.ItemSystem.ReachedMaximumObjects(objectID) || Manager<GameManager>.Instance.ItemSystem.Resources.Objects[objectID].Component.CurrentStage.OwnsUpgrade)
 		{
 			return null;
@@ -178,7 +178,7 @@ public class ItemCollection : ObjectCollection<Item>
 					{
 						// Records whether any removed predecessor was equipped, so the new upgrade
 						// can be equipped in its place after creation.
-						flag = true;
+						removedEquipped = true;
 					}
 					item.RemoveObject();
 				}
@@ -187,14 +187,14 @@ public class ItemCollection : ObjectCollection<Item>
 				upgradeComponent = Manager<GameManager>.Instance.ItemSystem.Resources.Objects[upgradeComponent.CurrentStage.EquipmentData.RequiredEquipmentID].Component;
 			}
 		}
-		Item item2 = base.CreateObject(objectID, stacks, fromData, updateObjective);
-		if (flag)
+		Item createdItem = base.CreateObject(objectID, stacks, fromData, updateObjective);
+		if (removedEquipped)
 		{
 			Manager<GameManager>.Instance.Player.AreaIndicators.ClearIndicators();
-			item2.Equip(true);
+			createdItem.Equip(true);
 			Manager<GameManager>.Instance.Player.ResetAnimation(true);
 		}
-		return item2;
+		return createdItem;
 	}
 
 	/// <summary>

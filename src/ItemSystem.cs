@@ -78,19 +78,19 @@ public class ItemSystem : ObjectSystem<Item> {
     /// </summary>
     public void HandleInactivity() {
         if (!TimeData.IsToday(HandleData.LastLoadDate)) {
-            int maximum;
-            maximum = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 10;
+            int garbageToSpawn;
+            garbageToSpawn = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 10;
             // The first predicate filters the existing Item objects and the second filters the
             // resource templates. Both select the Garbage category, and the 20 and 11 arguments
             // are passed through as they stand.
-            CreateObjects(IntExtensions.Max(maximum, 10), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
+            CreateObjects(IntExtensions.Max(garbageToSpawn, 10), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
                         return i.CurrentStage.InformationData.Category == ItemInformationData.Categories.Garbage;
                     }), 20, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
                         return i.Component.CurrentStage.InformationData.Category == ItemInformationData.Categories.Garbage;
                     }));
-            int maximum2;
-            maximum2 = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 5;
-            CreateObjects(IntExtensions.Max(maximum2, 10), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
+            int shellsToSpawn;
+            shellsToSpawn = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 5;
+            CreateObjects(IntExtensions.Max(shellsToSpawn, 10), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
                         return i.CurrentStage.InformationData.Category == ItemInformationData.Categories.Collectable && i.CurrentStage.CollectableData.CollectableType == ItemCollectableData.CollectableTypes.Shell;
                     }), 11, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
                         return i.Component.CurrentStage.InformationData.Category == ItemInformationData.Categories.Collectable && i.Component.CurrentStage.CollectableData.CollectableType == ItemCollectableData.CollectableTypes.Shell;
