@@ -191,36 +191,36 @@ public class CollectableCaughtPopup : Popup
 
     private void OnDownloadLeaderboardEntries(LeaderboardScoresDownloaded_t param, bool biofailure)
     {
-        List<LeaderboardEntry_t> list = new List<LeaderboardEntry_t>();
+        List<LeaderboardEntry_t> entries = new List<LeaderboardEntry_t>();
         // Entries are copied out first because the downloaded entry handle is only read through
         // GetDownloadedLeaderboardEntry.
         for (int i = 0; i < param.m_cEntryCount; i++)
         {
             LeaderboardEntry_t item;
             SteamUserStats.GetDownloadedLeaderboardEntry(param.m_hSteamLeaderboardEntries, i, out item, null, 0);
-            list.Add(item);
+            entries.Add(item);
         }
-        List<CSteamID> list2 = new List<CSteamID>();
-        for (int j = 0; j < list.Count; j++)
+        List<CSteamID> players = new List<CSteamID>();
+        for (int j = 0; j < entries.Count; j++)
         {
             // The row index follows the order of the entries, so this depends on at most as many
             // entries as there are pooled rows. Here that is 10 against 11.
-            this.collectableScores[j].UpdateScore(list[j], list[j].m_steamIDUser == SteamUser.GetSteamID());
-            list2.Add(list[j].m_steamIDUser);
+            this.collectableScores[j].UpdateScore(entries[j], entries[j].m_steamIDUser == SteamUser.GetSteamID());
+            players.Add(entries[j].m_steamIDUser);
         }
         // Every branch makes the same call, so the outcome does not depend on whether the player
         // ranked.
         if (this.collectableScores.Find((LeaderboardScoreField s) => s.IsPlayerScore) != null)
         {
-            this.LoadPlayerDataSuccessful(list2);
+            this.LoadPlayerDataSuccessful(players);
         }
         else if (Manager<LeaderboardManager>.Instance.GetLocalRecord(this.scoreId) > 0f)
         {
-            this.LoadPlayerDataSuccessful(list2);
+            this.LoadPlayerDataSuccessful(players);
         }
         else
         {
-            this.LoadPlayerDataSuccessful(list2);
+            this.LoadPlayerDataSuccessful(players);
         }
     }
 
@@ -242,11 +242,11 @@ public class CollectableCaughtPopup : Popup
         }
         this.cachedTransforms["RetrievingScores"].gameObject.SetActive(false);
         // The result is -1 when the player is not in the list.
-        int num = this.collectableScores.FindIndex((LeaderboardScoreField s) => s.IsPlayerScore);
+        int playerIndex = this.collectableScores.FindIndex((LeaderboardScoreField s) => s.IsPlayerScore);
         // Focus two rows above the player, or three rows when the player is the last entry, so
         // that rows above the player stay in view. A player at index 5 of 10 gives 3; at index 9
         // of 10 it gives 6; these values then pass through Min(0).
-        this.focusedIndex = (num - ((num == players.Count - 1) ? 3 : 2)).Min(0);
+        this.focusedIndex = (playerIndex - ((playerIndex == players.Count - 1) ? 3 : 2)).Min(0);
         this.Reposition();
     }
 
@@ -278,16 +278,16 @@ public class CollectableCaughtPopup : Popup
     /// </summary>
     private void AlignPointer()
     {
-        float num = this.length - (int)this.length;
-        if (num == 0f)
+        float fraction = this.length - (int)this.length;
+        if (fraction == 0f)
         {
-            num = 1f;
+            fraction = 1f;
         }
         // A length of 2.3 gives a fraction of 0.3 and an offset of -0.2 ticks. A length of 0.5
         // uses the other branch and gives -1.0. A length of 3 gives an offset of 0.5.
-        float num2 = (this.length <= 1f) ? (-(1.5f - this.length)) : (num - 0.5f);
+        float offset = (this.length <= 1f) ? (-(1.5f - this.length)) : (fraction - 0.5f);
         Vector3 localPosition = this.cachedTransforms["Pointer"].localPosition;
-        localPosition.x = (this.cachedTransforms["Ruler2"].localPosition.x - this.cachedTransforms["Ruler1"].localPosition.x) * num2;
+        localPosition.x = (this.cachedTransforms["Ruler2"].localPosition.x - this.cachedTransforms["Ruler1"].localPosition.x) * offset;
         this.cachedTransforms["Pointer"].localPosition = localPosition;
     }
 

@@ -94,9 +94,9 @@ public class StockMarketPopup : Popup
 		SetStockIcon(stockMarket.Name);
 		// Holding any stock shows the sell panel, holding none shows the buy panel; the two are
 		// never shown together.
-		bool flag = Manager<StockManager>.Instance.GetStockByID(stockMarket.ID).Amount.IsPositive();
-		cachedTransforms["BuyStockContent"].gameObject.SetActive(!flag);
-		cachedTransforms["SellStockContent"].gameObject.SetActive(flag);
+		bool ownsStocks = Manager<StockManager>.Instance.GetStockByID(stockMarket.ID).Amount.IsPositive();
+		cachedTransforms["BuyStockContent"].gameObject.SetActive(!ownsStocks);
+		cachedTransforms["SellStockContent"].gameObject.SetActive(ownsStocks);
 		// Started by name so Disable can stop it with StopCoroutine using the same string.
 		StartCoroutine("UpdateStockInfo");
 	}
@@ -112,9 +112,9 @@ public class StockMarketPopup : Popup
 		Stock stockByID = Manager<StockManager>.Instance.GetStockByID(stockMarket.ID);
 		// Remaining room under the ownership cap; if the cap is already reached this is zero or
 		// less and amount is clamped down to it.
-		int num = stockByID.MaxOwnedStocks - stockByID.Amount;
+		int room = stockByID.MaxOwnedStocks - stockByID.Amount;
 		amount++;
-		amount = Mathf.Min(amount, num);
+		amount = Mathf.Min(amount, room);
 		UpdateAmount();
 	}
 
@@ -156,9 +156,9 @@ public class StockMarketPopup : Popup
 	{
 		Stock stockByID = Manager<StockManager>.Instance.GetStockByID(stockMarket.ID);
 		// Selling always sells the entire holding at the current value.
-		int num = stockByID.Amount * stockMarket.CurrentValue;
-		Manager<StockManager>.Instance.GemsReceivedInSession += num;
-		Manager<DataManager>.Instance.PlayerData.Currency.Gems.Add(num);
+		int gems = stockByID.Amount * stockMarket.CurrentValue;
+		Manager<StockManager>.Instance.GemsReceivedInSession += gems;
+		Manager<DataManager>.Instance.PlayerData.Currency.Gems.Add(gems);
 		// Profit is computed before RemoveStock, since afterwards Amount is zero and the result
 		// would be lost.
 		Manager<AchievementsManager>.Instance.HandleStockMarketProfit((stockMarket.CurrentValue - stockByID.AverageBuyPrice) * stockByID.Amount);
@@ -193,9 +193,9 @@ public class StockMarketPopup : Popup
 
 	private void UpdateAmount()
 	{
-		int num = amount * stockMarket.CurrentValue;
+		int price = amount * stockMarket.CurrentValue;
 		amountLabel.text = amount.ToString();
-		priceLabel.text = num.ToString();
+		priceLabel.text = price.ToString();
 		buyStockButton.UpdateState((!amount.IsPositive()) ? Button.States.Inactive : Button.States.Active);
 	}
 
@@ -206,12 +206,12 @@ public class StockMarketPopup : Popup
 		sellingPriceLabel.text = (stockMarket.CurrentValue * stockByID.Amount).ToString();
 		// Negative means a loss; the label shows the magnitude and the colour and wording carry
 		// the sign.
-		int num = (stockMarket.CurrentValue - stockByID.AverageBuyPrice) * stockByID.Amount;
-		profitLabel.text = Mathf.Abs(num).ToString();
-		string text = (num < 0) ? "LOSS" : "PROFIT";
+		int profit = (stockMarket.CurrentValue - stockByID.AverageBuyPrice) * stockByID.Amount;
+		profitLabel.text = Mathf.Abs(profit).ToString();
+		string text = (profit < 0) ? "LOSS" : "PROFIT";
 		sellContentLocalizedObject.UpdateLabel(string.Empty, sellContentLocalizedObject.GetString(text).ToLower());
 		totalLocalizedObject.UpdateLabel(string.Empty, totalLocalizedObject.GetString(text).ToUpper());
-		profitLabel.color = ((num >= 0) ? profitColor : lossColor);
+		profitLabel.color = ((profit >= 0) ? profitColor : lossColor);
 		profitLabel.cachedTransform.parent.GetComponent<CenterContent>().Center();
 	}
 
@@ -255,18 +255,18 @@ public class StockMarketPopup : Popup
 	private void UpdateBaseLine()
 	{
 		// Vertical span of the graph area in local units, used to scale prices to heights.
-		float num = 171f / 190f;
+		float graphHeight = 171f / 190f;
 		int averageBuyPrice = Manager<StockManager>.Instance.GetStockByID(stockMarket.ID).AverageBuyPrice;
 		// An average buy price of zero means nothing is held, so the baseline is hidden.
 		cachedTransforms["BaseLine"].gameObject.SetActive(averageBuyPrice != 0);
-		float num2 = baselineStartHeight;
+		float baselineHeight = baselineStartHeight;
 		if (averageBuyPrice != 0)
 		{
 			// Maps the buy price linearly between min and max: min gives the start height, max
 			// gives start plus the full span. Equal max and min divides by zero.
-			num2 = baselineStartHeight + num / (float)(stockMarket.MaxValue - stockMarket.MinValue) * (float)(averageBuyPrice - stockMarket.MinValue);
+			baselineHeight = baselineStartHeight + graphHeight / (float)(stockMarket.MaxValue - stockMarket.MinValue) * (float)(averageBuyPrice - stockMarket.MinValue);
 		}
-		cachedTransforms["BaseLine"].localPosition = new Vector3(cachedTransforms["BaseLine"].localPosition.x, num2 + StockGraphVisual.LINE_WIDTH, cachedTransforms["BaseLine"].localPosition.z);
+		cachedTransforms["BaseLine"].localPosition = new Vector3(cachedTransforms["BaseLine"].localPosition.x, baselineHeight + StockGraphVisual.LINE_WIDTH, cachedTransforms["BaseLine"].localPosition.z);
 		MeshFilter component = cachedTransforms["BaseLine"].GetComponent<MeshFilter>();
 		// Only the first four UVs are set, so the baseline mesh is expected to be a single quad.
 		Vector2[] array = new Vector2[component.mesh.uv.Length];
