@@ -98,7 +98,7 @@ public class ActionFishing : CharacterAction
 		{
 			// The result is true when the fish sets a new local record; the popup receives the
 			// inverse.
-			bool flag = Manager<LeaderboardManager>.Instance.SetLocalRecord(this.fishItem.ID, Manager<GameManager>.Instance.FishSystem.FishBiting.FishLength, ItemCollectableData.CollectableTypes.Fish);
+			bool isNewRecord = Manager<LeaderboardManager>.Instance.SetLocalRecord(this.fishItem.ID, Manager<GameManager>.Instance.FishSystem.FishBiting.FishLength, ItemCollectableData.CollectableTypes.Fish);
 			Manager<NotificationManager>.Instance.AddStoryNotification(StoryNotification.NotificationType.CaughtFish, new object[]
 			{
 				Manager<GameManager>.Instance.FishSystem.CaughtFishInSession
@@ -109,7 +109,7 @@ public class ActionFishing : CharacterAction
 				Manager<LevelManager>.Instance.AddXP(this.fishItem.CurrentStage.CollectableData.XP, true, false);
 			}
 			Manager<MenuManager>.Instance.Set<Popup>("FishCaughtPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
-			(Manager<MenuManager>.Instance.Get<Popup>("FishCaughtPopup") as FishCaughtPopup).UpdatePanel(this.fishItem, true, !flag);
+			(Manager<MenuManager>.Instance.Get<Popup>("FishCaughtPopup") as FishCaughtPopup).UpdatePanel(this.fishItem, true, !isNewRecord);
 			Manager<MenuManager>.Instance.InGameMenu.HandleFishing(false);
 			Manager<GameManager>.Instance.Player.CharacterActions.TargetPosition = Vector3.zero;
 			this.character.EquipedItem.GetAnimation().Play("fishcancel");

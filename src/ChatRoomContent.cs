@@ -95,8 +95,8 @@ public class ChatRoomContent : UIObject
 	{
 		// Sending needs non-empty valid text and more than TimeBetweenMessages seconds since the
 		// last send.
-		bool flag = !string.IsNullOrEmpty(messageInput.value) && messageInput.value.IsValidMessage() && Time.realtimeSinceStartup - lastMessageTime > Manager<ChatManager>.Instance.TimeBetweenMessages;
-		submitButton.UpdateState((!flag) ? Button.States.Inactive : Button.States.Active);
+		bool canSend = !string.IsNullOrEmpty(messageInput.value) && messageInput.value.IsValidMessage() && Time.realtimeSinceStartup - lastMessageTime > Manager<ChatManager>.Instance.TimeBetweenMessages;
+		submitButton.UpdateState((!canSend) ? Button.States.Inactive : Button.States.Active);
 	}
 
 	public override void Refresh()

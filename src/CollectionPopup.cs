@@ -161,9 +161,9 @@ public class CollectionPopup : Popup
         {
             // A badge at zero stacks was showing as empty, so it needs its full information
             // restored, not just the count.
-            bool flag = itemBadge.Stacks == 0;
+            bool wasEmpty = itemBadge.Stacks == 0;
             itemBadge.Stacks += this.stacksMoved;
-            if (flag)
+            if (wasEmpty)
             {
                 itemBadge.UpdateInformation(true);
             }
@@ -204,9 +204,9 @@ public class CollectionPopup : Popup
             }
         }
         this.stacksMoved = ((this.moveMode != CollectionPopup.MoveModes.All) ? 1 : selectedBadge.Stacks);
-        bool flag = itemBadge.Stacks == 0;
+        bool wasEmpty = itemBadge.Stacks == 0;
         itemBadge.Stacks += this.stacksMoved;
-        if (flag)
+        if (wasEmpty)
         {
             itemBadge.UpdateBadge(selectedBadge.Item, false, false, this.stacksMoved);
             itemBadge.Enable();

@@ -123,11 +123,11 @@ public class QuestPopup : RewardPopup
 		cachedTransforms["Active"].gameObject.SetActive(Manager<QuestManager>.Instance.LastRequestedQuest != null && questState != Quest.QuestStates.Complete);
 		// Skipping is offered only for an active, unfinished, non-tutorial quest; otherwise the
 		// non-resignable panel is shown.
-		bool flag = Manager<QuestManager>.Instance.LastRequestedQuest != null && questState != Quest.QuestStates.Complete && !Manager<QuestManager>.Instance.LastRequestedQuest.ObjectiveComplete && !Manager<QuestManager>.Instance.LastRequestedQuest.Tutorial;
-		cachedTransforms["Resignable"].gameObject.SetActive(flag);
-		cachedTransforms["NotResignable"].gameObject.SetActive(!flag);
+		bool resignable = Manager<QuestManager>.Instance.LastRequestedQuest != null && questState != Quest.QuestStates.Complete && !Manager<QuestManager>.Instance.LastRequestedQuest.ObjectiveComplete && !Manager<QuestManager>.Instance.LastRequestedQuest.Tutorial;
+		cachedTransforms["Resignable"].gameObject.SetActive(resignable);
+		cachedTransforms["NotResignable"].gameObject.SetActive(!resignable);
 		cachedTransforms["Completed"].gameObject.SetActive(Manager<QuestManager>.Instance.LastRequestedQuest != null && questState == Quest.QuestStates.Complete);
-		if (flag)
+		if (resignable)
 		{
 			cachedTransforms["Pearl"].gameObject.SetActive(BuildProfile.Instance.PearlsActive);
 			cachedTransforms["Gem"].gameObject.SetActive(!BuildProfile.Instance.PearlsActive);

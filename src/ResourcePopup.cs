@@ -51,10 +51,10 @@ public class ResourcePopup : SellPopup
 		base.Show();
 		// The upgrade panel appears only while the silo has a later stage and no game event is
 		// running; otherwise the current stage is shown.
-		bool flag = !silo.LastStage && silo.GameEvent == null;
-		cachedTransforms["Silo"].gameObject.SetActive(!flag);
-		cachedTransforms["Upgrade"].gameObject.SetActive(flag);
-		if (flag)
+		bool canUpgrade = !silo.LastStage && silo.GameEvent == null;
+		cachedTransforms["Silo"].gameObject.SetActive(!canUpgrade);
+		cachedTransforms["Upgrade"].gameObject.SetActive(canUpgrade);
+		if (canUpgrade)
 		{
 			buildButton.UpdateState((silo.GameEvent != null) ? Button.States.Inactive : Button.States.Active);
 			buildButtonLocalizedObject.UpdateLabel(silo.FirstStage ? "BUILD_BUTTON" : "UPGRADE_BUTTON");

@@ -75,7 +75,7 @@ public class RewardPopup : Popup
 		{
 			index = 0;
 			// Doubling needs the caller's permission, a ready rewarded video and a listed popup.
-			bool flag = allowDoubleReward && Manager<AdvertisementManager>.Instance.HasRewardedVideo() && doubleRewardPopupList.Contains(ClassName);
+			bool canDouble = allowDoubleReward && Manager<AdvertisementManager>.Instance.HasRewardedVideo() && doubleRewardPopupList.Contains(ClassName);
 			if (reward.XPReward.IsPositive())
 			{
 				rewardBadges[index].UpdateBadge(reward.XPReward);
@@ -83,7 +83,7 @@ public class RewardPopup : Popup
 			}
 			if (reward.GemRewardExists)
 			{
-				if (flag)
+				if (canDouble)
 				{
 					rewardBadges[index].ShowDoubleCurrencyBadge(Currency.Types.Gems, reward);
 				}
@@ -95,7 +95,7 @@ public class RewardPopup : Popup
 			}
 			if (reward.PearlRewardExists)
 			{
-				if (flag)
+				if (canDouble)
 				{
 					rewardBadges[index].ShowDoubleCurrencyBadge(Currency.Types.Pearls, reward);
 				}
@@ -107,7 +107,7 @@ public class RewardPopup : Popup
 			}
 			if (reward.SpeedUpRewardExists)
 			{
-				if (flag)
+				if (canDouble)
 				{
 					rewardBadges[index].ShowDoubleCurrencyBadge(Currency.Types.SpeedUps, reward);
 				}
