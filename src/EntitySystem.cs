@@ -99,8 +99,8 @@ public class EntitySystem : ObjectSystem<Entity> {
 	public void HandleInactivity() {
 		if( !TimeData.IsToday(HandleData.LastLoadDate) ) {
 			// create 10 rocks for every day inactive
-			int numberOfRocks = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 10;
-			CreateObjects(numberOfRocks.Max(10), "SpawnRock", 0, e => { return e.Category == Entity.Categories.Rock; }, 25, e => { return e.Component.Category == Entity.Categories.Rock; });
+			int numberOfRocks = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * Constants.RANDOM_STONES_PER_DAY;
+			CreateObjects(numberOfRocks.Max(Constants.MAX_RANDOM_STONES_SPAWNED), "SpawnRock", 0, e => { return e.Category == Entity.Categories.Rock; }, Constants.MAX_RANDOM_STONES_AVAILABLE, e => { return e.Component.Category == Entity.Categories.Rock; });
 		}
 	}
 }

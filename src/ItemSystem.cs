@@ -41,12 +41,13 @@ public class ItemSystem : ObjectSystem<Item> {
 
     public override void Initialize(ObjectResources<Item> _resources) {
         // The collections must exist before base.Initialize runs, because anything created during
-        // base setup can reach them through these accessors. Inventory is created with 15 and Silo
-        // with 9 and 99, and only Cabinet gets true as its last argument.
+        // base setup can reach them through these accessors. Inventory, Cabinet and Silo take their
+        // object limits from Constants, Silo also has 99 stacks, and only Cabinet gets true as its
+        // last argument.
         collections.Add("Outfits", new ItemCollection("Outfits", this, 0, 0, false));
-        collections.Add("Inventory", new ItemCollection("Inventory", this, 15, 0, false));
-        collections.Add("Cabinet", new ItemCollection("Cabinet", this, 0, 0, true));
-        collections.Add("Silo", new ItemCollection("Silo", this, 9, 99, false));
+        collections.Add("Inventory", new ItemCollection("Inventory", this, Constants.MAX_ITEMS, 0, false));
+        collections.Add("Cabinet", new ItemCollection("Cabinet", this, Constants.MAX_STORAGE, 0, true));
+        collections.Add("Silo", new ItemCollection("Silo", this, Constants.MAX_RESOURCES, 99, false));
         collections.Add("Equipment", new ItemCollection("Equipment", this, 0, 0, false));
         collections.Add("Invisible", new ItemCollection("Invisible", this, 0, 0, false));
         base.Initialize(_resources);
@@ -79,20 +80,19 @@ public class ItemSystem : ObjectSystem<Item> {
     public void HandleInactivity() {
         if (!TimeData.IsToday(HandleData.LastLoadDate)) {
             int garbageToSpawn;
-            garbageToSpawn = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 10;
+            garbageToSpawn = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * Constants.RANDOM_GARBAGE_PER_DAY;
             // The first predicate filters the existing Item objects and the second filters the
-            // resource templates. Both select the Garbage category, and the 20 and 11 arguments
-            // are passed through as they stand.
-            CreateObjects(IntExtensions.Max(garbageToSpawn, 10), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
+            // resource templates. Both select the Garbage category.
+            CreateObjects(IntExtensions.Max(garbageToSpawn, Constants.MAX_RANDOM_GARBAGE_SPAWNED), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
                         return i.CurrentStage.InformationData.Category == ItemInformationData.Categories.Garbage;
-                    }), 20, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
+                    }), Constants.MAX_RANDOM_GARBAGE_AVAILABLE, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
                         return i.Component.CurrentStage.InformationData.Category == ItemInformationData.Categories.Garbage;
                     }));
             int shellsToSpawn;
-            shellsToSpawn = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 5;
-            CreateObjects(IntExtensions.Max(shellsToSpawn, 10), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
+            shellsToSpawn = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * Constants.RANDOM_SHELLS_PER_DAY;
+            CreateObjects(IntExtensions.Max(shellsToSpawn, Constants.MAX_RANDOM_SHELLS_SPAWNED), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
                         return i.CurrentStage.InformationData.Category == ItemInformationData.Categories.Collectable && i.CurrentStage.CollectableData.CollectableType == ItemCollectableData.CollectableTypes.Shell;
-                    }), 11, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
+                    }), Constants.MAX_RANDOM_SHELLS_AVAILABLE, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
                         return i.Component.CurrentStage.InformationData.Category == ItemInformationData.Categories.Collectable && i.Component.CurrentStage.CollectableData.CollectableType == ItemCollectableData.CollectableTypes.Shell;
                     }));
         }

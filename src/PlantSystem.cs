@@ -54,9 +54,9 @@ public class PlantSystem : ObjectSystem<Plant>
         {
             // Ten weeds per day away, capped at 15 (Max is a cap here); for example 3 days gives
             // 30, cut to 15.
-            int weedToGrow = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 10;
+            int weedToGrow = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * Constants.RANDOM_WEED_PER_DAY;
             // The total weed count also stays under 40.
-            CreateRandomPlants(weedToGrow.Max(15), PlantData.Categories.Weed, 40, new string[1] { "WEED" });
+            CreateRandomPlants(weedToGrow.Max(Constants.MAX_RANDOM_WEED_SPAWNED), PlantData.Categories.Weed, Constants.MAX_RANDOM_WEED_AVAILABLE, new string[1] { "WEED" });
         }
     }
     /// <summary>
@@ -162,7 +162,7 @@ public class PlantSystem : ObjectSystem<Plant>
         // Weeds are seeded only for a save that does not exist yet and only when the intro
         // tutorial is off.
         if(!HandleData.HasKey(HandleData.ActiveSaveId) && Manager<TutorialManager>.Instance.IntroTutorial == false)
-            CreateRandomPlants(100, PlantData.Categories.Weed, 40, new string[1] { "WEED" });
+            CreateRandomPlants(100, PlantData.Categories.Weed, Constants.MAX_RANDOM_WEED_AVAILABLE, new string[1] { "WEED" });
     }
 
     /// <summary>

@@ -43,8 +43,8 @@ public class PlayerHouse : SavableArrayList {
         if (!TimeData.IsToday(HandleData.LastLoadDate))
         {
             // Two per day away, taken through Max with 5.
-            int cobwebsToAdd = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 2;
-            cobwebsToAdd = cobwebsToAdd.Max(5);
+            int cobwebsToAdd = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * Constants.RANDOM_COBWEBS_PER_DAY;
+            cobwebsToAdd = cobwebsToAdd.Max(Constants.MAX_RANDOM_COBWEBS_SPAWNED);
 
             List<Entity> cobwebs = Manager<GameManager>.Instance.EntitySystem.Objects.FindAll(o => o.Category == Entity.Categories.Cobweb);
 
@@ -52,7 +52,7 @@ public class PlayerHouse : SavableArrayList {
                 List<Entity> currentCobwebs = cobwebs.FindAll(c => room.IsWithinBounds(c.CenterPosition));
 
                 // Rooms are filled toward 5 cobwebs, with Max against what is left to add.
-                int spawnAmount = 5 - currentCobwebs.Count;
+                int spawnAmount = Constants.MAX_RANDOM_COBWEBS_PER_ROOM - currentCobwebs.Count;
                 spawnAmount = spawnAmount.Max(cobwebsToAdd);
 
                 if (spawnAmount.IsPositive()) {
