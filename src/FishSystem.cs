@@ -107,7 +107,7 @@ public class FishSystem : SavableHashtableSystem {
   
   // Init fish
   public void SetTargetFishCount() { 
-    targetFishCount = 8;
+    targetFishCount = Constants.MAX_FISH_ACTIVE;
   }
   
   // Init fishing float
@@ -373,7 +373,7 @@ public class FishSystem : SavableHashtableSystem {
       UpdateFishFood();
     
       // Spawn fish so there is always enough around
-      while(activeFish.Count < targetFishCount && catchAttemptsToday < 99) {
+      while(activeFish.Count < targetFishCount && catchAttemptsToday < Constants.MAX_FISH_ATTEMPTS_PER_DAY) {
         SpawnFish();
       }
     }

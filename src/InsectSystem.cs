@@ -83,7 +83,7 @@ public class InsectSystem : SavableHashtableSystem
 	
 	public void SetTargetInsectCount()
 	{
-		targetInsectCount = 5;
+		targetInsectCount = Constants.MAX_INSECTS_ACTIVE;
 	}
 	
 	/// <summary>
@@ -148,7 +148,7 @@ public class InsectSystem : SavableHashtableSystem
 		{
 			// Refills every frame to the target; at 99 catch attempts for the day spawning stops.
 			// With no free tile off screen GetSpawnPosition may return a tile on screen.
-			while(activeInsects.Count < targetInsectCount && catchAttemptsToday < 99)
+			while(activeInsects.Count < targetInsectCount && catchAttemptsToday < Constants.MAX_INSECTS_ATTEMPTS_PER_DAY)
 			{
 				SpawnNewInsect();
 			}
@@ -171,7 +171,7 @@ public class InsectSystem : SavableHashtableSystem
 				// probe point.
 				distance = Vector3.Distance(new Vector3(position.x, activeInsects[i].CachedTransform.position.y, position.z), activeInsects[i].CachedTransform.position);
 				
-				if (distance < 1.2f)
+				if (distance < Constants.CATCH_RANGE)
 				{
 					return activeInsects[i].CachedTransform.position;
 				}
@@ -195,7 +195,7 @@ public class InsectSystem : SavableHashtableSystem
 				distance = Vector3.Distance(new Vector3(Manager<GameManager>.Instance.Player.CachedTransform.position.x, activeInsects[i].CachedTransform.position.y, Manager<GameManager>.Instance.Player.CachedTransform.position.z), activeInsects[i].CachedTransform.position);
 			
 				// Catch distance
-				if (distance < 1.2f)
+				if (distance < Constants.CATCH_RANGE)
 				{ 
 					relative = activeInsects[i].CachedTransform.position - Manager<GameManager>.Instance.Player.CachedTransform.position;
             		// Atan2(x, z) gives the yaw measured from +Z, the same convention as
@@ -203,7 +203,7 @@ public class InsectSystem : SavableHashtableSystem
             		angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 	
 					// Within FOV
-					if (Mathf.Abs(Mathf.DeltaAngle(Manager<GameManager>.Instance.Player.CachedTransform.eulerAngles.y, angle)) < 90f)
+					if (Mathf.Abs(Mathf.DeltaAngle(Manager<GameManager>.Instance.Player.CachedTransform.eulerAngles.y, angle)) < Constants.CATCH_CONE_ANGLE)
 					{
 						// Set target insect
 						if (targetInsect == null)
@@ -369,7 +369,7 @@ public class InsectSystem : SavableHashtableSystem
 		}
 		
 		// Flying insects sit 0.02 higher than crawling ones above the 0.5 ground height.
-		return new Vector3(spawnPosition.x, 0.5f + (flying ? 0.04f : 0.02f), spawnPosition.y);
+		return new Vector3(spawnPosition.x, Constants.WORLD_GROUND_LEVEL + (flying ? Constants.INSECT_FLYING_OFFSET : Constants.INSECT_CRAWLING_OFFSET), spawnPosition.y);
 	}
 	
 	private bool OutOfScreen(Vector3 _point)
