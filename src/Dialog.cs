@@ -279,7 +279,7 @@ public class Dialog : SavableHashtable
 		{
 			// Size of the no-repeat window: all chit-chats up to 30. With 12 loaded, a chit-chat
 			// can repeat only after all 12 have been shown.
-			return dialogs[DialogTypes.ChitChat].Count < 30 ? dialogs[DialogTypes.ChitChat].Count : 30;
+			return dialogs[DialogTypes.ChitChat].Count < Constants.UNIQUE_CHITCHATS_ON_A_ROW ? dialogs[DialogTypes.ChitChat].Count : Constants.UNIQUE_CHITCHATS_ON_A_ROW;
 		}
 	}
 	
@@ -293,7 +293,7 @@ public class Dialog : SavableHashtable
 		{
 			// Daily limit is the chit-chat count capped at 5. Reads dialogs[ChitChat] directly, so
 			// this throws when the NPC has no chit-chat files.
-			return dialogs[DialogTypes.ChitChat].Count < 5 ? dialogs[DialogTypes.ChitChat].Count : 5;
+			return dialogs[DialogTypes.ChitChat].Count < Constants.UNIQUE_CHITCHATS_PER_DAY ? dialogs[DialogTypes.ChitChat].Count : Constants.UNIQUE_CHITCHATS_PER_DAY;
 		}
 	}
 
@@ -868,7 +868,7 @@ public class Dialog : SavableHashtable
 	private IEnumerator DelayedEmotion(bool player, DialogLine dialogLine)
 	{
 		// Waits briefly so the idle and talk animations set in EmoteLine apply first.
-		yield return new WaitForSeconds(0.1f);
+		yield return new WaitForSeconds(Constants.DIALOG_EMOTION_DELAY);
 		
 		// Skips the emotion if the player has moved to another line or closed the dialog menu
 		// during the wait.

@@ -435,7 +435,7 @@ public class QuestManager : Manager<QuestManager>
 			if (lastRequestedTree == null)
 			{
 				// and we already have 3 currently active quests
-				if (activeQuestTrees.Count >= 3)
+				if (activeQuestTrees.Count >= Constants.MAX_ACTIVE_QUEST_TREES)
 				{
 					// try to find an accepted tree for this NPC that has no active quest
 					inactiveTree = activeQuestTrees.Find(t => t.ActiveQuest == null && t.QuestGiver == npc.npcType);
@@ -704,12 +704,12 @@ public class QuestManager : Manager<QuestManager>
 
 		DialogMenu dialogMenu = Manager<MenuManager>.Instance.Get<Menu>("DialogMenu") as DialogMenu;
 
-		while (activeQuestTrees.Count < 3)
+		while (activeQuestTrees.Count < Constants.MAX_ACTIVE_QUEST_TREES)
 		{
 			startTime = Time.realtimeSinceStartup;
 			elapsed = 0.0f;
 
-			while (!instant && elapsed < 30.0f)
+			while (!instant && elapsed < Constants.START_NEW_QUEST_EACH_SECONDS)
 			{
 				while (Manager<MenuManager>.Instance.Transitions.Assigned || !Manager<MenuManager>.Instance.InGameMenu.Enabled || Manager<TutorialManager>.Instance.IsTutorialActive)
 				{
@@ -726,7 +726,7 @@ public class QuestManager : Manager<QuestManager>
 			}
 
 			// Checked again after the wait, because quests may have been started in the meantime.
-			if (activeQuestTrees.Count >= 3)
+			if (activeQuestTrees.Count >= Constants.MAX_ACTIVE_QUEST_TREES)
 			{
 				handleNewQuests = null;
 				yield break;

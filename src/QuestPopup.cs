@@ -45,7 +45,7 @@ public class QuestPopup : RewardPopup
 		newQuestLocalizedObject = cachedTransforms["New"].FindChild("Description").GetComponent<LocalizedObject>();
 		objectiveGrid = cachedTransforms["ObjectiveGrid"].GetComponent<UIGrid>();
 		// Six objective badges at most; objectives beyond the sixth are not shown.
-		InitializeObjects(objectiveBadges, 6, objectiveBadgePrefab, cachedTransforms["ObjectiveGrid"]);
+		InitializeObjects(objectiveBadges, Constants.MAX_OBJECTIVES, objectiveBadgePrefab, cachedTransforms["ObjectiveGrid"]);
 		objectiveBadges.ForEach(delegate(ObjectiveBadge o)
 		{
 			o.Initialize(objectiveBadges.IndexOf(o));

@@ -166,7 +166,7 @@ public class StarterPackManager : Manager<StarterPackManager>
 	public void StartStarterPack( string id = null )
 	{
 		//Is there already an active starter pack?
-		if ( activeStarterPacks.Count >= 1 ) return;
+		if ( activeStarterPacks.Count >= Constants.MAX_ACTIVE_STARTER_PACKS ) return;
 
 		//Get starter pack.
 		StarterPack starterPack = string.IsNullOrEmpty( id ) ? starterPacks.FindAll( p => p.IsAvailable( StarterPack.PackTypes.Store ) ).RandomEntry() : starterPacks.Find( p => p.ID == id );
