@@ -29,14 +29,14 @@ public class Currency : SavableHashtable
             case Types.Gems:
                 // A maxAmount of 0 counts as no limit, because Set and Add only apply Max when the
                 // limit is positive.
-                maxAmount = 0;
+                maxAmount = Constants.MAX_GEMS;
                 break;
             case Types.Pearls:
-                maxAmount = 0;
+                maxAmount = Constants.MAX_PEARLS;
                 break;
             case Types.SpeedUps:
                 // Only speed-ups have a positive limit.
-                maxAmount = 25;
+                maxAmount = Constants.MAX_SPEEDUPS;
                 break;
             default:
                 break;

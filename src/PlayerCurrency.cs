@@ -44,9 +44,9 @@ public class PlayerCurrency : SavableArrayList {
     }
 
     public void NewGame() {
-        Gems.Set(0);
-        Pearls.Set(0);
-        SpeedUps.Set(0);
+        Gems.Set(Constants.START_GEMS);
+        Pearls.Set(Constants.START_PEARLS);
+        SpeedUps.Set(Constants.START_SPEEDUPS);
     }
 
     protected override void SetList() {
