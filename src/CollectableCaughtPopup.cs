@@ -96,7 +96,7 @@ public class CollectableCaughtPopup : Popup
         // RetrieveScores.
         this.cachedTransforms["PopupPanel"].FindChild("Content/FriendRankings/Background/Title/Title").GetComponent<LocalizedObject>().UpdateLabel(string.Empty, new object[]
         {
-            10
+            Constants.NUMBER_OF_RANKS
         });
     }
 

@@ -177,10 +177,10 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 	
 	public override void InitializeBase()
 	{
-		buttonsVisible = 8.0f;
+		buttonsVisible = Constants.QUICK_INVENTORY_ITEMS_VISIBLE;
 		// Fifteen slots with eight visible, so the bar scrolls once more than eight items are
 		// shown.
-		buttonCount = 15;
+		buttonCount = Constants.MAX_QUICK_ITEMS;
 		
 		cachedTransforms.Add("Bar", transform.FindChild("QuickInventoryPanel/BarOffset/Bar"));
 		cachedTransforms.Add("ExpandButton", cachedTransforms["Bar"].FindChild("ExpandButton"));
@@ -516,7 +516,7 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 		var button = Manager<MenuManager>.Instance.BaseObjects.ScreenshotButton;
 		// Hides the screenshot button only while the open bar holds at least as many items as fit
 		// before it, about eight scaled by resolution and menu scale.
-		var visible = !open || items.Count.Max(Mathf.RoundToInt(8.0f)) < Mathf.RoundToInt(8.0f * (Manager<MenuManager>.Instance.ResolutionFactor / Manager<MenuManager>.Instance.InGameMenu.CachedTransform.localScale.x));
+		var visible = !open || items.Count.Max(Mathf.RoundToInt(Constants.QUICK_INVENTORY_ITEMS_VISIBLE)) < Mathf.RoundToInt(Constants.QUICK_INVENTORY_ITEMS_VISIBLE * (Manager<MenuManager>.Instance.ResolutionFactor / Manager<MenuManager>.Instance.InGameMenu.CachedTransform.localScale.x));
 
 		button.UpdateVisibility(visible);
 	}
