@@ -353,7 +353,7 @@ public class EnhancersProgressBarFloater : ProgressBarFloater
         bool isAdAvailable = Manager<AdvertisementManager>.Instance.HasRewardedVideo(true);
         // An ad replaces the speed-up count only when a rewarded video is ready and the cost is 10
         // speed-ups or fewer.
-        bool showAdvertisement = timeEvent != null && timeEvent.SpeedUpsRequired(true) <= 10 && isAdAvailable;
+        bool showAdvertisement = timeEvent != null && timeEvent.SpeedUpsRequired(true) <= Constants.REWARDED_VIDEO_SPEEDUPS && isAdAvailable;
         if (!showAdvertisement) {
             speedUpCount.text = timeEvent != null ? "" + timeEvent.SpeedUpsRequired(true) : "0";
         }

@@ -176,7 +176,7 @@ public class TimeEvent : GameEvent
 
 		// Cheap speed-ups of at most 10 are offered as a rewarded ad. Duration plus one second
 		// ensures it completes whatever has elapsed.
-		if (speedUpsCost <= 10 && Manager<AdvertisementManager>.Instance.HasRewardedVideo(true, true, true) == true)
+		if (speedUpsCost <= Constants.REWARDED_VIDEO_SPEEDUPS && Manager<AdvertisementManager>.Instance.HasRewardedVideo(true, true, true) == true)
 		{
 			float cachedDuration = this.Duration + 1;
 
