@@ -486,7 +486,7 @@ public partial class GameManager : Manager<GameManager>
                 // The player prefab is loaded at runtime by its resource path. Its fixed spawn
                 // point is raised 0.08 above the grid height sampled at (39, 41).
                 this.player = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/Characters/PlayerUnibody"))).GetComponent<Player>();
-                this.player.CachedTransform.position = new Vector3(149, GridData.GetHeight(39, 41) + 0.08f, 41);
+                this.player.CachedTransform.position = new Vector3(149, GridData.GetHeight(39, 41) + Constants.CHARACTER_SKIN_OFFSET, 41);
                 this.player.CachedTransform.eulerAngles = new Vector3(0, 135, 0);
                 // The player starts in the Playerhouse world even though the exterior world was
                 // generated and built just before.

@@ -18,7 +18,7 @@ public class Teleportable : MonoBehaviour
     {
         // Lifted slightly above the target point, presumably so it does not start inside the
         // floor.
-        transform.position = position + new Vector3(0, 0.08f, 0);
+        transform.position = position + new Vector3(0, Constants.CHARACTER_SKIN_OFFSET, 0);
         transform.eulerAngles = eulerAngles;
         teleportCooldown.Reset();
     }
