@@ -118,7 +118,7 @@ public class ItemCollection : ObjectCollection<Item>
 		{
 			return null;
 		}
-		if ((object)collection != this && (!isStorage || (object)collection != Manager<GameManager>.Instance.ItemSystem.Inventory))
+		if (collection != this && (!isStorage || collection != Manager<GameManager>.Instance.ItemSystem.Inventory))
 		{
 			return collection.CreateObject(data);
 		}

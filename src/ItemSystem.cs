@@ -68,7 +68,7 @@ public class ItemSystem : ObjectSystem<Item> {
         foreach (System.Collections.Generic.KeyValuePair<string, ItemCollection> current in collections) {
             // Cabinet is skipped, so items moved to overflow storage never take quest
             // reservations.
-            if ((object)current.Value != (object)Cabinet) current.Value.UpdateQuestStacks(questStacks);
+            if (current.Value != Cabinet) current.Value.UpdateQuestStacks(questStacks);
         }
     }
 
@@ -135,12 +135,12 @@ public class ItemSystem : ObjectSystem<Item> {
     /// </summary>
     public UnityEngine.GameObject CreateItem(string id, int x, int y, int layer = 0, bool fromData = false, bool isPlaced = false) {
         if (!resources.Objects.ContainsKey(id)) {
-            UnityEngine.Debug.LogError((object)("Item [" + id + "] wasn't found"));
+            UnityEngine.Debug.LogError("Item [" + id + "] wasn't found");
             return null;
         }
         ItemCollection itemCollection;
         itemCollection = resources.Objects[id].Component.Data.Collection;
-        if ((object)itemCollection != (object)Inventory) {
+        if (itemCollection != Inventory) {
             Item item;
             item = itemCollection.CreateObject(id, 1, fromData, false);
             if ((UnityEngine.Object)item != (UnityEngine.Object)null) item.CreateItemAppearence();
@@ -162,7 +162,7 @@ public class ItemSystem : ObjectSystem<Item> {
     /// </summary>
     protected override UnityEngine.GameObject CreateObject(System.Collections.Hashtable data) {
         UnityEngine.GameObject itemGo;
-        itemGo = CreateItem(HashtableExtensions.Get(data, "ID"), HandleData.StringToInt(0, HashtableExtensions.Get(data, "X")), HandleData.StringToInt(0, HashtableExtensions.Get(data, "Y")), HandleData.StringToInt(0, HashtableExtensions.Get(data, "Layer")), true, data.ContainsKey((object)"LinkedItem"));
+        itemGo = CreateItem(HashtableExtensions.Get(data, "ID"), HandleData.StringToInt(0, HashtableExtensions.Get(data, "X")), HandleData.StringToInt(0, HashtableExtensions.Get(data, "Y")), HandleData.StringToInt(0, HashtableExtensions.Get(data, "Layer")), true, data.ContainsKey("LinkedItem"));
         if ((UnityEngine.Object)itemGo != (UnityEngine.Object)null) {
             Item item;
             item = itemGo.GetComponent<Item>();
@@ -259,7 +259,7 @@ public class ItemSystem : ObjectSystem<Item> {
     public void ReserveInventorySpace(string id, int stacks = 1, FeedbackMessage.MessageTypes transferMessage = FeedbackMessage.MessageTypes.ItemTransferred) {
         ItemCollection collection;
         collection = resources.Objects[id].Component.Data.Collection;
-        if ((object)collection == (object)Inventory && collection.ReachedMax(id, stacks)) {
+        if (collection == Inventory && collection.ReachedMax(id, stacks)) {
             Item item;
             // Find returns null if every inventory entry is quest-reserved, and then nothing is
             // moved.
@@ -422,7 +422,7 @@ public class ItemSystem : ObjectSystem<Item> {
         if (collection == null) return null;
         bool forceTargetInventory;
         // Items that overflow to the Cabinet are stored differently and skip the quick inventory.
-        forceTargetInventory = (object)collection == (object)Cabinet;
+        forceTargetInventory = collection == Cabinet;
         Item newItem;
         newItem = collection.StoreObject(item, !forceTargetInventory, false);
         if (!Manager<TutorialManager>.Instance.IntroTutorial && handleAnimation) ((ItemAnimation)Manager<MenuManager>.Instance.AnimationObjects.GetAnimation(AnimationObjects.AnimationTypes.InventoryAnimation)).StartAnimation(item, default(UnityEngine.Vector3));
@@ -669,7 +669,7 @@ public class ItemSystem : ObjectSystem<Item> {
     }
 
     public string GetActionName(ItemEquipmentData.Actions action) {
-        if (!actionNames.ContainsKey(action)) actionNames.Add(action, System.Enum.GetName(typeof(ItemEquipmentData.Actions), (object)action));
+        if (!actionNames.ContainsKey(action)) actionNames.Add(action, System.Enum.GetName(typeof(ItemEquipmentData.Actions), action));
         return actionNames[action];
     }
 }
