@@ -138,7 +138,7 @@ public class CollectableCaughtPopup : Popup
         item.UpdateMaterials(this.cachedRenderer, false);
         // A title is shown when the item was just caught, or when it has been caught before (a
         // stored length greater than zero).
-        this.UpdateInformation((!isCaught) ? (this.length > 0f) : true);
+        this.UpdateInformation(isCaught || this.length > 0f);
         this.labels["Length"].text = this.length.ToString("F");
         this.labels["Record"].text = Manager<LeaderboardManager>.Instance.GetLocalRecord(this.scoreId).ToString("F");
         for (int i = 0; i < 4; i++)
