@@ -160,8 +160,8 @@ public class StarterPackManager : Manager<StarterPackManager>
 	}
 
 	/// <summary>
-	/// With no id, a random available store pack is chosen. The pack only goes live later, when the
-	/// scheduled event fires ActivateStarterPack.
+	/// With no id, a random available store pack is chosen. The pack goes live at once, inside
+	/// AddEvent, whose new starter-pack event calls ActivateStarterPack as it is set up.
 	/// </summary>
 	public void StartStarterPack( string id = null )
 	{
