@@ -74,8 +74,8 @@ public class ItemSystem : ObjectSystem<Item> {
 
     /// <summary>
     /// Runs only when the last load was on an earlier day. Each day away adds 10 litter items and 5
-    /// shells, with a floor of 10 for each. For example, 3 days away gives 30 litter and a
-    /// floor-raised 15 shells, and 1 day gives 10 of each.
+    /// shells, capped at 10 for each. For example, 3 days away gives 10 of each, and 1 day gives 10
+    /// litter and 5 shells.
     /// </summary>
     public void HandleInactivity() {
         if (!TimeData.IsToday(HandleData.LastLoadDate)) {
