@@ -41,12 +41,13 @@ public class ItemSystem : ObjectSystem<Item> {
 
     public override void Initialize(ObjectResources<Item> _resources) {
         // The collections must exist before base.Initialize runs, because anything created during
-        // base setup can reach them through these accessors. Inventory is created with 15 and Silo
-        // with 9 and 99, and only Cabinet gets true as its last argument.
+        // base setup can reach them through these accessors. Inventory, Cabinet and Silo take their
+        // object limits from Constants, Silo also has 99 stacks, and only Cabinet gets true as its
+        // last argument.
         collections.Add("Outfits", new ItemCollection("Outfits", this, 0, 0, false));
-        collections.Add("Inventory", new ItemCollection("Inventory", this, 15, 0, false));
-        collections.Add("Cabinet", new ItemCollection("Cabinet", this, 0, 0, true));
-        collections.Add("Silo", new ItemCollection("Silo", this, 9, 99, false));
+        collections.Add("Inventory", new ItemCollection("Inventory", this, Constants.MAX_ITEMS, 0, false));
+        collections.Add("Cabinet", new ItemCollection("Cabinet", this, Constants.MAX_STORAGE, 0, true));
+        collections.Add("Silo", new ItemCollection("Silo", this, Constants.MAX_RESOURCES, 99, false));
         collections.Add("Equipment", new ItemCollection("Equipment", this, 0, 0, false));
         collections.Add("Invisible", new ItemCollection("Invisible", this, 0, 0, false));
         base.Initialize(_resources);
@@ -67,32 +68,31 @@ public class ItemSystem : ObjectSystem<Item> {
         foreach (System.Collections.Generic.KeyValuePair<string, ItemCollection> current in collections) {
             // Cabinet is skipped, so items moved to overflow storage never take quest
             // reservations.
-            if ((object)current.Value != (object)Cabinet) current.Value.UpdateQuestStacks(questStacks);
+            if (current.Value != Cabinet) current.Value.UpdateQuestStacks(questStacks);
         }
     }
 
     /// <summary>
     /// Runs only when the last load was on an earlier day. Each day away adds 10 litter items and 5
-    /// shells, with a floor of 10 for each. For example, 3 days away gives 30 litter and a
-    /// floor-raised 15 shells, and 1 day gives 10 of each.
+    /// shells, capped at 10 for each. For example, 3 days away gives 10 of each, and 1 day gives 10
+    /// litter and 5 shells.
     /// </summary>
     public void HandleInactivity() {
         if (!TimeData.IsToday(HandleData.LastLoadDate)) {
-            int maximum;
-            maximum = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 10;
+            int garbageToSpawn;
+            garbageToSpawn = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * Constants.RANDOM_GARBAGE_PER_DAY;
             // The first predicate filters the existing Item objects and the second filters the
-            // resource templates. Both select the Garbage category, and the 20 and 11 arguments
-            // are passed through as they stand.
-            CreateObjects(IntExtensions.Max(maximum, 10), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
+            // resource templates. Both select the Garbage category.
+            CreateObjects(IntExtensions.Max(garbageToSpawn, Constants.MAX_RANDOM_GARBAGE_SPAWNED), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
                         return i.CurrentStage.InformationData.Category == ItemInformationData.Categories.Garbage;
-                    }), 20, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
+                    }), Constants.MAX_RANDOM_GARBAGE_AVAILABLE, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
                         return i.Component.CurrentStage.InformationData.Category == ItemInformationData.Categories.Garbage;
                     }));
-            int maximum2;
-            maximum2 = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * 5;
-            CreateObjects(IntExtensions.Max(maximum2, 10), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
+            int shellsToSpawn;
+            shellsToSpawn = TimeData.GetDaysElapsed(HandleData.LastLoadDate, TimeData.DateAndTime) * Constants.RANDOM_SHELLS_PER_DAY;
+            CreateObjects(IntExtensions.Max(shellsToSpawn, Constants.MAX_RANDOM_SHELLS_SPAWNED), "SpawnAtShore", 0, new System.Predicate<Item>((Item i) => {
                         return i.CurrentStage.InformationData.Category == ItemInformationData.Categories.Collectable && i.CurrentStage.CollectableData.CollectableType == ItemCollectableData.CollectableTypes.Shell;
-                    }), 11, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
+                    }), Constants.MAX_RANDOM_SHELLS_AVAILABLE, new System.Predicate<ObjectResourceData<Item>>((ObjectResourceData<Item> i) => {
                         return i.Component.CurrentStage.InformationData.Category == ItemInformationData.Categories.Collectable && i.Component.CurrentStage.CollectableData.CollectableType == ItemCollectableData.CollectableTypes.Shell;
                     }));
         }
@@ -135,12 +135,12 @@ public class ItemSystem : ObjectSystem<Item> {
     /// </summary>
     public UnityEngine.GameObject CreateItem(string id, int x, int y, int layer = 0, bool fromData = false, bool isPlaced = false) {
         if (!resources.Objects.ContainsKey(id)) {
-            UnityEngine.Debug.LogError((object)("Item [" + id + "] wasn't found"));
+            UnityEngine.Debug.LogError("Item [" + id + "] wasn't found");
             return null;
         }
         ItemCollection itemCollection;
         itemCollection = resources.Objects[id].Component.Data.Collection;
-        if ((object)itemCollection != (object)Inventory) {
+        if (itemCollection != Inventory) {
             Item item;
             item = itemCollection.CreateObject(id, 1, fromData, false);
             if ((UnityEngine.Object)item != (UnityEngine.Object)null) item.CreateItemAppearence();
@@ -162,7 +162,7 @@ public class ItemSystem : ObjectSystem<Item> {
     /// </summary>
     protected override UnityEngine.GameObject CreateObject(System.Collections.Hashtable data) {
         UnityEngine.GameObject itemGo;
-        itemGo = CreateItem(HashtableExtensions.Get(data, "ID"), HandleData.StringToInt(0, HashtableExtensions.Get(data, "X")), HandleData.StringToInt(0, HashtableExtensions.Get(data, "Y")), HandleData.StringToInt(0, HashtableExtensions.Get(data, "Layer")), true, data.ContainsKey((object)"LinkedItem"));
+        itemGo = CreateItem(HashtableExtensions.Get(data, "ID"), HandleData.StringToInt(0, HashtableExtensions.Get(data, "X")), HandleData.StringToInt(0, HashtableExtensions.Get(data, "Y")), HandleData.StringToInt(0, HashtableExtensions.Get(data, "Layer")), true, data.ContainsKey("LinkedItem"));
         if ((UnityEngine.Object)itemGo != (UnityEngine.Object)null) {
             Item item;
             item = itemGo.GetComponent<Item>();
@@ -259,7 +259,7 @@ public class ItemSystem : ObjectSystem<Item> {
     public void ReserveInventorySpace(string id, int stacks = 1, FeedbackMessage.MessageTypes transferMessage = FeedbackMessage.MessageTypes.ItemTransferred) {
         ItemCollection collection;
         collection = resources.Objects[id].Component.Data.Collection;
-        if ((object)collection == (object)Inventory && collection.ReachedMax(id, stacks)) {
+        if (collection == Inventory && collection.ReachedMax(id, stacks)) {
             Item item;
             // Find returns null if every inventory entry is quest-reserved, and then nothing is
             // moved.
@@ -422,7 +422,7 @@ public class ItemSystem : ObjectSystem<Item> {
         if (collection == null) return null;
         bool forceTargetInventory;
         // Items that overflow to the Cabinet are stored differently and skip the quick inventory.
-        forceTargetInventory = (object)collection == (object)Cabinet;
+        forceTargetInventory = collection == Cabinet;
         Item newItem;
         newItem = collection.StoreObject(item, !forceTargetInventory, false);
         if (!Manager<TutorialManager>.Instance.IntroTutorial && handleAnimation) ((ItemAnimation)Manager<MenuManager>.Instance.AnimationObjects.GetAnimation(AnimationObjects.AnimationTypes.InventoryAnimation)).StartAnimation(item, default(UnityEngine.Vector3));
@@ -669,7 +669,7 @@ public class ItemSystem : ObjectSystem<Item> {
     }
 
     public string GetActionName(ItemEquipmentData.Actions action) {
-        if (!actionNames.ContainsKey(action)) actionNames.Add(action, System.Enum.GetName(typeof(ItemEquipmentData.Actions), (object)action));
+        if (!actionNames.ContainsKey(action)) actionNames.Add(action, System.Enum.GetName(typeof(ItemEquipmentData.Actions), action));
         return actionNames[action];
     }
 }

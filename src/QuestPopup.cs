@@ -45,7 +45,7 @@ public class QuestPopup : RewardPopup
 		newQuestLocalizedObject = cachedTransforms["New"].FindChild("Description").GetComponent<LocalizedObject>();
 		objectiveGrid = cachedTransforms["ObjectiveGrid"].GetComponent<UIGrid>();
 		// Six objective badges at most; objectives beyond the sixth are not shown.
-		InitializeObjects(objectiveBadges, 6, objectiveBadgePrefab, cachedTransforms["ObjectiveGrid"]);
+		InitializeObjects(objectiveBadges, Constants.MAX_OBJECTIVES, objectiveBadgePrefab, cachedTransforms["ObjectiveGrid"]);
 		objectiveBadges.ForEach(delegate(ObjectiveBadge o)
 		{
 			o.Initialize(objectiveBadges.IndexOf(o));
@@ -123,11 +123,11 @@ public class QuestPopup : RewardPopup
 		cachedTransforms["Active"].gameObject.SetActive(Manager<QuestManager>.Instance.LastRequestedQuest != null && questState != Quest.QuestStates.Complete);
 		// Skipping is offered only for an active, unfinished, non-tutorial quest; otherwise the
 		// non-resignable panel is shown.
-		bool flag = Manager<QuestManager>.Instance.LastRequestedQuest != null && questState != Quest.QuestStates.Complete && !Manager<QuestManager>.Instance.LastRequestedQuest.ObjectiveComplete && !Manager<QuestManager>.Instance.LastRequestedQuest.Tutorial;
-		cachedTransforms["Resignable"].gameObject.SetActive(flag);
-		cachedTransforms["NotResignable"].gameObject.SetActive(!flag);
+		bool resignable = Manager<QuestManager>.Instance.LastRequestedQuest != null && questState != Quest.QuestStates.Complete && !Manager<QuestManager>.Instance.LastRequestedQuest.ObjectiveComplete && !Manager<QuestManager>.Instance.LastRequestedQuest.Tutorial;
+		cachedTransforms["Resignable"].gameObject.SetActive(resignable);
+		cachedTransforms["NotResignable"].gameObject.SetActive(!resignable);
 		cachedTransforms["Completed"].gameObject.SetActive(Manager<QuestManager>.Instance.LastRequestedQuest != null && questState == Quest.QuestStates.Complete);
-		if (flag)
+		if (resignable)
 		{
 			cachedTransforms["Pearl"].gameObject.SetActive(BuildProfile.Instance.PearlsActive);
 			cachedTransforms["Gem"].gameObject.SetActive(!BuildProfile.Instance.PearlsActive);

@@ -160,13 +160,13 @@ public class StarterPackManager : Manager<StarterPackManager>
 	}
 
 	/// <summary>
-	/// With no id, a random available store pack is chosen. The pack only goes live later, when the
-	/// scheduled event fires ActivateStarterPack.
+	/// With no id, a random available store pack is chosen. The pack goes live at once, inside
+	/// AddEvent, whose new starter-pack event calls ActivateStarterPack as it is set up.
 	/// </summary>
 	public void StartStarterPack( string id = null )
 	{
 		//Is there already an active starter pack?
-		if ( activeStarterPacks.Count >= 1 ) return;
+		if ( activeStarterPacks.Count >= Constants.MAX_ACTIVE_STARTER_PACKS ) return;
 
 		//Get starter pack.
 		StarterPack starterPack = string.IsNullOrEmpty( id ) ? starterPacks.FindAll( p => p.IsAvailable( StarterPack.PackTypes.Store ) ).RandomEntry() : starterPacks.Find( p => p.ID == id );
