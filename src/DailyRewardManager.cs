@@ -200,13 +200,12 @@ public class DailyRewardManager : Manager<DailyRewardManager>
             bigReward.Rewards.Add(new DailyRewardData(unlockedEvents[i].Theme));
         }
 
-        int numberOfBigRewards = 0;
         // The window starts at the oldest shown history day, e.g. day 7 of the streak with 2
         // history entries starts at index 5.
         sequenceStartedIndex = numberOfSequencedDays - visibleRewardHistory.Count;
         // Big days before the window still count, e.g. a window starting at index 12 with
         // bigRewardDayIndex 5 has already passed the big days at indices 4 and 9.
-        numberOfBigRewards = sequenceStartedIndex / bigRewardDayIndex;
+        int numberOfBigRewards = sequenceStartedIndex / bigRewardDayIndex;
         for (int i = sequenceStartedIndex; i < sequenceStartedIndex + daysVisible; i++)
         {
             // History days were already added from the save, so only today and later days are

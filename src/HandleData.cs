@@ -368,10 +368,9 @@ public static class HandleData
 			int indexOfFirstOccurance = data.IndexOf("\"QuestActions\":{");
 			
 			// Find end of occurance
-			int i = indexOfFirstOccurance;
 			// Cuts from the key up to the matching closing brace. A trailing comma, or else a
 			// leading one, is removed too, so the JSON stays well formed.
-			i = data.IndexOf('{', indexOfFirstOccurance);
+			int i = data.IndexOf('{', indexOfFirstOccurance);
 			int depth = 0;
 			do
 				{
