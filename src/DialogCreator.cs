@@ -884,17 +884,7 @@ public class DialogCreator: MonoBehaviour
 				{
 					int index = entry.DialogTypes.Count;
 					DialogEntry.EntryType type = (DialogEntry.EntryType)HandleData.StringToInt(0, lineSettings[0]);
-					// The text may itself hold "/", so every part between the type and the trailing
-					// value fields is joined back into the text.
-					int valueCount = type != DialogEntry.EntryType.ANSWER ? 2 : 1;
-					if(lineSettings.Length > 2 + valueCount)
-					{
-						int textCount = lineSettings.Length - 1 - valueCount;
-						List<string> parts = new List<string>(lineSettings);
-						parts[1] = string.Join("/", lineSettings, 1, textCount);
-						parts.RemoveRange(2, textCount - 1);
-						lineSettings = parts.ToArray();
-					}
+					lineSettings = DialogEditorFileConverter.JoinText(lineSettings, type != DialogEntry.EntryType.ANSWER ? 2 : 1);
 					entry.AddEntry(type, index, true);
 					entry.DialogLines[index] = ConvertString(lineSettings[1], false);
 					if(lineSettings.Length > 2)

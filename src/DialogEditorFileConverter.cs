@@ -9,6 +9,23 @@ public class DialogEditorFileConverter
 {	
 	private static Dictionary<string, int> columnIndices, headerIndices, dialogNeededIndices;
 	
+	/// <summary>
+	/// The text may itself hold "/", so every part between the type and the trailing value fields
+	/// is joined back into the text: "0/a/b/1/2" with two value fields gives "0", "a/b", "1", "2".
+	/// </summary>
+	public static string[] JoinText(string[] lineSettings, int valueCount)
+	{
+		if (lineSettings.Length > 2 + valueCount)
+		{
+			var textCount = lineSettings.Length - 1 - valueCount;
+			var parts = new List<string>(lineSettings);
+			parts[1] = string.Join("/", lineSettings, 1, textCount);
+			parts.RemoveRange(2, textCount - 1);
+			return parts.ToArray();
+		}
+		return lineSettings;
+	}
+	
 	public static void Convert(string fileData, DialogEditorFile file)
 	{
 		var rows = fileData.Split('\n');
@@ -83,17 +100,7 @@ public class DialogEditorFileConverter
 				}
 				
 				var lineType = (DialogEditorLine.Types)HandleData.StringToInt(0, lineSettings[0]);				
-				// The text may itself hold "/", so every part between the type and the trailing
-				// value fields is joined back into the text.
-				var valueCount = lineType != DialogEditorLine.Types.Answer ? 2 : 1;
-				if (lineSettings.Length > 2 + valueCount)
-				{
-					var textCount = lineSettings.Length - 1 - valueCount;
-					var parts = new List<string>(lineSettings);
-					parts[1] = string.Join("/", lineSettings, 1, textCount);
-					parts.RemoveRange(2, textCount - 1);
-					lineSettings = parts.ToArray();
-				}
+				lineSettings = JoinText(lineSettings, lineType != DialogEditorLine.Types.Answer ? 2 : 1);
 				conversation.InsertLine(conversation.Lines.Count, lineType, true);
 				
 				// Last is taken after the insert because the new line was appended at Count.
