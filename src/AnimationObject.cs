@@ -36,10 +36,11 @@ public class AnimationObject : UIObject
 
     public virtual void StartAnimation()
     {
-        // Marked occupied only after the coroutine starts. Subclasses must end with
-        // HandleComplete, or the slot stays taken.
-        coroutine = StartCoroutine(HandleAnimation());
+        // Marked occupied before the coroutine starts, since one that completes before its first
+        // yield frees the slot inside StartCoroutine. Subclasses must end with HandleComplete, or
+        // the slot stays taken.
         occupationState = OccupationStates.Occupied;
+        coroutine = StartCoroutine(HandleAnimation());
     }
 
     public virtual IEnumerator HandleAnimation()
