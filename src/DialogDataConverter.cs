@@ -100,19 +100,19 @@ public class DialogDataConverter
 	{
 		int lineIndex = HandleData.StringToInt(0, data[0]);
 		string line = ConvertString(data[1]);
-		// Four fields carry two emotion ids, three fields carry animation data, and two fields
-		// carry neither.
-		int npcEmotion = data.Length == 4 ? HandleData.StringToInt(0, data[2]) : -1;
-		int playerEmotion = data.Length == 4 ? HandleData.StringToInt(0, data[3]) : -1;
+		// Four fields carry two emotion ids, the player's then the NPC's, as DialogCreator writes
+		// them; three fields carry animation data, and two fields carry neither.
+		int playerEmotion = data.Length == 4 ? HandleData.StringToInt(0, data[2]) : -1;
+		int npcEmotion = data.Length == 4 ? HandleData.StringToInt(0, data[3]) : -1;
 
-		// The first emotion field gets the "[player_" prefix and the second gets a bare tag, so
-		// tag order in the text is player tag, then plain tag.
-		string npcEmotionString = npcEmotion >= 0 ? "[player_" + ((Dialog.Emotions)npcEmotion).ToString().ToLower() + "]" : string.Empty;
-		string playerEmotionString = playerEmotion >= 0 ? "[" + ((Dialog.Emotions)playerEmotion).ToString().ToLower() + "]" : string.Empty;
+		// The player's emotion gets the "[player_" prefix and the NPC's a bare tag, so tag order
+		// in the text is player tag, then plain tag.
+		string playerEmotionString = playerEmotion >= 0 ? "[player_" + ((Dialog.Emotions)playerEmotion).ToString().ToLower() + "]" : string.Empty;
+		string npcEmotionString = npcEmotion >= 0 ? "[" + ((Dialog.Emotions)npcEmotion).ToString().ToLower() + "]" : string.Empty;
 
 		string animations = data.Length == 3 ? "|" + data[2] : string.Empty;
 
-		string lineText = npcEmotionString + playerEmotionString + line;
+		string lineText = playerEmotionString + npcEmotionString + line;
 
 		dialogList.Add(lineIndex + "|" + lineText + animations);
 	}
