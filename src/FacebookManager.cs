@@ -229,7 +229,7 @@ public class FacebookManager : Manager<FacebookManager>
         if (IsLoggedIn) { yield break; }
         if (!BuildProfile.Instance.FacebookActive) { yield break; }
 
-        if (IsLoggedIn)
+        if (!IsLoggedIn)
         {
             waitingForLoginCallback = true;
             Login(RequestPermissionType.All);
@@ -319,8 +319,9 @@ public class FacebookManager : Manager<FacebookManager>
                         DelayedLoginRequest(permissionType);
                     } else {
                         // A declined or failed login drops every queued callback, so none of them
-                        // runs on a later successful login.
+                        // runs on a later successful login, and ends Check's wait.
                         ClearActionQueue();
+                        waitingForLoginCallback = false;
 
                     }
                 });
@@ -347,6 +348,7 @@ public class FacebookManager : Manager<FacebookManager>
                             DelayedLoginRequest(permissionType);
                         } else {
                             ClearActionQueue();
+                            waitingForLoginCallback = false;
                         }
                     });
                     
@@ -420,6 +422,7 @@ public class FacebookManager : Manager<FacebookManager>
         		// The string overload of StopCoroutine only stops coroutines started by name,
         		// which is how GetRequests starts this one.
         		StopCoroutine("HandleAppRequests");
+        		handleAppRequests = null;
         	}
         	isLoggedIn = false;
 		    FB.Logout();
@@ -728,7 +731,8 @@ public class FacebookManager : Manager<FacebookManager>
 
     public void HandleBaseRequestSent(FBResult result)
     {
-        if (!string.IsNullOrEmpty(result.Error))
+        // A cancelled dialog sent nothing, so the friends' requests are not deleted.
+        if (!string.IsNullOrEmpty(result.Error) || string.IsNullOrEmpty(result.Text) || Prime31.Json.decode(result.Text).ToHashtable().ContainsKey("cancelled"))
         {
             Debug.LogError(string.Format("[HandlePendingReceivedRequestCallBackFailed] {0}", result.Error));
             return;

@@ -39,7 +39,7 @@ public class FacebookGiftTests : EconomyTest
 	}
 
 	[Fact]
-	public void GiftButton_TheCataloguesItemWaitsForALoginThenGoesToAFriend_WhoseGiftPaysAndWhoIsAskedForSpeedUps()
+	public void GiftButton_TheCataloguesItemWaitsForALoginThenGoesToAFriend_WhoseGiftPaysWhoIsAskedForSpeedUpsAndWhoseAskIsAnswered()
 	{
 		StartOwned();
 		Play();
@@ -96,5 +96,24 @@ public class FacebookGiftTests : EconomyTest
 		invite.HandleRequest();
 		RunUntil(() => FB.Requests.Any(r => r.StartsWith("AppRequest Like ")));
 		Assert.Contains(" to=4 ", FB.Requests.Single(r => r.StartsWith("AppRequest Like ")));
+
+		// Bob asks for a speed-up. Closing the dialog that answers him sends nothing and keeps his
+		// ask; once the Facebook session has ended, sending logs in again and answers it.
+		FacebookTestHooks.AddRequest("2", "{\"requestType\":\"0\",\"requestObjectType\":\"0\",\"amount\":\"1\"}");
+		Host.RunSeconds(Constants.FACEBOOK_REQUEST_INTERVAL);
+		FacebookSendObjectButton answer = Menus.InGameMenu.GetComponentInChildren<FacebookSendObjectButton>();
+		int deletes = FB.Requests.Count(r => r.StartsWith("API DELETE"));
+		FacebookTestHooks.CancelAppRequests(true);
+		answer.HandleRequest();
+		((FacebookSendSpeedUpsPopup)CurrentPopup).HandleRequest();
+		RunUntil(() => FB.Requests.Any(r => r.EndsWith(" cancelled")));
+		Assert.Equal(deletes, FB.Requests.Count(r => r.StartsWith("API DELETE")));
+		FacebookTestHooks.CancelAppRequests(false);
+		Host.RunSeconds(Constants.FACEBOOK_REQUEST_INTERVAL);
+		FB.Logout();
+		answer.HandleRequest();
+		((FacebookSendSpeedUpsPopup)CurrentPopup).HandleRequest();
+		RunUntil(() => FB.Requests.Count(r => r.StartsWith("API DELETE")) > deletes);
+		Assert.True(Manager<FacebookManager>.Instance.IsLoggedIn);
 	}
 }

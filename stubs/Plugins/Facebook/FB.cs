@@ -5,8 +5,10 @@
 // the scopes granted at login, "me/friends" and "me/invitable_friends" with the account's friends
 // who have and have not installed the game, and "me/apprequests" with the requests sent to the
 // player, which a DELETE of their id removes. App requests and POSTs then get an id, and a GET of a
-// posted photo's id answers with its image. A GET of an object's picture, which needs no login,
-// answers with a blank placeholder image. Every request is recorded in Requests.
+// posted photo's id answers with its image; an app request whose dialog the player closes without
+// sending (a test's own FacebookTestHooks call) answers cancelled. A GET of an object's picture,
+// which needs no login, answers with a blank placeholder image. Every request is recorded in
+// Requests.
 using System.Collections.Generic;
 using Facebook;
 using Facebook.MiniJSON;
@@ -28,6 +30,7 @@ public static class FB
 	internal static readonly List<Dictionary<string, object>> appRequests = new List<Dictionary<string, object>>();
 	internal static readonly List<string> photos = new List<string>();
 	internal static int lastRequestId;
+	internal static bool cancelAppRequests;
 
 	/// <summary>
 	/// Whether Init has completed.
@@ -50,7 +53,7 @@ public static class FB
 	/// "API &lt;method&gt; &lt;query&gt;" (a POST followed by " &lt;field&gt;=&lt;value&gt;" for each field posted,
 	/// a file as its file name, and " id=&lt;id&gt;" when it was posted),
 	/// "AppRequest &lt;message&gt; to=&lt;ids&gt; data=&lt;data&gt; title=&lt;title&gt;" (followed by
-	/// " request=&lt;id&gt;" when the request was sent).
+	/// " request=&lt;id&gt;" when the request was sent, or " cancelled" when its dialog was closed).
 	/// </summary>
 	public static IList<string> Requests
 	{
@@ -172,6 +175,15 @@ public static class FB
 			if (callback != null)
 			{
 				callback(new FBResult(NoSessionText, NoSessionError));
+			}
+			return;
+		}
+		if (cancelAppRequests)
+		{
+			requests.Add(line + " cancelled");
+			if (callback != null)
+			{
+				callback(new FBResult("{\"cancelled\":true}"));
 			}
 			return;
 		}

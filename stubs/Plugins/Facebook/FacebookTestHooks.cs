@@ -34,6 +34,14 @@ public static class FacebookTestHooks
 	}
 
 	/// <summary>
+	/// Whether the player closes the app request dialogs that follow without sending them.
+	/// </summary>
+	public static void CancelAppRequests(bool cancel)
+	{
+		FB.cancelAppRequests = cancel;
+	}
+
+	/// <summary>
 	/// Back to the start: no account, nobody logged in.
 	/// </summary>
 	public static void Reset()
@@ -44,5 +52,6 @@ public static class FacebookTestHooks
 		FB.appRequests.Clear();
 		FB.photos.Clear();
 		FB.lastRequestId = 0;
+		FB.cancelAppRequests = false;
 	}
 }
