@@ -92,11 +92,11 @@ public class InputSystem : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns the same value as TouchingScreen, true while the button is held.
+	/// The inverse of TouchingScreen, true while the button is not held.
 	/// </summary>
 	public bool NoTouch()
 	{
-		return Input.GetMouseButton(0);
+		return !Input.GetMouseButton(0);
 	}
 	
 	public bool TouchEnded()
