@@ -45,8 +45,8 @@ public class NPCTrailerBehaviour : MonoBehaviour
 	Dictionary<FacialAnimations, GameObject> faceObjects = new Dictionary<FacialAnimations, GameObject>();
 	
 	/// <summary>
-	/// Keys are animation clip names; SwitchEmotionHead throws KeyNotFoundException for any
-	/// AnimationType whose name is missing here, such as opendoor or run.
+	/// Keys are animation clip names; an AnimationType whose name is missing here, such as opendoor
+	/// or run, keeps the current head.
 	/// </summary>
 	Dictionary<string, FacialAnimations> animationEmotions = new Dictionary<string, FacialAnimations>()
 	{
@@ -332,12 +332,12 @@ public class NPCTrailerBehaviour : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The argument must be a key of animationEmotions; with loadEmotionHeads off this does
-	/// nothing.
+	/// An argument that is not a key of animationEmotions keeps the current head; with
+	/// loadEmotionHeads off this does nothing.
 	/// </summary>
 	void SwitchEmotionHead(string emotionToDisplay)
 	{
-		if (loadEmotionHeads)
+		if (loadEmotionHeads && animationEmotions.ContainsKey(emotionToDisplay))
 		{
 			// Disable current head, Enable the next head
 			currentEmotion = animationEmotions[emotionToDisplay];
