@@ -344,6 +344,9 @@ public class FishSystem : SavableHashtableSystem {
       return null;
     }
     
+    // Nothing is biting, so nothing is caught
+    if(fishBiting == null) return null;
+    
     caughtFishInSession++;
     // Caught the fish
     return fishBitingItem;

@@ -175,6 +175,14 @@ public class ExteriorTests : GameTest
 		RunUntil(() => Player.IsFishing);
 
 		FishSystem fishing = Game.FishSystem;
+		// Reeling in before anything bites catches nothing.
+		cast.GetComponent<FishingButtonFloater>().Interact();
+		RunUntil(() => !Player.IsFishing);
+		Assert.Equal(0, fishing.CaughtFishInSession);
+		Host.Run(60);
+		RunUntil(() => !Player.IsMoving && cast.WorldPosition != Vector3.zero);
+		cast.GetComponent<FishingButtonFloater>().Interact();
+		RunUntil(() => Player.IsFishing);
 		Assert.True(fishing.Bobber.gameObject.activeSelf);
 		Assert.True(fishing.Bobber.position.x >= 76f);
 		Assert.False(Menus.InGameMenu.EquipmentButton.gameObject.activeSelf);
@@ -194,6 +202,7 @@ public class ExteriorTests : GameTest
 
 		// The bait's fish, not the fish's own.
 		Assert.Equal("STRIPE_SNAPPER", Assert.Single(Game.ItemSystem.Inventory.Objects).ID);
+		Assert.Equal(1, fishing.CaughtFishInSession);
 		Assert.Equal(xp + 8, Manager<LevelManager>.Instance.XP);
 		string record = Manager<LeaderboardManager>.Instance.GetLocalRecord("Fish_STRIPE_SNAPPER").ToString("F");
 		Assert.Equal(record, Menus.Popups.Current.transform.Find("Anchor_Top/PopupPanel/Content/InformationPanel/Information/Length/Label").GetComponent<UILabel>().text);
