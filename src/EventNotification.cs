@@ -20,11 +20,11 @@ public class EventNotification : SavableHashtable
 	}
 	public EventNotification(int id, string title, DateTime date, bool yearRepeat)
 	{
-		this.id = id;
 		this.title = title;
-		// Assigning through Date also overwrites the id just set from the argument with the date's
-		// hash.
+		// Date is assigned first, since its setter sets the id from the date's hash; the id
+		// argument then replaces it.
 		this.Date = date;
+		this.id = id;
 		this.yearRepeat = yearRepeat;
 	}
 
