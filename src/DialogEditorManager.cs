@@ -166,21 +166,18 @@ public class DialogEditorManager : Manager<DialogEditorManager> {
 	public void OpenDialogFile(string path, bool singleFile = false) {
 		if(!string.IsNullOrEmpty(path)) {
 			// A path that does not exist makes StreamReader throw before anything is added. A null
-			// or empty path adds nothing, yet the single-file handling below still runs.
+			// or empty path (a cancelled browser) adds nothing and keeps the open files as they are.
 			StreamReader sr = new StreamReader(path);
 			this.ReadDialogFile(sr.ReadToEnd());
 			sr.Close();
-		}
 
-		// If nothing was read, Last() is whatever file was already at the end, and that file gets
-		// selected.
-		HandleSingleFile(singleFile);
+			HandleSingleFile(singleFile);
+		}
 	}
 
 	/// <summary>
-	/// In single-file mode the current selection is closed before the last file is selected. A null
-	/// selection is ignored by CloseDialogFile. If the list ends up empty, Last() has no element to
-	/// return.
+	/// In single-file mode the current selection is closed before the last file, the one just added,
+	/// is selected. A null selection is ignored by CloseDialogFile.
 	/// </summary>
 	private void HandleSingleFile(bool singleFile = false) {
 		if(singleFile) {

@@ -39,6 +39,11 @@ public class ToolTests : GameTest
 		GUI.SetClick("New");
 		Host.Step();
 		Assert.NotSame(first, editor.SelectedDialogFile);
+		DialogEditorFile second = Assert.Single(editor.OpenDialogFiles);
+
+		// A file browser closed without a choice answers an empty path; the open file stays.
+		Object.FindObjectOfType<DialogEditor>().OpenFile(string.Empty);
+		Assert.Same(second, editor.SelectedDialogFile);
 		Assert.Single(editor.OpenDialogFiles);
 	}
 
