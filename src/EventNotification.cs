@@ -58,7 +58,7 @@ public class EventNotification : SavableHashtable
 			month = value.Month;
 			day = value.Day;
 
-			// The ID is derived from the date, so two events on the same day share an ID.
+			// The ID is derived from the date; the constructor then sets the id it is given.
 			id = value.GetHashCode();
 		}
 	}
