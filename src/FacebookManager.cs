@@ -729,10 +729,18 @@ public class FacebookManager : Manager<FacebookManager>
         }
 	}
 
+    /// <summary>
+    /// Whether a request dialog's answer is an error, empty or cancelled, so that nothing was sent.
+    /// </summary>
+    private static bool NothingSent(FBResult result)
+    {
+        return !string.IsNullOrEmpty(result.Error) || string.IsNullOrEmpty(result.Text) || Prime31.Json.decode(result.Text).ToHashtable().ContainsKey("cancelled");
+    }
+
     public void HandleBaseRequestSent(FBResult result)
     {
         // A cancelled dialog sent nothing, so the friends' requests are not deleted.
-        if (!string.IsNullOrEmpty(result.Error) || string.IsNullOrEmpty(result.Text) || Prime31.Json.decode(result.Text).ToHashtable().ContainsKey("cancelled"))
+        if (NothingSent(result))
         {
             Debug.LogError(string.Format("[HandlePendingReceivedRequestCallBackFailed] {0}", result.Error));
             return;
@@ -744,7 +752,7 @@ public class FacebookManager : Manager<FacebookManager>
     public void HandleSendItemRequestSent(FBResult result)
 	{
 		//Make sure that we did not get an error or cancelled
-		if(!string.IsNullOrEmpty(result.Error) || string.IsNullOrEmpty(result.Text) || Prime31.Json.decode(result.Text).ToHashtable().ContainsKey("cancelled"))
+		if(NothingSent(result))
 		{
 			Manager<MenuManager>.Instance.Get<FeedbackMessage>("FeedbackMessage").UpdateMessage(FeedbackMessage.MessageTypes.SendGiftFailed);
 			Manager<MenuManager>.Instance.Set<Message>("FeedbackMessage", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable);
